@@ -1,0 +1,11 @@
+using System;
+
+/// <summary>
+/// Exception with no message or inner exception.
+/// </summary>
+public sealed class ApplicationFailure : System.Exception
+{
+	public ApplicationFailure()
+	{
+	}
+}

@@ -1,0 +1,199 @@
+using System;
+using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
+
+/// <summary>
+/// Shows a two-week bar chart with one bar series on each vertical axis. Index 0 is 13 days before
+/// the active date and index 13 is the active date itself.
+/// </summary>
+public sealed class ChartPanel : UserControl {
+
+	private		LegendChart				legendChart;
+	private		PrintableGridControl	chartGrid;
+	private		Panel					spacerPanel;
+	private		ChartSeries				incomeSeries;
+	private		ChartSeries				expenseSeries;
+	private		AxisOptions				primaryAxis;
+
+	private		System.ComponentModel.Container components = null;
+
+
+	public ChartPanel() {
+
+		InitializeComponent();
+		InitializeChart();
+	}
+
+	protected override void Dispose(bool disposing) {
+
+		if (disposing) {
+			if (components != null) {
+				components.Dispose();
+			}
+		}
+		base.Dispose(disposing);
+	}
+
+	private void InitializeComponent() {
+
+		chartGrid = new PrintableGridControl();
+		legendChart = new LegendChart();
+		spacerPanel = new Panel();
+		SuspendLayout();
+
+		chartGrid.BackColor = System.Drawing.Color.White;
+		chartGrid.SetBorder((IBorderRenderer)null);
+		chartGrid.Dock = System.Windows.Forms.DockStyle.Fill;
+		chartGrid.Location = new System.Drawing.Point(136, 2);
+		chartGrid.Name = Resources2.bft(475924627);
+		chartGrid.Size = new System.Drawing.Size(497, 164);
+		chartGrid.TabIndex = 2;
+		chartGrid.TabStop = false;
+		chartGrid.Text = Resources2.bft(475925803);
+
+		legendChart.BackColor = System.Drawing.Color.White;
+		legendChart.SetBorder((IBorderRenderer)null);
+		legendChart.Dock = System.Windows.Forms.DockStyle.Left;
+		legendChart.Location = new System.Drawing.Point(2, 2);
+		legendChart.Name = Resources2.bft(475924636);
+		legendChart.Size = new System.Drawing.Size(134, 164);
+		legendChart.TabIndex = 3;
+		legendChart.TabStop = false;
+		legendChart.Text = Resources2.bft(475924636);
+
+		spacerPanel.Dock = System.Windows.Forms.DockStyle.Left;
+		spacerPanel.Location = new System.Drawing.Point(136, 2);
+		spacerPanel.Name = Resources2.bft(475924670);
+		spacerPanel.Size = new System.Drawing.Size(5, 164);
+		spacerPanel.TabIndex = 4;
+
+		this.Controls.AddRange(new Control[] { this.spacerPanel, this.chartGrid, this.legendChart});
+		DockPadding.All = 2;
+		Name = Resources2.bft(475924649);
+		Size = new System.Drawing.Size(640, 168);
+		this.ResumeLayout(false);
+	}
+
+	/// <summary>
+	/// Redraws only when the change belongs to the active account and falls on the active date.
+	/// </summary>
+	public void OnSeriesChanged(Account plan, DayRecord information) {
+
+		if ((plan == DiaryDocumentManager.GetActiveDocument().dzg()) && (Utils.CompareDates(information.GetDate(), DiaryDocumentManager.GetActiveDocument().dzh()) == 0) )
+			RefreshData();
+	}
+
+	public void OnSeriesSelected(Account plan) {
+
+		if (plan == DiaryDocumentManager.GetActiveDocument().dzg())
+			RefreshData();
+	}
+
+	private void InitializeChart() {
+
+		DiaryDocumentManager.AddSummaryUpdatedHandler(new DataChangedHandler(OnSeriesChanged));
+		DiaryDocumentManager.AddTotalsUpdatedHandler(new TotalsUpdatedHandler(OnSeriesChanged));
+		DiaryDocumentManager.AddSectionChangedHandler(new SectionChangedHandler(OnSeriesSelected));
+
+		// The left axis runs 0 to 500 with ticks every 50. The right axis below runs 0 to 60 with
+		// ticks every 10.
+		primaryAxis = new AxisOptions(AxisPosition.Left);
+		primaryAxis.wx(0);
+		primaryAxis.xa(500);
+		primaryAxis.xc(50);
+		primaryAxis.xa(Resources2.bft(475927991));
+		primaryAxis.wx(Resources2.bft(475927087));
+		ChartModel incomeModel = new ChartModel(primaryAxis, new BarRenderer());
+
+		incomeSeries = new ChartSeries(Resources2.bft(475924294));
+		incomeSeries.ata(ChangeKind.aqc);
+		// Both series are preloaded with 14 zeros so RefreshData can set values by index 0 to 13.
+		for (int i=0; i<14; i++)
+			incomeSeries.atb(0);
+		incomeModel.yg(incomeSeries);
+
+		AxisOptions secondaryAxis = new AxisOptions(AxisPosition.Right);
+		secondaryAxis.wx(0);
+		secondaryAxis.xa(60);
+		secondaryAxis.xc(10);
+		secondaryAxis.xa(Resources2.bft(475924705));
+		secondaryAxis.wx(Resources2.bft(475927968));
+		ChartModel expenseModel = new ChartModel(secondaryAxis, new BarRenderer());
+
+		expenseSeries = new ChartSeries(Resources2.bft(475924348));
+		expenseSeries.ata(ChangeKind.aqd);
+		for (int i=0; i<14; i++)
+			expenseSeries.atb(0);
+		expenseModel.yg(expenseSeries);
+
+		AxisOptions dateAxis = new AxisOptions(AxisPosition.Bottom);
+		// The range -0.5 to 13.5 with a step of 1 centres each of the 14 bars on a whole-number
+		// tick.
+		dateAxis.wv(-.5);
+		dateAxis.ww(13.5);
+		dateAxis.xc(1);
+		dateAxis.wv(new AxisFormatter(FormatAxisLabel));
+		dateAxis.wx(false);
+		dateAxis.wx(string.Format(Resources2.bft(475928016), System.DateTime.Now));
+
+		ChartDataSet dataSet = chartGrid.Table();
+		dataSet.ass(dateAxis);
+		dataSet.ass(incomeModel);
+		dataSet.ass(expenseModel);
+		dataSet.ass(new Insets(1, 2, 1, 2));
+		dataSet.ass(Resources2.bft(475924251) + 14 + Resources2.bft(475924277));
+		dataSet.ass(true);
+		
+		chartGrid.TooltipFunction += new SelectionChangedHandler(FormatTooltip);
+		chartGrid.ApplyColorStyles();
+	}
+
+	private string FormatTooltip(ChartDataSet dataSet, BarGroup group, int index) {
+
+		// Uses the same offset as FormatAxisLabel and RefreshData: index 0 maps to the active date
+		// minus 13 days.
+		DateTime dT = DiaryDocumentManager.GetActiveDocument().dzh().AddDays(-13);
+		dT = dT.AddDays(index);
+		return string.Format(Resources2.bft(475924256), group.ata(), group.ata(index).auo(), dT);
+	}
+
+	private string FormatAxisLabel(ValueAxis axis, double value) {
+
+		// Truncating the tick value gives the bar index. For example, 5.0 becomes the active date
+		// minus 8 days.
+		int k = (int)value;
+		DateTime dT = DiaryDocumentManager.GetActiveDocument().dzh().AddDays(-13);
+		dT = dT.AddDays(k);
+		return string.Format(Resources2.bft(475928016), dT);
+	}
+
+	public void RefreshData() {
+
+		Account thisPlan = DiaryDocumentManager.GetActiveDocument().dzg();
+		DateTime ds = DiaryDocumentManager.GetActiveDocument().dzh();
+		legendChart.Invalidate();
+		ds = ds.AddDays(-13);
+		// Days without a record are shown as zero bars. Values are rounded to whole numbers before
+		// they are stored.
+		for (int i=0; i<14; i++) {
+			DayRecord info = thisPlan.Entries().cli(ds);
+			if (info != null) {
+				incomeSeries.atb(i, (int)Math.Round(info.GetAccruedIncome()));
+				expenseSeries.atb(i, (int)Math.Round(info.GetAccruedExpense()));
+			} else {
+				incomeSeries.atb(i, 0);
+				expenseSeries.atb(i, 0);
+			}
+			ds = ds.AddDays(1);
+		}
+		// The data set is refreshed before the grid is invalidated so the repaint uses the new
+		// values.
+		chartGrid.Table().ast();
+		chartGrid.Invalidate();
+	}
+
+	public int GetLabelHeight() {
+		return legendChart.clg().Height;
+	}
+}

@@ -1,0 +1,279 @@
+using System;
+using System.Collections;
+using System.Windows.Forms;
+using DietDiary.Data;
+
+/// <summary>
+/// Grid listing every registered measurement for one day, with an in-place editor for its value and
+/// unit.
+/// </summary>
+public sealed class DailyEntryView : TimelineGrid
+{
+	private Account _account;
+	private DayRecord _day;
+	private ComboBoxEditor _comboBox;
+	private AmountBox _amountBox;
+
+	public DailyEntryView()
+	{
+		Font = DiaryDocumentManager.GetProfile().dyg(ChangeKind.aqp);
+		_comboBox = new ComboBoxEditor();
+		_amountBox = new AmountBox();
+		_amountBox.eie().bxp(true);
+		_amountBox.eie().bxp(DiaryDocumentManager.GetCurrentFileName());
+		_comboBox.AddKeyInvoked(new ChangeHandler3(OnKeyCommand));
+		_amountBox.cka(new ChangeHandler3(OnKeyCommand));
+		DiaryDocumentManager.AddFoodLoggedHandler(new FoodLoggedHandler(OnRecordChanged));
+		DiaryDocumentManager.AddResetHandler(new ActionHandler(OnReset));
+		DiaryDocumentManager.AddChangedHandler(new ChangedHandler(OnSessionChanged));
+	}
+
+	public void OnSessionChanged(object sender, object state)
+	{
+		if (sender == (object) this)
+		{
+			DropDownListControl.LayoutInfo info = (DropDownListControl.LayoutInfo) state;
+			info.bwp(this);
+		}
+	}
+
+	public void OnKeyCommand(Keys key, bool shift, bool control)
+	{
+		HandleNavigationKey(key, shift, control);
+	}
+
+	public void OnRecordChanged(Account account, DayRecord day, Definition definition)
+	{
+		Invalidate();
+	}
+
+	protected override void OnKeyDown(KeyEventArgs e)
+	{
+		// Delete on a closed editor opens the entry dialog with no value and no unit, rather than
+		// moving the selection.
+		if (!GetDropped() && e.KeyCode == Keys.Delete)
+		{
+			OpenEntryDialog();
+			return;
+		}
+		HandleNavigationKey(e.KeyCode, e.Shift, e.Control);
+	}
+
+	private void OpenEntryDialog()
+	{
+		DayEntryRow row = (DayEntryRow) GetCurrentItem().bwb();
+		DropDownListControl.LayoutInfo info = new DropDownListControl.LayoutInfo();
+		info.bwo(this);
+		DiaryDocumentManager.GetReminders().ug(new dy(_account, _day, row.Entry, null, null, this, info));
+	}
+
+	public override void SetDropped(bool dropped)
+	{
+		DayEntryRow row = (DayEntryRow) GetCurrentItem().bwb();
+		Allocation allocation = _day.GetBalances().GetAllocation(row.Entry);
+		Amount[] units = Definition.FindByCode(row.Entry.GetKey()).GetTags();
+
+		// Number entries edit a value in the first unit only; Choice entries also pick a unit from
+		// the definition's tags.
+		switch (row.Entry.GetRank())
+		{
+		case EntryTypeKind.Number:
+			bog(_amountBox);
+			if (allocation != null)
+				_amountBox.eie().Text = allocation.eiv().ToString();
+			else
+				_amountBox.eie().Text = string.Empty;
+			_amountBox.eif().Text = units[0].GetDisplayName();
+			_amountBox.eie().SelectAll();
+			break;
+		case EntryTypeKind.Choice:
+			_comboBox.ClearItems();
+			string selected;
+			// Unit preference: today's stored unit, then the previous day's unit, then the first
+			// tag.
+			if (allocation != null)
+				selected = allocation.eiw();
+			else
+			{
+				selected = units[0].GetDisplayName();
+				if (row.PreviousDay != null)
+				{
+					Allocation previous = row.PreviousDay.GetBalances().GetAllocation(row.Entry);
+					if (previous != null)
+						selected = previous.eiw();
+				}
+			}
+
+			foreach (Amount unit in units)
+			{
+				_comboBox.AddItem(unit.GetDisplayName(), unit.GetDisplayName());
+				if (unit.GetDisplayName() == selected)
+					_comboBox.SelectItemByValue(unit.GetDisplayName());
+			}
+
+			// If no listed unit matched, the first list item is selected so a unit is always set.
+			if (_comboBox.GetListBox().GetCurrentItem() == null)
+				_comboBox.GetListBox().SetCurrentItem(_comboBox.GetListBox().GetItemAccessor().edr(0), true);
+
+			bog(_comboBox);
+			if (allocation != null)
+				_comboBox.GetEditor().Text = allocation.eiv().ToString();
+			else
+				_comboBox.GetEditor().Text = string.Empty;
+			_comboBox.GetEditor().SelectAll();
+			_comboBox.DropDown().byc(100);
+			_comboBox.ResizeDropDown();
+			break;
+		}
+	}
+
+	public override bool IsDropDownOpen()
+	{
+		DayEntryRow row = (DayEntryRow) GetCurrentItem().bwb();
+
+		// Returns false and keeps the editor open when the text is not a number; blank text is
+		// accepted and means no value.
+		switch (row.Entry.GetRank())
+		{
+		case EntryTypeKind.Number:
+			try
+			{
+				if (_amountBox.eie().Text.Trim() != string.Empty)
+					float.Parse(_amountBox.eie().Text);
+			}
+			catch (Exception)
+			{
+				MessageBox.Show(Resources2.bft(475922769));
+				return false;
+			}
+			break;
+		case EntryTypeKind.Choice:
+			try
+			{
+				if (_comboBox.GetEditor().Text.Trim() != string.Empty)
+					float.Parse(_comboBox.GetEditor().Text);
+			}
+			catch (Exception)
+			{
+				MessageBox.Show(Resources2.bft(475922769));
+				return false;
+			}
+			break;
+		}
+		return true;
+	}
+
+	public override void OpenDropDown()
+	{
+		DayEntryRow row = (DayEntryRow) GetCurrentItem().bwb();
+		Amount[] units = Definition.FindByCode(row.Entry.GetKey()).GetTags();
+		object value;
+		DropDownListControl.LayoutInfo info;
+
+		switch (row.Entry.GetRank())
+		{
+		case EntryTypeKind.Number:
+			// Blank text sends a null value through the command.
+			value = null;
+			if (_amountBox.eie().Text.Trim() != string.Empty)
+				value = float.Parse(_amountBox.eie().Text);
+			info = new DropDownListControl.LayoutInfo();
+			info.bwo(this);
+			string unit = units[0].GetDisplayName();
+			DiaryDocumentManager.GetReminders().ug(new dy(_account, _day, row.Entry, value, unit, this, info));
+			break;
+		case EntryTypeKind.Choice:
+			value = null;
+			if (_comboBox.GetEditor().Text.Trim() != string.Empty)
+				value = float.Parse(_comboBox.GetEditor().Text);
+			// Without a selected unit the Choice value is not submitted, but the editor is still
+			// hidden.
+			if (_comboBox.GetListBox().GetCurrentItem() != null)
+			{
+				info = new DropDownListControl.LayoutInfo();
+				info.bwo(this);
+				DiaryDocumentManager.GetReminders().ug(new dy(_account, _day, row.Entry, value,
+					(string) _comboBox.GetSelectedValue(), this, info));
+			}
+			break;
+		}
+		HideDropDown();
+	}
+
+	private void OnReset()
+	{
+		// If the selected measurement was removed from the registry, its open editor is closed
+		// before the rows are rebuilt.
+		if (GetCurrentItem() != null)
+		{
+			DayEntryRow row = (DayEntryRow) GetCurrentItem().bwb();
+			if (!Definition.ContainsEntry(row.Entry))
+				HideDropDown();
+		}
+
+		BuildColumns();
+		Font = DiaryDocumentManager.GetProfile().dyg(ChangeKind.aqp);
+		if (_account != null && _day != null)
+			LoadDay(_account, _day);
+		Invalidate();
+	}
+
+	public void BuildColumns()
+	{
+		timeScale.bng().edk();
+		// Column widths come from the profile; EntryPanelHost.Refresh writes them back in the same
+		// order.
+		ConfigColumnList columns = DiaryDocumentManager.GetProfile().dyh(ChangeKind.arc);
+
+		ChartTitle title = new ChartTitle(Resources2.bft(475922767));
+		title.bgq = Alignment.Left;
+		timeScale.bng().bvv(new ColumnModel.ColumnSpec(title, columns.GetWidth(0), true));
+		timeScale.bng().bvv(new ColumnModel.ColumnSpec(Resources2.bft(475925665), columns.GetWidth(1), true));
+		timeScale.bng().bvv(new ColumnModel.ColumnSpec(Resources2.bft(475925431), columns.GetWidth(2), true));
+		timeScale.bng().bvv(new ColumnModel.ColumnSpec(Resources2.bft(475922813), columns.GetWidth(3), true));
+		timeScale.bng().bvv(new ColumnModel.ColumnSpec(Resources2.bft(475922794), columns.GetWidth(4), true));
+
+		GetRows().Clear();
+		TimelineGrid.Row row = new TimelineGrid.Row(0, 20);
+		row.bwx(1, ChangeKind.app, (DropDownListControl.SubItem) null);
+		row.bwx(1, ChangeKind.apr, new DropDownListControl.SubItem(0));
+		row.bwx(1, ChangeKind.aps, (DropDownListControl.SubItem) null);
+		row.bwx(1, ChangeKind.aps, (DropDownListControl.SubItem) null);
+		row.bwx(1, ChangeKind.aps, (DropDownListControl.SubItem) null);
+		GetRows().Add(row);
+
+		((BorderedControl) this).RefreshLayout();
+	}
+
+	public void LoadDay(Account account, DayRecord day)
+	{
+		// Any open editor is toggled before the day changes so its edit is not applied to the new
+		// day.
+		ToggleDropDown();
+		_account = account;
+		_day = day;
+
+		ArrayList items = new ArrayList();
+		// The previous day's record supplies the default unit when today has no value.
+		DateTime previousDate = _day.GetDate().AddDays(-1d);
+
+		foreach (Definition definition in Definition.Registry)
+		{
+			DayRecord previous = _account.FindEntry(definition, previousDate);
+			items.Add(new ItemListControl.ListItem(new DayEntryRow(definition, previous), 0));
+		}
+
+		GetItemAccessor().bwf(items);
+	}
+
+	public sealed class DayEntryRow
+	{
+		public Definition Entry;
+		public DayRecord PreviousDay;
+
+		public DayEntryRow(Definition entry, DayRecord previousDay)
+		{
+			Entry = entry; PreviousDay = previousDay;
+		}
+	}
+}

@@ -1,0 +1,112 @@
+using System;
+using System.Windows.Forms;
+
+public sealed class DiaryModule : DiaryView
+{
+	DiaryContainerPanel _panel;
+	dh _header;
+
+	public DiaryModule()
+	{
+		_panel = new DiaryContainerPanel();
+		ckq = Resources2.bft(475922933);
+		ckl = _panel;
+		ckm = Resources2.bft(475922835);
+		ckn = Shortcut.CtrlF4;
+		cko = DiaryDocumentManager.elk(Resources2.bft(475922845));
+		_header = new dh();
+		DiaryDocumentManager.AddClosingHandler(new ActionHandler(OnRefreshRequested));
+	}
+
+	public void OnRefreshRequested()
+	{
+		RefreshView();
+	}
+
+	public override void ShowModule()
+	{
+		RefreshView();
+		DiaryDocumentManager.GetMainFrame().SetPanels(BuildMenu(), BuildToolBar(), _header);
+	}
+
+	public override void DeactivateModule()
+	{
+		_panel.GetEntryView().ToggleDropDown();
+	}
+
+	/// <summary>
+	/// A hidden module is not refreshed; ShowModule refreshes it on display.
+	/// </summary>
+	public override void RefreshView()
+	{
+		if (ckl.Visible)
+		{
+			DateTime date = DiaryDocumentManager.GetActiveDocument().dzh();
+			Account account = DiaryDocumentManager.GetActiveDocument().dzg();
+			// Showing a day creates its record if it does not yet exist.
+			DayRecord day = account.GetOrCreateEntry(date);
+
+			_panel.GetEntryView().LoadDay(account, day);
+			// Selects the first row so the chart always has a measurement to plot.
+			_panel.GetEntryView().SetCurrentItem(_panel.GetEntryView().GetItemAccessor().edr(0), true);
+
+			_header.Text = string.Format(DiaryDocumentManager.GetProfile().dyb(ChangeKind.apg), date);
+			((BorderedControl) _header).RefreshLayout();
+			// The chart is refreshed after the rows load, since it reads the selected row.
+			_panel.RefreshChart();
+		}
+	}
+
+	private MainMenu BuildMenu()
+	{
+		MainMenu menu = new MainMenu();
+
+		MenuItem item = new PopupMenuItem(Resources2.bft(475928223));
+		// MergeOrder and MergeItems place these items among the main frame's own menus when
+		// merged.
+		item.MergeOrder = 0;
+		item.MergeType = MenuMerge.MergeItems;
+		menu.MenuItems.Add(item);
+
+		MenuItem separator = new MenuItem(Resources2.bft(475928203));
+		// Separator order keeps module items grouped apart from the frame's items.
+		separator.MergeOrder = 90;
+		item.MenuItems.Add(separator);
+		item.MenuItems.Add((MenuItem) MenuFactory.bmj(ActionId.Print, (IActionHandler) DiaryDocumentManager.GetMainFrame()));
+		item.MenuItems.Add((MenuItem) MenuFactory.bmj(ActionId.PrintPreview, (IActionHandler) DiaryDocumentManager.GetMainFrame()));
+		item.MenuItems.Add((MenuItem) MenuFactory.bmj(ActionId.PageSetup, (IActionHandler) DiaryDocumentManager.GetMainFrame()));
+
+		item = new PopupMenuItem(Resources2.bft(475928243));
+		item.MergeOrder = 10;
+		item.MergeType = MenuMerge.MergeItems;
+		menu.MenuItems.Add(item);
+
+		separator = new MenuItem(Resources2.bft(475928203));
+		separator.MergeOrder = 99;
+		item.MenuItems.Add(separator);
+		item.MenuItems.Add((MenuItem) MenuFactory.bmj(ActionId.ShowChart, _panel));
+		item.MenuItems.Add(Resources2.bft(475928203));
+		item.MenuItems.Add((MenuItem) MenuFactory.bmj(ActionId.Today, (IActionHandler) _header));
+		item.MenuItems.Add((MenuItem) MenuFactory.bmj(ActionId.PreviousDay, (IActionHandler) _header));
+		item.MenuItems.Add((MenuItem) MenuFactory.bmj(ActionId.NextDay, (IActionHandler) _header));
+
+		return menu;
+	}
+
+	private ToolBar BuildToolBar()
+	{
+		AppToolBar toolBar = new AppToolBar();
+		toolBar.Buttons.Add(MenuFactory.bmj());
+		toolBar.Buttons.Add((ToolBarButton) MenuFactory.eba(ActionId.Print, (IActionHandler) DiaryDocumentManager.GetMainFrame()));
+		toolBar.Buttons.Add(MenuFactory.bmj());
+		toolBar.Buttons.Add((ToolBarButton) MenuFactory.eba(ActionId.Copy, (IActionHandler) DiaryDocumentManager.GetMainFrame()));
+		toolBar.Buttons.Add((ToolBarButton) MenuFactory.eba(ActionId.Undo, (IActionHandler) DiaryDocumentManager.GetReminders()));
+		toolBar.Buttons.Add((ToolBarButton) MenuFactory.eba(ActionId.Redo, (IActionHandler) DiaryDocumentManager.GetReminders()));
+		toolBar.Buttons.Add((ToolBarButton) MenuFactory.eba(ActionId.SelectDate, (IActionHandler) DiaryDocumentManager.GetMainFrame()));
+		toolBar.Buttons.Add(MenuFactory.bmj());
+		toolBar.Buttons.Add((ToolBarButton) MenuFactory.eba(ActionId.Options, (IActionHandler) DiaryDocumentManager.GetMainFrame()));
+		toolBar.Buttons.Add(MenuFactory.bmj());
+		toolBar.Buttons.Add((ToolBarButton) MenuFactory.eba(ActionId.ShowChart, _panel));
+		return toolBar;
+	}
+}

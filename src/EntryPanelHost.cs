@@ -1,0 +1,27 @@
+using DietDiary.Data;
+
+public sealed class EntryPanelHost : HostPanel
+{
+	public EntryPanelHost()
+	{
+		Host = new DailyEntryView();
+		Attach(Host);
+		((DailyEntryView) Host).BuildColumns();
+	}
+
+	public DailyEntryView GetEntryView()
+	{
+		return (DailyEntryView) Host;
+	}
+
+	public override void Refresh()
+	{
+		((BorderedControl) Host).RefreshLayout();
+
+		ConfigColumnList columns = DiaryDocumentManager.GetProfile().dyh(ChangeKind.arc);
+		// Saves the current column widths back to the profile so BuildColumns restores them.
+		foreach (ColumnModel.ColumnSpec column in GetContentPanel().bng())
+			columns.SetWidth(column.bvs(), column.bvm);
+		DiaryDocumentManager.GetProfile().ars(ChangeKind.arc, columns);
+	}
+}

@@ -1,0 +1,11 @@
+namespace FoodListGenerator
+{
+	public class FoodListGeneratorApp
+	{
+    /// <summary>
+    /// Relative path, resolved against the working directory and appended to the server prefix in
+    /// DatabaseLoader.Load.
+    /// </summary>
+    public static string USDADatabasePath     = "USDA_April2011-v2b/NutData/NutrientTables/Sr23/Sr23.mdb";
+	}
+}

@@ -1,0 +1,192 @@
+using System;
+using System.Windows.Forms;
+
+public sealed class MainView : DiaryView {
+
+	private		MainDiaryView	diaryView;
+	private		dh				infoPanel;
+
+	/// <summary>
+	/// Sets up the view's title, control, caption, CtrlF3 shortcut and icon. It also hooks into the
+	/// closing event so the view refreshes then.
+	/// </summary>
+	public MainView() {
+
+		diaryView = new MainDiaryView();
+
+		ckq = Resources2.bft(475924441);
+		ckl = diaryView;
+		ckm = Resources2.bft(475927922);
+		ckn = Shortcut.CtrlF3;
+		cko = DiaryDocumentManager.elk(Resources2.bft(475924466));
+
+		infoPanel = new dh();
+
+		diaryView.GetDiaryModel().bkp();
+
+		DiaryDocumentManager.AddClosingHandler(new ActionHandler(OnDataRefreshed));
+	}
+
+	public void OnDataRefreshed() {
+
+		RefreshView();
+	}
+
+	/// <summary>
+	/// The view is refreshed before the menus, toolbar and info panel are handed to the main frame,
+	/// so they reflect the current day.
+	/// </summary>
+	public override void UpdatePanels() {
+
+		RefreshView();
+		DiaryDocumentManager.GetMainFrame().SetPanels(CreateMainMenu(),CreateToolBar(),infoPanel);
+	}
+
+	public override void HideEditor() {
+
+		diaryView.GetDiaryModel().ToggleDropDown();
+	}
+
+	public override void RefreshView() {
+
+		// Skipped while hidden. A later UpdatePanels call refreshes the view when it is shown.
+		if (ckl.Visible) {
+
+			DateTime date = DiaryDocumentManager.GetActiveDocument().dzh();
+			Account planie = DiaryDocumentManager.GetActiveDocument().dzg();
+			// This creates the day's entry if it is missing, so simply viewing a date can add a
+			// record to the account.
+			DayRecord info = planie.GetOrCreateEntry(date);
+
+			diaryView.GetDiaryModel().bkn(planie, info);
+			// The selection is reset to the first item every time the view is refreshed.
+			diaryView.GetDiaryModel().SetCurrentItem(diaryView.GetDiaryModel().GetItemAccessor().edr(0), true);
+			infoPanel.Text = string.Format(DiaryDocumentManager.GetProfile().dyb(ChangeKind.apg), date);
+			infoPanel.RefreshLayout();
+			diaryView.RefreshView();
+		}
+
+	}
+
+	/// <summary>
+	/// MergeOrder values place these items among the main frame's own menus. The File group is 90,
+	/// the Edit groups are 50 and 150, and the View group is 99. Items inside each group are
+	/// numbered just above their separator.
+	/// </summary>
+	private MainMenu CreateMainMenu() {
+
+	MainMenu mainMenu = new MainMenu();
+	FolderItem	model  = diaryView.GetDiaryModel();
+	MenuItem menuItem;
+
+		menuItem = new PopupMenuItem(Resources2.bft(475928223));
+		menuItem.MergeOrder = 0;
+		menuItem.MergeType = MenuMerge.MergeItems;
+		mainMenu.MenuItems.Add(menuItem);
+
+		MenuItem fileSeparator = new MenuItem(Resources2.bft(475928203));
+		fileSeparator.MergeOrder = 90;
+		menuItem.MenuItems.Add(fileSeparator);
+
+		menuItem.MenuItems.Add(MenuFactory.bmj(ActionId.Print, DiaryDocumentManager.GetMainFrame()));
+		menuItem.MenuItems.Add(MenuFactory.bmj(ActionId.PrintPreview, DiaryDocumentManager.GetMainFrame()));
+		menuItem.MenuItems.Add(MenuFactory.bmj(ActionId.PageSetup, DiaryDocumentManager.GetMainFrame()));
+
+		menuItem = new PopupMenuItem(Resources2.bft(475926231));
+		menuItem.MergeOrder = 5;
+		menuItem.MergeType = MenuMerge.MergeItems;
+		mainMenu.MenuItems.Add(menuItem);
+
+		MenuItem editSeparator = new MenuItem(Resources2.bft(475928203));
+		editSeparator.MergeOrder = 50;
+		menuItem.MenuItems.Add(editSeparator);
+
+		menuItem.MenuItems.Add(MenuFactory.bmj(ActionId.Cut, model, 51));
+		menuItem.MenuItems.Add(MenuFactory.bmj(ActionId.Copy, model, 52));
+		menuItem.MenuItems.Add(MenuFactory.bmj(ActionId.Paste, model, 53));
+
+		MenuItem entrySeparator = new MenuItem(Resources2.bft(475928203));
+		entrySeparator.MergeOrder = 150;
+		menuItem.MenuItems.Add(entrySeparator);
+
+		menuItem.MenuItems.Add(MenuFactory.bmj(ActionId.AddFood, model, 151));
+		menuItem.MenuItems.Add(MenuFactory.bmj(ActionId.AddRecipe, model, 152));
+		menuItem.MenuItems.Add(MenuFactory.bmj(ActionId.AddActivity, model, 153));
+		menuItem.MenuItems.Add(MenuFactory.bmj(ActionId.AddNote, model, 154));
+
+		// These later items have no merge order, so their position comes only from the order in
+		// which they are added.
+		menuItem.MenuItems.Add(Resources2.bft(475928203));
+		menuItem.MenuItems.Add(MenuFactory.bmj(ActionId.Delete, model));
+		menuItem.MenuItems.Add(MenuFactory.bmj(ActionId.MoveUp, model));
+		menuItem.MenuItems.Add(MenuFactory.bmj(ActionId.MoveDown, model));
+		menuItem.MenuItems.Add(new MenuItem(Resources2.bft(475928203)));
+		menuItem.MenuItems.Add(MenuFactory.bmj(ActionId.SelectAll, model, 156));
+
+		menuItem = new PopupMenuItem(Resources2.bft(475928243));
+		menuItem.MergeOrder = 10;
+		menuItem.MergeType = MenuMerge.MergeItems;
+		mainMenu.MenuItems.Add(menuItem);
+
+		MenuItem viewSeparator = new MenuItem(Resources2.bft(475928203));
+		viewSeparator.MergeOrder = 99;
+		menuItem.MenuItems.Add(viewSeparator);
+
+		menuItem.MenuItems.Add(MenuFactory.bmj(ActionId.PreviousDay, diaryView));
+		menuItem.MenuItems.Add(MenuFactory.bmj(ActionId.NextDay, diaryView));
+		menuItem.MenuItems.Add(Resources2.bft(475928203));
+		menuItem.MenuItems.Add(MenuFactory.bmj(ActionId.ZoomReset, infoPanel));
+		menuItem.MenuItems.Add(MenuFactory.bmj(ActionId.ZoomIn, infoPanel));
+		menuItem.MenuItems.Add(MenuFactory.bmj(ActionId.ZoomOut, infoPanel));
+
+		return mainMenu;
+	}
+
+	private ToolBar CreateToolBar() {
+
+	AppToolBar toolBar = new AppToolBar();
+	FolderItem model = diaryView.GetDiaryModel();
+
+		// The items with no arguments act as toolbar separators between the groups of buttons.
+		toolBar.Buttons.Add(MenuFactory.bmj());
+		toolBar.Buttons.Add(MenuFactory.eba(ActionId.Print, DiaryDocumentManager.GetMainFrame()));
+		toolBar.Buttons.Add(MenuFactory.bmj());
+		toolBar.Buttons.Add(MenuFactory.eba(ActionId.Cut, model));
+		toolBar.Buttons.Add(MenuFactory.eba(ActionId.Copy, model));
+		toolBar.Buttons.Add(MenuFactory.eba(ActionId.Paste, model));
+		toolBar.Buttons.Add(MenuFactory.bmj());
+		toolBar.Buttons.Add(MenuFactory.eba(ActionId.Properties, DiaryDocumentManager.GetMainFrame()));
+		toolBar.Buttons.Add(MenuFactory.eba(ActionId.Undo, DiaryDocumentManager.GetReminders()));
+		toolBar.Buttons.Add(MenuFactory.eba(ActionId.Redo, DiaryDocumentManager.GetReminders()));
+		toolBar.Buttons.Add(MenuFactory.eba(ActionId.Calendar, DiaryDocumentManager.GetMainFrame()));
+		toolBar.Buttons.Add(MenuFactory.bmj());
+		toolBar.Buttons.Add(MenuFactory.eba(ActionId.Options, DiaryDocumentManager.GetMainFrame()));
+		toolBar.Buttons.Add(MenuFactory.bmj());
+		toolBar.Buttons.Add(MenuFactory.eba(ActionId.PreviousDay, diaryView));
+		toolBar.Buttons.Add(MenuFactory.eba(ActionId.NextDay, diaryView));
+		toolBar.Buttons.Add(MenuFactory.bmj());
+		toolBar.Buttons.Add(MenuFactory.eba(ActionId.AddFood, model));
+		toolBar.Buttons.Add(MenuFactory.eba(ActionId.AddRecipe, model));
+		toolBar.Buttons.Add(MenuFactory.eba(ActionId.AddActivity, model));
+		toolBar.Buttons.Add(MenuFactory.eba(ActionId.AddNote, model));
+		toolBar.Buttons.Add(MenuFactory.bmj());
+		toolBar.Buttons.Add(MenuFactory.eba(ActionId.Delete, model));
+		toolBar.Buttons.Add(MenuFactory.eba(ActionId.MoveUp, model));
+		toolBar.Buttons.Add(MenuFactory.eba(ActionId.MoveDown, model));
+
+		return toolBar;
+	}
+
+	public void SelectRow(int i) {
+		diaryView.GetDiaryModel().bjn(i);
+	}
+
+	public void ShowSeries(Account a, DayRecord b, CellFormat c, Serving d, string e) {
+		diaryView.GetDiaryModel().bjn(a, b, c, d, e);
+	}
+
+	public void RunDefaultAction() {
+		diaryView.GetDiaryModel().DoAction(this, ActionId.Properties, null);
+	}
+
+}

@@ -1,0 +1,234 @@
+using System;
+using System.Windows.Forms;
+
+/// <summary>
+/// Diary page that hosts the workspace control and supplies its own menu, toolbar and title info to
+/// the main frame when activated.
+/// </summary>
+public sealed class MainView2 : DiaryView
+{
+	private WorkspaceControl _collectionPanel;
+	private dh _mainTableInfo;
+	
+
+	public MainView2()
+	{
+		_collectionPanel = new WorkspaceControl();
+		// The inherited fields set here describe this view to its host: the control it shows, a
+		// second label, the Ctrl+F2 shortcut and a value obtained from the document manager.
+		ckq = Resources2.bft(475923385);
+		ckl = _collectionPanel;
+		ckm = Resources2.bft(475923374);
+		ckn = Shortcut.CtrlF2;
+		cko = DiaryDocumentManager.elk(Resources2.bft(475923034));
+		_mainTableInfo = new dh();
+		// The controller is prepared before the closing handler is registered, so a callback never
+		// reaches an uninitialised controller.
+		_collectionPanel.GetController().cbv();
+		// Registered with the document manager, so each time it fires the view reloads the day
+		// from the active document.
+		DiaryDocumentManager.AddClosingHandler(new ActionHandler(HandleDateChanged));
+	}
+
+	public void HandleDateChanged()
+	{
+		RefreshView();
+	}
+
+	/// <summary>
+	/// Refreshes before installing the panels, so the title info shows the current date as soon as
+	/// the frame displays it.
+	/// </summary>
+	public override void Activate()
+	{
+		RefreshView();
+		DiaryDocumentManager.GetMainFrame().SetPanels(MakeMenu(), MakeToolBar(), _mainTableInfo);
+	}
+
+	/// <summary>
+	/// Only the controller is told about deactivation; the menu and toolbar are rebuilt on the next
+	/// Activate.
+	/// </summary>
+	public override void Deactivate()
+	{
+		_collectionPanel.GetController().bok();
+	}
+
+	/// <summary>
+	/// Does nothing while the hosted control is hidden; the next Activate refreshes it again.
+	/// </summary>
+	public override void RefreshView()
+	{
+		if (ckl.Visible)
+		{
+			System.DateTime d = DiaryDocumentManager.GetActiveDocument().dzh();
+			Account ct = DiaryDocumentManager.GetActiveDocument().dzg();
+			// The day record is created if it is missing, so showing an empty day adds it to the
+			// account.
+			DayRecord cs = ct.GetOrCreateEntry(d);
+			_collectionPanel.GetController().cbt(ct, cs);
+			_collectionPanel.GetController().aas(_collectionPanel.GetController().bnv().edr(0), true);
+			// The profile string is a format pattern whose placeholder receives the date.
+			_mainTableInfo.Text = string.Format(DiaryDocumentManager.GetProfile().dyb(ChangeKind.apg), d);
+			_mainTableInfo.RefreshLayout();
+			_collectionPanel.RefreshContent();
+		}
+	}
+    
+	/// <summary>
+	/// Merge orders on the separators and popups decide where these items land when the frame
+	/// merges this menu with its own.
+	/// </summary>
+	private MainMenu MakeMenu()
+	{
+		BatchSink panel = _collectionPanel.GetController();
+		
+		MainMenu menu = new MainMenu();
+		MenuItem mi;
+		MenuItem mis;
+		
+		mi = new PopupMenuItem(Resources2.bft(475928223));
+		mi.MergeOrder = 0;
+		mi.MergeType = MenuMerge.MergeItems;
+		menu.MenuItems.Add(mi);
+		
+		mis = new MenuItem(Resources2.bft(475928203));
+		mis.MergeOrder = 90;
+		mi.MenuItems.Add(mis);
+		
+		mi.MenuItems.Add(MenuFactory.bmj(ActionId.Print, DiaryDocumentManager.GetMainFrame()));
+
+		mi.MenuItems.Add(MenuFactory.bmj(ActionId.PrintPreview, DiaryDocumentManager.GetMainFrame()));
+		
+		mi.MenuItems.Add(MenuFactory.bmj(ActionId.PageSetup, DiaryDocumentManager.GetMainFrame()));
+		
+		mi = new PopupMenuItem(Resources2.bft(475926231));
+		mi.MergeOrder = 5;
+		mi.MergeType = MenuMerge.MergeItems;
+		menu.MenuItems.Add(mi);
+		
+		mis = new MenuItem(Resources2.bft(475928203));
+		mis.MergeOrder = 50;
+		mi.MenuItems.Add(mis);
+
+		// The trailing numbers are merge orders: 51 to 54 follow the separator at 50 and 151 to
+		// 154 follow the one at 150.
+		mi.MenuItems.Add(MenuFactory.bmj(ActionId.Cut, panel, 51));
+		
+		mi.MenuItems.Add(MenuFactory.bmj(ActionId.Copy, panel, 52));
+		
+		mi.MenuItems.Add(MenuFactory.bmj(ActionId.Paste, panel, 53));
+
+		mi.MenuItems.Add(MenuFactory.bmj(ActionId.Delete, panel, 54));
+		
+		mis = new MenuItem(Resources2.bft(475928203));
+		mis.MergeOrder = 150;
+		mi.MenuItems.Add(mis);
+		
+		mi.MenuItems.Add(MenuFactory.bmj(ActionId.MoveUp, panel, 151));
+		
+		mi.MenuItems.Add(MenuFactory.bmj(ActionId.MoveDown, panel, 152));
+		
+		mi.MenuItems.Add(MenuFactory.bmj(ActionId.MoveToPreviousCategory, panel, 153));
+
+		mi.MenuItems.Add(MenuFactory.bmj(ActionId.MoveToNextCategory, panel, 154));
+
+		// A plain string item is added here in place of a separator MenuItem with a merge order,
+		// so it has no explicit place when merged.
+		mi.MenuItems.Add(Resources2.bft(475928203));
+		mi.MenuItems.Add(MenuFactory.bmj(ActionId.ExpandAll, panel));
+		mi.MenuItems.Add(MenuFactory.bmj(ActionId.CollapseAll, panel));
+		mi.MenuItems.Add(MenuFactory.bmj(ActionId.ShowTotals, panel));
+
+		mi.MenuItems.Add(new MenuItem(Resources2.bft(475928203)));
+		mi.MenuItems.Add(MenuFactory.bmj(ActionId.SelectAll, panel, 156));
+		
+		mi = new PopupMenuItem(Resources2.bft(475928243));
+		mi.MergeOrder = 10;
+		mi.MergeType = MenuMerge.MergeItems;
+		menu.MenuItems.Add(mi);
+		
+		mis = new MenuItem(Resources2.bft(475928203));
+		mis.MergeOrder = 99;
+		mi.MenuItems.Add(mis);
+		
+		mi.MenuItems.Add(MenuFactory.bmj(ActionId.ToggleLeftPanel, _collectionPanel));
+
+		mi.MenuItems.Add(MenuFactory.bmj(ActionId.ToggleBottomPanel, _collectionPanel));
+
+		mi.MenuItems.Add(Resources2.bft(475928203));
+		
+		mi.MenuItems.Add(MenuFactory.bmj(ActionId.ZoomIn, _mainTableInfo));
+
+		mi.MenuItems.Add(MenuFactory.bmj(ActionId.ZoomOut, _mainTableInfo));
+
+		mi.MenuItems.Add(MenuFactory.bmj(ActionId.ZoomReset, _mainTableInfo));
+		
+		return menu;
+	}
+
+	/// <summary>
+	/// Order of the separators and buttons sets the visible grouping on the toolbar.
+	/// </summary>
+	private ToolBar MakeToolBar()
+	{
+		AppToolBar toolBar = new AppToolBar();
+		BatchSink panel = _collectionPanel.GetController();
+
+		toolBar.Buttons.Add(MenuFactory.bmj());
+		
+		toolBar.Buttons.Add(MenuFactory.eba(ActionId.Print, DiaryDocumentManager.GetMainFrame()));
+
+		toolBar.Buttons.Add(MenuFactory.bmj());
+		
+		toolBar.Buttons.Add(MenuFactory.eba(ActionId.Cut, panel));
+		toolBar.Buttons.Add(MenuFactory.eba(ActionId.Copy, panel));
+		toolBar.Buttons.Add(MenuFactory.eba(ActionId.Paste, panel));
+
+		toolBar.Buttons.Add(MenuFactory.bmj());
+
+		toolBar.Buttons.Add(MenuFactory.eba(ActionId.Refresh, DiaryDocumentManager.GetMainFrame()));
+		toolBar.Buttons.Add(MenuFactory.eba(ActionId.AddReminder, DiaryDocumentManager.GetReminders()));
+		toolBar.Buttons.Add(MenuFactory.eba(ActionId.ShowReminders, DiaryDocumentManager.GetReminders()));
+		toolBar.Buttons.Add(MenuFactory.eba(ActionId.GoToToday, DiaryDocumentManager.GetMainFrame()));
+
+		toolBar.Buttons.Add(MenuFactory.bmj());
+		
+		toolBar.Buttons.Add(MenuFactory.eba(ActionId.Options, DiaryDocumentManager.GetMainFrame()));
+
+		toolBar.Buttons.Add(MenuFactory.bmj());
+
+		toolBar.Buttons.Add(MenuFactory.eba(ActionId.ToggleLeftPanel, _collectionPanel));
+		toolBar.Buttons.Add(MenuFactory.eba(ActionId.ToggleBottomPanel, _collectionPanel));
+		
+		toolBar.Buttons.Add(MenuFactory.bmj());
+		
+		toolBar.Buttons.Add(MenuFactory.eba(ActionId.MoveUp, panel));
+		toolBar.Buttons.Add(MenuFactory.eba(ActionId.MoveDown, panel));
+		toolBar.Buttons.Add(MenuFactory.eba(ActionId.MoveToPreviousCategory, panel));
+		toolBar.Buttons.Add(MenuFactory.eba(ActionId.MoveToNextCategory, panel));
+		
+		toolBar.Buttons.Add(MenuFactory.bmj());
+		
+		toolBar.Buttons.Add(MenuFactory.eba(ActionId.ExpandAll, panel));
+		toolBar.Buttons.Add(MenuFactory.eba(ActionId.CollapseAll, panel));
+		toolBar.Buttons.Add(MenuFactory.eba(ActionId.ShowTotals, panel));
+		
+		return toolBar;
+	}
+    
+	public void RunCommand(int i)
+	{
+		_collectionPanel.GetController().caj(i);
+	}
+	
+	public void RunCommand(Account food, DayRecord amount, ActivityEntry mealPlan, FoodItem meal, string unit)
+	{
+		_collectionPanel.GetController().caj(food, amount, mealPlan, meal, unit);
+	}
+	
+	public void RunRefreshAction()
+	{
+		_collectionPanel.GetController().DoAction(this, ActionId.Refresh, null);
+	}
+}

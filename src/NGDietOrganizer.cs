@@ -1,0 +1,1576 @@
+using System;
+using System.Collections;
+using System.Drawing;
+using System.Globalization;
+using System.Windows.Forms;
+using System.Xml;
+
+/// <summary>
+/// Collection of all settings related to a view profile.
+/// </summary>
+public sealed class Profile : RecordBase
+{
+    /// <summary>
+    /// The name of the profile.
+    /// </summary>
+    private string name;
+
+    /// <summary>
+    /// Indicates, whether the full screen mode is used.
+    /// </summary>
+    private bool fullScreen;
+
+    /// <summary>
+    /// The kind of period shown.
+    /// </summary>
+    private LookupItem kind;
+
+    /// <summary>
+    /// The first date of the displayed data.
+    /// </summary>
+    private DateTime startDate;
+
+    /// <summary>
+    /// The last date of the displayed data.
+    /// </summary>
+    private DateTime endDate;
+
+    /// <summary>
+    /// The note of the profile.
+    /// </summary>
+    private string note;
+
+    /// <summary>
+    /// Indicates, whether the profile is enabled.
+    /// </summary>
+    private bool isEnabled;
+
+    /// <summary>
+    /// The host the editor was created for.
+    /// </summary>
+    private ProfileHost host;
+
+    /// <summary>
+    /// Creates a new profile with default settings.
+    /// </summary>
+    public Profile()
+    {
+        name       = Resources2.GetString(475926688);
+        fullScreen = false;
+        kind       = LookupItem.Moderate;
+        startDate  = DateTime.Now.Date;
+        endDate    = DateTime.Now.Date;
+        note       = Amount.Default.GetDisplayName();
+        isEnabled  = true;
+    }
+
+    /// <summary>
+    /// Gets the name of the profile.
+    /// </summary>
+    public string Name()
+    {
+        return name;
+    }
+
+    /// <summary>
+    /// Sets the name of the profile.
+    /// </summary>
+    public void Name(
+        string newName)
+    {
+        name = newName;
+    }
+
+    /// <summary>
+    /// Gets the indicator, whether the full screen mode is used.
+    /// </summary>
+    public bool FullScreenMode()
+    {
+        return fullScreen;
+    }
+
+    /// <summary>
+    /// Gets the kind of period.
+    /// </summary>
+    public LookupItem Kind()
+    {
+        return kind;
+    }
+
+    /// <summary>
+    /// Sets the kind of period.
+    /// </summary>
+    public void Kind(
+        LookupItem newKind)
+    {
+        kind = newKind;
+    }
+
+    /// <summary>
+    /// Gets the first displayed date.
+    /// </summary>
+    public DateTime StartDate()
+    {
+        return startDate;
+    }
+
+    /// <summary>
+    /// Sets the first displayed date.
+    /// </summary>
+    public void StartDate(
+        DateTime newStartDate)
+    {
+        startDate = newStartDate;
+    }
+
+    /// <summary>
+    /// Gets the last displayed date.
+    /// </summary>
+    public DateTime EndDate()
+    {
+        return endDate;
+    }
+
+    /// <summary>
+    /// Sets the last displayed date.
+    /// </summary>
+    public void EndDate(
+        DateTime newEndDate)
+    {
+        endDate = newEndDate;
+    }
+
+    /// <summary>
+    /// Gets the note.
+    /// </summary>
+    public string Note()
+    {
+        return note;
+    }
+
+    /// <summary>
+    /// Sets the note.
+    /// </summary>
+    public void Note(
+        string newNote)
+    {
+        note = newNote;
+    }
+
+    /// <summary>
+    /// Gets the enabled indicator.
+    /// </summary>
+    public bool IsEnabled()
+    {
+        return isEnabled;
+    }
+
+    /// <summary>
+    /// Sets the enabled indicator.
+    /// </summary>
+    public void IsEnabled(
+        bool newIsEnabled)
+    {
+        isEnabled = newIsEnabled;
+    }
+
+    /// <summary>
+    /// Reads the profile from the file.
+    /// </summary>
+    public void ReadXml(
+        XmlReader xmlReader)
+    {
+        // Remember the element this reader starts on, so the loop below stops at its own closing
+        // tag and leaves the reader there for the caller.
+        string nodeName = xmlReader.Name;
+        DateTimeFormatInfo dateTimeFormat = new DateTimeFormatInfo();
+        dateTimeFormat.LongDatePattern = Resources2.GetString(475927791);
+
+        while (xmlReader.Read())
+        {
+            // Empty elements are skipped, so their fields keep the defaults set in the
+            // constructor.
+            if (xmlReader.NodeType == XmlNodeType.Element && !xmlReader.IsEmptyElement)
+            {
+                string elementName = xmlReader.Name;
+
+                if (elementName == Resources2.GetString(475927710))
+                    name = xmlReader.ReadString();
+                else if (elementName == Resources2.GetString(475927691))
+                    kind = LookupItem.FromCode(xmlReader.ReadString());
+                else if (elementName == Resources2.GetString(475927743))
+                    startDate = DateTime.Parse(xmlReader.ReadString(), dateTimeFormat);
+                else if (elementName == Resources2.GetString(475927720))
+                    endDate = DateTime.Parse(xmlReader.ReadString(), dateTimeFormat);
+                else if (elementName == Resources2.GetString(475926356))
+                    note = xmlReader.ReadString();
+                else if (elementName == Resources2.GetString(475926336))
+                    isEnabled = xmlReader.ReadString() == Resources2.GetString(475926389);
+            }
+            else if (xmlReader.NodeType == XmlNodeType.EndElement && xmlReader.Name == nodeName)
+            {
+                break;
+            }
+        }
+    }
+
+    /// <summary>
+    /// Saves the profile.
+    /// </summary>
+    public void WriteXml(
+        XmlWriter xmlWriter)
+    {
+        // Element names and formats here must match those read in ReadXml, or saved profiles will
+        // not load back.
+        xmlWriter.WriteStartElement(Resources2.GetString(475926397));
+        xmlWriter.WriteElementString(Resources2.GetString(475927710), name);
+        xmlWriter.WriteElementString(Resources2.GetString(475927691), kind.GetKey());
+        xmlWriter.WriteElementString(Resources2.GetString(475927743), String.Format(Resources2.GetString(475927417), startDate));
+        xmlWriter.WriteElementString(Resources2.GetString(475927720), String.Format(Resources2.GetString(475927417), endDate));
+        xmlWriter.WriteElementString(Resources2.GetString(475926356), note);
+        xmlWriter.WriteElementString(Resources2.GetString(475926336), isEnabled ? Resources2.GetString(475926389) : Resources2.GetString(475926291));
+        xmlWriter.WriteEndElement();
+    }
+
+    public override string ToString()
+    {
+        return name;
+    }
+
+    /// <summary>
+    /// Creates the control to edit this profile.
+    /// </summary>
+    public Control CreateEditor(
+        ProfileHost profileHost)
+    {
+        // The host is kept so the profile can reach it after the editor exists.
+        host = profileHost;
+        FilterEditorControl editorControl = new FilterEditorControl(profileHost, this);
+        editorControl.LoadItem(this);
+        return editorControl;
+    }
+
+    /// <summary>
+    /// Creates the formatter for this profile.
+    /// </summary>
+    public ReportFormatter CreateFormatter()
+    {
+        return new TimelineChartRenderer(this);
+    }
+}
+
+/// <summary>
+/// Class encapsulating the possible display modes.
+/// </summary>
+public sealed class DisplayMode
+{
+    /// <summary>
+    /// The text representation of the mode.
+    /// </summary>
+    private string label;
+
+    /// <summary>
+    /// The handler used for this mode.
+    /// </summary>
+    private BarRendererBase handler;
+
+    /// <summary>
+    /// Private constructor (only the ones instanciated by this class itself are valid).
+    /// </summary>
+    private DisplayMode(string label, BarRendererBase handler)
+    {
+        this.label   = label;
+        this.handler = handler;
+    }
+
+    public static DisplayMode Standard = new DisplayMode(Resources2.GetString(475926501), new BarRenderer());
+
+    public static DisplayMode Compact = new DisplayMode(Resources2.GetString(475926421), new ChartStyle());
+
+    public static DisplayMode Detailed = new DisplayMode(Resources2.GetString(475926413), new DetailedHandler());
+
+    /// <summary>
+    /// Gets the text of the mode.
+    /// </summary>
+    public string Label()
+    {
+        return label;
+    }
+
+    /// <summary>
+    /// Gets the handler that corresponds to this mode.
+    /// </summary>
+    public BarRendererBase Handler()
+    {
+        return handler;
+    }
+
+    public override string ToString()
+    {
+        return label;
+    }
+}
+
+/// <summary>
+/// Control to edit the related profile data.
+/// </summary>
+public sealed class ProfileEditor : UserControl, IProfileEditor
+{
+    private Label kindLabel;
+    private ComboBox kindComboBox;
+    private ComboBox modeComboBox;
+    private Label modeLabel;
+    private Button okButton;
+    private Label rangeLabel;
+    private DateRangePicker dateRangeControl;
+    private Label datesLabel;
+    private ComboBox typeComboBox;
+    private Label typeLabel;
+    private Label nameLabel;
+    private TextBox nameTextBox;
+
+    /// <summary>
+    /// The host that is informed about changes.
+    /// </summary>
+    private ProfileHost host;
+
+    /// <summary>
+    /// The profile data being edited.
+    /// </summary>
+    private ProfileData profileData;
+
+    /// <summary>
+    /// Container for other controls.
+    /// </summary>
+    private System.ComponentModel.Container components = null;
+
+    /// <summary>
+    /// Constructor.
+    /// </summary>
+    public ProfileEditor(
+        ProfileHost host,
+        ProfileData profileData)
+    {
+        this.host        = host;
+        this.profileData = profileData;
+
+        InitializeComponent();
+        InitControls();
+    }
+
+    /// <summary>
+    /// Clean up all used resources.
+    /// </summary>
+    protected override void Dispose(
+        bool disposing)
+    {
+        if (disposing)
+        {
+            if (components != null)
+            {
+                components.Dispose();
+            }
+        }
+
+        // Always called, even when not disposing, so the base control releases its own handle.
+        base.Dispose(disposing);
+    }
+
+    /// <summary>
+    /// Init the controls used by the editor.
+    /// </summary>
+    private void InitializeComponent()
+    {
+        this.kindLabel = new System.Windows.Forms.Label();
+        this.kindComboBox = new System.Windows.Forms.ComboBox();
+        this.modeComboBox = new System.Windows.Forms.ComboBox();
+        this.modeLabel = new System.Windows.Forms.Label();
+        this.okButton = new System.Windows.Forms.Button();
+        this.dateRangeControl = new DateRangePicker();
+        this.rangeLabel = new System.Windows.Forms.Label();
+        this.datesLabel = new System.Windows.Forms.Label();
+        this.typeComboBox = new System.Windows.Forms.ComboBox();
+        this.typeLabel = new System.Windows.Forms.Label();
+        this.nameLabel = new System.Windows.Forms.Label();
+        this.nameTextBox = new System.Windows.Forms.TextBox();
+        this.SuspendLayout();
+        // 
+        // kindLabel
+        // 
+        this.kindLabel.AutoSize = true;
+        this.kindLabel.Location = new System.Drawing.Point(8, 31);
+        this.kindLabel.Name = Resources2.GetString(475929225);
+        this.kindLabel.Size = new System.Drawing.Size(37, 16);
+        this.kindLabel.TabIndex = 18;
+        this.kindLabel.Text = Resources2.GetString(475927214);
+        // 
+        // kindComboBox
+        // 
+        this.kindComboBox.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+        this.kindComboBox.Location = new System.Drawing.Point(56, 29);
+        this.kindComboBox.Name = Resources2.GetString(475926873);
+        this.kindComboBox.Size = new System.Drawing.Size(120, 21);
+        this.kindComboBox.TabIndex = 19;
+        this.kindComboBox.SelectedIndexChanged += new System.EventHandler(this.KindChanged);
+        // 
+        // modeComboBox
+        // 
+        this.modeComboBox.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+        this.modeComboBox.Location = new System.Drawing.Point(264, 29);
+        this.modeComboBox.Name = Resources2.GetString(475926460);
+        this.modeComboBox.Size = new System.Drawing.Size(120, 21);
+        this.modeComboBox.TabIndex = 21;
+        // 
+        // modeLabel
+        // 
+        this.modeLabel.AutoSize = true;
+        this.modeLabel.Location = new System.Drawing.Point(192, 31);
+        this.modeLabel.Name = Resources2.GetString(475926096);
+        this.modeLabel.Size = new System.Drawing.Size(63, 16);
+        this.modeLabel.TabIndex = 20;
+        this.modeLabel.Text = Resources2.GetString(475926084);
+        // 
+        // okButton
+        // 
+        this.okButton.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right;
+        this.okButton.FlatStyle = System.Windows.Forms.FlatStyle.System;
+        this.okButton.Location = new System.Drawing.Point(577, 73);
+        this.okButton.Name = Resources2.GetString(475926858);
+        this.okButton.Size = new System.Drawing.Size(80, 24);
+        this.okButton.TabIndex = 23;
+        this.okButton.Text = Resources2.GetString(475926904);
+        this.okButton.Click += new System.EventHandler(this.OkButtonClicked);
+        // 
+        // dateRangeControl
+        // 
+        this.dateRangeControl.Location = new System.Drawing.Point(56, 53);
+        this.dateRangeControl.Name = Resources2.GetString(475926890);
+        this.dateRangeControl.Size = new System.Drawing.Size(128, 44);
+        this.dateRangeControl.TabIndex = 24;
+        // 
+        // rangeLabel
+        // 
+        this.rangeLabel.AutoSize = true;
+        this.rangeLabel.Location = new System.Drawing.Point(8, 55);
+        this.rangeLabel.Name = Resources2.GetString(475928910);
+        this.rangeLabel.Size = new System.Drawing.Size(34, 16);
+        this.rangeLabel.TabIndex = 25;
+        this.rangeLabel.Text = Resources2.GetString(475926785);
+        // 
+        // datesLabel
+        // 
+        this.datesLabel.AutoSize = true;
+        this.datesLabel.Location = new System.Drawing.Point(8, 77);
+        this.datesLabel.Name = Resources2.GetString(475926846);
+        this.datesLabel.Size = new System.Drawing.Size(21, 16);
+        this.datesLabel.TabIndex = 26;
+        this.datesLabel.Text = Resources2.GetString(475926825);
+        // 
+        // typeComboBox
+        // 
+        this.typeComboBox.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+        this.typeComboBox.Location = new System.Drawing.Point(264, 53);
+        this.typeComboBox.Name = Resources2.GetString(475926999);
+        this.typeComboBox.Size = new System.Drawing.Size(120, 21);
+        this.typeComboBox.TabIndex = 28;
+        // 
+        // typeLabel
+        // 
+        this.typeLabel.AutoSize = true;
+        this.typeLabel.Location = new System.Drawing.Point(192, 55);
+        this.typeLabel.Name = Resources2.GetString(475926985);
+        this.typeLabel.Size = new System.Drawing.Size(65, 16);
+        this.typeLabel.TabIndex = 27;
+        this.typeLabel.Text = Resources2.GetString(475927028);
+        // 
+        // nameLabel
+        // 
+        this.nameLabel.AutoSize = true;
+        this.nameLabel.Location = new System.Drawing.Point(8, 6);
+        this.nameLabel.Name = Resources2.GetString(475926651);
+        this.nameLabel.Size = new System.Drawing.Size(38, 16);
+        this.nameLabel.TabIndex = 29;
+        this.nameLabel.Text = Resources2.GetString(475926630);
+        // 
+        // nameTextBox
+        // 
+        this.nameTextBox.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
+        this.nameTextBox.Location = new System.Drawing.Point(56, 4);
+        this.nameTextBox.Name = Resources2.GetString(475926602);
+        this.nameTextBox.Size = new System.Drawing.Size(600, 20);
+        this.nameTextBox.TabIndex = 30;
+        this.nameTextBox.Text = string.Empty;
+        // 
+        // ProfileEditor
+        // 
+        this.Controls.Add(this.nameTextBox);
+        this.Controls.Add(this.nameLabel);
+        this.Controls.Add(this.typeComboBox);
+        this.Controls.Add(this.typeLabel);
+        this.Controls.Add(this.datesLabel);
+        this.Controls.Add(this.okButton);
+        this.Controls.Add(this.rangeLabel);
+        this.Controls.Add(this.dateRangeControl);
+        this.Controls.Add(this.modeComboBox);
+        this.Controls.Add(this.modeLabel);
+        this.Controls.Add(this.kindComboBox);
+        this.Controls.Add(this.kindLabel);
+        this.Name = Resources2.GetString(475926138);
+        this.Size = new System.Drawing.Size(664, 100);
+        this.ResumeLayout(false);
+    }
+
+    /// <summary>
+    /// Init the controls locally.
+    /// </summary>
+    private void InitControls()
+    {
+        // The kind list is filled before a default is chosen, because SelectedItem only takes an
+        // item that is already in the list.
+        LookupItem.FillComboBox(kindComboBox);
+        kindComboBox.SelectedItem = LookupItem.Snack;
+
+        // The order items are added here is the order shown, and index 0 is the initial selection.
+        typeComboBox.Items.Add(ItemType.First);
+        typeComboBox.Items.Add(ItemType.Third);
+        typeComboBox.Items.Add(ItemType.Second);
+        typeComboBox.SelectedIndex = 0;
+
+        modeComboBox.Items.Add(DisplayMode.Detailed);
+        modeComboBox.Items.Add(DisplayMode.Standard);
+        modeComboBox.Items.Add(DisplayMode.Compact);
+    }
+
+    /// <summary>
+    /// Fills the controls from the given data.
+    /// </summary>
+    public void LoadFrom(
+        RecordBase item)
+    {
+        ProfileData data = (ProfileData)item;
+
+        nameTextBox.Text          = data.Name();
+        // Setting the kind first lets the range control switch mode before the dates are applied.
+        kindComboBox.SelectedItem = data.Kind();
+        // The range control may adjust the stored dates to fit the kind, so the adjusted range is
+        // written back into the data at once.
+        dateRangeControl.ApplyModeWithRange(data.Kind(), data.StartDate(), data.EndDate());
+        data.StartDate(dateRangeControl.GetRangeStart());
+        data.EndDate(dateRangeControl.GetRangeEnd());
+        typeComboBox.SelectedItem = data.SelectedType();
+        modeComboBox.SelectedItem = data.Mode();
+    }
+
+    /// <summary>
+    /// Stores the control values into the given data.
+    /// </summary>
+    public void SaveTo(
+        RecordBase item)
+    {
+        ProfileData data = (ProfileData)item;
+
+        data.Name(nameTextBox.Text);
+        data.Kind((LookupItem)kindComboBox.SelectedItem);
+        data.StartDate(dateRangeControl.GetRangeStart());
+        data.EndDate(dateRangeControl.GetRangeEnd());
+        data.SelectedType((ItemType)typeComboBox.SelectedItem);
+        data.Mode((DisplayMode)modeComboBox.SelectedItem);
+    }
+
+    /// <summary>
+    /// Sets the choice of display modes.
+    /// </summary>
+    public void SetModes(DisplayMode[] modes)
+    {
+        // A null array hides the mode choice entirely instead of showing an empty list.
+        if (modes == null)
+        {
+            modeLabel.Visible    = false;
+            modeComboBox.Visible = false;
+        }
+        else
+        {
+            modeComboBox.Items.Clear();
+            foreach (DisplayMode mode in modes)
+            {
+                modeComboBox.Items.Add(mode);
+            }
+            // An empty array throws here, because index 0 does not exist; pass null to hide the
+            // choice.
+            modeComboBox.SelectedIndex = 0;
+            modeLabel.Visible    = true;
+            modeComboBox.Visible = true;
+        }
+    }
+
+    /// <summary>
+    /// User changed the current kind.
+    /// </summary>
+    private void KindChanged(object sender, EventArgs e)
+    {
+        // Fires whenever the selection changes, including changes made by LoadFrom.
+        dateRangeControl.ApplyMode((LookupItem)kindComboBox.SelectedItem);
+    }
+
+    /// <summary>
+    /// Gets the currently selected display mode.
+    /// </summary>
+    public DisplayMode SelectedMode()
+    {
+        return (DisplayMode)modeComboBox.SelectedItem;
+    }
+
+    /// <summary>
+    /// Gets the currently selected type.
+    /// </summary>
+    public ItemType SelectedType()
+    {
+        return (ItemType)typeComboBox.SelectedItem;
+    }
+
+    public DateTime GetStartDate()
+    {
+        return dateRangeControl.GetRangeStart();
+    }
+
+    public DateTime GetEndDate()
+    {
+        return dateRangeControl.GetWeekStart();
+    }
+
+    public DateTime GetPeriodDate()
+    {
+        return dateRangeControl.GetMonthStart();
+    }
+
+    public DateTime GetDueDate()
+    {
+        return dateRangeControl.GetRangeEnd();
+    }
+
+    /// <summary>
+    /// User pressed the OK button.
+    /// </summary>
+    private void OkButtonClicked(object sender, EventArgs e)
+    {
+        Save();
+    }
+
+    /// <summary>
+    /// Stores the changes and informs the host.
+    /// </summary>
+    public void Save()
+    {
+        // The duplicate check runs only on a real rename, so saving under the unchanged name never
+        // clashes with itself.
+        if (nameTextBox.Text != profileData.Name())
+        {
+            if (DiaryDocumentManager.GetActiveDocument().Profiles().FindByName(nameTextBox.Text) != null)
+            {
+                MessageBox.Show(this, string.Concat(Resources2.GetString(475926581), nameTextBox.Text, Resources2.GetString(475926560)), Resources2.GetString(475928962), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                nameTextBox.Focus();
+                // On a clash nothing is stored and the host is not told, so the data keeps its
+                // previous values.
+                return;
+            }
+        }
+
+        // The old name is taken before SaveTo overwrites it, so the host can still find the entry
+        // under its former name.
+        string oldName = profileData.Name();
+        SaveTo(profileData);
+        host.UpdateProfile(oldName, profileData);
+    }
+}
+
+/// <summary>
+/// Layout of a text with its line ends and widths.
+/// </summary>
+public sealed class TextLayout
+{
+    private LayoutElement renderer;
+
+    /// <summary>
+    /// The end positions of the non-empty parts of the text.
+    /// </summary>
+    private int[] lineEnds;
+
+    /// <summary>
+    /// The measured width of each part.
+    /// </summary>
+    private float[] lineWidths;
+
+    private Style fontSource;
+
+    private string text;
+
+    public TextLayout(LayoutElement renderer, string text, Style fontSource)
+    {
+        this.renderer   = renderer;
+        this.text       = text;
+        this.fontSource = fontSource;
+
+        ComputeLineEnds();
+    }
+
+    public int[] LineEnds()
+    {
+        return lineEnds;
+    }
+
+    public float[] LineWidths()
+    {
+        return lineWidths;
+    }
+
+    public Style FontSource()
+    {
+        return fontSource;
+    }
+
+    public void FontSource(Style newFontSource)
+    {
+        fontSource = newFontSource;
+    }
+
+    public string Text()
+    {
+        return text;
+    }
+
+    public void Text(string newText)
+    {
+        text = newText;
+    }
+
+    /// <summary>
+    /// Resolves the value of the given key from the style, the renderer or the default.
+    /// </summary>
+    public object GetValue(
+        StyleKey key)
+    {
+        object value = null;
+
+        // Values resolve in this order: own style, then the renderer, then the key's default; the
+        // first non-null wins.
+        if (fontSource != null)
+            value = fontSource.GetValue(key);
+
+        if (value == null && renderer != null)
+            value = renderer.ResolveValue(key);
+
+        if (value == null)
+            value = key.Value();
+
+        return value;
+    }
+
+    public Font GetFont()
+    {
+        return (Font)GetValue(StyleKey.FontKey);
+    }
+
+    public LayoutElement Renderer()
+    {
+        return renderer;
+    }
+
+    public void Renderer(LayoutElement newRenderer)
+    {
+        renderer = newRenderer;
+    }
+
+    /// <summary>
+    /// Calculate the end of each non-empty entry of the whole text.
+    /// </summary>
+    private void ComputeLineEnds()
+    {
+        // Splits the text into parts that each end with the spaces after a word, so widths can be
+        // summed per part.
+        ArrayList notEmptyTextLines = new ArrayList();
+
+        bool firstSpace = false;
+        bool addLine    = false;
+
+        // For "ab cd" the end indexes are 2 and 4, giving the parts "ab " and "cd"; for "a  b"
+        // they are 2 and 3, so a run of spaces stays with the word before it.
+        for (int i = 0; i < text.Length; i++)
+        {
+            if (text[i] == ' ')
+            {
+                // Spaces before the first non-space character never start a new part, because
+                // firstSpace is still false then.
+                if (firstSpace)
+                {
+                    addLine = true;
+                }
+            }
+            else
+            {
+                // A line break after some text ends a part; the break itself is included as that
+                // part's last character.
+                if (text[i] == '\n' && firstSpace)
+                    addLine = true;
+
+                if (addLine)
+                {
+                    // i - 1 is the last index before the current character, so each part includes
+                    // its trailing spaces.
+                    notEmptyTextLines.Add(i - 1);
+                    addLine = false;
+                }
+                else
+                    firstSpace = true;
+            }
+        }
+        // The final part always ends at the last character; for empty text this adds -1, which
+        // Measure turns into one empty part.
+        notEmptyTextLines.Add(text.Length - 1);
+
+        lineEnds = (int[])notEmptyTextLines.ToArray(typeof(int));
+    }
+
+    /// <summary>
+    /// Calculates the width of each non-empty part of the output.
+    /// </summary>
+    public void Measure(Graphics graphics)
+    {
+        StringFormat stringFormat = new StringFormat(StringFormat.GenericTypographic);
+        // Trailing spaces are measured so each part's width includes the gap that follows its
+        // word.
+        stringFormat.FormatFlags = StringFormatFlags.MeasureTrailingSpaces;
+        lineWidths = new float[lineEnds.Length];
+        int lastStart = 0;
+
+        for (int i = 0; i < lineEnds.Length; i++)
+        {
+            int lastVal = lineEnds[i];
+            // Parts are contiguous: each starts one past the previous end, so together they cover
+            // the whole text.
+            string part = text.Substring(lastStart, lastVal - lastStart + 1);
+
+            SizeF size = graphics.MeasureString(part, GetFont(), new PointF(0, 0), stringFormat);
+            lineWidths[i] = size.Width;
+
+            lastStart = lastVal + 1;
+        }
+    }
+}
+
+/// <summary>
+/// Personal data with its dated records and derived values.
+/// </summary>
+public sealed class Account
+{
+    private string name;
+    private int quantity;
+    private float rate;
+    private Amount unit;
+    private ItemKind category;
+    private ActivityLevel grade;
+    private float duration;
+    private Amount durationUnit;
+    private float paid;
+    private Amount paidUnit;
+    private float total;
+    private Amount totalUnit;
+    private DateTime baseDate;
+    private SchedulePreset policy;
+    private float thirdRate;
+    private float quarterRate;
+    private float halfRate;
+    private float weeklyRate;
+    private Aggregator breakdown;
+    private EntryList entries;
+
+    public Account()
+    {
+        name         = string.Empty;
+        quantity     = 0;
+        unit         = Amount.Alternate;
+        category     = ItemKind.Secondary;
+        grade        = ActivityLevel.Sedentary;
+        duration     = 0f;
+        durationUnit = Amount.Default;
+        paid         = 0f;
+        paidUnit     = Amount.Default;
+        total        = 0f;
+        totalUnit    = Amount.Default;
+        baseDate     = DateTime.Now;
+        breakdown    = new Aggregator();
+        policy       = SchedulePreset.Disabled;
+        entries      = new EntryList();
+    }
+
+    public string Name()
+    {
+        return name;
+    }
+
+    public void Name(string newName)
+    {
+        name = newName;
+    }
+
+    public int Quantity()
+    {
+        return quantity;
+    }
+
+    public void Quantity(int newQuantity)
+    {
+        quantity = newQuantity;
+    }
+
+    public float Rate()
+    {
+        return rate;
+    }
+
+    public void Rate(float newRate)
+    {
+        rate = newRate;
+    }
+
+    public Amount Unit()
+    {
+        return unit;
+    }
+
+    public void Unit(Amount newUnit)
+    {
+        unit = newUnit;
+    }
+
+    public ItemKind Category()
+    {
+        return category;
+    }
+
+    public void Category(ItemKind newCategory)
+    {
+        category = newCategory;
+    }
+
+    public ActivityLevel Grade()
+    {
+        return grade;
+    }
+
+    public void Grade(ActivityLevel newGrade)
+    {
+        grade = newGrade;
+    }
+
+    public SchedulePreset Policy()
+    {
+        return policy;
+    }
+
+    public void Policy(SchedulePreset newPolicy)
+    {
+        policy = newPolicy;
+    }
+
+    public float Paid()
+    {
+        return paid;
+    }
+
+    public void Paid(float newPaid)
+    {
+        paid = newPaid;
+    }
+
+    public Amount PaidUnit()
+    {
+        return paidUnit;
+    }
+
+    public void PaidUnit(Amount newPaidUnit)
+    {
+        paidUnit = newPaidUnit;
+    }
+
+    /// <summary>
+    /// Computes the date when the paid value reaches the total at the given weekly duration.
+    /// </summary>
+    public DateTime ComputeDueDate()
+    {
+        // Any of total, paid or duration at zero returns DateTime.MinValue, which callers must
+        // treat as no date.
+        if (total != 0f && paid != 0f && duration != 0f)
+        {
+            double totalValue    = total * totalUnit.ToBaseFactor();
+            double paidValue     = paid * paidUnit.ToBaseFactor();
+            // All three values are converted to the same base unit first, so the units chosen for
+            // each may differ.
+            double durationValue = duration * durationUnit.ToBaseFactor();
+            double difference    = totalValue - paidValue;
+            // With total 80, paid 70 and duration 0.5 per week, the daily step is about 0.0714 and
+            // days is 140; the cast drops any fraction.
+            int days = (int)(difference / (durationValue / 7d));
+            // Counting starts from the day of the base date, not its time, and a negative
+            // difference gives a date before it.
+            DateTime dueDate = baseDate.Date;
+            dueDate = dueDate.AddDays(days);
+            return dueDate;
+        }
+        else
+            return DateTime.MinValue;
+    }
+
+    /// <summary>
+    /// Computes the expected value at the given date in the given unit.
+    /// </summary>
+    public double ComputeValue(DateTime date, Amount targetUnit)
+    {
+        if (total != 0f && duration != 0f)
+        {
+            double totalValue    = total * totalUnit.ToBaseFactor();
+            double durationValue = duration * durationUnit.ToBaseFactor();
+            // Whole days only; a date before the base date gives a negative count and so a value
+            // above the total.
+            int days = (date - baseDate).Days;
+            // Straight-line projection: with total 80 and 0.5 per week, 14 days later gives 79, in
+            // base units before the final conversion.
+            double value = totalValue - durationValue * days / 7d;
+            return value / targetUnit.ToBaseFactor();
+        }
+        else
+            return 0d;
+    }
+
+    public float Total()
+    {
+        return total;
+    }
+
+    public void Total(float newTotal)
+    {
+        total = newTotal;
+    }
+
+    public Amount TotalUnit()
+    {
+        return totalUnit;
+    }
+
+    public void TotalUnit(Amount newTotalUnit)
+    {
+        totalUnit = newTotalUnit;
+    }
+
+    public DateTime BaseDate()
+    {
+        return baseDate;
+    }
+
+    public void BaseDate(DateTime newBaseDate)
+    {
+        baseDate = newBaseDate;
+    }
+
+    public float Duration()
+    {
+        return duration;
+    }
+
+    public void Duration(float newDuration)
+    {
+        duration = newDuration;
+    }
+
+    public Amount DurationUnit()
+    {
+        return durationUnit;
+    }
+
+    public void DurationUnit(Amount newDurationUnit)
+    {
+        durationUnit = newDurationUnit;
+    }
+
+    public EntryList Entries()
+    {
+        return entries;
+    }
+
+    public float ThirdRate()
+    {
+        return thirdRate;
+    }
+
+    public void ThirdRate(float newThirdRate)
+    {
+        thirdRate = newThirdRate;
+    }
+
+    public float QuarterRate()
+    {
+        return quarterRate;
+    }
+
+    public void QuarterRate(float newQuarterRate)
+    {
+        quarterRate = newQuarterRate;
+    }
+
+    public float HalfRate()
+    {
+        return halfRate;
+    }
+
+    public void HalfRate(float newHalfRate)
+    {
+        halfRate = newHalfRate;
+    }
+
+    public float WeeklyRate()
+    {
+        return weeklyRate;
+    }
+
+    public void WeeklyRate(float newWeeklyRate)
+    {
+        weeklyRate = newWeeklyRate;
+    }
+
+    public Aggregator Breakdown()
+    {
+        return breakdown;
+    }
+
+    /// <summary>
+    /// Gets the breakdown that is valid at the given date.
+    /// </summary>
+    public Aggregator GetBreakdownAt(DateTime date)
+    {
+        // The latest recorded value on or before the date decides; with none, the stored breakdown
+        // is returned unchanged.
+        Allocation allocation = FindValue(Definition.Preset02, date);
+        if (allocation == null)
+            return breakdown;
+
+        float value = allocation.Value();
+        // A value equal to ScaleFactor is treated as unset and falls back to the stored breakdown.
+        if (value == DiaryDocumentManager.ScaleFactor)
+            return breakdown;
+        else
+            return BuildBreakdown(value - ComputeDuration());
+    }
+
+    /// <summary>
+    /// Splits the given value into its parts according to the rates.
+    /// </summary>
+    public Aggregator BuildBreakdown(float value)
+    {
+        // This changes and returns the account's own breakdown object, not a copy, so every caller
+        // sees the new values.
+        Aggregator result = breakdown;
+
+        // Zero or negative input sets every part to ScaleFactor instead of computing one.
+        if (value <= 0f)
+        {
+            result.SetValue(Metric2.Metric208, DiaryDocumentManager.ScaleFactor);
+            result.SetValue(Metric2.Metric205, DiaryDocumentManager.ScaleFactor);
+            result.SetValue(Metric2.Metric203, DiaryDocumentManager.ScaleFactor);
+            result.SetValue(Metric2.Metric204, DiaryDocumentManager.ScaleFactor);
+            result.SetValue(Metric2.Metric221, DiaryDocumentManager.ScaleFactor);
+        }
+        else
+        {
+            result.SetValue(Metric2.Metric208, value);
+            // With policy None only the total is set; the four parts keep whatever values they
+            // held before.
+            if (policy != SchedulePreset.None)
+            {
+                // Each part is value times its percentage, divided by the per-unit factor: for
+                // 2000 and a quarter rate of 30 that is 2000 * 30 / 100 / 4 = 150.
+                float quarterPart = value * quarterRate / 100f / 4f;
+                float halfPart    = value * halfRate / 100f / 4f;
+                float thirdPart   = value * thirdRate / 100f / 9f;
+                float weeklyPart  = value * weeklyRate / 100f / 7f;
+                // Parts are rounded to whole numbers, and a part that rounds to zero is stored as
+                // ScaleFactor instead.
+                result.SetValue(Metric2.Metric205, NonZero((float)Math.Round(quarterPart)));
+                result.SetValue(Metric2.Metric203, NonZero((float)Math.Round(halfPart)));
+                result.SetValue(Metric2.Metric204, NonZero((float)Math.Round(thirdPart)));
+                result.SetValue(Metric2.Metric221, NonZero((float)Math.Round(weeklyPart)));
+            }
+        }
+
+        return result;
+    }
+
+    private float NonZero(float value)
+    {
+        // Zero is replaced so a stored zero cannot be mistaken for an empty entry.
+        if (value == 0f)
+            return DiaryDocumentManager.ScaleFactor;
+        else
+            return value;
+    }
+
+    /// <summary>
+    /// Gets the record of the given date, creating it if needed.
+    /// </summary>
+    public DayRecord GetOrCreateEntry(DateTime date)
+    {
+        // At most one record per date is created here; an existing record for that date is
+        // returned as is.
+        DayRecord record = Entries().Find(date);
+        if (record == null)
+        {
+            record = new DayRecord();
+            record.SetDate(date);
+            Entries().Add(record);
+        }
+        return record;
+    }
+
+    /// <summary>
+    /// Entries are not copied, so a clone starts with an empty entry list; the breakdown is copied
+    /// into the existing object, not shared.
+    /// </summary>
+    public void CopyFrom(Account other)
+    {
+        name         = other.name;
+        quantity     = other.quantity;
+        rate         = other.rate;
+        unit         = other.Unit();
+        category     = other.category;
+        grade        = other.grade;
+        duration     = other.duration;
+        durationUnit = other.durationUnit;
+        paid         = other.paid;
+        paidUnit     = other.paidUnit;
+        total        = other.total;
+        totalUnit    = other.totalUnit;
+        baseDate     = other.baseDate;
+        policy       = other.policy;
+        thirdRate    = other.thirdRate;
+        quarterRate  = other.quarterRate;
+        halfRate     = other.halfRate;
+        weeklyRate   = other.weeklyRate;
+        breakdown.CopyFrom(other.breakdown);
+    }
+
+    public Account Clone()
+    {
+        Account copy = new Account();
+        copy.CopyFrom(this);
+        return copy;
+    }
+
+    /// <summary>
+    /// Reads the data from the file.
+    /// </summary>
+    public void ReadXml(DiaryDocument document, XmlReader xmlReader)
+    {
+        string nodeName = xmlReader.Name;
+        DateTimeFormatInfo dateTimeFormat = new DateTimeFormatInfo();
+        dateTimeFormat.LongDatePattern = Resources2.GetString(475927791);
+
+        while (xmlReader.Read())
+        {
+            if (xmlReader.NodeType == XmlNodeType.Element && !xmlReader.IsEmptyElement)
+            {
+                string elementName = xmlReader.Name;
+
+                if (elementName == Resources2.GetString(475927710))
+                    name = xmlReader.ReadString();
+                else if (elementName == Resources2.GetString(475942318))
+                    quantity = int.Parse(xmlReader.ReadString());
+                else if (elementName == Resources2.GetString(475941972))
+                    rate = float.Parse(xmlReader.ReadString());
+                else if (elementName == Resources2.GetString(475941959))
+                {
+                    string unitName = xmlReader.ReadString();
+                    // Unit names are normalized before lookup, so differently written forms of the
+                    // same unit map to one unit.
+                    unitName = Amount.NormalizeName(unitName);
+                    unit = Amount.FromName(unitName);
+                }
+                else if (elementName == Resources2.GetString(475942006))
+                    category = ItemKind.FromName(xmlReader.ReadString());
+                else if (elementName == Resources2.GetString(475941985))
+                    grade = ActivityLevel.FindByName(xmlReader.ReadString());
+                else if (elementName == Resources2.GetString(475941909))
+                    duration = float.Parse(xmlReader.ReadString());
+                else if (elementName == Resources2.GetString(475941899))
+                    durationUnit = Amount.FromName(xmlReader.ReadString());
+                else if (elementName == Resources2.GetString(475941949))
+                    paid = float.Parse(xmlReader.ReadString());
+                else if (elementName == Resources2.GetString(475942098))
+                    paidUnit = Amount.FromName(xmlReader.ReadString());
+                else if (elementName == Resources2.GetString(475942091))
+                    total = float.Parse(xmlReader.ReadString());
+                else if (elementName == Resources2.GetString(475942137))
+                    totalUnit = Amount.FromName(xmlReader.ReadString());
+                else if (elementName == Resources2.GetString(475942035))
+                    baseDate = DateTime.Parse(xmlReader.ReadString(), dateTimeFormat);
+                else if (elementName == Resources2.GetString(475942019))
+                    policy = SchedulePreset.FindByName(xmlReader.ReadString());
+                else if (elementName == Resources2.GetString(475942068))
+                    thirdRate = float.Parse(xmlReader.ReadString());
+                else if (elementName == Resources2.GetString(475942054))
+                    quarterRate = float.Parse(xmlReader.ReadString());
+                else if (elementName == Resources2.GetString(475941727))
+                    halfRate = float.Parse(xmlReader.ReadString());
+                else if (elementName == Resources2.GetString(475941709))
+                    weeklyRate = float.Parse(xmlReader.ReadString());
+                else if (elementName == Resources2.GetString(475941655) || elementName == Resources2.GetString(475941731))
+                    breakdown.ReadXml(xmlReader);
+                else if (elementName == Resources2.GetString(475944053))
+                {
+                    DayRecord record = new DayRecord();
+                    record.ReadXml(document, xmlReader);
+                    // Records are added in file order as they are read.
+                    Entries().Add(record);
+                }
+            }
+            else if (xmlReader.NodeType == XmlNodeType.EndElement && xmlReader.Name == nodeName)
+            {
+                break;
+            }
+        }
+    }
+
+    /// <summary>
+    /// Finds the latest record up to the given date that holds a value for the definition.
+    /// </summary>
+    public DayRecord FindEntry(Definition definition, DateTime date)
+    {
+        DayRecord result = null;
+        // An exact date match starts the search there; otherwise it starts at the last entry with
+        // an earlier date.
+        int startIndex = entries.IndexOf(date);
+
+        if (startIndex == -1)
+        {
+            // When no entry is earlier than the date, startIndex stays -1, the search below does
+            // not run and null is returned.
+            for (int i = entries.Count() - 1; i >= 0; i--)
+            {
+                if (Utils.CompareDates(entries.ItemAt(i).GetDate(), date) < 0)
+                {
+                    startIndex = i;
+                    break;
+                }
+            }
+        }
+
+        // Searches towards lower indexes and skips records whose value is missing or zero, so a
+        // zero never counts as a recorded value.
+        for (int i = startIndex; i >= 0; i--)
+        {
+            Allocation allocation = entries.ItemAt(i).GetBalances().Find(definition);
+            if (allocation != null && allocation.Value() != 0f)
+            {
+                result = entries.ItemAt(i);
+                break;
+            }
+        }
+
+        return result;
+    }
+
+    public Allocation FindValue(Definition definition, DateTime date)
+    {
+        DayRecord record = FindEntry(definition, date);
+        if (record != null)
+            return record.GetBalances().Find(definition);
+        else
+            return null;
+    }
+
+    public float GetAmount(Definition definition, DateTime date)
+    {
+        Allocation allocation = FindValue(definition, date);
+        if (allocation != null)
+            return allocation.Value() * Amount.FromName(allocation.UnitName()).ToBaseFactor();
+        else
+            return 0f;
+    }
+
+    public int ComputeDuration()
+    {
+        int result = 0;
+        if (duration > 0f)
+            result = (int)(duration * durationUnit.ToBaseFactor() / Amount.Default.ToBaseFactor() * 3500f / 7f);
+        return result;
+    }
+
+    public double ComputeInterest(DateTime date, bool flag)
+    {
+        double amount = GetAmount(Definition.Preset01, date);
+        // Both inputs are passed in base units; without a positive amount and rate the result is
+        // 0.
+        if (amount > 0d && rate > 0f)
+            return Utils.CalculateBmi(amount, rate * Unit().ToBaseFactor(), flag);
+        else
+            return 0d;
+    }
+
+    /// <summary>
+    /// Asks the user for the value if the inputs allow it.
+    /// </summary>
+    public int PromptAmount(IWin32Window owner, DateTime date, bool flag)
+    {
+        float amount = GetAmount(Definition.Preset01, date);
+        bool isPrimary = category == ItemKind.Primary;
+        // The dialog opens only when the inputs pass validation; otherwise 0 is returned without
+        // asking.
+        bool valid = Utils.ValidateInputs(isPrimary, amount, rate * Unit().ToBaseFactor(), quantity, grade, flag);
+
+        if (valid)
+        {
+            PaymentDialog dialog = new PaymentDialog();
+            dialog.Initialize(isPrimary, amount, rate * Unit().ToBaseFactor(), quantity, grade);
+            Utils.CenterOnScreen(dialog);
+            dialog.ShowDialog(owner);
+            if (dialog.DialogResult == DialogResult.OK)
+            {
+                // The chosen grade is kept only on OK, and the result is rounded to the nearest
+                // whole number.
+                grade = dialog.SelectedGrade();
+                return (int)Math.Round(dialog.Result());
+            }
+        }
+
+        return 0;
+    }
+
+    public double ComputeBalance(DateTime date, bool flag)
+    {
+        double firstAmount = GetAmount(Definition.Preset01, date);
+        double fifthAmount = GetAmount(Definition.Preset05, date);
+        return Utils.CalculateEgfr(quantity, firstAmount, fifthAmount, category == ItemKind.Primary, flag);
+    }
+
+    public float GetAmountFor(Metric2 metric)
+    {
+        return metric.Evaluate(GetPeriodType(), quantity);
+    }
+
+    public MetricKind GetPeriodType()
+    {
+        if (category == ItemKind.Primary)
+            return MetricKind.Primary;
+        else
+            return MetricKind.Secondary;
+    }
+}
+
+/// <summary>
+/// Layout element showing a single text.
+/// </summary>
+public sealed class TextBlock : LayoutElement
+{
+    private string text;
+
+    public TextBlock(string text, Style style)
+    {
+        this.text = text;
+        SetStyle(style);
+    }
+
+    public string Text()
+    {
+        return text;
+    }
+
+    public void Text(string newText)
+    {
+        text = newText;
+    }
+
+    public override void Measure(Graphics graphics)
+    {
+        StringFormat stringFormat = new StringFormat(StringFormat.GenericTypographic);
+        SizeF size = graphics.MeasureString(Resources2.GetString(475935876), GetFont(), new PointF(0, 0), stringFormat);
+        // Top is set from the width of a fixed sample string and Left from the text width plus 10.
+        Top((int)size.Width);
+        size = graphics.MeasureString(text, GetFont(), new PointF(0, 0), stringFormat);
+        Left((int)size.Width + 10);
+    }
+
+    public override void MeasureWithWidth(Graphics graphics, int width)
+    {
+        StringFormat stringFormat = new StringFormat(StringFormat.GenericTypographic);
+        SizeF size = graphics.MeasureString(text, GetFont(), width, stringFormat);
+        // Height is at least one font height, and one pixel is added to both sizes to cover the
+        // truncated fraction.
+        SetHeight(Math.Max(GetFont().Height, (int)size.Height + 1));
+        SetWidth((int)size.Width + 1);
+    }
+
+    public override void Draw(Graphics graphics, int x, int y)
+    {
+        StringFormat stringFormat = new StringFormat(StringFormat.GenericTypographic);
+        graphics.DrawString(text, GetFont(), GetBrush(), new RectangleF(Left() + x, Top() + y, GetWidth(), GetHeight()), stringFormat);
+    }
+}
+
+/// <summary>
+/// List of accounts sorted by their name.
+/// </summary>
+public sealed class AccountList : IEnumerable
+{
+    /// <summary>
+    /// Keys are names trimmed and upper-cased, so names differing only in case or outer spaces
+    /// count as the same account.
+    /// </summary>
+    private SortedList items;
+
+    public AccountList()
+    {
+        items = new SortedList();
+    }
+
+    public int Count()
+    {
+        return items.Count;
+    }
+
+    public void Clear()
+    {
+        items.Clear();
+    }
+
+    public IEnumerator GetEnumerator()
+    {
+        return items.Values.GetEnumerator();
+    }
+
+    public Account ItemAt(int index)
+    {
+        return (Account)items.GetByIndex(index);
+    }
+
+    public int IndexOf(Account account)
+    {
+        return items.IndexOfValue(account);
+    }
+
+    public Account GetByName(string name)
+    {
+        // A null name throws here; an unknown name returns null.
+        return (Account)items[name.Trim().ToUpper()];
+    }
+
+    public void Add(Account account)
+    {
+        // Adding a second account whose key matches an existing one throws, because SortedList
+        // keys are unique.
+        items.Add(account.Name().Trim().ToUpper(), account);
+    }
+
+    public void Remove(Account account)
+    {
+        // The key is rebuilt from the current name, so an account renamed after adding is not
+        // found and not removed.
+        items.Remove(account.Name().Trim().ToUpper());
+    }
+}

@@ -1,0 +1,28 @@
+/// <summary>
+/// Adds a serving to the active diary and raises the page-added notification.
+/// </summary>
+public sealed class OpenFormCommand : CommandBase
+{
+	private Serving serving;
+
+	public OpenFormCommand(Serving item)
+	{
+		serving = item;
+		serving.Selected(true);
+	}
+
+	public string Caption
+	{
+		get { return Resources2.GetString(475924540); }
+	}
+
+	public void Execute()
+	{
+		DiaryDocument document = DiaryDocumentManager.GetActiveDocument();
+		// The selection flag set in the constructor is replaced by the document's flag.
+		serving.Selected(document.GetServingSelected());
+
+		document.GetServings().Add(serving);
+		DiaryDocumentManager.RaisePageAdded(serving);
+	}
+}

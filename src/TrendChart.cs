@@ -1,0 +1,91 @@
+using System.Collections;
+using System.Windows.Forms;
+
+/// <summary>
+/// Trend grid showing one balance row across five fixed columns.
+/// </summary>
+public sealed class TrendChart : TimelineGrid
+{
+    /// <summary>
+    /// ایجاد یک مربع برای نمایش تراز روز فعلی
+    /// </summary>
+    public TrendChart()
+    {
+        DiaryDocumentManager.AddResetHandler(new ActionHandler(HandleReset));
+    }
+
+    /// <summary>
+    /// On a document reset the columns and row are rebuilt from scratch.
+    /// </summary>
+    private void HandleReset()
+    {
+        RebuildChart();
+        Invalidate();
+    }
+
+    public void RebuildChart()
+    {
+        // Clears the existing columns before adding, so repeated calls do not duplicate them.
+        timeScale.bng().edk();
+
+        ChartTitle iTitleField = new ChartTitle(Resources2.bft(475923448));
+        iTitleField.bgq = Alignment.bwk;
+        timeScale.bng().bvv(new ColumnModel.ColumnSpec(iTitleField, 80, true));
+
+        timeScale.bng().bvv(new ColumnModel.ColumnSpec(Resources2.bft(475924725), 50, true));
+
+        timeScale.bng().bvv(new ColumnModel.ColumnSpec(Resources2.bft(475926356), 40, true));
+
+        timeScale.bng().bvv(new ColumnModel.ColumnSpec(Resources2.bft(475923433), 100, true));
+
+        timeScale.bng().bvv(new ColumnModel.ColumnSpec(Resources2.bft(475923349), 50, true));
+
+        this.GetRows().Clear();
+        // A single row of five cells. The first is of a different kind from the four that follow,
+        // so the order matches the columns above.
+        TimelineGrid.Row iBalanceList = new TimelineGrid.Row(0, 20);
+        iBalanceList.bwx(1, ChangeKind.app, (DropDownListControl.SubItem)null);
+        iBalanceList.bwx(1, ChangeKind.aps, (DropDownListControl.SubItem)null);
+        iBalanceList.bwx(1, ChangeKind.aps, (DropDownListControl.SubItem)null);
+        iBalanceList.bwx(1, ChangeKind.aps, (DropDownListControl.SubItem)null);
+        iBalanceList.bwx(1, ChangeKind.aps, (DropDownListControl.SubItem)null);
+        this.GetRows().Add(iBalanceList);
+        ((BorderedControl)this).RefreshLayout();
+    }
+
+    public void LoadSeries()
+    {
+        RebuildChart();
+
+        ArrayList iVolume = new ArrayList();
+
+        foreach (Metric2 iMetabolism in Metric2.Metrics)
+        {
+            iVolume.Add(new ItemListControl.ListItem(new DataItem(iMetabolism)));
+        }
+
+        GetItemAccessor().bwf(iVolume);
+    }
+
+    /// <summary>
+    /// The width the trend grid needs, counted as layout width plus the vertical scrollbar plus the
+    /// time scale's extra. ChartView uses it as the splitter position.
+    /// </summary>
+    public int GetPlotOffset()
+    {
+        return ((BorderedControl)scroller).RefreshLayout().sg() + SystemInformation.VerticalScrollBarWidth + timeScale.ebc();
+    }
+
+    /// <summary>
+    /// گزینه‌ای که در یک قلم روزانهٔ تراز قابل نمایش می‌باشد
+    /// </summary>
+    public sealed class DataItem
+    {
+        public Metric2 Source;
+
+        public DataItem(Metric2 source)
+        {
+            Source = source;
+        }
+    }
+}

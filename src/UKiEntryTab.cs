@@ -1,0 +1,289 @@
+using System;
+using System.Collections;
+using System.Drawing;
+using System.Windows.Forms;
+
+/// <summary>
+/// Counts how many times each item id is referenced, keyed by id. Ids with a count of zero are
+/// removed, so CountItems reports only ids still in use.
+/// </summary>
+public sealed class ItemUsageCounter : System.Collections.IEnumerable
+{
+	Hashtable _map;
+
+	public ItemUsageCounter()
+	{
+		_map = new Hashtable();
+	}
+
+	public int CountItems()
+	{
+		return _map.Count;
+	}
+
+	public void ClearAll()
+	{
+		_map.Clear();
+	}
+
+	#region IEnumerable Members
+
+	/// <summary>
+	/// Enumerates the counted ids resolved against the active document's items; ids that no longer
+	/// resolve are skipped, so the result can be shorter than CountItems.
+	/// </summary>
+	public IEnumerator GetEnumerator()
+	{
+		NamedItemCollection items = DiaryDocumentManager.GetActiveDocument().dyx();
+		ArrayList list = new ArrayList();
+		
+		foreach (int id in _map.Keys)
+		{
+			FoodItem item = items.FindById(id);
+			if (item != null)
+				list.Add(item);
+		}
+		
+		return list.GetEnumerator();
+	}
+
+	#endregion
+
+	public int GetCount(int id)
+	{
+		object obj = _map[id];
+		return obj != null ? (int) obj : 0;
+	}
+
+	public void Increment(int id)
+	{
+		// The id returned by cax.cbn() is never counted, in either direction.
+		if (id == FoodItem.cax.cbn())
+			return;
+
+		int level = 0;
+		// A missing key reads as null, so the first increment starts the count at 1.
+		object obj = _map[id];
+		if (obj != null)
+		{
+			level = (int) obj + 1;
+			_map[id] = level;
+		}
+		else
+		{
+			level = 1;
+			_map[id] = level;
+		}
+	}
+
+	public void Decrement(int id)
+	{
+		if (id == FoodItem.cax.cbn())
+			return;
+		
+		int level = 0;
+		object obj = _map[id];
+		// Decrementing an id that was never counted does nothing; counts never go below one while
+		// stored.
+		if (obj != null)
+		{
+			level = (int) obj - 1;
+			if (level == 0)
+				_map.Remove(id);
+			else
+				_map[id] = level;
+		}
+	}
+}
+
+/// <summary>
+/// Bar chart of the selected measurement over a fixed sixty-day window ending on the active
+/// document's current date.
+/// </summary>
+public sealed class TrendChartControl : System.Windows.Forms.UserControl
+{
+	PrintableGridControl _chart;
+	ChartSeries _series;
+	AxisOptions _yaxis;
+	AxisOptions _xaxis;
+	ChartDataSet _data;
+	DiaryContainerPanel _container;
+	Definition _definition;
+	System.ComponentModel.Container components = null;
+
+	public TrendChartControl()
+	{
+		InitializeComponent();
+		InitializeChart();
+	}
+
+	protected override void Dispose( bool disposing )
+	{
+		if ( disposing )
+		{
+			if (components != null) 
+			{
+				components.Dispose();
+			}
+		}
+		base.Dispose( disposing );
+	}
+
+	void InitializeComponent()
+	{ 
+		_chart = new PrintableGridControl();
+		this.SuspendLayout();
+		_chart.BackColor = Color.White;
+		_chart.SetBorder(null);
+		_chart.Dock = DockStyle.Fill;
+		_chart.Location = new Point(2, 2);
+		_chart.Name = Resources2.bft(475924627);
+		_chart.Size = new Size(636, 164);
+		_chart.TabIndex = 2;
+		_chart.TabStop = false;
+		_chart.Text = Resources2.bft(475925803);
+		this.Controls.AddRange(new Control[] { _chart });
+		this.DockPadding.All = 2;
+		this.Name = Resources2.bft(475922713);
+		this.Size = new System.Drawing.Size(640, 168);
+		this.ResumeLayout(false);
+	}
+
+	public void OnDataChanged(Account account, DayRecord day, Definition definition)
+	{
+		// Redraws only when the change is for the active account and falls on the current date;
+		// other days' edits are ignored.
+		if (account == DiaryDocumentManager.GetActiveDocument().dzg() &&
+			Utils.CompareDates(day.GetDate(), DiaryDocumentManager.GetActiveDocument().dzh()) == 0)
+			RefreshChart();
+	}
+
+	public void OnLedgerChanged(Account account)
+	{
+		if (account == DiaryDocumentManager.GetActiveDocument().dzg())
+			RefreshChart();
+	}
+
+	void InitializeChart()
+	{
+		DiaryDocumentManager.AddFoodLoggedHandler(new FoodLoggedHandler(OnDataChanged));
+		DiaryDocumentManager.AddSectionChangedHandler(new SectionChangedHandler(OnLedgerChanged));
+
+		_yaxis = new AxisOptions(AxisPosition.Left);
+		// Default axis range until RefreshChart sets the unit label for the selected measurement.
+		_yaxis.wx(5000d);
+		_yaxis.xa(0d);
+		_yaxis.xc(1d);
+		_yaxis.xa(Resources2.bft(475927991));
+		_yaxis.wx(Resources2.bft(475927087));
+
+		ChartModel model = new ChartModel(_yaxis, new DetailedHandler());
+		_series = new ChartSeries(Resources2.bft(475922747));
+		_series.ata(ChangeKind.aqc);
+		_series.ata(false);
+		// Pre-fills sixty zero slots so the window is populated before any data is loaded.
+		for (int k = 0; k < 60; k++)
+			_series.atb(0d);
+		model.yg(_series);
+
+		_xaxis = new AxisOptions(AxisPosition.Bottom);
+		// The x range runs from -0.5 to 59.5 so each of the sixty day indices 0 to 59 sits centred
+		// in its own bar slot.
+		_xaxis.wv(-0.5);
+		_xaxis.ww(59.5);
+		_xaxis.xc(1d);
+		_xaxis.wv(new AxisFormatter(GetAxisText));
+		_xaxis.wx(false);
+		_xaxis.wx(string.Format(Resources2.bft(475928016), DateTime.Now));
+
+		_data = _chart.Table();
+		_data.ass((ValueAxis) _xaxis);
+		_data.ass((ChartLabel) model);
+		_data.ass(new Insets(1, 2, 1, 2));
+		_data.ass(Resources2.bft(475922902) + 60 + Resources2.bft(475924277));
+		_data.ass(true);
+
+		_chart.TooltipFunction += new SelectionChangedHandler(GetTipText);
+		_chart.ApplyColorStyles();
+	}
+
+	string GetTipText(ChartDataSet data, BarGroup group, int index)
+	{
+		// Index 0 is the day 59 days before the current date, so index 59 is the current date
+		// itself.
+		System.DateTime date = DiaryDocumentManager.GetActiveDocument().dzh().AddDays(-59d);
+		date = date.AddDays((int) group.ata(index).aun());
+		return string.Format(Resources2.bft(475924256), group.ata(), group.ata(index).auo(), date);
+	}
+
+	string GetAxisText(ValueAxis axis, double value)
+	{
+		int index = (int) value;
+		System.DateTime date = DiaryDocumentManager.GetActiveDocument().dzh().AddDays(-59d);
+		date = date.AddDays(index);
+		return string.Format(Resources2.bft(475928016), date);
+	}
+
+	public void RefreshChart()
+	{
+		// Nothing is drawn until the entry view has a selected row.
+		if (_container.GetEntryView().GetCurrentItem() == null)
+			return;
+
+		DailyEntryView.DayEntryRow row = (DailyEntryView.DayEntryRow) _container.GetEntryView().GetCurrentItem().bwb();
+		_definition = row.Entry;
+
+		Account account = DiaryDocumentManager.GetActiveDocument().dzg();
+		System.DateTime date = DiaryDocumentManager.GetActiveDocument().dzh();
+
+		// The first tag is the default unit; a value stored for the current date overrides it so
+		// the axis matches what the user entered today.
+		Amount unit = _definition.GetTags()[0];
+		Allocation allocation = account.FindValue(_definition, date);
+		if (allocation != null)
+			unit = Amount.dak(allocation.eiw());
+
+		_yaxis.xa(unit.GetDisplayName());
+		_series.ata(_definition.GetDisplayName());
+
+		date = date.AddDays(-59d);
+		_series.atc();
+
+		foreach (DayRecord record in account.Entries())
+		{
+			if (record.GetBalances().GetAllocation(_definition) != null)
+			{
+				allocation = record.GetBalances().GetAllocation(_definition);
+				// Each stored value is converted into the display unit by the ratio of unit
+				// factors, e.g. 2 in a unit with factor 1000 shown in a unit with factor 1 plots
+				// as 2000.
+				double value = allocation.eiv() * Amount.dak(allocation.eiw()).elb() / unit.elb();
+				// Records outside the window give day offsets below 0 or above 59; the series
+				// receives them as they are.
+				TimeSpan span = record.GetDate().Date - date.Date;
+				_series.atb(Math.Round((double) span.Days), value);
+			}
+		}
+
+		_chart.Table().ast();
+		_chart.Invalidate();
+	}
+
+	public DiaryContainerPanel GetContainer()
+	{
+		return _container;
+	}
+
+	public void SetContainer(DiaryContainerPanel container)
+	{
+		_container = container;
+		// Passing null detaches nothing; the handler is attached only for a non-null container.
+		if (_container != null)
+			_container.GetEntryView().AddSelectionChanged(new EventHandler(EntryView_SelectionChanged));
+	}
+
+	void EntryView_SelectionChanged(object obj, EventArgs e)
+	{
+		RefreshChart();
+	}
+}

@@ -1,0 +1,41 @@
+using System.Collections;
+using System.Threading;
+using System.Windows.Forms;
+
+public sealed partial class WorkerThread
+{
+	private object state;
+	private System.Collections.IEnumerator work;
+	private System.Threading.Thread thread;
+	private IResultSink resultSink;
+	private IProgressSink progressSink;
+	private bool cancelled;
+	private System.Windows.Forms.Control invokeTarget;
+	public WorkerThread()
+	{
+		// One background thread is created and started per instance; it lives until the process
+		// ends.
+		thread = new System.Threading.Thread(new System.Threading.ThreadStart(ProcessLoop));
+		thread.IsBackground=true;
+		thread.Name = Resources2.GetString(475933884);
+		thread.Priority = System.Threading.ThreadPriority.Lowest;
+		thread.Start();
+	}
+	/// <summary>
+	/// Replaces the pending job under the lock and pulses the monitor so the waiting loop picks it
+	/// up; cancelled is reset for the new job.
+	/// </summary>
+	public void Run(System.Collections.IEnumerator work,object state,IResultSink resultSink,IProgressSink progressSink,System.Windows.Forms.Control invokeTarget)
+	{
+		lock(this)
+		{
+			this.invokeTarget = invokeTarget;
+			this.work = work;
+			this.state = state;
+			this.resultSink = resultSink;
+			this.progressSink = progressSink;
+			cancelled = false;
+			System.Threading.Monitor.Pulse(this);
+		}
+	}
+}
