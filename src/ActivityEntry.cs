@@ -158,9 +158,9 @@ public sealed class ActivityEntry : ICloneable
 
         if (category != EntryCategory.clk)
         {
-            iText.Append(Resources2.bft(475925632));
+            iText.Append(Resources2.ResolveString(475925632));
             iText.Append(category.eiq());
-            iText.Append(Resources2.bft(475925632));
+            iText.Append(Resources2.ResolveString(475925632));
         }
 
         // Always emits the same number of separators whichever fields are empty, so the columns
@@ -169,9 +169,9 @@ public sealed class ActivityEntry : ICloneable
         if (dayId != DiaryDocumentManager.MinimumWidth) iText.Append(dayId);
 
         iText.Append(separator);
-        iText.Append(Resources2.bft(475925632));
+        iText.Append(Resources2.ResolveString(475925632));
         iText.Append(notes);
-        iText.Append(Resources2.bft(475925632));
+        iText.Append(Resources2.ResolveString(475925632));
 
         iText.Append(separator);
         if (amount != DiaryDocumentManager.ScaleFactor)
@@ -194,29 +194,29 @@ public sealed class ActivityEntry : ICloneable
     {
         System.Text.StringBuilder iText = new StringBuilder();
 
-        iText.Append(Resources2.bft(475925632));
-        iText.Append(Resources2.bft(475946488));
-        iText.Append(Resources2.bft(475925632));
+        iText.Append(Resources2.ResolveString(475925632));
+        iText.Append(Resources2.ResolveString(475946488));
+        iText.Append(Resources2.ResolveString(475925632));
 
         iText.Append(separator);
-        iText.Append(Resources2.bft(475925632));
-        iText.Append(Resources2.bft(475944637));
-        iText.Append(Resources2.bft(475925632));
+        iText.Append(Resources2.ResolveString(475925632));
+        iText.Append(Resources2.ResolveString(475944637));
+        iText.Append(Resources2.ResolveString(475925632));
 
         iText.Append(separator);
-        iText.Append(Resources2.bft(475925632));
-        iText.Append(Resources2.bft(475944371));
-        iText.Append(Resources2.bft(475925632));
+        iText.Append(Resources2.ResolveString(475925632));
+        iText.Append(Resources2.ResolveString(475944371));
+        iText.Append(Resources2.ResolveString(475925632));
 
         iText.Append(separator);
-        iText.Append(Resources2.bft(475925632));
-        iText.Append(Resources2.bft(475944820));
-        iText.Append(Resources2.bft(475925632));
+        iText.Append(Resources2.ResolveString(475925632));
+        iText.Append(Resources2.ResolveString(475944820));
+        iText.Append(Resources2.ResolveString(475925632));
 
         iText.Append(separator);
-        iText.Append(Resources2.bft(475925632));
-        iText.Append(Resources2.bft(475944688));
-        iText.Append(Resources2.bft(475925632));
+        iText.Append(Resources2.ResolveString(475925632));
+        iText.Append(Resources2.ResolveString(475944688));
+        iText.Append(Resources2.ResolveString(475925632));
 
         iText.Append(Aggregator.crh(separator, columns));
 
@@ -228,22 +228,22 @@ public sealed class ActivityEntry : ICloneable
     /// </summary>
     public void WriteXml(DiaryDocument document, XmlWriter writer, bool withCategory)
     {
-        writer.WriteStartElement(Resources2.bft(475944588));
+        writer.WriteStartElement(Resources2.ResolveString(475944588));
 
         // The category is written as a one-based index. ReadXml subtracts one again for numeric
         // values.
-        if (withCategory) writer.WriteElementString(Resources2.bft(475946488), (category.cln() + 1).ToString());
+        if (withCategory) writer.WriteElementString(Resources2.ResolveString(475946488), (category.cln() + 1).ToString());
 
-        if (dayId != DiaryDocumentManager.MinimumWidth) writer.WriteElementString(Resources2.bft(475944645), dayId.ToString());
+        if (dayId != DiaryDocumentManager.MinimumWidth) writer.WriteElementString(Resources2.ResolveString(475944645), dayId.ToString());
 
         // Empty notes, an unset amount and a missing food id are left out, and ReadXml then falls
         // back to its defaults.
-        if (notes != string.Empty) writer.WriteElementString(Resources2.bft(475927710), notes);
+        if (notes != string.Empty) writer.WriteElementString(Resources2.ResolveString(475927710), notes);
 
         if (amount != DiaryDocumentManager.ScaleFactor)
         {
-            writer.WriteElementString(Resources2.bft(475944820), amount.ToString());
-            writer.WriteElementString(Resources2.bft(475944688), unit);
+            writer.WriteElementString(Resources2.ResolveString(475944820), amount.ToString());
+            writer.WriteElementString(Resources2.ResolveString(475944688), unit);
         }
 
         details.crh(document, writer);
@@ -267,7 +267,7 @@ public sealed class ActivityEntry : ICloneable
             {
                 string lpName = reader.Name;
 
-                if (lpName == Resources2.bft(475946488))
+                if (lpName == Resources2.ResolveString(475946488))
                 {
                     if (withCategory)
                     {
@@ -275,10 +275,10 @@ public sealed class ActivityEntry : ICloneable
 
                         // Four fixed strings map to the first four document categories. Any other
                         // value must be a one-based integer, or int.Parse throws.
-                        if (lpUse == Resources2.bft(475946901)) category = (EntryCategory)document.dzf()[0];
-                        else if (lpUse == Resources2.bft(475946885)) category = (EntryCategory)document.dzf()[1];
-                        else if (lpUse == Resources2.bft(475946929)) category = (EntryCategory)document.dzf()[2];
-                        else if (lpUse == Resources2.bft(475946940)) category = (EntryCategory)document.dzf()[3];
+                        if (lpUse == Resources2.ResolveString(475946901)) category = (EntryCategory)document.dzf()[0];
+                        else if (lpUse == Resources2.ResolveString(475946885)) category = (EntryCategory)document.dzf()[1];
+                        else if (lpUse == Resources2.ResolveString(475946929)) category = (EntryCategory)document.dzf()[2];
+                        else if (lpUse == Resources2.ResolveString(475946940)) category = (EntryCategory)document.dzf()[3];
                         else
                         {
                             int lpIndex = int.Parse(lpUse);
@@ -286,26 +286,26 @@ public sealed class ActivityEntry : ICloneable
                         }
                     }
                 }
-                else if (lpName == Resources2.bft(475944645))
+                else if (lpName == Resources2.ResolveString(475944645))
                 {
                     dayId = int.Parse(reader.ReadString());
                 }
-                else if (lpName == Resources2.bft(475927710))
+                else if (lpName == Resources2.ResolveString(475927710))
                 {
                     notes = reader.ReadString();
                 }
-                else if (lpName == Resources2.bft(475944820))
+                else if (lpName == Resources2.ResolveString(475944820))
                 {
                     // float.Parse uses the current culture, as does amount.ToString in WriteXml. A
                     // file read under a different decimal separator may fail or misparse.
                     amount = float.Parse(reader.ReadString());
                 }
-                else if (lpName == Resources2.bft(475944688))
+                else if (lpName == Resources2.ResolveString(475944688))
                 {
                     unit = reader.ReadString();
                     unit = Amount.elf(unit);
                 }
-                else if (lpName == Resources2.bft(475937473))
+                else if (lpName == Resources2.ResolveString(475937473))
                 {
                     details.crh(document, reader);
                     lpNutritionalFactsExist = true;
@@ -329,7 +329,7 @@ public sealed class ActivityEntry : ICloneable
             FoodItem iFoodClass = DiaryDocumentManager.GetActiveDocument().dyx().cgj(dayId);
 
             if (iFoodClass != null) notes = iFoodClass.eey();
-            else notes = Resources2.bft(475944545) + dayId + Resources2.bft(475944380);
+            else notes = Resources2.ResolveString(475944545) + dayId + Resources2.ResolveString(475944380);
         }
     }
 }

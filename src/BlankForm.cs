@@ -49,7 +49,7 @@ public sealed class BlankForm : Form
 	{
 		components = new System.ComponentModel.Container();
 		Size = new System.Drawing.Size(300, 300);
-		Text = Resources2.GetString(475947277);
+		Text = Resources2.ResolveString(475947277);
 	}
 
 	#endregion

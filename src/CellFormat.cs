@@ -215,9 +215,9 @@ public sealed class CellFormat : ICloneable
 			text.Append(styleId.ToString());
 
 		text.Append(separator);
-		text.Append(Resources2.bft(475925632));
+		text.Append(Resources2.ResolveString(475925632));
 		text.Append(prefix);
-		text.Append(Resources2.bft(475925632));
+		text.Append(Resources2.ResolveString(475925632));
 
 		text.Append(separator);
 		if (amount != DiaryDocumentManager.ScaleFactor)
@@ -253,9 +253,9 @@ public sealed class CellFormat : ICloneable
 			{
 				if (suffix != null)
 				{
-					text.Append(Resources2.bft(475925632));
+					text.Append(Resources2.ResolveString(475925632));
 					text.Append(suffix.ToString());
-					text.Append(Resources2.bft(475925632));
+					text.Append(Resources2.ResolveString(475925632));
 				}
 
 				continue;
@@ -301,74 +301,74 @@ public sealed class CellFormat : ICloneable
 	public static string BuildHeaderText(string separator, IEnumerable categories)
 	{
 		System.Text.StringBuilder text = new System.Text.StringBuilder();
-		text.Append(Resources2.bft(475925632));
-		text.Append(Resources2.bft(475944719));
-		text.Append(Resources2.bft(475925632));
+		text.Append(Resources2.ResolveString(475925632));
+		text.Append(Resources2.ResolveString(475944719));
+		text.Append(Resources2.ResolveString(475925632));
 		text.Append(separator);
-		text.Append(Resources2.bft(475925632));
-		text.Append(Resources2.bft(475944832));
-		text.Append(Resources2.bft(475925632));
+		text.Append(Resources2.ResolveString(475925632));
+		text.Append(Resources2.ResolveString(475944832));
+		text.Append(Resources2.ResolveString(475925632));
 		text.Append(separator);
-		text.Append(Resources2.bft(475925632));
+		text.Append(Resources2.ResolveString(475925632));
 		text.Append("Weight");
-		text.Append(Resources2.bft(475925632));
+		text.Append(Resources2.ResolveString(475925632));
 		ConfigColumnList columns = DiaryDocumentManager.GetProfile().dyh(ChangeKind.aqz);
 		foreach (FoodCategory category in categories)
 		{
 			text.Append(separator);
 			if (category == FoodCategory.Standard)
 			{
-				text.Append(Resources2.bft(475925632));
+				text.Append(Resources2.ResolveString(475925632));
 				text.Append("Calories");
-				text.Append(Resources2.bft(475925632));
+				text.Append(Resources2.ResolveString(475925632));
 				continue;
 			}
 
 			if (category == FoodCategory.Metric)
 			{
-				text.Append(Resources2.bft(475925632));
+				text.Append(Resources2.ResolveString(475925632));
 				text.Append("Proteins");
-				text.Append(Resources2.bft(475925632));
+				text.Append(Resources2.ResolveString(475925632));
 				text.Append(separator);
-				text.Append(Resources2.bft(475925632));
-				text.Append(Resources2.bft(475926356));
-				text.Append(Resources2.bft(475925632));
+				text.Append(Resources2.ResolveString(475925632));
+				text.Append(Resources2.ResolveString(475926356));
+				text.Append(Resources2.ResolveString(475925632));
 				continue;
 			}
 
 			if (category == FoodCategory.Unknown)
 			{
-				text.Append(Resources2.bft(475925632));
+				text.Append(Resources2.ResolveString(475925632));
 				text.Append("Tags");
-				text.Append(Resources2.bft(475925632));
+				text.Append(Resources2.ResolveString(475925632));
 				continue;
 			}
 
 			if (category == FoodCategory.Default)
 			{
-				text.Append(Resources2.bft(475925632));
-				text.Append(Resources2.bft(475944930));
-				text.Append(Resources2.bft(475925632));
+				text.Append(Resources2.ResolveString(475925632));
+				text.Append(Resources2.ResolveString(475944930));
+				text.Append(Resources2.ResolveString(475925632));
 				continue;
 			}
 
 			if (category == FoodCategory.Other)
 			{
-				text.Append(Resources2.bft(475925632));
-				text.Append(Resources2.bft(475944943));
-				text.Append(Resources2.bft(475925632));
+				text.Append(Resources2.ResolveString(475925632));
+				text.Append(Resources2.ResolveString(475944943));
+				text.Append(Resources2.ResolveString(475925632));
 				continue;
 			}
 
 			if (category == FoodCategory.Custom)
 			{
-				text.Append(Resources2.bft(475925632));
-				text.Append(Resources2.bft(475944802));
-				text.Append(Resources2.bft(475925632));
+				text.Append(Resources2.ResolveString(475925632));
+				text.Append(Resources2.ResolveString(475944802));
+				text.Append(Resources2.ResolveString(475925632));
 				text.Append(separator);
-				text.Append(Resources2.bft(475925632));
-				text.Append(Resources2.bft(475926356));
-				text.Append(Resources2.bft(475925632));
+				text.Append(Resources2.ResolveString(475925632));
+				text.Append(Resources2.ResolveString(475926356));
+				text.Append(Resources2.ResolveString(475925632));
 				continue;
 			}
 		}
@@ -403,10 +403,10 @@ public sealed class CellFormat : ICloneable
 		}
 
 		if (minimumAmount != DiaryDocumentManager.ScaleFactor)
-			writer.WriteElementString(Resources2.bft(475944930), minimumAmount.ToString());
+			writer.WriteElementString(Resources2.ResolveString(475944930), minimumAmount.ToString());
 
 		if (maximumAmount != DiaryDocumentManager.ScaleFactor)
-			writer.WriteElementString(Resources2.bft(475944943), maximumAmount.ToString());
+			writer.WriteElementString(Resources2.ResolveString(475944943), maximumAmount.ToString());
 
 		if (suffix != string.Empty)
 			writer.WriteElementString("Tags", suffix);
@@ -479,13 +479,13 @@ public sealed class CellFormat : ICloneable
 				continue;
 			}
 
-			if (name == Resources2.bft(475944930))
+			if (name == Resources2.ResolveString(475944930))
 			{
 				minimumAmount = float.Parse(reader.ReadString());
 				continue;
 			}
 
-			if (name == Resources2.bft(475944943))
+			if (name == Resources2.ResolveString(475944943))
 			{
 				maximumAmount = float.Parse(reader.ReadString());
 				continue;

@@ -46,31 +46,31 @@ public sealed class ChartPanel : UserControl {
 		chartGrid.SetBorder((IBorderRenderer)null);
 		chartGrid.Dock = System.Windows.Forms.DockStyle.Fill;
 		chartGrid.Location = new System.Drawing.Point(136, 2);
-		chartGrid.Name = Resources2.bft(475924627);
+		chartGrid.Name = Resources2.ResolveString(475924627);
 		chartGrid.Size = new System.Drawing.Size(497, 164);
 		chartGrid.TabIndex = 2;
 		chartGrid.TabStop = false;
-		chartGrid.Text = Resources2.bft(475925803);
+		chartGrid.Text = Resources2.ResolveString(475925803);
 
 		legendChart.BackColor = System.Drawing.Color.White;
 		legendChart.SetBorder((IBorderRenderer)null);
 		legendChart.Dock = System.Windows.Forms.DockStyle.Left;
 		legendChart.Location = new System.Drawing.Point(2, 2);
-		legendChart.Name = Resources2.bft(475924636);
+		legendChart.Name = Resources2.ResolveString(475924636);
 		legendChart.Size = new System.Drawing.Size(134, 164);
 		legendChart.TabIndex = 3;
 		legendChart.TabStop = false;
-		legendChart.Text = Resources2.bft(475924636);
+		legendChart.Text = Resources2.ResolveString(475924636);
 
 		spacerPanel.Dock = System.Windows.Forms.DockStyle.Left;
 		spacerPanel.Location = new System.Drawing.Point(136, 2);
-		spacerPanel.Name = Resources2.bft(475924670);
+		spacerPanel.Name = Resources2.ResolveString(475924670);
 		spacerPanel.Size = new System.Drawing.Size(5, 164);
 		spacerPanel.TabIndex = 4;
 
 		this.Controls.AddRange(new Control[] { this.spacerPanel, this.chartGrid, this.legendChart});
 		DockPadding.All = 2;
-		Name = Resources2.bft(475924649);
+		Name = Resources2.ResolveString(475924649);
 		Size = new System.Drawing.Size(640, 168);
 		this.ResumeLayout(false);
 	}
@@ -102,11 +102,11 @@ public sealed class ChartPanel : UserControl {
 		primaryAxis.wx(0);
 		primaryAxis.xa(500);
 		primaryAxis.xc(50);
-		primaryAxis.xa(Resources2.bft(475927991));
-		primaryAxis.wx(Resources2.bft(475927087));
+		primaryAxis.xa(Resources2.ResolveString(475927991));
+		primaryAxis.wx(Resources2.ResolveString(475927087));
 		ChartModel incomeModel = new ChartModel(primaryAxis, new BarRenderer());
 
-		incomeSeries = new ChartSeries(Resources2.bft(475924294));
+		incomeSeries = new ChartSeries(Resources2.ResolveString(475924294));
 		incomeSeries.ata(ChangeKind.aqc);
 		// Both series are preloaded with 14 zeros so RefreshData can set values by index 0 to 13.
 		for (int i=0; i<14; i++)
@@ -117,11 +117,11 @@ public sealed class ChartPanel : UserControl {
 		secondaryAxis.wx(0);
 		secondaryAxis.xa(60);
 		secondaryAxis.xc(10);
-		secondaryAxis.xa(Resources2.bft(475924705));
-		secondaryAxis.wx(Resources2.bft(475927968));
+		secondaryAxis.xa(Resources2.ResolveString(475924705));
+		secondaryAxis.wx(Resources2.ResolveString(475927968));
 		ChartModel expenseModel = new ChartModel(secondaryAxis, new BarRenderer());
 
-		expenseSeries = new ChartSeries(Resources2.bft(475924348));
+		expenseSeries = new ChartSeries(Resources2.ResolveString(475924348));
 		expenseSeries.ata(ChangeKind.aqd);
 		for (int i=0; i<14; i++)
 			expenseSeries.atb(0);
@@ -135,14 +135,14 @@ public sealed class ChartPanel : UserControl {
 		dateAxis.xc(1);
 		dateAxis.wv(new AxisFormatter(FormatAxisLabel));
 		dateAxis.wx(false);
-		dateAxis.wx(string.Format(Resources2.bft(475928016), System.DateTime.Now));
+		dateAxis.wx(string.Format(Resources2.ResolveString(475928016), System.DateTime.Now));
 
 		ChartDataSet dataSet = chartGrid.Table();
 		dataSet.ass(dateAxis);
 		dataSet.ass(incomeModel);
 		dataSet.ass(expenseModel);
 		dataSet.ass(new Insets(1, 2, 1, 2));
-		dataSet.ass(Resources2.bft(475924251) + 14 + Resources2.bft(475924277));
+		dataSet.ass(Resources2.ResolveString(475924251) + 14 + Resources2.ResolveString(475924277));
 		dataSet.ass(true);
 		
 		chartGrid.TooltipFunction += new SelectionChangedHandler(FormatTooltip);
@@ -155,7 +155,7 @@ public sealed class ChartPanel : UserControl {
 		// minus 13 days.
 		DateTime dT = DiaryDocumentManager.GetActiveDocument().dzh().AddDays(-13);
 		dT = dT.AddDays(index);
-		return string.Format(Resources2.bft(475924256), group.ata(), group.ata(index).auo(), dT);
+		return string.Format(Resources2.ResolveString(475924256), group.ata(), group.ata(index).auo(), dT);
 	}
 
 	private string FormatAxisLabel(ValueAxis axis, double value) {
@@ -165,7 +165,7 @@ public sealed class ChartPanel : UserControl {
 		int k = (int)value;
 		DateTime dT = DiaryDocumentManager.GetActiveDocument().dzh().AddDays(-13);
 		dT = dT.AddDays(k);
-		return string.Format(Resources2.bft(475928016), dT);
+		return string.Format(Resources2.ResolveString(475928016), dT);
 	}
 
 	public void RefreshData() {

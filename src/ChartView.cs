@@ -78,17 +78,17 @@ public sealed class ChartView : UserControl
         this.legendChart.SetBorder(null);
         this.legendChart.Dock = System.Windows.Forms.DockStyle.Left;
         this.legendChart.Location = new System.Drawing.Point(2, 2);
-        this.legendChart.Name = Resources2.bft(475924636);
+        this.legendChart.Name = Resources2.ResolveString(475924636);
         this.legendChart.Size = new System.Drawing.Size(134, 164);
         this.legendChart.TabIndex = 3;
         this.legendChart.TabStop = false;
-        this.legendChart.Text = Resources2.bft(475924636);
+        this.legendChart.Text = Resources2.ResolveString(475924636);
         // 
         // spacerPanel
         // 
         this.spacerPanel.Dock = System.Windows.Forms.DockStyle.Left;
         this.spacerPanel.Location = new System.Drawing.Point(136, 2);
-        this.spacerPanel.Name = Resources2.bft(475924670);
+        this.spacerPanel.Name = Resources2.ResolveString(475924670);
         this.spacerPanel.Size = new System.Drawing.Size(5, 164);
         this.spacerPanel.TabIndex = 4;
         // 
@@ -100,7 +100,7 @@ public sealed class ChartView : UserControl
                                                                           this.hostPanel});
         this.chartPanel.Dock = System.Windows.Forms.DockStyle.Fill;
         this.chartPanel.Location = new System.Drawing.Point(141, 2);
-        this.chartPanel.Name = Resources2.bft(475923317);
+        this.chartPanel.Name = Resources2.ResolveString(475923317);
         this.chartPanel.Size = new System.Drawing.Size(497, 164);
         this.chartPanel.TabIndex = 5;
         this.chartPanel.Resize += new System.EventHandler(this.Panel4_Resize);
@@ -110,17 +110,17 @@ public sealed class ChartView : UserControl
         this.nutrientGrid.BackColor = System.Drawing.Color.White;
         this.nutrientGrid.SetBorder(null);
         this.nutrientGrid.Dock = System.Windows.Forms.DockStyle.Fill;
-        this.nutrientGrid.Name = Resources2.bft(475924627);
+        this.nutrientGrid.Name = Resources2.ResolveString(475924627);
         this.nutrientGrid.Size = new System.Drawing.Size(284, 164);
         this.nutrientGrid.TabIndex = 5;
         this.nutrientGrid.TabStop = false;
-        this.nutrientGrid.Text = Resources2.bft(475925803);
+        this.nutrientGrid.Text = Resources2.ResolveString(475925803);
         // 
         // splitter
         // 
         this.splitter.Dock = System.Windows.Forms.DockStyle.Right;
         this.splitter.Location = new System.Drawing.Point(284, 0);
-        this.splitter.Name = Resources2.bft(475923296);
+        this.splitter.Name = Resources2.ResolveString(475923296);
         this.splitter.Size = new System.Drawing.Size(5, 164);
         this.splitter.TabIndex = 4;
         this.splitter.TabStop = false;
@@ -131,7 +131,7 @@ public sealed class ChartView : UserControl
         this.hostPanel.SetBorder(null);
         this.hostPanel.Dock = System.Windows.Forms.DockStyle.Right;
         this.hostPanel.Location = new System.Drawing.Point(289, 0);
-        this.hostPanel.Name = Resources2.bft(475923216);
+        this.hostPanel.Name = Resources2.ResolveString(475923216);
         this.hostPanel.Size = new System.Drawing.Size(208, 164);
         this.hostPanel.TabIndex = 3;
         this.hostPanel.TabStop = false;
@@ -143,7 +143,7 @@ public sealed class ChartView : UserControl
                                                                       this.spacerPanel,
                                                                       this.legendChart});
         this.DockPadding.All = 2;
-        this.Name = Resources2.bft(475923212);
+        this.Name = Resources2.ResolveString(475923212);
         this.Size = new System.Drawing.Size(640, 168);
         this.chartPanel.ResumeLayout(false);
         this.ResumeLayout(false);
@@ -199,11 +199,11 @@ public sealed class ChartView : UserControl
         ie.wv(0d);
         ie.ww(100d);
         ie.xc(10d);
-        ie.wx(Resources2.bft(475927968));
+        ie.wx(Resources2.ResolveString(475927968));
         ie.xa(false);
 
         im = new ChartModel(ie, new ChartStyle());
-        series2 = new ChartSeries(Resources2.bft(475927509));
+        series2 = new ChartSeries(Resources2.ResolveString(475927509));
         series2.ata((object)ChangeKind.apz);
 
         // Each series gets three slots. Slot 0 holds the target, slot 1 the day total, and slot 2
@@ -214,7 +214,7 @@ public sealed class ChartView : UserControl
         series2.atb(0d);
         im.yg(series2);
 
-        series3 = new ChartSeries(Resources2.bft(475927498));
+        series3 = new ChartSeries(Resources2.ResolveString(475927498));
         series3.ata((object)ChangeKind.aqa);
 
         series3.atb(0d);
@@ -222,7 +222,7 @@ public sealed class ChartView : UserControl
         series3.atb(0d);
         im.yg(series3);
 
-        series1 = new ChartSeries(Resources2.bft(475927540));
+        series1 = new ChartSeries(Resources2.ResolveString(475927540));
         series1.ata((object)ChangeKind.apy);
 
         series1.atb(0d);
@@ -230,7 +230,7 @@ public sealed class ChartView : UserControl
         series1.atb(0d);
         im.yg(series1);
 
-        series4 = new ChartSeries(Resources2.bft(475927522));
+        series4 = new ChartSeries(Resources2.ResolveString(475927522));
         series4.ata((object)ChangeKind.aqb);
 
         series4.atb(0d);
@@ -244,14 +244,14 @@ public sealed class ChartView : UserControl
         iDefaultNutrientsExist.wv(-0.5);
         iDefaultNutrientsExist.ww(2.5);
         iDefaultNutrientsExist.xc(1d);
-        iDefaultNutrientsExist.wx(Resources2.bft(475928639));
+        iDefaultNutrientsExist.wx(Resources2.ResolveString(475928639));
         iDefaultNutrientsExist.wv(new AxisFormatter(FormatAxisLabel));
         iDefaultNutrientsExist.wx(false);
 
         ChartDataSet iInstructionsFor = nutrientGrid.Table();
         iInstructionsFor.ass((ValueAxis)iDefaultNutrientsExist); // به عنوان قلم
         iInstructionsFor.ass((ChartLabel)im);
-        iInstructionsFor.ass(Resources2.bft(475923237));
+        iInstructionsFor.ass(Resources2.ResolveString(475923237));
         iInstructionsFor.ass(true);
 
         nutrientGrid.TooltipFunction += new SelectionChangedHandler(GetTooltip);
@@ -333,7 +333,7 @@ public sealed class ChartView : UserControl
     /// </summary>
     private string GetTooltip(ChartDataSet dataSet, BarGroup group, int index)
     {
-        return string.Format(Resources2.bft(475923421), group.ata(), group.ata(index).auo());
+        return string.Format(Resources2.ResolveString(475923421), group.ata(), group.ata(index).auo());
     }
 
     /// <summary>
@@ -346,11 +346,11 @@ public sealed class ChartView : UserControl
         switch ((int)value)
         {
             case 0:
-                return Resources2.bft(475923443);
+                return Resources2.ResolveString(475923443);
             case 1:
-                return Resources2.bft(475928639);
+                return Resources2.ResolveString(475928639);
             case 2:
-                return Resources2.bft(475923633);
+                return Resources2.ResolveString(475923633);
         }
 
         return string.Empty;

@@ -22,14 +22,14 @@ public sealed class ConfigTabPanel : Panel
 		schedulePanel = new SchedulePanel(this);
 		foodListView = new FoodListView(this);
 
-		TabPage page = new TabPage(Resources2.bft(475925380));
+		TabPage page = new TabPage(Resources2.ResolveString(475925380));
 		tabControl.TabPages.Add(page);
 		page.Controls.Add(searchBox);
 		searchBox.Dock = DockStyle.Fill;
 		page.BackColor = Color.White;
 		page.DockPadding.All = 5;
 
-		page = new TabPage(Resources2.bft(475925431));
+		page = new TabPage(Resources2.ResolveString(475925431));
 		tabControl.TabPages.Add(page);
 		// TabPages[1] is the page just added, because the pages are added in order.
 		tabControl.TabPages[1].Controls.Add(schedulePanel);
@@ -37,7 +37,7 @@ public sealed class ConfigTabPanel : Panel
 		page.BackColor = Color.White;
 		page.DockPadding.All = 5;
 
-		page = new TabPage(Resources2.bft(475923936));
+		page = new TabPage(Resources2.ResolveString(475923936));
 		tabControl.TabPages.Add(page);
 		tabControl.TabPages[2].Controls.Add(foodListView);
 		foodListView.Dock = DockStyle.Fill;

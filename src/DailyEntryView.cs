@@ -143,7 +143,7 @@ public sealed class DailyEntryView : TimelineGrid
 			}
 			catch (Exception)
 			{
-				MessageBox.Show(Resources2.bft(475922769));
+				MessageBox.Show(Resources2.ResolveString(475922769));
 				return false;
 			}
 			break;
@@ -155,7 +155,7 @@ public sealed class DailyEntryView : TimelineGrid
 			}
 			catch (Exception)
 			{
-				MessageBox.Show(Resources2.bft(475922769));
+				MessageBox.Show(Resources2.ResolveString(475922769));
 				return false;
 			}
 			break;
@@ -225,13 +225,13 @@ public sealed class DailyEntryView : TimelineGrid
 		// order.
 		ConfigColumnList columns = DiaryDocumentManager.GetProfile().dyh(ChangeKind.arc);
 
-		ChartTitle title = new ChartTitle(Resources2.bft(475922767));
+		ChartTitle title = new ChartTitle(Resources2.ResolveString(475922767));
 		title.bgq = Alignment.Left;
 		timeScale.bng().bvv(new ColumnModel.ColumnSpec(title, columns.GetWidth(0), true));
-		timeScale.bng().bvv(new ColumnModel.ColumnSpec(Resources2.bft(475925665), columns.GetWidth(1), true));
-		timeScale.bng().bvv(new ColumnModel.ColumnSpec(Resources2.bft(475925431), columns.GetWidth(2), true));
-		timeScale.bng().bvv(new ColumnModel.ColumnSpec(Resources2.bft(475922813), columns.GetWidth(3), true));
-		timeScale.bng().bvv(new ColumnModel.ColumnSpec(Resources2.bft(475922794), columns.GetWidth(4), true));
+		timeScale.bng().bvv(new ColumnModel.ColumnSpec(Resources2.ResolveString(475925665), columns.GetWidth(1), true));
+		timeScale.bng().bvv(new ColumnModel.ColumnSpec(Resources2.ResolveString(475925431), columns.GetWidth(2), true));
+		timeScale.bng().bvv(new ColumnModel.ColumnSpec(Resources2.ResolveString(475922813), columns.GetWidth(3), true));
+		timeScale.bng().bvv(new ColumnModel.ColumnSpec(Resources2.ResolveString(475922794), columns.GetWidth(4), true));
 
 		GetRows().Clear();
 		TimelineGrid.Row row = new TimelineGrid.Row(0, 20);

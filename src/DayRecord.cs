@@ -139,13 +139,13 @@ public sealed class DayRecord
 			{
 				string element = reader.Name;
 
-				if (element == Resources2.bft(475922813))
+				if (element == Resources2.ResolveString(475922813))
 				{
 					DateTimeFormatInfo info = new DateTimeFormatInfo();
-					info.LongDatePattern = Resources2.bft(475927791);
+					info.LongDatePattern = Resources2.ResolveString(475927791);
 					_createtime = DateTime.Parse(reader.ReadString(), info);
 				}
-				else if (element == Resources2.bft(475944588))
+				else if (element == Resources2.ResolveString(475944588))
 				{
 					ActivityEntry d = new ActivityEntry();
 					d.ReadXml(document, reader, true);
@@ -153,14 +153,14 @@ public sealed class DayRecord
 					// Each loaded item and entry is registered with the document's usage counts.
 					document.dyz().Increment(d.GetDayId());
 				}
-				else if (element == Resources2.bft(475944885))
+				else if (element == Resources2.ResolveString(475944885))
 				{
 					CellFormat record = new CellFormat();
 					record.ReadXml(document, reader);
 					GetTransfers().Add(record);
 					document.dza().efl(record.GetStyleId());
 				}
-				else if (element == Resources2.bft(475922767))
+				else if (element == Resources2.ResolveString(475922767))
 				{
 					Allocation allocation = new Allocation();
 					allocation.cmq(document, reader);
@@ -168,7 +168,7 @@ public sealed class DayRecord
 					if (allocation.cmq() != null)
 						_al.AddAllocation(allocation);
 				}
-				else if (element == Resources2.bft(475944035))
+				else if (element == Resources2.ResolveString(475944035))
 				{
 					_notes = reader.ReadString();
 				}

@@ -40,23 +40,23 @@ public sealed class Definition : NamedItem
 	static Definition()
 	{
 		Registry = new NameIndexedList();
-		Preset01 = new Definition(Resources2.bft(475944802), Resources2.bft(475944802), Resources2.bft(475944040), new Amount[] { Amount.czl, Amount.czm }, EntryTypeKind.HasPropertyThatIsEqualTo, true);
-		Preset02 = new Definition(Resources2.bft(475943958), Resources2.bft(475927889), Resources2.bft(475943946), new Amount[] { Amount.czi }, EntryTypeKind.IsEqualTo, true);
-		Preset03 = new Definition(Resources2.bft(475943988), Resources2.bft(475943988), Resources2.bft(475943988), new Amount[] { Amount.czx, Amount.czw }, EntryTypeKind.HasPropertyThatIsEqualTo, true);
-		Preset04 = new Definition(Resources2.bft(475943969), Resources2.bft(475943969), Resources2.bft(475943969), new Amount[] { Amount.czx, Amount.czw }, EntryTypeKind.HasPropertyThatIsEqualTo, true);
-		Preset05 = new Definition(Resources2.bft(475943981), Resources2.bft(475943981), Resources2.bft(475943981), new Amount[] { Amount.czx, Amount.czw }, EntryTypeKind.HasPropertyThatIsEqualTo, true);
-		Preset06 = new Definition(Resources2.bft(475944153), Resources2.bft(475944135), Resources2.bft(475944135), new Amount[] { Amount.czx, Amount.czw }, EntryTypeKind.HasPropertyThatIsEqualTo, true);
-		Preset07 = new Definition(Resources2.bft(475944140), Resources2.bft(475944163), Resources2.bft(475944087), new Amount[] { Amount.czx, Amount.czw }, EntryTypeKind.HasPropertyThatIsEqualTo, true);
-		Preset08 = new Definition(Resources2.bft(475944071), Resources2.bft(475944117), Resources2.bft(475944104), new Amount[] { Amount.czx, Amount.czw }, EntryTypeKind.HasPropertyThatIsEqualTo, true);
-		Preset09 = new Definition(Resources2.bft(475943768), Resources2.bft(475943758), Resources2.bft(475943777), new Amount[] { Amount.czx, Amount.czw }, EntryTypeKind.HasPropertyThatIsEqualTo, true);
-		Preset10 = new Definition(Resources2.bft(475943699), Resources2.bft(475943680), Resources2.bft(475943738), new Amount[] { Amount.czx, Amount.czw }, EntryTypeKind.HasPropertyThatIsEqualTo, true);
-		Preset11 = new Definition(Resources2.bft(475943716), Resources2.bft(475943892), Resources2.bft(475943881), new Amount[] { Amount.czx, Amount.czw }, EntryTypeKind.HasPropertyThatIsEqualTo, true);
-		Preset12 = new Definition(Resources2.bft(475943930), Resources2.bft(475943913), Resources2.bft(475943837), new Amount[] { Amount.czx, Amount.czw }, EntryTypeKind.HasPropertyThatIsEqualTo, true);
-		Preset13 = new Definition(Resources2.bft(475943822), Resources2.bft(475943871), Resources2.bft(475943853), new Amount[] { Amount.czx, Amount.czw }, EntryTypeKind.HasPropertyThatIsEqualTo, true);
-		Preset14 = new Definition(Resources2.bft(475943519), Resources2.bft(475943503), Resources2.bft(475943548), new Amount[] { Amount.czx, Amount.czw }, EntryTypeKind.HasPropertyThatIsEqualTo, true);
-		Preset15 = new Definition(Resources2.bft(475943534), Resources2.bft(475943448), Resources2.bft(475943433), new Amount[] { Amount.czz }, EntryTypeKind.IsEqualTo, true);
-		Preset16 = new Definition(Resources2.bft(475943476), Resources2.bft(475943632), Resources2.bft(475943664), new Amount[] { Amount.daa }, EntryTypeKind.IsEqualTo, true);
-		Preset17 = new Definition(Resources2.bft(475943651), Resources2.bft(475943582), Resources2.bft(475943613), new Amount[] { Amount.daa }, EntryTypeKind.IsEqualTo, true);
+		Preset01 = new Definition(Resources2.ResolveString(475944802), Resources2.ResolveString(475944802), Resources2.ResolveString(475944040), new Amount[] { Amount.czl, Amount.czm }, EntryTypeKind.HasPropertyThatIsEqualTo, true);
+		Preset02 = new Definition(Resources2.ResolveString(475943958), Resources2.ResolveString(475927889), Resources2.ResolveString(475943946), new Amount[] { Amount.czi }, EntryTypeKind.IsEqualTo, true);
+		Preset03 = new Definition(Resources2.ResolveString(475943988), Resources2.ResolveString(475943988), Resources2.ResolveString(475943988), new Amount[] { Amount.czx, Amount.czw }, EntryTypeKind.HasPropertyThatIsEqualTo, true);
+		Preset04 = new Definition(Resources2.ResolveString(475943969), Resources2.ResolveString(475943969), Resources2.ResolveString(475943969), new Amount[] { Amount.czx, Amount.czw }, EntryTypeKind.HasPropertyThatIsEqualTo, true);
+		Preset05 = new Definition(Resources2.ResolveString(475943981), Resources2.ResolveString(475943981), Resources2.ResolveString(475943981), new Amount[] { Amount.czx, Amount.czw }, EntryTypeKind.HasPropertyThatIsEqualTo, true);
+		Preset06 = new Definition(Resources2.ResolveString(475944153), Resources2.ResolveString(475944135), Resources2.ResolveString(475944135), new Amount[] { Amount.czx, Amount.czw }, EntryTypeKind.HasPropertyThatIsEqualTo, true);
+		Preset07 = new Definition(Resources2.ResolveString(475944140), Resources2.ResolveString(475944163), Resources2.ResolveString(475944087), new Amount[] { Amount.czx, Amount.czw }, EntryTypeKind.HasPropertyThatIsEqualTo, true);
+		Preset08 = new Definition(Resources2.ResolveString(475944071), Resources2.ResolveString(475944117), Resources2.ResolveString(475944104), new Amount[] { Amount.czx, Amount.czw }, EntryTypeKind.HasPropertyThatIsEqualTo, true);
+		Preset09 = new Definition(Resources2.ResolveString(475943768), Resources2.ResolveString(475943758), Resources2.ResolveString(475943777), new Amount[] { Amount.czx, Amount.czw }, EntryTypeKind.HasPropertyThatIsEqualTo, true);
+		Preset10 = new Definition(Resources2.ResolveString(475943699), Resources2.ResolveString(475943680), Resources2.ResolveString(475943738), new Amount[] { Amount.czx, Amount.czw }, EntryTypeKind.HasPropertyThatIsEqualTo, true);
+		Preset11 = new Definition(Resources2.ResolveString(475943716), Resources2.ResolveString(475943892), Resources2.ResolveString(475943881), new Amount[] { Amount.czx, Amount.czw }, EntryTypeKind.HasPropertyThatIsEqualTo, true);
+		Preset12 = new Definition(Resources2.ResolveString(475943930), Resources2.ResolveString(475943913), Resources2.ResolveString(475943837), new Amount[] { Amount.czx, Amount.czw }, EntryTypeKind.HasPropertyThatIsEqualTo, true);
+		Preset13 = new Definition(Resources2.ResolveString(475943822), Resources2.ResolveString(475943871), Resources2.ResolveString(475943853), new Amount[] { Amount.czx, Amount.czw }, EntryTypeKind.HasPropertyThatIsEqualTo, true);
+		Preset14 = new Definition(Resources2.ResolveString(475943519), Resources2.ResolveString(475943503), Resources2.ResolveString(475943548), new Amount[] { Amount.czx, Amount.czw }, EntryTypeKind.HasPropertyThatIsEqualTo, true);
+		Preset15 = new Definition(Resources2.ResolveString(475943534), Resources2.ResolveString(475943448), Resources2.ResolveString(475943433), new Amount[] { Amount.czz }, EntryTypeKind.IsEqualTo, true);
+		Preset16 = new Definition(Resources2.ResolveString(475943476), Resources2.ResolveString(475943632), Resources2.ResolveString(475943664), new Amount[] { Amount.daa }, EntryTypeKind.IsEqualTo, true);
+		Preset17 = new Definition(Resources2.ResolveString(475943651), Resources2.ResolveString(475943582), Resources2.ResolveString(475943613), new Amount[] { Amount.daa }, EntryTypeKind.IsEqualTo, true);
 
 		Registry.Add(Preset01);
 		Registry.Add(Preset02);
@@ -189,9 +189,9 @@ public sealed class Definition : NamedItem
 		System.Collections.ArrayList visible = GetVisible();
 		foreach (Definition entry in visible)
 		{
-			writer.WriteStartElement(Resources2.bft(475922767));
-			writer.WriteElementString(Resources2.bft(475927710), entry.GetDisplayName());
-			writer.WriteElementString(Resources2.bft(475944688), entry.GetTags()[0].GetKey());
+			writer.WriteStartElement(Resources2.ResolveString(475922767));
+			writer.WriteElementString(Resources2.ResolveString(475927710), entry.GetDisplayName());
+			writer.WriteElementString(Resources2.ResolveString(475944688), entry.GetTags()[0].GetKey());
 			writer.WriteEndElement();
 		}
 	}
@@ -210,7 +210,7 @@ public sealed class Definition : NamedItem
 			// Empty elements are skipped, so a self-closing entry element adds nothing.
 			if (reader.NodeType == XmlNodeType.Element && !reader.IsEmptyElement)
 			{
-				if (reader.Name == Resources2.bft(475922767))
+				if (reader.Name == Resources2.ResolveString(475922767))
 				{
 					ReadEntry(document, reader);
 				}
@@ -237,11 +237,11 @@ public sealed class Definition : NamedItem
 			if (reader.NodeType == XmlNodeType.Element && !reader.IsEmptyElement)
 			{
 				string current = reader.Name;
-				if (current == Resources2.bft(475927710))
+				if (current == Resources2.ResolveString(475927710))
 				{
 					name = reader.ReadString();
 				}
-				else if (current == Resources2.bft(475944688))
+				else if (current == Resources2.ResolveString(475944688))
 				{
 					unitKey = reader.ReadString();
 					if (unitKey == null)
@@ -279,7 +279,7 @@ public sealed class Definition : NamedItem
 	
 	public override string ToString()
 	{
-		object[] parts = new object[]{GetDisplayName(), Resources2.bft(475923631), GetTags()[0], Resources2.bft(475926759)};
+		object[] parts = new object[]{GetDisplayName(), Resources2.ResolveString(475923631), GetTags()[0], Resources2.ResolveString(475926759)};
 		return string.Concat(parts);
 	}
 }
@@ -348,13 +348,13 @@ public sealed class AllocationMap : System.Collections.IEnumerable
 		foreach (Definition definition in Definition.Registry)
 		{
 			builder.Append(separator);
-			builder.Append(Resources2.bft(475925632));
+			builder.Append(Resources2.ResolveString(475925632));
 			builder.Append(definition.GetDisplayName());
-			builder.Append(Resources2.bft(475925632));
+			builder.Append(Resources2.ResolveString(475925632));
 			builder.Append(separator);
-			builder.Append(Resources2.bft(475925632));
-			builder.Append(Resources2.bft(475926356));
-			builder.Append(Resources2.bft(475925632));
+			builder.Append(Resources2.ResolveString(475925632));
+			builder.Append(Resources2.ResolveString(475926356));
+			builder.Append(Resources2.ResolveString(475925632));
 		}
 		return builder.ToString();
 	}
@@ -379,9 +379,9 @@ public sealed class AllocationMap : System.Collections.IEnumerable
 			{
 				builder.Append(allocation.eiv().ToString());
 				builder.Append(separator);
-				builder.Append(Resources2.bft(475925632));
+				builder.Append(Resources2.ResolveString(475925632));
 				builder.Append(allocation.eiw());
-				builder.Append(Resources2.bft(475925632));
+				builder.Append(Resources2.ResolveString(475925632));
 			}
 		}
 		return builder.ToString();

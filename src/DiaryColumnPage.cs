@@ -202,13 +202,13 @@ public sealed class DiaryColumnPage : ColumnPanelBase
 
 		timeScale.GetColumns().AddColumn(new ColumnModel.ColumnSpec(string.Empty, 18, false));
 
-		ChartTitle title = new ChartTitle(Resources2.GetString(475923633));
+		ChartTitle title = new ChartTitle(Resources2.ResolveString(475923633));
 		title.TextAlignment = Alignment.Left;
 
 		// The name column takes whatever the 18-pixel lead column and the 80-pixel amount column
 		// leave. With 400 pixels available it is 400 - 18 - 80 = 302.
 		timeScale.GetColumns().AddColumn(new ColumnModel.ColumnSpec(title, itemWidth - 18 - 80, true));
-		timeScale.GetColumns().AddColumn(new ColumnModel.ColumnSpec(Resources2.GetString(475923646), 80, true));
+		timeScale.GetColumns().AddColumn(new ColumnModel.ColumnSpec(Resources2.ResolveString(475923646), 80, true));
 
 		foreach(Metric2 affectedColumn in affectedColumnsList)
 		{

@@ -53,55 +53,55 @@ public sealed class DiaryContainerPanel : System.Windows.Forms.UserControl, IAct
 		_mainPanel.Controls.Add(_buttonPanel);
 		_mainPanel.Dock = DockStyle.Fill;
 		_mainPanel.Location = new Point(0, 0);
-		_mainPanel.Name = Resources2.bft(475925764);
+		_mainPanel.Name = Resources2.ResolveString(475925764);
 		_mainPanel.Size = new Size(520, 323);
 		_mainPanel.TabIndex = 0;
 
 		_host.SetBorder(null);
 		_host.Dock = DockStyle.Fill;
 		_host.Location = new Point(0, 0);
-		_host.Name = Resources2.bft(475922850);
+		_host.Name = Resources2.ResolveString(475922850);
 		_host.Size = new Size(520, 295);
 		_host.TabIndex = 0;
 		_host.TabStop = false;
-		_host.Text = Resources2.bft(475922524);
+		_host.Text = Resources2.ResolveString(475922524);
 
 		_buttonPanel.Controls.Add(_calculateButton);
 		_buttonPanel.Controls.Add(_enterButton);
 		_buttonPanel.Dock = DockStyle.Bottom;
 		_buttonPanel.Location = new Point(0, 295);
-		_buttonPanel.Name = Resources2.bft(475924670);
+		_buttonPanel.Name = Resources2.ResolveString(475924670);
 		_buttonPanel.Size = new Size(520, 28);
 		_buttonPanel.TabIndex = 1;
 
 		_calculateButton.FlatStyle = FlatStyle.System;
 		_calculateButton.Location = new Point(157, 3);
-		_calculateButton.Name = Resources2.bft(475922556);
+		_calculateButton.Name = Resources2.ResolveString(475922556);
 		_calculateButton.Size = new Size(145, 24);
 		_calculateButton.TabIndex = 1;
-		_calculateButton.Text = Resources2.bft(475922458);
+		_calculateButton.Text = Resources2.ResolveString(475922458);
 		_calculateButton.Click += new EventHandler(CalculateButton_Click);
 
 		_enterButton.FlatStyle = FlatStyle.System;
 		_enterButton.Location = new Point(4, 3);
-		_enterButton.Name = Resources2.bft(475922480);
+		_enterButton.Name = Resources2.ResolveString(475922480);
 		_enterButton.Size = new Size(145, 24);
 		_enterButton.TabIndex = 0;
-		_enterButton.Text = Resources2.bft(475922643);
+		_enterButton.Text = Resources2.ResolveString(475922643);
 		_enterButton.Click += new EventHandler(EnterButton_Click);
 
 		_chartPanel.Controls.Add(_chart);
 		_chartPanel.Controls.Add(_titleBar);
 		_chartPanel.Dock = DockStyle.Bottom;
 		_chartPanel.Location = new Point(0, 328);
-		_chartPanel.Name = Resources2.bft(475925977);
+		_chartPanel.Name = Resources2.ResolveString(475925977);
 		_chartPanel.Size = new Size(520, 160);
 		_chartPanel.TabIndex = 1;
 
 		_chart.Dock = DockStyle.Fill;
 		_chart.DockPadding.All = 2;
 		_chart.Location = new Point(0, 21);
-		_chart.Name = Resources2.bft(475922674);
+		_chart.Name = Resources2.ResolveString(475922674);
 		_chart.Size = new Size(520, 139);
 		_chart.TabIndex = 1;
 		_chart.SetContainer(null);
@@ -109,17 +109,17 @@ public sealed class DiaryContainerPanel : System.Windows.Forms.UserControl, IAct
 		_titleBar.SetBorder(null);
 		_titleBar.Dock = DockStyle.Top;
 		_titleBar.Location = new Point(0, 0);
-		_titleBar.Name = Resources2.bft(475924054);
+		_titleBar.Name = Resources2.ResolveString(475924054);
 		_titleBar.SetIsActive(true);
 		_titleBar.Size = new Size(520, 21);
 		_titleBar.TabIndex = 0;
 		_titleBar.TabStop = false;
-		_titleBar.Text = Resources2.bft(475924150);
+		_titleBar.Text = Resources2.ResolveString(475924150);
 		_titleBar.AddClickHandler(new EventHandler(TitleBar_Click));
 
 		_splitter.Dock = DockStyle.Bottom;
 		_splitter.Location = new Point(0, 323);
-		_splitter.Name = Resources2.bft(475923145);
+		_splitter.Name = Resources2.ResolveString(475923145);
 		_splitter.Size = new Size(520, 5);
 		_splitter.TabIndex = 2;
 		_splitter.TabStop = false;
@@ -127,7 +127,7 @@ public sealed class DiaryContainerPanel : System.Windows.Forms.UserControl, IAct
 		this.Controls.Add(_mainPanel);
 		this.Controls.Add(_splitter);
 		this.Controls.Add(_chartPanel);
-		this.Name = Resources2.bft(475922656);
+		this.Name = Resources2.ResolveString(475922656);
 		this.Size = new Size(520, 488);
 		_mainPanel.ResumeLayout(false);
 		_buttonPanel.ResumeLayout(false);

@@ -9,11 +9,11 @@ public sealed class DiaryModule : DiaryView
 	public DiaryModule()
 	{
 		_panel = new DiaryContainerPanel();
-		ckq = Resources2.bft(475922933);
+		ckq = Resources2.ResolveString(475922933);
 		ckl = _panel;
-		ckm = Resources2.bft(475922835);
+		ckm = Resources2.ResolveString(475922835);
 		ckn = Shortcut.CtrlF4;
-		cko = DiaryDocumentManager.elk(Resources2.bft(475922845));
+		cko = DiaryDocumentManager.elk(Resources2.ResolveString(475922845));
 		_header = new dh();
 		DiaryDocumentManager.AddClosingHandler(new ActionHandler(OnRefreshRequested));
 	}
@@ -61,14 +61,14 @@ public sealed class DiaryModule : DiaryView
 	{
 		MainMenu menu = new MainMenu();
 
-		MenuItem item = new PopupMenuItem(Resources2.bft(475928223));
+		MenuItem item = new PopupMenuItem(Resources2.ResolveString(475928223));
 		// MergeOrder and MergeItems place these items among the main frame's own menus when
 		// merged.
 		item.MergeOrder = 0;
 		item.MergeType = MenuMerge.MergeItems;
 		menu.MenuItems.Add(item);
 
-		MenuItem separator = new MenuItem(Resources2.bft(475928203));
+		MenuItem separator = new MenuItem(Resources2.ResolveString(475928203));
 		// Separator order keeps module items grouped apart from the frame's items.
 		separator.MergeOrder = 90;
 		item.MenuItems.Add(separator);
@@ -76,16 +76,16 @@ public sealed class DiaryModule : DiaryView
 		item.MenuItems.Add((MenuItem) MenuFactory.bmj(ActionId.PrintPreview, (IActionHandler) DiaryDocumentManager.GetMainFrame()));
 		item.MenuItems.Add((MenuItem) MenuFactory.bmj(ActionId.PageSetup, (IActionHandler) DiaryDocumentManager.GetMainFrame()));
 
-		item = new PopupMenuItem(Resources2.bft(475928243));
+		item = new PopupMenuItem(Resources2.ResolveString(475928243));
 		item.MergeOrder = 10;
 		item.MergeType = MenuMerge.MergeItems;
 		menu.MenuItems.Add(item);
 
-		separator = new MenuItem(Resources2.bft(475928203));
+		separator = new MenuItem(Resources2.ResolveString(475928203));
 		separator.MergeOrder = 99;
 		item.MenuItems.Add(separator);
 		item.MenuItems.Add((MenuItem) MenuFactory.bmj(ActionId.ShowChart, _panel));
-		item.MenuItems.Add(Resources2.bft(475928203));
+		item.MenuItems.Add(Resources2.ResolveString(475928203));
 		item.MenuItems.Add((MenuItem) MenuFactory.bmj(ActionId.Today, (IActionHandler) _header));
 		item.MenuItems.Add((MenuItem) MenuFactory.bmj(ActionId.PreviousDay, (IActionHandler) _header));
 		item.MenuItems.Add((MenuItem) MenuFactory.bmj(ActionId.NextDay, (IActionHandler) _header));

@@ -68,10 +68,10 @@ public sealed class DiaryReportRenderer : HtmlReportBase
         // valueFormat wraps the profile's number format in two fixed pieces so it can be used as a
         // composite format string, both with FormatValue and directly with string.Format for the
         // measurement difference.
-        string valueFormat = string.Concat(Resources2.GetString(475924672),
-            DiaryDocumentManager.GetProfile().GetFormat(ChangeKind.NumberFormat), Resources2.GetString(475924685));
-        SetCaption(Resources2.GetString(475938638));
-        string styleTemplate = HtmlTemplates.Get(Resources2.GetString(475938663));
+        string valueFormat = string.Concat(Resources2.ResolveString(475924672),
+            DiaryDocumentManager.GetProfile().GetFormat(ChangeKind.NumberFormat), Resources2.ResolveString(475924685));
+        SetCaption(Resources2.ResolveString(475938638));
+        string styleTemplate = HtmlTemplates.Get(Resources2.ResolveString(475938663));
 
         object[] styleArgs = new object[7];
         styleArgs[0] = ToWebColor(DiaryDocumentManager.GetProfile().GetColor(ChangeKind.BorderColor));
@@ -86,8 +86,8 @@ public sealed class DiaryReportRenderer : HtmlReportBase
         string HeaderHTML = string.Format(styleTemplate, styleArgs);
 
         // Замены
-        HeaderHTML = HeaderHTML.Replace(Resources2.GetString(475938579), Resources2.GetString(475938587));
-        HeaderHTML = HeaderHTML.Replace(Resources2.GetString(475926759), Resources2.GetString(475924685));
+        HeaderHTML = HeaderHTML.Replace(Resources2.ResolveString(475938579), Resources2.ResolveString(475938587));
+        HeaderHTML = HeaderHTML.Replace(Resources2.ResolveString(475926759), Resources2.ResolveString(475924685));
 
         // Цикл заполнения дат
         bool IsAnyBodyAdd = false;
@@ -113,27 +113,27 @@ public sealed class DiaryReportRenderer : HtmlReportBase
                     isDayNotEmpty = true;
                     columns = DiaryDocumentManager.GetProfile().GetColumnList(ChangeKind.NutrientColumns);
 
-                    oneDayBuilder.Append(HtmlTemplates.Get(Resources2.GetString(475938563)));
-                    oneDayBuilder.Append(HtmlTemplates.Get(Resources2.GetString(475938615)));
+                    oneDayBuilder.Append(HtmlTemplates.Get(Resources2.ResolveString(475938563)));
+                    oneDayBuilder.Append(HtmlTemplates.Get(Resources2.ResolveString(475938615)));
                     // The header row uses width 15 for the first named column and width 10 for
                     // each nutrient column, each nutrient heading being its name followed by its
                     // unit.
-                    oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.GetString(475938605)), Resources2.GetString(475923633)));
-                    oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.GetString(475938756)), 15, Resources2.GetString(475923646)));
+                    oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475938605)), Resources2.ResolveString(475923633)));
+                    oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475938756)), 15, Resources2.ResolveString(475923646)));
                     for (int col = 3; col < columns.Count; col++)
                     {
                         Metric2 metric = (Metric2)Metric2.Metrics.Find(columns.GetId(col));
-                        oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.GetString(475938756)), 10,
-                            string.Concat(metric.GetDisplayName(), Resources2.GetString(475938787), metric.GetTrait().GetDisplayName(), Resources2.GetString(475926759))));
+                        oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475938756)), 10,
+                            string.Concat(metric.GetDisplayName(), Resources2.ResolveString(475938787), metric.GetTrait().GetDisplayName(), Resources2.ResolveString(475926759))));
                     }
-                    oneDayBuilder.Append(HtmlTemplates.Get(Resources2.GetString(475938799)));
+                    oneDayBuilder.Append(HtmlTemplates.Get(Resources2.ResolveString(475938799)));
 
                     foreach (EntryCategory category in DiaryDocumentManager.GetActiveDocument().GetCategories())
                     {
                         // A category heading spans columns.Count - 1 cells, and every category is
                         // listed even when it holds no entries for this day; its subtotal row is
                         // still written.
-                        oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.GetString(475938695)), columns.Count - 1, category.GetTitle()));
+                        oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475938695)), columns.Count - 1, category.GetTitle()));
                         foreach (ActivityEntry entry in Day.GetTransactions())
                         {
                             // Entries are matched to categories by reference, so an entry whose
@@ -141,40 +141,40 @@ public sealed class DiaryReportRenderer : HtmlReportBase
                             // table.
                             if (entry.GetCategory() == category)
                             {
-                                oneDayBuilder.Append(HtmlTemplates.Get(Resources2.GetString(475938751)));
-                                oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.GetString(475938389)), EncodeText(entry.GetNotes())));
-                                oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.GetString(475938380)),
+                                oneDayBuilder.Append(HtmlTemplates.Get(Resources2.ResolveString(475938751)));
+                                oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475938389)), EncodeText(entry.GetNotes())));
+                                oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475938380)),
                                     FormatValue(entry.GetAmount(), Amount.FromName(entry.GetUnit()))));
                                 for (int col = 3; col < columns.Count; col++)
                                 {
                                     Metric2 metric = (Metric2)Metric2.Metrics.Find(columns.GetId(col));
-                                    oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.GetString(475938411)),
+                                    oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475938411)),
                                         FormatValue(entry.GetDetails().GetValue(metric), valueFormat)));
                                 }
-                                oneDayBuilder.Append(HtmlTemplates.Get(Resources2.GetString(475938306)));
+                                oneDayBuilder.Append(HtmlTemplates.Get(Resources2.ResolveString(475938306)));
                             }
                         }
 
-                        oneDayBuilder.Append(HtmlTemplates.Get(Resources2.GetString(475938362)));
+                        oneDayBuilder.Append(HtmlTemplates.Get(Resources2.ResolveString(475938362)));
                         for (int col = 3; col < columns.Count; col++)
                         {
                             Metric2 metric = (Metric2)Metric2.Metrics.Find(columns.GetId(col));
-                            oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.GetString(475938515)),
+                            oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475938515)),
                                 FormatValue(Day.GetTotals().GetForCategory(category).GetValue(metric), valueFormat)));
                         }
-                        oneDayBuilder.Append(HtmlTemplates.Get(Resources2.GetString(475938501)));
+                        oneDayBuilder.Append(HtmlTemplates.Get(Resources2.ResolveString(475938501)));
                     }
 
                     // Итоги
-                    oneDayBuilder.Append(HtmlTemplates.Get(Resources2.GetString(475938558)));
+                    oneDayBuilder.Append(HtmlTemplates.Get(Resources2.ResolveString(475938558)));
                     for (int col = 3; col < columns.Count; col++)
                     {
                         Metric2 metric = (Metric2)Metric2.Metrics.Find(columns.GetId(col));
-                        oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.GetString(475938449)),
+                        oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475938449)),
                             FormatValue(Day.GetTotals().GetOverall().GetValue(metric), valueFormat)));
                     }
-                    oneDayBuilder.Append(HtmlTemplates.Get(Resources2.GetString(475938436)));
-                    oneDayBuilder.Append(HtmlTemplates.Get(Resources2.GetString(475938493)));
+                    oneDayBuilder.Append(HtmlTemplates.Get(Resources2.ResolveString(475938436)));
+                    oneDayBuilder.Append(HtmlTemplates.Get(Resources2.ResolveString(475938493)));
                 }
 
                 if (isShowEnergy && (Day.GetTransactions().GetCount() > 0 || isIncludeEmptyDays))
@@ -200,8 +200,8 @@ public sealed class DiaryReportRenderer : HtmlReportBase
                     // mislead; activity, eat and factor are still shown.
                     if (ptMain == 0)
                     {
-                        sF = Resources2.GetString(475927876);
-                        sSF = Resources2.GetString(475927876);
+                        sF = Resources2.ResolveString(475927876);
+                        sSF = Resources2.ResolveString(475927876);
                     }
                     else
                     {
@@ -212,38 +212,38 @@ public sealed class DiaryReportRenderer : HtmlReportBase
                     Aggregator overall = Day.GetTotals().GetOverall();
                     NutrientSummary summary = overall.GetSummary();
 
-                    oneDayBuilder.Append(HtmlTemplates.Get(Resources2.GetString(475938131)));
-                    oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.GetString(475938119)),
+                    oneDayBuilder.Append(HtmlTemplates.Get(Resources2.ResolveString(475938131)));
+                    oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475938119)),
                         sF, ptActivity, ptEat, ptFactor, sSF));
                     // The four nutrient shares are rounded to whole numbers before the suffix is
                     // added; the four account rates are shown as returned.
-                    oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.GetString(475938170)),
-                        System.Math.Round(summary.GetSecondaryShare()) + Resources2.GetString(475938069),
-                        System.Math.Round(summary.GetTertiaryShare()) + Resources2.GetString(475938069),
-                        System.Math.Round(summary.GetPrimaryShare()) + Resources2.GetString(475938069),
-                        System.Math.Round(summary.GetOtherShare()) + Resources2.GetString(475938069),
-                        account.QuarterRate() + Resources2.GetString(475938069),
-                        account.HalfRate() + Resources2.GetString(475938069),
-                        account.ThirdRate() + Resources2.GetString(475938069),
-                        account.WeeklyRate() + Resources2.GetString(475938069)));
-                    oneDayBuilder.Append(HtmlTemplates.Get(Resources2.GetString(475938077)));
+                    oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475938170)),
+                        System.Math.Round(summary.GetSecondaryShare()) + Resources2.ResolveString(475938069),
+                        System.Math.Round(summary.GetTertiaryShare()) + Resources2.ResolveString(475938069),
+                        System.Math.Round(summary.GetPrimaryShare()) + Resources2.ResolveString(475938069),
+                        System.Math.Round(summary.GetOtherShare()) + Resources2.ResolveString(475938069),
+                        account.QuarterRate() + Resources2.ResolveString(475938069),
+                        account.HalfRate() + Resources2.ResolveString(475938069),
+                        account.ThirdRate() + Resources2.ResolveString(475938069),
+                        account.WeeklyRate() + Resources2.ResolveString(475938069)));
+                    oneDayBuilder.Append(HtmlTemplates.Get(Resources2.ResolveString(475938077)));
                 }
 
                 if (isShowNutrients && (Day.GetTransactions().GetCount() > 0 || isIncludeEmptyDays))
                 {
                     isDayNotEmpty = true;
-                    oneDayBuilder.Append(HtmlTemplates.Get(Resources2.GetString(475938099)));
+                    oneDayBuilder.Append(HtmlTemplates.Get(Resources2.ResolveString(475938099)));
                     Aggregator dayTotals = Day.GetTotals().GetOverall();
                     foreach (Metric2 metric in Metric2.Metrics)
                     {
                         float value = dayTotals.GetValue(metric);
                         float norm = account.GetBreakdownAt(day).GetValue(metric);
                         float target = account.GetAmountFor(metric);
-                        string targetText = Resources2.GetString(475938627);
-                        string targetPercentText = Resources2.GetString(475938627);
-                        string normText = Resources2.GetString(475938627);
-                        string normPercentText = Resources2.GetString(475938627);
-                        string cssClass = Resources2.GetString(475938088);
+                        string targetText = Resources2.ResolveString(475938627);
+                        string targetPercentText = Resources2.ResolveString(475938627);
+                        string normText = Resources2.ResolveString(475938627);
+                        string normPercentText = Resources2.ResolveString(475938627);
+                        string cssClass = Resources2.ResolveString(475938088);
                         // ScaleFactor marks a missing value: the norm is shown only when present,
                         // and percentages are computed only when the value is present.
                         if (norm != DiaryDocumentManager.ScaleFactor)
@@ -254,30 +254,30 @@ public sealed class DiaryReportRenderer : HtmlReportBase
                             // dividing by zero.
                             if (target != 0f && target != DiaryDocumentManager.ScaleFactor)
                             {
-                                targetText = string.Format(Resources2.GetString(475928625), target);
-                                targetPercentText = string.Format(Resources2.GetString(475923330), value * 100f / target);
+                                targetText = string.Format(Resources2.ResolveString(475928625), target);
+                                targetPercentText = string.Format(Resources2.ResolveString(475923330), value * 100f / target);
                             }
                             if (norm != 0f && norm != DiaryDocumentManager.ScaleFactor)
                             {
                                 float percent = value * 100f / norm;
-                                normPercentText = string.Format(Resources2.GetString(475923330), percent);
+                                normPercentText = string.Format(Resources2.ResolveString(475923330), percent);
                                 // The CSS class grades the value against the norm: up to 100%
                                 // keeps the default class, above 100% up to 110% gets a second
                                 // class, and above 110% a third. For example 55 against a norm of
                                 // 50 is 110% and gets the second class.
                                 if (percent <= 100f)
-                                    cssClass = Resources2.GetString(475938088);
+                                    cssClass = Resources2.ResolveString(475938088);
                                 else if (percent <= 110f)
-                                    cssClass = Resources2.GetString(475938261);
+                                    cssClass = Resources2.ResolveString(475938261);
                                 else
-                                    cssClass = Resources2.GetString(475938248);
+                                    cssClass = Resources2.ResolveString(475938248);
                             }
                         }
-                        oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.GetString(475938302)),
+                        oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475938302)),
                             metric.GetDisplayName(), FormatValue(value, valueFormat), metric.GetTrait().GetDisplayName(),
                             normText, cssClass, normPercentText, targetText, targetPercentText));
                     }
-                    oneDayBuilder.Append(HtmlTemplates.Get(Resources2.GetString(475938196)));
+                    oneDayBuilder.Append(HtmlTemplates.Get(Resources2.ResolveString(475938196)));
                 }
 
                 if (isShowWater && (Day.GetTransfers().GetCount() > 0 || isIncludeEmptyDays))
@@ -285,24 +285,24 @@ public sealed class DiaryReportRenderer : HtmlReportBase
                     isDayNotEmpty = true;
                     columns = DiaryDocumentManager.GetProfile().GetColumnList(ChangeKind.WaterColumns);
 
-                    oneDayBuilder.Append(HtmlTemplates.Get(Resources2.GetString(475938227)));
-                    oneDayBuilder.Append(HtmlTemplates.Get(Resources2.GetString(475938219)));
-                    oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.GetString(475937861)), Resources2.GetString(475927922)));
-                    oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.GetString(475937888)), 15, Resources2.GetString(475924705)));
+                    oneDayBuilder.Append(HtmlTemplates.Get(Resources2.ResolveString(475938227)));
+                    oneDayBuilder.Append(HtmlTemplates.Get(Resources2.ResolveString(475938219)));
+                    oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475937861)), Resources2.ResolveString(475927922)));
+                    oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475937888)), 15, Resources2.ResolveString(475924705)));
                     // Water columns start at index 2, unlike the nutrient columns at 3, and each
                     // id is cast to FoodCategory, so a column id that does not resolve throws.
                     for (int col = 2; col < columns.Count; col++)
                     {
                         FoodCategory category = (FoodCategory)FoodCategory.Registry.Find(columns.GetId(col));
-                        oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.GetString(475937888)), 10, category.GetDisplayName()));
+                        oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475937888)), 10, category.GetDisplayName()));
                     }
-                    oneDayBuilder.Append(HtmlTemplates.Get(Resources2.GetString(475937795)));
+                    oneDayBuilder.Append(HtmlTemplates.Get(Resources2.ResolveString(475937795)));
 
                     foreach (CellFormat cell in Day.GetTransfers())
                     {
-                        oneDayBuilder.Append(HtmlTemplates.Get(Resources2.GetString(475937855)));
-                        oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.GetString(475938009)), EncodeText(cell.GetPrefix())));
-                        oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.GetString(475938036)), FormatValue(cell.GetAmount())));
+                        oneDayBuilder.Append(HtmlTemplates.Get(Resources2.ResolveString(475937855)));
+                        oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475938009)), EncodeText(cell.GetPrefix())));
+                        oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475938036)), FormatValue(cell.GetAmount())));
                         for (int col = 2; col < columns.Count; col++)
                         {
                             FoodCategory category = (FoodCategory)FoodCategory.Registry.Find(columns.GetId(col));
@@ -310,27 +310,27 @@ public sealed class DiaryReportRenderer : HtmlReportBase
                             // cell; a category not matched here writes no cell, which would leave
                             // that row shorter than the header.
                             if (category == FoodCategory.Standard)
-                                oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.GetString(475937943)),
+                                oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475937943)),
                                     FormatValue(cell.GetComputedAmount(), valueFormat)));
                             else if (category == FoodCategory.Metric)
-                                oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.GetString(475937943)),
+                                oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475937943)),
                                     FormatValue(cell.GetSecondaryAmount(), valueFormat, Amount.FromName(cell.GetSecondaryUnit()))));
                             else if (category == FoodCategory.Unknown)
-                                oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.GetString(475937970)), cell.GetSuffix()));
+                                oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475937970)), cell.GetSuffix()));
                             else if (category == FoodCategory.Default)
-                                oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.GetString(475937943)),
+                                oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475937943)),
                                     FormatValue(cell.GetMinimumAmount(), valueFormat)));
                             else if (category == FoodCategory.Other)
-                                oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.GetString(475937943)),
+                                oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475937943)),
                                     FormatValue(cell.GetMaximumAmount(), valueFormat)));
                             else if (category == FoodCategory.Custom)
-                                oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.GetString(475937943)),
+                                oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475937943)),
                                     FormatValue(cell.GetTertiaryAmount(), valueFormat, Amount.FromName(cell.GetTertiaryUnit()))));
                         }
-                        oneDayBuilder.Append(HtmlTemplates.Get(Resources2.GetString(475937965)));
+                        oneDayBuilder.Append(HtmlTemplates.Get(Resources2.ResolveString(475937965)));
                     }
 
-                    oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.GetString(475937609)),
+                    oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475937609)),
                         FormatValue(Day.GetAccruedExpense(), valueFormat)));
                     for (int col = 2; col < columns.Count; col++)
                     {
@@ -338,19 +338,19 @@ public sealed class DiaryReportRenderer : HtmlReportBase
                         // In the totals row only the Standard column carries a value; every other
                         // column gets an empty cell so the row keeps the header's width.
                         if (category == FoodCategory.Standard)
-                            oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.GetString(475937632)),
+                            oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475937632)),
                                 FormatValue(Day.GetAccruedIncome(), valueFormat)));
                         else
-                            oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.GetString(475937567))));
+                            oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475937567))));
                     }
-                    oneDayBuilder.Append(HtmlTemplates.Get(Resources2.GetString(475937590)));
-                    oneDayBuilder.Append(HtmlTemplates.Get(Resources2.GetString(475937747)));
+                    oneDayBuilder.Append(HtmlTemplates.Get(Resources2.ResolveString(475937590)));
+                    oneDayBuilder.Append(HtmlTemplates.Get(Resources2.ResolveString(475937747)));
                 }
 
                 if (isShowMeasurements && (Day.GetBalances().GetCount() > 0 || isIncludeEmptyDays))
                 {
                     isDayNotEmpty = true;
-                    oneDayBuilder.Append(HtmlTemplates.Get(Resources2.GetString(475937733)));
+                    oneDayBuilder.Append(HtmlTemplates.Get(Resources2.ResolveString(475937733)));
                     // Every registered definition gets a row even when this day has no reading for
                     // it; a missing value stays ScaleFactor with no unit.
                     foreach (Definition definition in Definition.Registry)
@@ -397,24 +397,24 @@ public sealed class DiaryReportRenderer : HtmlReportBase
                         if (previousDay != null)
                         {
                             if (hasDifference)
-                                oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.GetString(475937790)),
+                                oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475937790)),
                                     definition.GetDisplayName(), FormatValue(currentValue, currentUnit), FormatValue(previousValue, previousUnit),
-                                    string.Format(Resources2.GetString(475928016), previousDay.GetDate()),
-                                    string.Format(valueFormat, difference) + Resources2.GetString(475928527) + currentUnit.GetDisplayName()));
+                                    string.Format(Resources2.ResolveString(475928016), previousDay.GetDate()),
+                                    string.Format(valueFormat, difference) + Resources2.ResolveString(475928527) + currentUnit.GetDisplayName()));
                             else
-                                oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.GetString(475937790)),
+                                oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475937790)),
                                     definition.GetDisplayName(), FormatValue(currentValue, currentUnit), FormatValue(previousValue, previousUnit),
-                                    string.Format(Resources2.GetString(475928016), previousDay.GetDate()),
-                                    Resources2.GetString(475938627)));
+                                    string.Format(Resources2.ResolveString(475928016), previousDay.GetDate()),
+                                    Resources2.ResolveString(475938627)));
                         }
                         else
                         {
-                            oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.GetString(475937790)),
+                            oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475937790)),
                                 definition.GetDisplayName(), FormatValue(currentValue, currentUnit), FormatValue(previousValue, previousUnit),
-                                Resources2.GetString(475938627), Resources2.GetString(475938627)));
+                                Resources2.ResolveString(475938627), Resources2.ResolveString(475938627)));
                         }
                     }
-                    oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.GetString(475937680)), Day.GetAccruedIncome()));
+                    oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475937680)), Day.GetAccruedIncome()));
                 }
 
                 // A note made only of whitespace counts as empty.
@@ -429,11 +429,11 @@ public sealed class DiaryReportRenderer : HtmlReportBase
                         // it is shown as text while the replacements can still insert markup such
                         // as line breaks.
                         noteText = HttpUtility.HtmlEncode(noteText);
-                        noteText = noteText.Replace(Resources2.GetString(475924689), Resources2.GetString(475937675));
-                        noteText = noteText.Replace(Resources2.GetString(475937718), Resources2.GetString(475937725));
-                        noteText = noteText.Replace(Resources2.GetString(475924696), Resources2.GetString(475937362));
+                        noteText = noteText.Replace(Resources2.ResolveString(475924689), Resources2.ResolveString(475937675));
+                        noteText = noteText.Replace(Resources2.ResolveString(475937718), Resources2.ResolveString(475937725));
+                        noteText = noteText.Replace(Resources2.ResolveString(475924696), Resources2.ResolveString(475937362));
                     }
-                    oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.GetString(475937387)), noteText));
+                    oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475937387)), noteText));
                 }
             }
 
@@ -442,8 +442,8 @@ public sealed class DiaryReportRenderer : HtmlReportBase
             {
                 // Each day block starts with a heading carrying the account name, the report title
                 // and the formatted date.
-                MainDairies.Append(string.Format(HtmlTemplates.Get(Resources2.GetString(475937301)), account.Name(), _ReportParams.GetTitle(),
-                    string.Format(Resources2.GetString(475928016), day)));
+                MainDairies.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475937301)), account.Name(), _ReportParams.GetTitle(),
+                    string.Format(Resources2.ResolveString(475928016), day)));
                 MainDairies.Append(oneDayBuilder.ToString());
                 IsAnyBodyAdd = true;
             }
@@ -456,9 +456,9 @@ public sealed class DiaryReportRenderer : HtmlReportBase
                 // passes false.
                 if (_ReportParams.GetIncludeEmptyDays())
                 {
-                    MainDairies.Append(string.Format(HtmlTemplates.Get(Resources2.GetString(475937301)), account.Name(), _ReportParams.GetTitle(),
-                        string.Format(Resources2.GetString(475928016), day)));
-                    MainDairies.Append(HtmlTemplates.Get(Resources2.GetString(475937285)));
+                    MainDairies.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475937301)), account.Name(), _ReportParams.GetTitle(),
+                        string.Format(Resources2.ResolveString(475928016), day)));
+                    MainDairies.Append(HtmlTemplates.Get(Resources2.ResolveString(475937285)));
                     IsAnyBodyAdd = true;
                 }
             }
@@ -469,12 +469,12 @@ public sealed class DiaryReportRenderer : HtmlReportBase
 
         // Пустой вывод
         if (!IsAnyBodyAdd)
-            MainDairies.Append(HtmlTemplates.Get(Resources2.GetString(475937329)));
+            MainDairies.Append(HtmlTemplates.Get(Resources2.ResolveString(475937329)));
 
         // The final page fills the help template with a fixed value, the styled header and the
         // collected day blocks, in that order.
-        string res = String.Format(DiaryDocumentManager.GetHelpManager().Get(Resources2.GetString(475937314)),
-            Resources2.GetString(475928962), HeaderHTML, MainDairies.ToString());
+        string res = String.Format(DiaryDocumentManager.GetHelpManager().Get(Resources2.ResolveString(475937314)),
+            Resources2.ResolveString(475928962), HeaderHTML, MainDairies.ToString());
         return res;
     }
 }

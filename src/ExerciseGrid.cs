@@ -284,7 +284,7 @@ public partial class ExerciseGrid : TimelineGrid, IActionHandler
                 eList.Add(new ClipboardExerciseLine(line));
                 // Each line's text ends with a resource string, so several lines can be pasted as
                 // text one after another.
-                text.Append(BuildClipboardText(line) + Resources2.GetString(475924689));
+                text.Append(BuildClipboardText(line) + Resources2.ResolveString(475924689));
             }
         }
 
@@ -446,7 +446,7 @@ public partial class ExerciseGrid : TimelineGrid, IActionHandler
             FoodCategory category = (FoodCategory) FoodCategory.Registry.Lookup(columns.GetId(index));
             categories.Add(category);
         }
-        return line.BuildDisplayText(Resources2.GetString(475924696), categories);
+        return line.BuildDisplayText(Resources2.ResolveString(475924696), categories);
     }
 
     // Count the exercise lines up to and including the given item
@@ -892,18 +892,18 @@ public partial class ExerciseGrid : TimelineGrid, IActionHandler
         popupMenu.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.SaveRoutine, this));
         popupMenu.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.InsertRoutine, this));
         // A menu item with this resource text is a separator between groups.
-        popupMenu.MenuItems.Add(new MenuItem(Resources2.GetString(475928203)));
+        popupMenu.MenuItems.Add(new MenuItem(Resources2.ResolveString(475928203)));
         popupMenu.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.Cut, this));
         popupMenu.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.Copy, this));
         popupMenu.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.Paste, this));
-        popupMenu.MenuItems.Add(new MenuItem(Resources2.GetString(475928203)));
+        popupMenu.MenuItems.Add(new MenuItem(Resources2.ResolveString(475928203)));
         popupMenu.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.Find, this));
-        popupMenu.MenuItems.Add(new MenuItem(Resources2.GetString(475928203)));
+        popupMenu.MenuItems.Add(new MenuItem(Resources2.ResolveString(475928203)));
         popupMenu.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.InsertRow, this));
         popupMenu.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.DeleteRows, this));
         popupMenu.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.MoveUp, this));
         popupMenu.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.MoveDown, this));
-        popupMenu.MenuItems.Add(new MenuItem(Resources2.GetString(475928203)));
+        popupMenu.MenuItems.Add(new MenuItem(Resources2.ResolveString(475928203)));
         popupMenu.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.SelectAll, this));
 
         // x == -1 marks a menu opened from the keyboard; it opens at the centre of the active

@@ -109,7 +109,7 @@ public sealed partial class ExportForm : HelpEnabledForm
         // okButton
         // 
         this.okButton.Location = new System.Drawing.Point( 206, 8 );
-        this.okButton.Name = Resources2.GetString( 475929745 );
+        this.okButton.Name = Resources2.ResolveString( 475929745 );
         this.okButton.Click += new System.EventHandler( this.okButton_Click );
         // 
         // contentGroupBox
@@ -126,11 +126,11 @@ public sealed partial class ExportForm : HelpEnabledForm
         this.contentGroupBox.Controls.Add( this.dailyHeaderLabel );
         this.contentGroupBox.FlatStyle = System.Windows.Forms.FlatStyle.System;
         this.contentGroupBox.Location = new System.Drawing.Point( 8, 8 );
-        this.contentGroupBox.Name = Resources2.GetString( 475929567 );
+        this.contentGroupBox.Name = Resources2.ResolveString( 475929567 );
         this.contentGroupBox.Size = new System.Drawing.Size( 200, 272 );
         this.contentGroupBox.TabIndex = 0;
         this.contentGroupBox.TabStop = false;
-        this.contentGroupBox.Text = Resources2.GetString( 475954870 );
+        this.contentGroupBox.Text = Resources2.ResolveString( 475954870 );
         // 
         // foodItemCheckBox
         // 
@@ -138,10 +138,10 @@ public sealed partial class ExportForm : HelpEnabledForm
         this.foodItemCheckBox.CheckState = System.Windows.Forms.CheckState.Checked;
         this.foodItemCheckBox.FlatStyle = System.Windows.Forms.FlatStyle.System;
         this.foodItemCheckBox.Location = new System.Drawing.Point( 42, 200 );
-        this.foodItemCheckBox.Name = Resources2.GetString( 475954852 );
+        this.foodItemCheckBox.Name = Resources2.ResolveString( 475954852 );
         this.foodItemCheckBox.Size = new System.Drawing.Size( 104, 16 );
         this.foodItemCheckBox.TabIndex = 5;
-        this.foodItemCheckBox.Text = Resources2.GetString( 475954520 );
+        this.foodItemCheckBox.Text = Resources2.ResolveString( 475954520 );
         // 
         // servingCheckBox
         // 
@@ -149,10 +149,10 @@ public sealed partial class ExportForm : HelpEnabledForm
         this.servingCheckBox.CheckState = System.Windows.Forms.CheckState.Checked;
         this.servingCheckBox.FlatStyle = System.Windows.Forms.FlatStyle.System;
         this.servingCheckBox.Location = new System.Drawing.Point( 42, 218 );
-        this.servingCheckBox.Name = Resources2.GetString( 475954510 );
+        this.servingCheckBox.Name = Resources2.ResolveString( 475954510 );
         this.servingCheckBox.Size = new System.Drawing.Size( 104, 16 );
         this.servingCheckBox.TabIndex = 6;
-        this.servingCheckBox.Text = Resources2.GetString( 475954534 );
+        this.servingCheckBox.Text = Resources2.ResolveString( 475954534 );
         // 
         // noteCheckBox
         // 
@@ -160,10 +160,10 @@ public sealed partial class ExportForm : HelpEnabledForm
         this.noteCheckBox.CheckState = System.Windows.Forms.CheckState.Checked;
         this.noteCheckBox.FlatStyle = System.Windows.Forms.FlatStyle.System;
         this.noteCheckBox.Location = new System.Drawing.Point( 40, 150 );
-        this.noteCheckBox.Name = Resources2.GetString( 475954456 );
+        this.noteCheckBox.Name = Resources2.ResolveString( 475954456 );
         this.noteCheckBox.Size = new System.Drawing.Size( 104, 16 );
         this.noteCheckBox.TabIndex = 4;
-        this.noteCheckBox.Text = Resources2.GetString( 475937428 );
+        this.noteCheckBox.Text = Resources2.ResolveString( 475937428 );
         // 
         // allocationCheckBox
         // 
@@ -171,10 +171,10 @@ public sealed partial class ExportForm : HelpEnabledForm
         this.allocationCheckBox.CheckState = System.Windows.Forms.CheckState.Checked;
         this.allocationCheckBox.FlatStyle = System.Windows.Forms.FlatStyle.System;
         this.allocationCheckBox.Location = new System.Drawing.Point( 40, 132 );
-        this.allocationCheckBox.Name = Resources2.GetString( 475954447 );
+        this.allocationCheckBox.Name = Resources2.ResolveString( 475954447 );
         this.allocationCheckBox.Size = new System.Drawing.Size( 104, 16 );
         this.allocationCheckBox.TabIndex = 3;
-        this.allocationCheckBox.Text = Resources2.GetString( 475937471 );
+        this.allocationCheckBox.Text = Resources2.ResolveString( 475937471 );
         // 
         // categoryCheckBox
         // 
@@ -182,10 +182,10 @@ public sealed partial class ExportForm : HelpEnabledForm
         this.categoryCheckBox.CheckState = System.Windows.Forms.CheckState.Checked;
         this.categoryCheckBox.FlatStyle = System.Windows.Forms.FlatStyle.System;
         this.categoryCheckBox.Location = new System.Drawing.Point( 40, 114 );
-        this.categoryCheckBox.Name = Resources2.GetString( 475954465 );
+        this.categoryCheckBox.Name = Resources2.ResolveString( 475954465 );
         this.categoryCheckBox.Size = new System.Drawing.Size( 104, 16 );
         this.categoryCheckBox.TabIndex = 2;
-        this.categoryCheckBox.Text = Resources2.GetString( 475937089 );
+        this.categoryCheckBox.Text = Resources2.ResolveString( 475937089 );
         // 
         // activityCheckBox
         // 
@@ -193,10 +193,10 @@ public sealed partial class ExportForm : HelpEnabledForm
         this.activityCheckBox.CheckState = System.Windows.Forms.CheckState.Checked;
         this.activityCheckBox.FlatStyle = System.Windows.Forms.FlatStyle.System;
         this.activityCheckBox.Location = new System.Drawing.Point( 40, 96 );
-        this.activityCheckBox.Name = Resources2.GetString( 475954644 );
+        this.activityCheckBox.Name = Resources2.ResolveString( 475954644 );
         this.activityCheckBox.Size = new System.Drawing.Size( 104, 16 );
         this.activityCheckBox.TabIndex = 1;
-        this.activityCheckBox.Text = Resources2.GetString( 475937126 );
+        this.activityCheckBox.Text = Resources2.ResolveString( 475937126 );
         // 
         // summaryCheckBox
         // 
@@ -204,34 +204,34 @@ public sealed partial class ExportForm : HelpEnabledForm
         this.summaryCheckBox.CheckState = System.Windows.Forms.CheckState.Checked;
         this.summaryCheckBox.FlatStyle = System.Windows.Forms.FlatStyle.System;
         this.summaryCheckBox.Location = new System.Drawing.Point( 40, 48 );
-        this.summaryCheckBox.Name = Resources2.GetString( 475954635 );
+        this.summaryCheckBox.Name = Resources2.ResolveString( 475954635 );
         this.summaryCheckBox.Size = new System.Drawing.Size( 104, 16 );
         this.summaryCheckBox.TabIndex = 0;
-        this.summaryCheckBox.Text = Resources2.GetString( 475954686 );
+        this.summaryCheckBox.Text = Resources2.ResolveString( 475954686 );
         // 
         // listsHeaderLabel
         // 
         this.listsHeaderLabel.Location = new System.Drawing.Point( 16, 176 );
-        this.listsHeaderLabel.Name = Resources2.GetString( 475926846 );
+        this.listsHeaderLabel.Name = Resources2.ResolveString( 475926846 );
         this.listsHeaderLabel.Size = new System.Drawing.Size( 152, 16 );
         this.listsHeaderLabel.TabIndex = 24;
-        this.listsHeaderLabel.Text = Resources2.GetString( 475954579 );
+        this.listsHeaderLabel.Text = Resources2.ResolveString( 475954579 );
         // 
         // summaryHeaderLabel
         // 
         this.summaryHeaderLabel.Location = new System.Drawing.Point( 16, 24 );
-        this.summaryHeaderLabel.Name = Resources2.GetString( 475928910 );
+        this.summaryHeaderLabel.Name = Resources2.ResolveString( 475928910 );
         this.summaryHeaderLabel.Size = new System.Drawing.Size( 152, 16 );
         this.summaryHeaderLabel.TabIndex = 0;
-        this.summaryHeaderLabel.Text = Resources2.GetString( 475954686 );
+        this.summaryHeaderLabel.Text = Resources2.ResolveString( 475954686 );
         // 
         // dailyHeaderLabel
         // 
         this.dailyHeaderLabel.Location = new System.Drawing.Point( 16, 72 );
-        this.dailyHeaderLabel.Name = Resources2.GetString( 475929225 );
+        this.dailyHeaderLabel.Name = Resources2.ResolveString( 475929225 );
         this.dailyHeaderLabel.Size = new System.Drawing.Size( 152, 16 );
         this.dailyHeaderLabel.TabIndex = 22;
-        this.dailyHeaderLabel.Text = Resources2.GetString( 475954588 );
+        this.dailyHeaderLabel.Text = Resources2.ResolveString( 475954588 );
         // 
         // periodGroupBox
         // 
@@ -242,34 +242,34 @@ public sealed partial class ExportForm : HelpEnabledForm
         this.periodGroupBox.Controls.Add( this.modeComboBox );
         this.periodGroupBox.FlatStyle = System.Windows.Forms.FlatStyle.System;
         this.periodGroupBox.Location = new System.Drawing.Point( 216, 8 );
-        this.periodGroupBox.Name = Resources2.GetString( 475954610 );
+        this.periodGroupBox.Name = Resources2.ResolveString( 475954610 );
         this.periodGroupBox.Size = new System.Drawing.Size( 216, 112 );
         this.periodGroupBox.TabIndex = 1;
         this.periodGroupBox.TabStop = false;
-        this.periodGroupBox.Text = Resources2.GetString( 475954594 );
+        this.periodGroupBox.Text = Resources2.ResolveString( 475954594 );
         // 
         // fromLabel
         // 
         this.fromLabel.AutoSize = true;
         this.fromLabel.Location = new System.Drawing.Point( 16, 49 );
-        this.fromLabel.Name = Resources2.GetString( 475938820 );
+        this.fromLabel.Name = Resources2.ResolveString( 475938820 );
         this.fromLabel.Size = new System.Drawing.Size( 34, 16 );
         this.fromLabel.TabIndex = 120;
-        this.fromLabel.Text = Resources2.GetString( 475926785 );
+        this.fromLabel.Text = Resources2.ResolveString( 475926785 );
         // 
         // toLabel
         // 
         this.toLabel.AutoSize = true;
         this.toLabel.Location = new System.Drawing.Point( 16, 72 );
-        this.toLabel.Name = Resources2.GetString( 475954257 );
+        this.toLabel.Name = Resources2.ResolveString( 475954257 );
         this.toLabel.Size = new System.Drawing.Size( 21, 16 );
         this.toLabel.TabIndex = 119;
-        this.toLabel.Text = Resources2.GetString( 475926825 );
+        this.toLabel.Text = Resources2.ResolveString( 475926825 );
         // 
         // dateRangePicker
         // 
         this.dateRangePicker.Location = new System.Drawing.Point( 64, 48 );
-        this.dateRangePicker.Name = Resources2.GetString( 475954268 );
+        this.dateRangePicker.Name = Resources2.ResolveString( 475954268 );
         this.dateRangePicker.Size = new System.Drawing.Size( 126, 48 );
         this.dateRangePicker.TabIndex = 1;
         // 
@@ -277,16 +277,16 @@ public sealed partial class ExportForm : HelpEnabledForm
         // 
         this.modeLabel.AutoSize = true;
         this.modeLabel.Location = new System.Drawing.Point( 16, 26 );
-        this.modeLabel.Name = Resources2.GetString( 475954292 );
+        this.modeLabel.Name = Resources2.ResolveString( 475954292 );
         this.modeLabel.Size = new System.Drawing.Size( 37, 16 );
         this.modeLabel.TabIndex = 117;
-        this.modeLabel.Text = Resources2.GetString( 475927214 );
+        this.modeLabel.Text = Resources2.ResolveString( 475927214 );
         // 
         // modeComboBox
         // 
         this.modeComboBox.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
         this.modeComboBox.Location = new System.Drawing.Point( 64, 24 );
-        this.modeComboBox.Name = Resources2.GetString( 475954279 );
+        this.modeComboBox.Name = Resources2.ResolveString( 475954279 );
         this.modeComboBox.Size = new System.Drawing.Size( 120, 21 );
         this.modeComboBox.TabIndex = 0;
         this.modeComboBox.SelectedIndexChanged += new System.EventHandler( this.modeComboBox_SelectedIndexChanged );
@@ -300,45 +300,45 @@ public sealed partial class ExportForm : HelpEnabledForm
         this.formatGroupBox.Controls.Add( this.separatorLabel );
         this.formatGroupBox.FlatStyle = System.Windows.Forms.FlatStyle.System;
         this.formatGroupBox.Location = new System.Drawing.Point( 216, 128 );
-        this.formatGroupBox.Name = Resources2.GetString( 475954196 );
+        this.formatGroupBox.Name = Resources2.ResolveString( 475954196 );
         this.formatGroupBox.Size = new System.Drawing.Size( 216, 152 );
         this.formatGroupBox.TabIndex = 2;
         this.formatGroupBox.TabStop = false;
-        this.formatGroupBox.Text = Resources2.GetString( 475933940 );
+        this.formatGroupBox.Text = Resources2.ResolveString( 475933940 );
         // 
         // rightOptionRadioButton
         // 
         this.rightOptionRadioButton.Checked = true;
         this.rightOptionRadioButton.FlatStyle = System.Windows.Forms.FlatStyle.System;
         this.rightOptionRadioButton.Location = new System.Drawing.Point( 136, 24 );
-        this.rightOptionRadioButton.Name = Resources2.GetString( 475954180 );
+        this.rightOptionRadioButton.Name = Resources2.ResolveString( 475954180 );
         this.rightOptionRadioButton.Size = new System.Drawing.Size( 48, 16 );
         this.rightOptionRadioButton.TabIndex = 1;
         this.rightOptionRadioButton.TabStop = true;
-        this.rightOptionRadioButton.Text = Resources2.GetString( 475945111 );
+        this.rightOptionRadioButton.Text = Resources2.ResolveString( 475945111 );
         // 
         // leftOptionRadioButton
         // 
         this.leftOptionRadioButton.FlatStyle = System.Windows.Forms.FlatStyle.System;
         this.leftOptionRadioButton.Location = new System.Drawing.Point( 72, 24 );
-        this.leftOptionRadioButton.Name = Resources2.GetString( 475954235 );
+        this.leftOptionRadioButton.Name = Resources2.ResolveString( 475954235 );
         this.leftOptionRadioButton.Size = new System.Drawing.Size( 64, 16 );
         this.leftOptionRadioButton.TabIndex = 1;
-        this.leftOptionRadioButton.Text = Resources2.GetString( 475945273 );
+        this.leftOptionRadioButton.Text = Resources2.ResolveString( 475945273 );
         // 
         // optionLabel
         // 
         this.optionLabel.Location = new System.Drawing.Point( 8, 24 );
-        this.optionLabel.Name = Resources2.GetString( 475938926 );
+        this.optionLabel.Name = Resources2.ResolveString( 475938926 );
         this.optionLabel.Size = new System.Drawing.Size( 72, 16 );
         this.optionLabel.TabIndex = 0;
-        this.optionLabel.Text = Resources2.GetString( 475954222 );
+        this.optionLabel.Text = Resources2.ResolveString( 475954222 );
         // 
         // separatorComboBox
         // 
         this.separatorComboBox.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
         this.separatorComboBox.Location = new System.Drawing.Point( 72, 46 );
-        this.separatorComboBox.Name = Resources2.GetString( 475954393 );
+        this.separatorComboBox.Name = Resources2.ResolveString( 475954393 );
         this.separatorComboBox.Size = new System.Drawing.Size( 128, 21 );
         this.separatorComboBox.TabIndex = 2;
         this.separatorComboBox.SelectedIndexChanged += new System.EventHandler( this.separatorComboBox_SelectedIndexChanged );
@@ -346,15 +346,15 @@ public sealed partial class ExportForm : HelpEnabledForm
         // separatorLabel
         // 
         this.separatorLabel.Location = new System.Drawing.Point( 8, 48 );
-        this.separatorLabel.Name = Resources2.GetString( 475926985 );
+        this.separatorLabel.Name = Resources2.ResolveString( 475926985 );
         this.separatorLabel.Size = new System.Drawing.Size( 88, 16 );
         this.separatorLabel.TabIndex = 103;
-        this.separatorLabel.Text = Resources2.GetString( 475954418 );
+        this.separatorLabel.Text = Resources2.ResolveString( 475954418 );
         // 
         // folderTextBox
         // 
         this.folderTextBox.Location = new System.Drawing.Point( 96, 295 );
-        this.folderTextBox.Name = Resources2.GetString( 475954401 );
+        this.folderTextBox.Name = Resources2.ResolveString( 475954401 );
         this.folderTextBox.ReadOnly = true;
         this.folderTextBox.Size = new System.Drawing.Size( 256, 20 );
         this.folderTextBox.TabIndex = 121;
@@ -363,25 +363,25 @@ public sealed partial class ExportForm : HelpEnabledForm
         // folderLabel
         // 
         this.folderLabel.Location = new System.Drawing.Point( 8, 297 );
-        this.folderLabel.Name = Resources2.GetString( 475926651 );
+        this.folderLabel.Name = Resources2.ResolveString( 475926651 );
         this.folderLabel.Size = new System.Drawing.Size( 80, 16 );
         this.folderLabel.TabIndex = 122;
-        this.folderLabel.Text = Resources2.GetString( 475954331 );
+        this.folderLabel.Text = Resources2.ResolveString( 475954331 );
         // 
         // browseButton
         // 
         this.browseButton.FlatStyle = System.Windows.Forms.FlatStyle.System;
         this.browseButton.Location = new System.Drawing.Point( 362, 293 );
-        this.browseButton.Name = Resources2.GetString( 475954318 );
+        this.browseButton.Name = Resources2.ResolveString( 475954318 );
         this.browseButton.Size = new System.Drawing.Size( 72, 24 );
         this.browseButton.TabIndex = 3;
-        this.browseButton.Text = Resources2.GetString( 475954366 );
+        this.browseButton.Text = Resources2.ResolveString( 475954366 );
         this.browseButton.Click += new System.EventHandler( this.browseButton_Click );
         // 
         // folderBrowserDialog
         // 
-        this.folderBrowserDialog.Description = Resources2.GetString( 475954350 );
-        this.folderBrowserDialog.SelectedPath = Resources2.GetString( 475953995 );
+        this.folderBrowserDialog.Description = Resources2.ResolveString( 475954350 );
+        this.folderBrowserDialog.SelectedPath = Resources2.ResolveString( 475953995 );
         // 
         // ExportForm
         // 
@@ -393,11 +393,11 @@ public sealed partial class ExportForm : HelpEnabledForm
         this.Controls.Add( this.formatGroupBox );
         this.Controls.Add( this.periodGroupBox );
         this.Controls.Add( this.contentGroupBox );
-        this.helpProvider.SetHelpKeyword( this, Resources2.GetString( 475954037 ) );
+        this.helpProvider.SetHelpKeyword( this, Resources2.ResolveString( 475954037 ) );
         this.helpProvider.SetHelpNavigator( this, System.Windows.Forms.HelpNavigator.Topic );
-        this.Name = Resources2.GetString( 475954030 );
+        this.Name = Resources2.ResolveString( 475954030 );
         this.helpProvider.SetShowHelp( this, true );
-        this.Text = Resources2.GetString( 475953923 );
+        this.Text = Resources2.ResolveString( 475953923 );
         this.Controls.SetChildIndex( this.contentGroupBox, 0 );
         this.Controls.SetChildIndex( this.periodGroupBox, 0 );
         this.Controls.SetChildIndex( this.formatGroupBox, 0 );
@@ -413,7 +413,7 @@ public sealed partial class ExportForm : HelpEnabledForm
     #endregion
     private void InitializeForm()
     {
-        helpProvider.SetHelpKeyword( this, Resources2.GetString( 475954037 ) );
+        helpProvider.SetHelpKeyword( this, Resources2.ResolveString( 475954037 ) );
         helpProvider.SetHelpNavigator( this, System.Windows.Forms.HelpNavigator.Topic );
         LookupItem.FillComboBox( modeComboBox );
         // Setting SelectedItem raises SelectedIndexChanged, which applies the initial mode to the
@@ -423,11 +423,11 @@ public sealed partial class ExportForm : HelpEnabledForm
         // The first separator choice is offered only when the current culture's decimal separator
         // differs from its value, so the list has three or four entries depending on culture.
         // Index 0 is therefore the culture-dependent default.
-        if ( Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator != Resources2.GetString( 475925621 ) )
-            this.separatorComboBox.Items.Add( new NamedValue( Resources2.GetString( 475953934 ) , Resources2.GetString( 475925621 ) ) );
-        this.separatorComboBox.Items.Add( new NamedValue( Resources2.GetString( 475953978 ) , Resources2.GetString( 475924696 ) ) );
-        this.separatorComboBox.Items.Add( new NamedValue( Resources2.GetString( 475953952 ) , Resources2.GetString( 475928527 ) ) );
-        this.separatorComboBox.Items.Add( new NamedValue( Resources2.GetString( 475953964 ) , Resources2.GetString( 475927206 ) ) );
+        if ( Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator != Resources2.ResolveString( 475925621 ) )
+            this.separatorComboBox.Items.Add( new NamedValue( Resources2.ResolveString( 475953934 ) , Resources2.ResolveString( 475925621 ) ) );
+        this.separatorComboBox.Items.Add( new NamedValue( Resources2.ResolveString( 475953978 ) , Resources2.ResolveString( 475924696 ) ) );
+        this.separatorComboBox.Items.Add( new NamedValue( Resources2.ResolveString( 475953952 ) , Resources2.ResolveString( 475928527 ) ) );
+        this.separatorComboBox.Items.Add( new NamedValue( Resources2.ResolveString( 475953964 ) , Resources2.ResolveString( 475927206 ) ) );
         this.separatorComboBox.SelectedIndex = 0;
         // The export folder defaults to the user's Personal folder until Browse returns OK.
         this.folderTextBox.Text = Environment.GetFolderPath( Environment.SpecialFolder.Personal );
@@ -437,7 +437,7 @@ public sealed partial class ExportForm : HelpEnabledForm
         // A new dialog is created on each click and rooted at the Personal folder. The
         // designer-created folderBrowserDialog field is not used here.
         FolderBrowserDialog dlg = new FolderBrowserDialog();
-        dlg.Description = Resources2.GetString( 475954113 );
+        dlg.Description = Resources2.ResolveString( 475954113 );
         dlg.RootFolder = Environment.SpecialFolder.Personal;
         DialogResult result = dlg.ShowDialog( this );
         if ( result == DialogResult.OK )
@@ -482,40 +482,40 @@ public sealed partial class ExportForm : HelpEnabledForm
         // or a write reaches a writer that was never opened.
         if ( foodItemCheckBox.Checked )
         {
-            foodItemWriter = CreateWriter( Resources2.GetString( 475954145 ) );
+            foodItemWriter = CreateWriter( Resources2.ResolveString( 475954145 ) );
             StringBuilder tags = new StringBuilder();
             tags.Append( FoodItem.BuildHeader( separator ) );
             foodItemWriter.WriteLine( tags.ToString() );
         }
         if ( servingCheckBox.Checked )
         {
-            servingWriter = CreateWriter( Resources2.GetString( 475954054 ) );
+            servingWriter = CreateWriter( Resources2.ResolveString( 475954054 ) );
             StringBuilder tags = new StringBuilder();
             tags.Append( Serving.BuildHeader( separator ) );
             servingWriter.WriteLine( tags.ToString() );
         }
         if ( summaryCheckBox.Checked )
         {
-            summaryWriter = CreateWriter( Resources2.GetString( 475954095 ) );
+            summaryWriter = CreateWriter( Resources2.ResolveString( 475954095 ) );
             StringBuilder tags = new StringBuilder();
             AppendHeaderPrefix( tags );
             tags.Append( Aggregator.BuildHeaderText( separator , Metric2.Metrics ) );
             // These two quoted titles head the expense and income columns that WriteSummary
             // appends after the aggregator values, in the same order.
             tags.Append( separator );
-            tags.Append( Resources2.GetString( 475925632 ) );
-            tags.Append( Resources2.GetString( 475953779 ) );
-            tags.Append( Resources2.GetString( 475925632 ) );
+            tags.Append( Resources2.ResolveString( 475925632 ) );
+            tags.Append( Resources2.ResolveString( 475953779 ) );
+            tags.Append( Resources2.ResolveString( 475925632 ) );
             tags.Append( separator );
-            tags.Append( Resources2.GetString( 475925632 ) );
-            tags.Append( Resources2.GetString( 475953764 ) );
-            tags.Append( Resources2.GetString( 475925632 ) );
+            tags.Append( Resources2.ResolveString( 475925632 ) );
+            tags.Append( Resources2.ResolveString( 475953764 ) );
+            tags.Append( Resources2.ResolveString( 475925632 ) );
             tags.Append( AllocationMap.BuildSummary( separator ) );
             summaryWriter.WriteLine( tags.ToString() );
         }
         if ( activityCheckBox.Checked )
         {
-            activityWriter = CreateWriter( Resources2.GetString( 475953669 ) );
+            activityWriter = CreateWriter( Resources2.ResolveString( 475953669 ) );
             StringBuilder tags = new StringBuilder();
             AppendHeaderPrefix( tags );
             // The prefix ends without a separator, so one is added before the activity columns.
@@ -526,7 +526,7 @@ public sealed partial class ExportForm : HelpEnabledForm
         }
         if ( categoryCheckBox.Checked )
         {
-            categoryWriter = CreateWriter( Resources2.GetString( 475953701 ) );
+            categoryWriter = CreateWriter( Resources2.ResolveString( 475953701 ) );
             StringBuilder tags = new StringBuilder();
             AppendHeaderPrefix( tags );
             tags.Append( separator );
@@ -535,7 +535,7 @@ public sealed partial class ExportForm : HelpEnabledForm
         }
         if ( allocationCheckBox.Checked )
         {
-            allocationWriter = CreateWriter( Resources2.GetString( 475953865 ) );
+            allocationWriter = CreateWriter( Resources2.ResolveString( 475953865 ) );
             StringBuilder tags = new StringBuilder();
             AppendHeaderPrefix( tags );
             tags.Append( AllocationMap.BuildSummary( separator ) );
@@ -543,7 +543,7 @@ public sealed partial class ExportForm : HelpEnabledForm
         }
         if ( noteCheckBox.Checked )
         {
-            noteWriter = CreateWriter( Resources2.GetString( 475953900 ) );
+            noteWriter = CreateWriter( Resources2.ResolveString( 475953900 ) );
         }
     }
 
@@ -552,7 +552,7 @@ public sealed partial class ExportForm : HelpEnabledForm
         StreamWriter result = null;
         // The path is built by plain concatenation of the folder text, a resource string and the
         // file name. An existing file at that path is deleted and replaced, never appended to.
-        string path = folderTextBox.Text + Resources2.GetString( 475953804 ) + fileName;
+        string path = folderTextBox.Text + Resources2.ResolveString( 475953804 ) + fileName;
         if ( File.Exists( path ) )
             File.Delete( path );
         result = new StreamWriter( path );
@@ -565,13 +565,13 @@ public sealed partial class ExportForm : HelpEnabledForm
     /// </summary>
     private void AppendHeaderPrefix( StringBuilder builder )
     {
-        builder.Append( Resources2.GetString( 475925632 ) );
-        builder.Append( Resources2.GetString( 475925640 ) );
-        builder.Append( Resources2.GetString( 475925632 ) );
+        builder.Append( Resources2.ResolveString( 475925632 ) );
+        builder.Append( Resources2.ResolveString( 475925640 ) );
+        builder.Append( Resources2.ResolveString( 475925632 ) );
         builder.Append( separator );
-        builder.Append( Resources2.GetString( 475925632 ) );
-        builder.Append( Resources2.GetString( 475922813 ) );
-        builder.Append( Resources2.GetString( 475925632 ) );
+        builder.Append( Resources2.ResolveString( 475925632 ) );
+        builder.Append( Resources2.ResolveString( 475922813 ) );
+        builder.Append( Resources2.ResolveString( 475925632 ) );
     }
 
     /// <summary>
@@ -580,13 +580,13 @@ public sealed partial class ExportForm : HelpEnabledForm
     /// </summary>
     private void AppendRowPrefix( StringBuilder builder , Account account , DayRecord day )
     {
-        builder.Append( Resources2.GetString( 475925632 ) );
+        builder.Append( Resources2.ResolveString( 475925632 ) );
         builder.Append( account.Name( ) );
-        builder.Append( Resources2.GetString( 475925632 ) );
+        builder.Append( Resources2.ResolveString( 475925632 ) );
         builder.Append( separator );
-        builder.Append( Resources2.GetString( 475925632 ) );
-        builder.Append( day.GetDate( ).ToString( Resources2.GetString( 475953844 ) ) );
-        builder.Append( Resources2.GetString( 475925632 ) );
+        builder.Append( Resources2.ResolveString( 475925632 ) );
+        builder.Append( day.GetDate( ).ToString( Resources2.ResolveString( 475953844 ) ) );
+        builder.Append( Resources2.ResolveString( 475925632 ) );
     }
 
     private void ExportAccount( Account account )
@@ -690,7 +690,7 @@ public sealed partial class ExportForm : HelpEnabledForm
         // written as a line holding the wrapped date, followed by the note text.
         if ( day.GetNote() != null && day.GetNote() != String.Empty )
         {
-            noteWriter.WriteLine( Resources2.GetString( 475953852 ) + day.GetDate().ToString( Resources2.GetString( 475953844 ) ) + Resources2.GetString( 475953852 ) );
+            noteWriter.WriteLine( Resources2.ResolveString( 475953852 ) + day.GetDate().ToString( Resources2.ResolveString( 475953844 ) ) + Resources2.ResolveString( 475953852 ) );
             noteWriter.WriteLine( day.GetNote() );
         }
     }

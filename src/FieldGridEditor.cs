@@ -172,11 +172,11 @@ public sealed class FieldGridEditor : TimelineGrid
 		// over.
 		int nameWidth = width - 15 - 40 - 40 - 80 - 5;
 
-		timeScale.GetColumnModel().AddColumn(new ColumnModel.ColumnSpec(Resources2.GetString(475944820), 40, true));
-		timeScale.GetColumnModel().AddColumn(new ColumnModel.ColumnSpec(Resources2.GetString(475940844), nameWidth, true));
-		timeScale.GetColumnModel().AddColumn(new ColumnModel.ColumnSpec(Resources2.GetString(475933584), 15, false));
-		timeScale.GetColumnModel().AddColumn(new ColumnModel.ColumnSpec(Resources2.GetString(475944820), 40, true));
-		timeScale.GetColumnModel().AddColumn(new ColumnModel.ColumnSpec(Resources2.GetString(475940764), 80, true));
+		timeScale.GetColumnModel().AddColumn(new ColumnModel.ColumnSpec(Resources2.ResolveString(475944820), 40, true));
+		timeScale.GetColumnModel().AddColumn(new ColumnModel.ColumnSpec(Resources2.ResolveString(475940844), nameWidth, true));
+		timeScale.GetColumnModel().AddColumn(new ColumnModel.ColumnSpec(Resources2.ResolveString(475933584), 15, false));
+		timeScale.GetColumnModel().AddColumn(new ColumnModel.ColumnSpec(Resources2.ResolveString(475944820), 40, true));
+		timeScale.GetColumnModel().AddColumn(new ColumnModel.ColumnSpec(Resources2.ResolveString(475940764), 80, true));
 
 		GetRows().Clear();
 
@@ -267,7 +267,7 @@ public sealed class FieldGridEditor : TimelineGrid
 				if (line.Amount == 0)
 				{
 					failedIndex = item.displayIndex;
-					message = Resources2.GetString(475940750);
+					message = Resources2.ResolveString(475940750);
 				}
 
 				Amount found = Amount.Find(line.FieldName);
@@ -279,7 +279,7 @@ public sealed class FieldGridEditor : TimelineGrid
 						if (vitaminFound)
 						{
 							failedIndex = item.displayIndex;
-							message = Resources2.GetString(475940779);
+							message = Resources2.ResolveString(475940779);
 							break;
 						}
 
@@ -291,7 +291,7 @@ public sealed class FieldGridEditor : TimelineGrid
 						if (mineralFound)
 						{
 							failedIndex = item.displayIndex;
-							message = Resources2.GetString(475940469);
+							message = Resources2.ResolveString(475940469);
 							break;
 						}
 
@@ -302,7 +302,7 @@ public sealed class FieldGridEditor : TimelineGrid
 				if (names.ContainsKey(line.FieldName))
 				{
 					failedIndex = item.displayIndex;
-					message = Resources2.GetString(475940359);
+					message = Resources2.ResolveString(475940359);
 					break;
 				}
 
@@ -311,7 +311,7 @@ public sealed class FieldGridEditor : TimelineGrid
 				if (line.Total == 0)
 				{
 					failedIndex = item.displayIndex;
-					message = Resources2.GetString(475940394);
+					message = Resources2.ResolveString(475940394);
 					break;
 				}
 
@@ -320,14 +320,14 @@ public sealed class FieldGridEditor : TimelineGrid
 				if (line.Description == string.Empty)
 				{
 					failedIndex = item.displayIndex;
-					message = Resources2.GetString(475940551);
+					message = Resources2.ResolveString(475940551);
 					break;
 				}
 
 				if (!groups.ContainsKey(line.Description))
 				{
 					failedIndex = item.displayIndex;
-					message = Resources2.GetString(475940577) + currentKey;
+					message = Resources2.ResolveString(475940577) + currentKey;
 					break;
 				}
 			}
@@ -347,7 +347,7 @@ public sealed class FieldGridEditor : TimelineGrid
 
 	private void ShowMessage(string s)
 	{
-		MessageBox.Show(this, s, Resources2.GetString(475928962), MessageBoxButtons.OK, MessageBoxIcon.Error);
+		MessageBox.Show(this, s, Resources2.ResolveString(475928962), MessageBoxButtons.OK, MessageBoxIcon.Error);
 	}
 
 	public void SaveFields(FoodItem food)
@@ -400,7 +400,7 @@ public sealed class FieldGridEditor : TimelineGrid
 				if (line.Amount == 0)
 					textEditor.GetTextBox().Text = string.Empty;
 				else
-					textEditor.GetTextBox().Text = string.Format(Resources2.GetString(475928625), line.Amount);
+					textEditor.GetTextBox().Text = string.Format(Resources2.ResolveString(475928625), line.Amount);
 
 				textEditor.GetTextBox().SelectAll();
 				break;
@@ -436,7 +436,7 @@ public sealed class FieldGridEditor : TimelineGrid
 				if (line.FieldName == string.Empty)
 					nameBox.TextBoxControl().Text = string.Empty;
 				else
-					nameBox.TextBoxControl().Text = string.Format(Resources2.GetString(475928625), line.FieldName);
+					nameBox.TextBoxControl().Text = string.Format(Resources2.ResolveString(475928625), line.FieldName);
 
 				nameBox.TextBoxControl().SelectAll();
 				break;
@@ -446,7 +446,7 @@ public sealed class FieldGridEditor : TimelineGrid
 				if (line.Total == 0)
 					textEditor.GetTextBox().Text = string.Empty;
 				else
-					textEditor.GetTextBox().Text = string.Format(Resources2.GetString(475928625), line.Total);
+					textEditor.GetTextBox().Text = string.Format(Resources2.ResolveString(475928625), line.Total);
 
 				textEditor.GetTextBox().SelectAll();
 				break;
@@ -476,7 +476,7 @@ public sealed class FieldGridEditor : TimelineGrid
 				if (line.Description == string.Empty)
 					groupBox.TextBoxControl().Text = string.Empty;
 				else
-					groupBox.TextBoxControl().Text = string.Format(Resources2.GetString(475928625), line.Description);
+					groupBox.TextBoxControl().Text = string.Format(Resources2.ResolveString(475928625), line.Description);
 
 				groupBox.TextBoxControl().SelectAll();
 				break;
@@ -501,14 +501,14 @@ public sealed class FieldGridEditor : TimelineGrid
 
 						if (number < 0)
 						{
-							ShowMessage(Resources2.GetString(475940484));
+							ShowMessage(Resources2.ResolveString(475940484));
 							return false;
 						}
 					}
 				}
 				catch (Exception)
 				{
-					ShowMessage(Resources2.GetString(475940542));
+					ShowMessage(Resources2.ResolveString(475940542));
 					return false;
 				}
 
@@ -516,14 +516,14 @@ public sealed class FieldGridEditor : TimelineGrid
 			case 1:
 				if (!Amount.Exists(nameBox.TextBoxControl().Text))
 				{
-					ShowMessage(Resources2.GetString(475940185));
+					ShowMessage(Resources2.ResolveString(475940185));
 					return false;
 				}
 				break;
 			case 3:
 				if (!Amount.Exists(groupBox.TextBoxControl().Text) && groupBox.TextBoxControl().Text != Amount.Other.GetKey())
 				{
-					ShowMessage(Resources2.GetString(475940185));
+					ShowMessage(Resources2.ResolveString(475940185));
 					return false;
 				}
 				break;

@@ -45,7 +45,7 @@ public sealed class FilteredTextBox : System.Windows.Forms.TextBox
 		{
 			// A fixed resource string is appended to the set, so those characters are always
 			// allowed too.
-			string accepted=allowedChars+Resources2.GetString(475928538);
+			string accepted=allowedChars+Resources2.ResolveString(475928538);
 			if (accepted.IndexOf(e.KeyChar) == -1)
 			{
 				e.Handled = true;

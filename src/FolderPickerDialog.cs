@@ -73,14 +73,14 @@ public sealed class FolderPickerDialog : HelpEnabledForm
 		// okButton
 		// 
 		okButton.Location = new System.Drawing.Point(134, 8);
-		okButton.Name = Resources2.GetString(475929745);
+		okButton.Name = Resources2.ResolveString(475929745);
 		// 
 		// dvdivX
 		// 
 		dvdivX.SetSingleLine(true);
 		dvdivX.SetBorder(null);
 		dvdivX.Location = new System.Drawing.Point(72, 16);
-		dvdivX.Name = Resources2.GetString(475953465);
+		dvdivX.Name = Resources2.ResolveString(475953465);
 		dvdivX.Size = new System.Drawing.Size(288, 17);
 		dvdivX.TabIndex = 0;
 		dvdivX.TabStop = false;
@@ -89,10 +89,10 @@ public sealed class FolderPickerDialog : HelpEnabledForm
 		// 
 		dvdixX.AutoSize = true;
 		dvdixX.Location = new System.Drawing.Point(10, 16);
-		dvdixX.Name = Resources2.GetString(475953511);
+		dvdixX.Name = Resources2.ResolveString(475953511);
 		dvdixX.Size = new System.Drawing.Size(33, 16);
 		dvdixX.TabIndex = 102;
-		dvdixX.Text = Resources2.GetString(475952044);
+		dvdixX.Text = Resources2.ResolveString(475952044);
 		// 
 		// FolderPickerDialog
 		// 
@@ -100,11 +100,11 @@ public sealed class FolderPickerDialog : HelpEnabledForm
 		ClientSize = new System.Drawing.Size(370, 95);
 		Controls.Add(dvdixX);
 		Controls.Add(dvdivX);
-		helpProvider.SetHelpKeyword(this, Resources2.GetString(475951582));
+		helpProvider.SetHelpKeyword(this, Resources2.ResolveString(475951582));
 		helpProvider.SetHelpNavigator(this, System.Windows.Forms.HelpNavigator.Topic);
-		Name = Resources2.GetString(475951609);
+		Name = Resources2.ResolveString(475951609);
 		helpProvider.SetShowHelp(this, true);
-		Text = Resources2.GetString(475951504);
+		Text = Resources2.ResolveString(475951504);
 		AddOkClickHandler(new System.EventHandler(okButton_Click));
 		Controls.SetChildIndex(dvdivX, 0);
 		Controls.SetChildIndex(dvdixX, 0);

@@ -36,7 +36,7 @@ public partial class HelpEnabledForm : BaseForm
 		InitializeComponent();
 		// The help file path is taken relative to the executable's folder, so F1 help depends on
 		// where the application is installed.
-		helpProvider.HelpNamespace = System.Windows.Forms.Application.StartupPath + Resources2.GetString(475929632);
+		helpProvider.HelpNamespace = System.Windows.Forms.Application.StartupPath + Resources2.ResolveString(475929632);
 	}
 
 	/// <summary>

@@ -41,12 +41,12 @@ public sealed class HtmlReport : HtmlReportBase, IComparer
 		StringBuilder html = new StringBuilder();
 		// The number format is assembled from the profile around a fixed prefix and suffix, then
 		// applied to each food's total below.
-		string valueFormat = Resources2.bft(475924672) + DiaryDocumentManager.GetProfile().dya(ChangeKind.apm) + Resources2.bft(475924685);
-		clr(Resources2.bft(475936769));
-		string template = HtmlTemplates.bmh(Resources2.bft(475938663));
+		string valueFormat = Resources2.ResolveString(475924672) + DiaryDocumentManager.GetProfile().dya(ChangeKind.apm) + Resources2.ResolveString(475924685);
+		clr(Resources2.ResolveString(475936769));
+		string template = HtmlTemplates.bmh(Resources2.ResolveString(475938663));
 		string style = String.Format(template, new object[]{clr(DiaryDocumentManager.GetProfile().dyf(ChangeKind.app)),clr(DiaryDocumentManager.GetProfile().dyf(ChangeKind.apr)),clr(DiaryDocumentManager.GetProfile().dyf(ChangeKind.aps)),clr(DiaryDocumentManager.GetProfile().dyf(ChangeKind.apq)),clr(DiaryDocumentManager.GetProfile().dyf(ChangeKind.apt)),DiaryDocumentManager.GetProfile().dyg(ChangeKind.aqp).SizeInPoints,DiaryDocumentManager.GetProfile().dyg(ChangeKind.aqp).Name});
-		style = style.Replace(Resources2.bft(475938579), Resources2.bft(475938587));
-		style = style.Replace(Resources2.bft(475926759), Resources2.bft(475924685));
+		style = style.Replace(Resources2.ResolveString(475938579), Resources2.ResolveString(475938587));
+		style = style.Replace(Resources2.ResolveString(475926759), Resources2.ResolveString(475924685));
 		System.Collections.Hashtable groups = new System.Collections.Hashtable();
 		Aggregator totals = new Aggregator();
 		System.DateTime date = from;
@@ -85,8 +85,8 @@ public sealed class HtmlReport : HtmlReportBase, IComparer
 		// sortMetric must be set before Sort, because Compare reads it.
 		sortMetric = metric;
 		sortedGroups.Sort(this);
-		html.Append(String.Format(HtmlTemplates.bmh(Resources2.bft(475922615)), String.Format(options.clo() + Resources2.bft(475936830), account.dio(), from, to)));
-		html.Append(String.Format(HtmlTemplates.bmh(Resources2.bft(475936984)), metric.GetDisplayName() + Resources2.bft(475938787) + metric.GetTrait().GetDisplayName() + Resources2.bft(475926759), Resources2.bft(475938069)));
+		html.Append(String.Format(HtmlTemplates.bmh(Resources2.ResolveString(475922615)), String.Format(options.clo() + Resources2.ResolveString(475936830), account.dio(), from, to)));
+		html.Append(String.Format(HtmlTemplates.bmh(Resources2.ResolveString(475936984)), metric.GetDisplayName() + Resources2.ResolveString(475938787) + metric.GetTrait().GetDisplayName() + Resources2.ResolveString(475926759), Resources2.ResolveString(475938069)));
 		foreach (GroupTotals group in sortedGroups)
 		{
 			// Groups whose food id cannot be resolved in the active document are left out of the
@@ -98,13 +98,13 @@ public sealed class HtmlReport : HtmlReportBase, IComparer
 				// A total equal to ScaleFactor is shown with the placeholder text in both columns
 				// instead of a number and a share.
 				if (group.Totals.cri(metric) == DiaryDocumentManager.ScaleFactor)
-					html.Append(String.Format(HtmlTemplates.bmh(Resources2.bft(475936975)), food.eey(), Resources2.bft(475938627), Resources2.bft(475938627)));
+					html.Append(String.Format(HtmlTemplates.bmh(Resources2.ResolveString(475936975)), food.eey(), Resources2.ResolveString(475938627), Resources2.ResolveString(475938627)));
 				else
-					html.Append(String.Format(HtmlTemplates.bmh(Resources2.bft(475936975)), food.eey(), String.Format(valueFormat, group.Totals.cri(metric)), String.Format(Resources2.bft(475937018), group.Totals.cri(metric) * 100.0f / totals.cri(metric))));
+					html.Append(String.Format(HtmlTemplates.bmh(Resources2.ResolveString(475936975)), food.eey(), String.Format(valueFormat, group.Totals.cri(metric)), String.Format(Resources2.ResolveString(475937018), group.Totals.cri(metric) * 100.0f / totals.cri(metric))));
 			}
 		}
-		html.Append(HtmlTemplates.bmh(Resources2.bft(475936997)));
-		string result = String.Format(DiaryDocumentManager.GetHelpManager().bmh(Resources2.bft(475937314)), Resources2.bft(475928962), style, html.ToString());
+		html.Append(HtmlTemplates.bmh(Resources2.ResolveString(475936997)));
+		string result = String.Format(DiaryDocumentManager.GetHelpManager().bmh(Resources2.ResolveString(475937314)), Resources2.ResolveString(475928962), style, html.ToString());
 		return result;
 	}
 	
@@ -153,39 +153,39 @@ public sealed class Metric2 : NamedItem
 	private static System.Collections.Hashtable metricsById = new System.Collections.Hashtable();
 	
 	#region Instanzen
-	public static Metric2 Metric208 = new Metric2(Resources2.bft(475927991), Resources2.bft(475927991), Resources2.bft(475943255), 208, Amount.czi, 0);
-	public static Metric2 Metric204 = new Metric2(Resources2.bft(475927540), Resources2.bft(475927540), Resources2.bft(475927540), 204, Amount.czj, 65);
-	public static Metric2 Metric606 = new Metric2(Resources2.bft(475943261), Resources2.bft(475943282), Resources2.bft(475943270), 606, Amount.czj, 20);
-	public static Metric2 Metric646 = new Metric2(Resources2.bft(475943184), Resources2.bft(475943183), Resources2.bft(475943205), 646, Amount.czj, 0);
-	public static Metric2 Metric645 = new Metric2(Resources2.bft(475943382), Resources2.bft(475943373), Resources2.bft(475943403), 645, Amount.czj, 0);
-	public static Metric2 Metric601 = new Metric2(Resources2.bft(475943316), Resources2.bft(475943316), Resources2.bft(475943306), 601, Amount.czn, 300.0f);
-	public static Metric2 Metric307 = new Metric2(Resources2.bft(475943350), Resources2.bft(475943350), Resources2.bft(475943329), 307, Amount.czn, 2400.0f);
-	public static Metric2 Metric306 = new Metric2(Resources2.bft(475943342), Resources2.bft(475943342), Resources2.bft(475943006), 306, Amount.czn, 3500.0f);
-	public static Metric2 Metric205 = new Metric2(Resources2.bft(475927509), Resources2.bft(475927509), Resources2.bft(475942986), 205, Amount.czj, 300.0f);
-	public static Metric2 Metric291 = new Metric2(Resources2.bft(475943031), Resources2.bft(475943031), Resources2.bft(475943011), 291, Amount.czj, 25.0f);
-	public static Metric2 Metric269 = new Metric2(Resources2.bft(475943016), Resources2.bft(475943016), Resources2.bft(475942939), 269, Amount.czj, 0);
-	public static Metric2 Metric203 = new Metric2(Resources2.bft(475927498), Resources2.bft(475927498), Resources2.bft(475942912), 203, Amount.czj, 50.0f);
-	public static Metric2 Metric221 = new Metric2(Resources2.bft(475927522), Resources2.bft(475927522), Resources2.bft(475942925), 221, Amount.czj, 0);
-	public static Metric2 Metric318 = new Metric2(Resources2.bft(475942970), Resources2.bft(475942955), Resources2.bft(475943131), 318, Amount.czp, 5000.0f);
-	public static Metric2 Metric401 = new Metric2(Resources2.bft(475943104), Resources2.bft(475943153), Resources2.bft(475943137), 401, Amount.czn, 60.0f);
-	public static Metric2 Metric301 = new Metric2(Resources2.bft(475943150), Resources2.bft(475943150), Resources2.bft(475943064), 301, Amount.czn, 1000.0f);
-	public static Metric2 Metric303 = new Metric2(Resources2.bft(475943045), Resources2.bft(475943045), Resources2.bft(475943045), 303, Amount.czn, 18.0f);
-	public static Metric2 Metric324 = new Metric2(Resources2.bft(475943090), Resources2.bft(475943075), Resources2.bft(475942739), 324, Amount.czo, 10.0f);
-	public static Metric2 Metric394 = new Metric2(Resources2.bft(475942744), Resources2.bft(475942729), Resources2.bft(475942777), 394, Amount.czn, 20.0f);
-	public static Metric2 Metric404 = new Metric2(Resources2.bft(475942758), Resources2.bft(475942758), Resources2.bft(475942758), 404, Amount.czn, 1.5f);
-	public static Metric2 Metric405 = new Metric2(Resources2.bft(475942672), Resources2.bft(475942672), Resources2.bft(475942672), 405, Amount.czn, 1.7f);
-	public static Metric2 Metric406 = new Metric2(Resources2.bft(475942663), Resources2.bft(475942663), Resources2.bft(475942663), 406, Amount.czn, 20.0f);
-	public static Metric2 Metric415 = new Metric2(Resources2.bft(475942706), Resources2.bft(475942690), Resources2.bft(475942865), 415, Amount.czn, 2.0f);
-	public static Metric2 Metric417 = new Metric2(Resources2.bft(475942877), Resources2.bft(475942877), Resources2.bft(475942877), 417, Amount.czo, 400.0f);
-	public static Metric2 Metric418 = new Metric2(Resources2.bft(475942856), Resources2.bft(475942911), Resources2.bft(475942893), 418, Amount.czo, 6.0f);
-	public static Metric2 Metric410 = new Metric2(Resources2.bft(475942808), Resources2.bft(475942834), Resources2.bft(475942834), 410, Amount.czn, 10.0f);
-	public static Metric2 Metric305 = new Metric2(Resources2.bft(475942827), Resources2.bft(475942827), Resources2.bft(475942827), 305, Amount.czn, 1000.0f);
-	public static Metric2 Metric304 = new Metric2(Resources2.bft(475942490), Resources2.bft(475942490), Resources2.bft(475942490), 304, Amount.czn, 400.0f);
-	public static Metric2 Metric309 = new Metric2(Resources2.bft(475942474), Resources2.bft(475942474), Resources2.bft(475942474), 309, Amount.czn, 15.0f);
-	public static Metric2 Metric317 = new Metric2(Resources2.bft(475942519), Resources2.bft(475942519), Resources2.bft(475942519), 317, Amount.czo, 70.0f);
-	public static Metric2 Metric312 = new Metric2(Resources2.bft(475942496), Resources2.bft(475942496), Resources2.bft(475942496), 312, Amount.czn, 2.0f);
-	public static Metric2 Metric315 = new Metric2(Resources2.bft(475942419), Resources2.bft(475942419), Resources2.bft(475942419), 315, Amount.czn, 2.0f);
-	public static Metric2 Metric255 = new Metric2(Resources2.bft(475942403), Resources2.bft(475942403), Resources2.bft(475942403), 255, Amount.czj, 0);
+	public static Metric2 Metric208 = new Metric2(Resources2.ResolveString(475927991), Resources2.ResolveString(475927991), Resources2.ResolveString(475943255), 208, Amount.czi, 0);
+	public static Metric2 Metric204 = new Metric2(Resources2.ResolveString(475927540), Resources2.ResolveString(475927540), Resources2.ResolveString(475927540), 204, Amount.czj, 65);
+	public static Metric2 Metric606 = new Metric2(Resources2.ResolveString(475943261), Resources2.ResolveString(475943282), Resources2.ResolveString(475943270), 606, Amount.czj, 20);
+	public static Metric2 Metric646 = new Metric2(Resources2.ResolveString(475943184), Resources2.ResolveString(475943183), Resources2.ResolveString(475943205), 646, Amount.czj, 0);
+	public static Metric2 Metric645 = new Metric2(Resources2.ResolveString(475943382), Resources2.ResolveString(475943373), Resources2.ResolveString(475943403), 645, Amount.czj, 0);
+	public static Metric2 Metric601 = new Metric2(Resources2.ResolveString(475943316), Resources2.ResolveString(475943316), Resources2.ResolveString(475943306), 601, Amount.czn, 300.0f);
+	public static Metric2 Metric307 = new Metric2(Resources2.ResolveString(475943350), Resources2.ResolveString(475943350), Resources2.ResolveString(475943329), 307, Amount.czn, 2400.0f);
+	public static Metric2 Metric306 = new Metric2(Resources2.ResolveString(475943342), Resources2.ResolveString(475943342), Resources2.ResolveString(475943006), 306, Amount.czn, 3500.0f);
+	public static Metric2 Metric205 = new Metric2(Resources2.ResolveString(475927509), Resources2.ResolveString(475927509), Resources2.ResolveString(475942986), 205, Amount.czj, 300.0f);
+	public static Metric2 Metric291 = new Metric2(Resources2.ResolveString(475943031), Resources2.ResolveString(475943031), Resources2.ResolveString(475943011), 291, Amount.czj, 25.0f);
+	public static Metric2 Metric269 = new Metric2(Resources2.ResolveString(475943016), Resources2.ResolveString(475943016), Resources2.ResolveString(475942939), 269, Amount.czj, 0);
+	public static Metric2 Metric203 = new Metric2(Resources2.ResolveString(475927498), Resources2.ResolveString(475927498), Resources2.ResolveString(475942912), 203, Amount.czj, 50.0f);
+	public static Metric2 Metric221 = new Metric2(Resources2.ResolveString(475927522), Resources2.ResolveString(475927522), Resources2.ResolveString(475942925), 221, Amount.czj, 0);
+	public static Metric2 Metric318 = new Metric2(Resources2.ResolveString(475942970), Resources2.ResolveString(475942955), Resources2.ResolveString(475943131), 318, Amount.czp, 5000.0f);
+	public static Metric2 Metric401 = new Metric2(Resources2.ResolveString(475943104), Resources2.ResolveString(475943153), Resources2.ResolveString(475943137), 401, Amount.czn, 60.0f);
+	public static Metric2 Metric301 = new Metric2(Resources2.ResolveString(475943150), Resources2.ResolveString(475943150), Resources2.ResolveString(475943064), 301, Amount.czn, 1000.0f);
+	public static Metric2 Metric303 = new Metric2(Resources2.ResolveString(475943045), Resources2.ResolveString(475943045), Resources2.ResolveString(475943045), 303, Amount.czn, 18.0f);
+	public static Metric2 Metric324 = new Metric2(Resources2.ResolveString(475943090), Resources2.ResolveString(475943075), Resources2.ResolveString(475942739), 324, Amount.czo, 10.0f);
+	public static Metric2 Metric394 = new Metric2(Resources2.ResolveString(475942744), Resources2.ResolveString(475942729), Resources2.ResolveString(475942777), 394, Amount.czn, 20.0f);
+	public static Metric2 Metric404 = new Metric2(Resources2.ResolveString(475942758), Resources2.ResolveString(475942758), Resources2.ResolveString(475942758), 404, Amount.czn, 1.5f);
+	public static Metric2 Metric405 = new Metric2(Resources2.ResolveString(475942672), Resources2.ResolveString(475942672), Resources2.ResolveString(475942672), 405, Amount.czn, 1.7f);
+	public static Metric2 Metric406 = new Metric2(Resources2.ResolveString(475942663), Resources2.ResolveString(475942663), Resources2.ResolveString(475942663), 406, Amount.czn, 20.0f);
+	public static Metric2 Metric415 = new Metric2(Resources2.ResolveString(475942706), Resources2.ResolveString(475942690), Resources2.ResolveString(475942865), 415, Amount.czn, 2.0f);
+	public static Metric2 Metric417 = new Metric2(Resources2.ResolveString(475942877), Resources2.ResolveString(475942877), Resources2.ResolveString(475942877), 417, Amount.czo, 400.0f);
+	public static Metric2 Metric418 = new Metric2(Resources2.ResolveString(475942856), Resources2.ResolveString(475942911), Resources2.ResolveString(475942893), 418, Amount.czo, 6.0f);
+	public static Metric2 Metric410 = new Metric2(Resources2.ResolveString(475942808), Resources2.ResolveString(475942834), Resources2.ResolveString(475942834), 410, Amount.czn, 10.0f);
+	public static Metric2 Metric305 = new Metric2(Resources2.ResolveString(475942827), Resources2.ResolveString(475942827), Resources2.ResolveString(475942827), 305, Amount.czn, 1000.0f);
+	public static Metric2 Metric304 = new Metric2(Resources2.ResolveString(475942490), Resources2.ResolveString(475942490), Resources2.ResolveString(475942490), 304, Amount.czn, 400.0f);
+	public static Metric2 Metric309 = new Metric2(Resources2.ResolveString(475942474), Resources2.ResolveString(475942474), Resources2.ResolveString(475942474), 309, Amount.czn, 15.0f);
+	public static Metric2 Metric317 = new Metric2(Resources2.ResolveString(475942519), Resources2.ResolveString(475942519), Resources2.ResolveString(475942519), 317, Amount.czo, 70.0f);
+	public static Metric2 Metric312 = new Metric2(Resources2.ResolveString(475942496), Resources2.ResolveString(475942496), Resources2.ResolveString(475942496), 312, Amount.czn, 2.0f);
+	public static Metric2 Metric315 = new Metric2(Resources2.ResolveString(475942419), Resources2.ResolveString(475942419), Resources2.ResolveString(475942419), 315, Amount.czn, 2.0f);
+	public static Metric2 Metric255 = new Metric2(Resources2.ResolveString(475942403), Resources2.ResolveString(475942403), Resources2.ResolveString(475942403), 255, Amount.czj, 0);
 	#endregion
 	
 	#region Eigenschaften
@@ -351,17 +351,17 @@ public class ReportFormatter
 		if (period == ItemType.cyp)
 		{
 			date = start.AddDays(offset);
-			label = String.Format(Resources2.bft(475928016), date);
+			label = String.Format(Resources2.ResolveString(475928016), date);
 		}
 		else if (period == ItemType.cyr)
 		{
 			date = start.AddDays(offset * 7);
-			label = String.Format(Resources2.bft(475928016), date);
+			label = String.Format(Resources2.ResolveString(475928016), date);
 		}
 		else if (period == ItemType.cyq)
 		{
 			date = start.AddMonths(offset);
-			label = String.Format(Resources2.bft(475928028), date);
+			label = String.Format(Resources2.ResolveString(475928028), date);
 		}
 		return label;
 	}
@@ -377,17 +377,17 @@ public class ReportFormatter
 		if (period == ItemType.cyp)
 		{
 			date = start.AddDays(offset);
-			label = String.Format(Resources2.bft(475928050), date);
+			label = String.Format(Resources2.ResolveString(475928050), date);
 		}
 		else if (period == ItemType.cyr)
 		{
 			date = start.AddDays(offset * 7);
-			label = String.Format(Resources2.bft(475928035), date);
+			label = String.Format(Resources2.ResolveString(475928035), date);
 		}
 		else if (period == ItemType.cyq)
 		{
 			date = start.AddMonths(offset);
-			label = String.Format(Resources2.bft(475927965), date);
+			label = String.Format(Resources2.ResolveString(475927965), date);
 		}
 		return label;
 	}

@@ -76,9 +76,9 @@ public sealed class ItemGroup : ICloneable
 		
 	public void WriteXml(DiaryDocument fileVersion, XmlWriter writer)
 	{
-		writer.WriteStartElement(Resources2.bft(475946469));
-		writer.WriteElementString(Resources2.bft(475927710), _name);
-		writer.WriteStartElement(Resources2.bft(475923374));
+		writer.WriteStartElement(Resources2.ResolveString(475946469));
+		writer.WriteElementString(Resources2.ResolveString(475927710), _name);
+		writer.WriteStartElement(Resources2.ResolveString(475923374));
 		foreach (ActivityEntry meal in _meals)
 		{
 			meal.WriteXml(fileVersion, writer, false);
@@ -96,13 +96,13 @@ public sealed class ItemGroup : ICloneable
 		string currentEntry = reader.Name;
 		while (reader.Read())
 		{
-			if (reader.NodeType == XmlNodeType.Element && !reader.IsEmptyElement && reader.Name == Resources2.bft(475927710))
+			if (reader.NodeType == XmlNodeType.Element && !reader.IsEmptyElement && reader.Name == Resources2.ResolveString(475927710))
 			{
 				// Empty elements are skipped, so an empty name tag leaves the previous name in
 				// place.
 				_name = reader.ReadString();
 			}
-			if (reader.NodeType == XmlNodeType.Element && !reader.IsEmptyElement && reader.Name == Resources2.bft(475923374))
+			if (reader.NodeType == XmlNodeType.Element && !reader.IsEmptyElement && reader.Name == Resources2.ResolveString(475923374))
 			{
 				this.ReadItemsXml(reader, fileVersion);
 			}
@@ -121,7 +121,7 @@ public sealed class ItemGroup : ICloneable
 		_meals = new ElementList();
 		while (reader.Read())
 		{
-			if (reader.NodeType == XmlNodeType.Element && !reader.IsEmptyElement && reader.Name == Resources2.bft(475944588))
+			if (reader.NodeType == XmlNodeType.Element && !reader.IsEmptyElement && reader.Name == Resources2.ResolveString(475944588))
 			{
 				ActivityEntry meal = new ActivityEntry();
 				meal.ReadXml(fileVersion, reader, false);

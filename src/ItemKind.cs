@@ -13,8 +13,8 @@ public sealed class ItemKind : NamedItem
 	/// These instances are created when the class is first used, after Registry, which is declared
 	/// above them.
 	/// </summary>
-	public static ItemKind Primary = new ItemKind(Resources2.bft(475944029), Resources2.bft(475944029));
-	public static ItemKind Secondary = new ItemKind(Resources2.bft(475944010), Resources2.bft(475944010));
+	public static ItemKind Primary = new ItemKind(Resources2.ResolveString(475944029), Resources2.ResolveString(475944029));
+	public static ItemKind Secondary = new ItemKind(Resources2.ResolveString(475944010), Resources2.ResolveString(475944010));
 
 	public static ItemKind FromName(string name)
 	{

@@ -14,11 +14,11 @@ public sealed class MainView : DiaryView {
 
 		diaryView = new MainDiaryView();
 
-		ckq = Resources2.bft(475924441);
+		ckq = Resources2.ResolveString(475924441);
 		ckl = diaryView;
-		ckm = Resources2.bft(475927922);
+		ckm = Resources2.ResolveString(475927922);
 		ckn = Shortcut.CtrlF3;
-		cko = DiaryDocumentManager.elk(Resources2.bft(475924466));
+		cko = DiaryDocumentManager.elk(Resources2.ResolveString(475924466));
 
 		infoPanel = new dh();
 
@@ -79,12 +79,12 @@ public sealed class MainView : DiaryView {
 	FolderItem	model  = diaryView.GetDiaryModel();
 	MenuItem menuItem;
 
-		menuItem = new PopupMenuItem(Resources2.bft(475928223));
+		menuItem = new PopupMenuItem(Resources2.ResolveString(475928223));
 		menuItem.MergeOrder = 0;
 		menuItem.MergeType = MenuMerge.MergeItems;
 		mainMenu.MenuItems.Add(menuItem);
 
-		MenuItem fileSeparator = new MenuItem(Resources2.bft(475928203));
+		MenuItem fileSeparator = new MenuItem(Resources2.ResolveString(475928203));
 		fileSeparator.MergeOrder = 90;
 		menuItem.MenuItems.Add(fileSeparator);
 
@@ -92,12 +92,12 @@ public sealed class MainView : DiaryView {
 		menuItem.MenuItems.Add(MenuFactory.bmj(ActionId.PrintPreview, DiaryDocumentManager.GetMainFrame()));
 		menuItem.MenuItems.Add(MenuFactory.bmj(ActionId.PageSetup, DiaryDocumentManager.GetMainFrame()));
 
-		menuItem = new PopupMenuItem(Resources2.bft(475926231));
+		menuItem = new PopupMenuItem(Resources2.ResolveString(475926231));
 		menuItem.MergeOrder = 5;
 		menuItem.MergeType = MenuMerge.MergeItems;
 		mainMenu.MenuItems.Add(menuItem);
 
-		MenuItem editSeparator = new MenuItem(Resources2.bft(475928203));
+		MenuItem editSeparator = new MenuItem(Resources2.ResolveString(475928203));
 		editSeparator.MergeOrder = 50;
 		menuItem.MenuItems.Add(editSeparator);
 
@@ -105,7 +105,7 @@ public sealed class MainView : DiaryView {
 		menuItem.MenuItems.Add(MenuFactory.bmj(ActionId.Copy, model, 52));
 		menuItem.MenuItems.Add(MenuFactory.bmj(ActionId.Paste, model, 53));
 
-		MenuItem entrySeparator = new MenuItem(Resources2.bft(475928203));
+		MenuItem entrySeparator = new MenuItem(Resources2.ResolveString(475928203));
 		entrySeparator.MergeOrder = 150;
 		menuItem.MenuItems.Add(entrySeparator);
 
@@ -116,25 +116,25 @@ public sealed class MainView : DiaryView {
 
 		// These later items have no merge order, so their position comes only from the order in
 		// which they are added.
-		menuItem.MenuItems.Add(Resources2.bft(475928203));
+		menuItem.MenuItems.Add(Resources2.ResolveString(475928203));
 		menuItem.MenuItems.Add(MenuFactory.bmj(ActionId.Delete, model));
 		menuItem.MenuItems.Add(MenuFactory.bmj(ActionId.MoveUp, model));
 		menuItem.MenuItems.Add(MenuFactory.bmj(ActionId.MoveDown, model));
-		menuItem.MenuItems.Add(new MenuItem(Resources2.bft(475928203)));
+		menuItem.MenuItems.Add(new MenuItem(Resources2.ResolveString(475928203)));
 		menuItem.MenuItems.Add(MenuFactory.bmj(ActionId.SelectAll, model, 156));
 
-		menuItem = new PopupMenuItem(Resources2.bft(475928243));
+		menuItem = new PopupMenuItem(Resources2.ResolveString(475928243));
 		menuItem.MergeOrder = 10;
 		menuItem.MergeType = MenuMerge.MergeItems;
 		mainMenu.MenuItems.Add(menuItem);
 
-		MenuItem viewSeparator = new MenuItem(Resources2.bft(475928203));
+		MenuItem viewSeparator = new MenuItem(Resources2.ResolveString(475928203));
 		viewSeparator.MergeOrder = 99;
 		menuItem.MenuItems.Add(viewSeparator);
 
 		menuItem.MenuItems.Add(MenuFactory.bmj(ActionId.PreviousDay, diaryView));
 		menuItem.MenuItems.Add(MenuFactory.bmj(ActionId.NextDay, diaryView));
-		menuItem.MenuItems.Add(Resources2.bft(475928203));
+		menuItem.MenuItems.Add(Resources2.ResolveString(475928203));
 		menuItem.MenuItems.Add(MenuFactory.bmj(ActionId.ZoomReset, infoPanel));
 		menuItem.MenuItems.Add(MenuFactory.bmj(ActionId.ZoomIn, infoPanel));
 		menuItem.MenuItems.Add(MenuFactory.bmj(ActionId.ZoomOut, infoPanel));

@@ -16,11 +16,11 @@ public sealed class MainView2 : DiaryView
 		_collectionPanel = new WorkspaceControl();
 		// The inherited fields set here describe this view to its host: the control it shows, a
 		// second label, the Ctrl+F2 shortcut and a value obtained from the document manager.
-		ckq = Resources2.bft(475923385);
+		ckq = Resources2.ResolveString(475923385);
 		ckl = _collectionPanel;
-		ckm = Resources2.bft(475923374);
+		ckm = Resources2.ResolveString(475923374);
 		ckn = Shortcut.CtrlF2;
-		cko = DiaryDocumentManager.elk(Resources2.bft(475923034));
+		cko = DiaryDocumentManager.elk(Resources2.ResolveString(475923034));
 		_mainTableInfo = new dh();
 		// The controller is prepared before the closing handler is registered, so a callback never
 		// reaches an uninitialised controller.
@@ -87,12 +87,12 @@ public sealed class MainView2 : DiaryView
 		MenuItem mi;
 		MenuItem mis;
 		
-		mi = new PopupMenuItem(Resources2.bft(475928223));
+		mi = new PopupMenuItem(Resources2.ResolveString(475928223));
 		mi.MergeOrder = 0;
 		mi.MergeType = MenuMerge.MergeItems;
 		menu.MenuItems.Add(mi);
 		
-		mis = new MenuItem(Resources2.bft(475928203));
+		mis = new MenuItem(Resources2.ResolveString(475928203));
 		mis.MergeOrder = 90;
 		mi.MenuItems.Add(mis);
 		
@@ -102,12 +102,12 @@ public sealed class MainView2 : DiaryView
 		
 		mi.MenuItems.Add(MenuFactory.bmj(ActionId.PageSetup, DiaryDocumentManager.GetMainFrame()));
 		
-		mi = new PopupMenuItem(Resources2.bft(475926231));
+		mi = new PopupMenuItem(Resources2.ResolveString(475926231));
 		mi.MergeOrder = 5;
 		mi.MergeType = MenuMerge.MergeItems;
 		menu.MenuItems.Add(mi);
 		
-		mis = new MenuItem(Resources2.bft(475928203));
+		mis = new MenuItem(Resources2.ResolveString(475928203));
 		mis.MergeOrder = 50;
 		mi.MenuItems.Add(mis);
 
@@ -121,7 +121,7 @@ public sealed class MainView2 : DiaryView
 
 		mi.MenuItems.Add(MenuFactory.bmj(ActionId.Delete, panel, 54));
 		
-		mis = new MenuItem(Resources2.bft(475928203));
+		mis = new MenuItem(Resources2.ResolveString(475928203));
 		mis.MergeOrder = 150;
 		mi.MenuItems.Add(mis);
 		
@@ -135,20 +135,20 @@ public sealed class MainView2 : DiaryView
 
 		// A plain string item is added here in place of a separator MenuItem with a merge order,
 		// so it has no explicit place when merged.
-		mi.MenuItems.Add(Resources2.bft(475928203));
+		mi.MenuItems.Add(Resources2.ResolveString(475928203));
 		mi.MenuItems.Add(MenuFactory.bmj(ActionId.ExpandAll, panel));
 		mi.MenuItems.Add(MenuFactory.bmj(ActionId.CollapseAll, panel));
 		mi.MenuItems.Add(MenuFactory.bmj(ActionId.ShowTotals, panel));
 
-		mi.MenuItems.Add(new MenuItem(Resources2.bft(475928203)));
+		mi.MenuItems.Add(new MenuItem(Resources2.ResolveString(475928203)));
 		mi.MenuItems.Add(MenuFactory.bmj(ActionId.SelectAll, panel, 156));
 		
-		mi = new PopupMenuItem(Resources2.bft(475928243));
+		mi = new PopupMenuItem(Resources2.ResolveString(475928243));
 		mi.MergeOrder = 10;
 		mi.MergeType = MenuMerge.MergeItems;
 		menu.MenuItems.Add(mi);
 		
-		mis = new MenuItem(Resources2.bft(475928203));
+		mis = new MenuItem(Resources2.ResolveString(475928203));
 		mis.MergeOrder = 99;
 		mi.MenuItems.Add(mis);
 		
@@ -156,7 +156,7 @@ public sealed class MainView2 : DiaryView
 
 		mi.MenuItems.Add(MenuFactory.bmj(ActionId.ToggleBottomPanel, _collectionPanel));
 
-		mi.MenuItems.Add(Resources2.bft(475928203));
+		mi.MenuItems.Add(Resources2.ResolveString(475928203));
 		
 		mi.MenuItems.Add(MenuFactory.bmj(ActionId.ZoomIn, _mainTableInfo));
 

@@ -80,23 +80,23 @@ public sealed class Metric {
 		if ( (dataKind == DataSource.bkr) )
 			return ((Metric2)subject).GetDisplayName();
 		else if ( (dataKind == DataSource.bks) )
-			return Resources2.bft(475927922);
+			return Resources2.ResolveString(475927922);
 		else if ( (dataKind == DataSource.bkt) )
-			return Resources2.bft(475927922);
+			return Resources2.ResolveString(475927922);
 		else if ( (dataKind == DataSource.bku) )
 			return ((Definition)subject).GetDisplayName();
 		else if ( (dataKind == DataSource.bkv) )
-			return Resources2.bft(475945626);
+			return Resources2.ResolveString(475945626);
 		else if ( (dataKind == DataSource.bkw) )
-			return Resources2.bft(475927540);
+			return Resources2.ResolveString(475927540);
 		else if ( (dataKind == DataSource.bkx) )
-			return Resources2.bft(475927509);
+			return Resources2.ResolveString(475927509);
 		else if ( (dataKind == DataSource.bky) )
-			return Resources2.bft(475927498);
+			return Resources2.ResolveString(475927498);
 		else if ( (dataKind == DataSource.bkz) )
-			return Resources2.bft(475927522);
+			return Resources2.ResolveString(475927522);
 		else if ( (dataKind == DataSource.bla) )
-			return Resources2.bft(475945615) + ((Metric2)subject).GetDisplayName();
+			return Resources2.ResolveString(475945615) + ((Metric2)subject).GetDisplayName();
 		return string.Empty;
 	}
 
@@ -105,23 +105,23 @@ public sealed class Metric {
 		if ( (dataKind == DataSource.bkr) )
 			return ((Metric2)subject).GetLabel();
 		else if ( (dataKind == DataSource.bks) ) 
-			return Resources2.bft(475945659);
+			return Resources2.ResolveString(475945659);
 		else if ( (dataKind == DataSource.bkt) ) 
-			return Resources2.bft(475945636);
+			return Resources2.ResolveString(475945636);
 		else if ( (dataKind == DataSource.bku) ) 
-			return ((Definition)subject).GetAltName() + Resources2.bft(475928527) + unit.GetDisplayName();
+			return ((Definition)subject).GetAltName() + Resources2.ResolveString(475928527) + unit.GetDisplayName();
 		else if ( (dataKind == DataSource.bkv) ) 
-			return Resources2.bft(475945301);
+			return Resources2.ResolveString(475945301);
 		else if ( (dataKind == DataSource.bkw) ) 
-			return Resources2.bft(475945287);
+			return Resources2.ResolveString(475945287);
 		else if ( (dataKind == DataSource.bkx) ) 
-			return Resources2.bft(475945292);
+			return Resources2.ResolveString(475945292);
 		else if ( (dataKind == DataSource.bky) ) 
-			return Resources2.bft(475945336);
+			return Resources2.ResolveString(475945336);
 		else if ( (dataKind == DataSource.bkz) ) 
-			return Resources2.bft(475945316);
+			return Resources2.ResolveString(475945316);
 		else if ( (dataKind == DataSource.bla) ) 
-			return Resources2.bft(475945615) + ((Metric2)subject).GetLabel();
+			return Resources2.ResolveString(475945615) + ((Metric2)subject).GetLabel();
 		return string.Empty;
 	}
 
@@ -261,18 +261,18 @@ public sealed class Metric {
 	}
 
 	public override string ToString() {
-		string text = GetLabel() + Resources2.bft(475923631) + unit.GetDisplayName() + Resources2.bft(475926759);
+		string text = GetLabel() + Resources2.ResolveString(475923631) + unit.GetDisplayName() + Resources2.ResolveString(475926759);
 		if (statKind == StatKind.Average)
-			text += Resources2.bft(475945232);
+			text += Resources2.ResolveString(475945232);
 		else if (statKind == StatKind.Total)
-			text += Resources2.bft(475945217);
+			text += Resources2.ResolveString(475945217);
 		return text;
 	}
 
 	public string GetDetailedLabel() {
 		string received = GetTooltip();
 		if (statKind == StatKind.Average)
-			received += Resources2.bft(475945228);
+			received += Resources2.ResolveString(475945228);
 		return received;
 	}
 
@@ -281,7 +281,7 @@ public sealed class Metric {
 	/// a subject write an empty middle part.
 	/// </summary>
 	public string GetSerializedKey() {
-		return dataKind.GetKey() + Resources2.bft(475946129) + GetShortName() + Resources2.bft(475946129) + GetUnit().GetKey() + Resources2.bft(475946129) + statKind.GetKey();
+		return dataKind.GetKey() + Resources2.ResolveString(475946129) + GetShortName() + Resources2.ResolveString(475946129) + GetUnit().GetKey() + Resources2.ResolveString(475946129) + statKind.GetKey();
 	}
 
 	/// <summary>

@@ -55,7 +55,7 @@ public sealed class Profile : RecordBase
     /// </summary>
     public Profile()
     {
-        name       = Resources2.GetString(475926688);
+        name       = Resources2.ResolveString(475926688);
         fullScreen = false;
         kind       = LookupItem.Moderate;
         startDate  = DateTime.Now.Date;
@@ -184,7 +184,7 @@ public sealed class Profile : RecordBase
         // tag and leaves the reader there for the caller.
         string nodeName = xmlReader.Name;
         DateTimeFormatInfo dateTimeFormat = new DateTimeFormatInfo();
-        dateTimeFormat.LongDatePattern = Resources2.GetString(475927791);
+        dateTimeFormat.LongDatePattern = Resources2.ResolveString(475927791);
 
         while (xmlReader.Read())
         {
@@ -194,18 +194,18 @@ public sealed class Profile : RecordBase
             {
                 string elementName = xmlReader.Name;
 
-                if (elementName == Resources2.GetString(475927710))
+                if (elementName == Resources2.ResolveString(475927710))
                     name = xmlReader.ReadString();
-                else if (elementName == Resources2.GetString(475927691))
+                else if (elementName == Resources2.ResolveString(475927691))
                     kind = LookupItem.FromCode(xmlReader.ReadString());
-                else if (elementName == Resources2.GetString(475927743))
+                else if (elementName == Resources2.ResolveString(475927743))
                     startDate = DateTime.Parse(xmlReader.ReadString(), dateTimeFormat);
-                else if (elementName == Resources2.GetString(475927720))
+                else if (elementName == Resources2.ResolveString(475927720))
                     endDate = DateTime.Parse(xmlReader.ReadString(), dateTimeFormat);
-                else if (elementName == Resources2.GetString(475926356))
+                else if (elementName == Resources2.ResolveString(475926356))
                     note = xmlReader.ReadString();
-                else if (elementName == Resources2.GetString(475926336))
-                    isEnabled = xmlReader.ReadString() == Resources2.GetString(475926389);
+                else if (elementName == Resources2.ResolveString(475926336))
+                    isEnabled = xmlReader.ReadString() == Resources2.ResolveString(475926389);
             }
             else if (xmlReader.NodeType == XmlNodeType.EndElement && xmlReader.Name == nodeName)
             {
@@ -222,13 +222,13 @@ public sealed class Profile : RecordBase
     {
         // Element names and formats here must match those read in ReadXml, or saved profiles will
         // not load back.
-        xmlWriter.WriteStartElement(Resources2.GetString(475926397));
-        xmlWriter.WriteElementString(Resources2.GetString(475927710), name);
-        xmlWriter.WriteElementString(Resources2.GetString(475927691), kind.GetKey());
-        xmlWriter.WriteElementString(Resources2.GetString(475927743), String.Format(Resources2.GetString(475927417), startDate));
-        xmlWriter.WriteElementString(Resources2.GetString(475927720), String.Format(Resources2.GetString(475927417), endDate));
-        xmlWriter.WriteElementString(Resources2.GetString(475926356), note);
-        xmlWriter.WriteElementString(Resources2.GetString(475926336), isEnabled ? Resources2.GetString(475926389) : Resources2.GetString(475926291));
+        xmlWriter.WriteStartElement(Resources2.ResolveString(475926397));
+        xmlWriter.WriteElementString(Resources2.ResolveString(475927710), name);
+        xmlWriter.WriteElementString(Resources2.ResolveString(475927691), kind.GetKey());
+        xmlWriter.WriteElementString(Resources2.ResolveString(475927743), String.Format(Resources2.ResolveString(475927417), startDate));
+        xmlWriter.WriteElementString(Resources2.ResolveString(475927720), String.Format(Resources2.ResolveString(475927417), endDate));
+        xmlWriter.WriteElementString(Resources2.ResolveString(475926356), note);
+        xmlWriter.WriteElementString(Resources2.ResolveString(475926336), isEnabled ? Resources2.ResolveString(475926389) : Resources2.ResolveString(475926291));
         xmlWriter.WriteEndElement();
     }
 
@@ -283,11 +283,11 @@ public sealed class DisplayMode
         this.handler = handler;
     }
 
-    public static DisplayMode Standard = new DisplayMode(Resources2.GetString(475926501), new BarRenderer());
+    public static DisplayMode Standard = new DisplayMode(Resources2.ResolveString(475926501), new BarRenderer());
 
-    public static DisplayMode Compact = new DisplayMode(Resources2.GetString(475926421), new ChartStyle());
+    public static DisplayMode Compact = new DisplayMode(Resources2.ResolveString(475926421), new ChartStyle());
 
-    public static DisplayMode Detailed = new DisplayMode(Resources2.GetString(475926413), new DetailedHandler());
+    public static DisplayMode Detailed = new DisplayMode(Resources2.ResolveString(475926413), new DetailedHandler());
 
     /// <summary>
     /// Gets the text of the mode.
@@ -399,16 +399,16 @@ public sealed class ProfileEditor : UserControl, IProfileEditor
         // 
         this.kindLabel.AutoSize = true;
         this.kindLabel.Location = new System.Drawing.Point(8, 31);
-        this.kindLabel.Name = Resources2.GetString(475929225);
+        this.kindLabel.Name = Resources2.ResolveString(475929225);
         this.kindLabel.Size = new System.Drawing.Size(37, 16);
         this.kindLabel.TabIndex = 18;
-        this.kindLabel.Text = Resources2.GetString(475927214);
+        this.kindLabel.Text = Resources2.ResolveString(475927214);
         // 
         // kindComboBox
         // 
         this.kindComboBox.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
         this.kindComboBox.Location = new System.Drawing.Point(56, 29);
-        this.kindComboBox.Name = Resources2.GetString(475926873);
+        this.kindComboBox.Name = Resources2.ResolveString(475926873);
         this.kindComboBox.Size = new System.Drawing.Size(120, 21);
         this.kindComboBox.TabIndex = 19;
         this.kindComboBox.SelectedIndexChanged += new System.EventHandler(this.KindChanged);
@@ -417,7 +417,7 @@ public sealed class ProfileEditor : UserControl, IProfileEditor
         // 
         this.modeComboBox.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
         this.modeComboBox.Location = new System.Drawing.Point(264, 29);
-        this.modeComboBox.Name = Resources2.GetString(475926460);
+        this.modeComboBox.Name = Resources2.ResolveString(475926460);
         this.modeComboBox.Size = new System.Drawing.Size(120, 21);
         this.modeComboBox.TabIndex = 21;
         // 
@@ -425,26 +425,26 @@ public sealed class ProfileEditor : UserControl, IProfileEditor
         // 
         this.modeLabel.AutoSize = true;
         this.modeLabel.Location = new System.Drawing.Point(192, 31);
-        this.modeLabel.Name = Resources2.GetString(475926096);
+        this.modeLabel.Name = Resources2.ResolveString(475926096);
         this.modeLabel.Size = new System.Drawing.Size(63, 16);
         this.modeLabel.TabIndex = 20;
-        this.modeLabel.Text = Resources2.GetString(475926084);
+        this.modeLabel.Text = Resources2.ResolveString(475926084);
         // 
         // okButton
         // 
         this.okButton.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right;
         this.okButton.FlatStyle = System.Windows.Forms.FlatStyle.System;
         this.okButton.Location = new System.Drawing.Point(577, 73);
-        this.okButton.Name = Resources2.GetString(475926858);
+        this.okButton.Name = Resources2.ResolveString(475926858);
         this.okButton.Size = new System.Drawing.Size(80, 24);
         this.okButton.TabIndex = 23;
-        this.okButton.Text = Resources2.GetString(475926904);
+        this.okButton.Text = Resources2.ResolveString(475926904);
         this.okButton.Click += new System.EventHandler(this.OkButtonClicked);
         // 
         // dateRangeControl
         // 
         this.dateRangeControl.Location = new System.Drawing.Point(56, 53);
-        this.dateRangeControl.Name = Resources2.GetString(475926890);
+        this.dateRangeControl.Name = Resources2.ResolveString(475926890);
         this.dateRangeControl.Size = new System.Drawing.Size(128, 44);
         this.dateRangeControl.TabIndex = 24;
         // 
@@ -452,25 +452,25 @@ public sealed class ProfileEditor : UserControl, IProfileEditor
         // 
         this.rangeLabel.AutoSize = true;
         this.rangeLabel.Location = new System.Drawing.Point(8, 55);
-        this.rangeLabel.Name = Resources2.GetString(475928910);
+        this.rangeLabel.Name = Resources2.ResolveString(475928910);
         this.rangeLabel.Size = new System.Drawing.Size(34, 16);
         this.rangeLabel.TabIndex = 25;
-        this.rangeLabel.Text = Resources2.GetString(475926785);
+        this.rangeLabel.Text = Resources2.ResolveString(475926785);
         // 
         // datesLabel
         // 
         this.datesLabel.AutoSize = true;
         this.datesLabel.Location = new System.Drawing.Point(8, 77);
-        this.datesLabel.Name = Resources2.GetString(475926846);
+        this.datesLabel.Name = Resources2.ResolveString(475926846);
         this.datesLabel.Size = new System.Drawing.Size(21, 16);
         this.datesLabel.TabIndex = 26;
-        this.datesLabel.Text = Resources2.GetString(475926825);
+        this.datesLabel.Text = Resources2.ResolveString(475926825);
         // 
         // typeComboBox
         // 
         this.typeComboBox.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
         this.typeComboBox.Location = new System.Drawing.Point(264, 53);
-        this.typeComboBox.Name = Resources2.GetString(475926999);
+        this.typeComboBox.Name = Resources2.ResolveString(475926999);
         this.typeComboBox.Size = new System.Drawing.Size(120, 21);
         this.typeComboBox.TabIndex = 28;
         // 
@@ -478,25 +478,25 @@ public sealed class ProfileEditor : UserControl, IProfileEditor
         // 
         this.typeLabel.AutoSize = true;
         this.typeLabel.Location = new System.Drawing.Point(192, 55);
-        this.typeLabel.Name = Resources2.GetString(475926985);
+        this.typeLabel.Name = Resources2.ResolveString(475926985);
         this.typeLabel.Size = new System.Drawing.Size(65, 16);
         this.typeLabel.TabIndex = 27;
-        this.typeLabel.Text = Resources2.GetString(475927028);
+        this.typeLabel.Text = Resources2.ResolveString(475927028);
         // 
         // nameLabel
         // 
         this.nameLabel.AutoSize = true;
         this.nameLabel.Location = new System.Drawing.Point(8, 6);
-        this.nameLabel.Name = Resources2.GetString(475926651);
+        this.nameLabel.Name = Resources2.ResolveString(475926651);
         this.nameLabel.Size = new System.Drawing.Size(38, 16);
         this.nameLabel.TabIndex = 29;
-        this.nameLabel.Text = Resources2.GetString(475926630);
+        this.nameLabel.Text = Resources2.ResolveString(475926630);
         // 
         // nameTextBox
         // 
         this.nameTextBox.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
         this.nameTextBox.Location = new System.Drawing.Point(56, 4);
-        this.nameTextBox.Name = Resources2.GetString(475926602);
+        this.nameTextBox.Name = Resources2.ResolveString(475926602);
         this.nameTextBox.Size = new System.Drawing.Size(600, 20);
         this.nameTextBox.TabIndex = 30;
         this.nameTextBox.Text = string.Empty;
@@ -515,7 +515,7 @@ public sealed class ProfileEditor : UserControl, IProfileEditor
         this.Controls.Add(this.modeLabel);
         this.Controls.Add(this.kindComboBox);
         this.Controls.Add(this.kindLabel);
-        this.Name = Resources2.GetString(475926138);
+        this.Name = Resources2.ResolveString(475926138);
         this.Size = new System.Drawing.Size(664, 100);
         this.ResumeLayout(false);
     }
@@ -667,7 +667,7 @@ public sealed class ProfileEditor : UserControl, IProfileEditor
         {
             if (DiaryDocumentManager.GetActiveDocument().Profiles().FindByName(nameTextBox.Text) != null)
             {
-                MessageBox.Show(this, string.Concat(Resources2.GetString(475926581), nameTextBox.Text, Resources2.GetString(475926560)), Resources2.GetString(475928962), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                MessageBox.Show(this, string.Concat(Resources2.ResolveString(475926581), nameTextBox.Text, Resources2.ResolveString(475926560)), Resources2.ResolveString(475928962), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 nameTextBox.Focus();
                 // On a clash nothing is stored and the host is not told, so the data keeps its
                 // previous values.
@@ -1270,7 +1270,7 @@ public sealed class Account
     {
         string nodeName = xmlReader.Name;
         DateTimeFormatInfo dateTimeFormat = new DateTimeFormatInfo();
-        dateTimeFormat.LongDatePattern = Resources2.GetString(475927791);
+        dateTimeFormat.LongDatePattern = Resources2.ResolveString(475927791);
 
         while (xmlReader.Read())
         {
@@ -1278,13 +1278,13 @@ public sealed class Account
             {
                 string elementName = xmlReader.Name;
 
-                if (elementName == Resources2.GetString(475927710))
+                if (elementName == Resources2.ResolveString(475927710))
                     name = xmlReader.ReadString();
-                else if (elementName == Resources2.GetString(475942318))
+                else if (elementName == Resources2.ResolveString(475942318))
                     quantity = int.Parse(xmlReader.ReadString());
-                else if (elementName == Resources2.GetString(475941972))
+                else if (elementName == Resources2.ResolveString(475941972))
                     rate = float.Parse(xmlReader.ReadString());
-                else if (elementName == Resources2.GetString(475941959))
+                else if (elementName == Resources2.ResolveString(475941959))
                 {
                     string unitName = xmlReader.ReadString();
                     // Unit names are normalized before lookup, so differently written forms of the
@@ -1292,37 +1292,37 @@ public sealed class Account
                     unitName = Amount.NormalizeName(unitName);
                     unit = Amount.FromName(unitName);
                 }
-                else if (elementName == Resources2.GetString(475942006))
+                else if (elementName == Resources2.ResolveString(475942006))
                     category = ItemKind.FromName(xmlReader.ReadString());
-                else if (elementName == Resources2.GetString(475941985))
+                else if (elementName == Resources2.ResolveString(475941985))
                     grade = ActivityLevel.FindByName(xmlReader.ReadString());
-                else if (elementName == Resources2.GetString(475941909))
+                else if (elementName == Resources2.ResolveString(475941909))
                     duration = float.Parse(xmlReader.ReadString());
-                else if (elementName == Resources2.GetString(475941899))
+                else if (elementName == Resources2.ResolveString(475941899))
                     durationUnit = Amount.FromName(xmlReader.ReadString());
-                else if (elementName == Resources2.GetString(475941949))
+                else if (elementName == Resources2.ResolveString(475941949))
                     paid = float.Parse(xmlReader.ReadString());
-                else if (elementName == Resources2.GetString(475942098))
+                else if (elementName == Resources2.ResolveString(475942098))
                     paidUnit = Amount.FromName(xmlReader.ReadString());
-                else if (elementName == Resources2.GetString(475942091))
+                else if (elementName == Resources2.ResolveString(475942091))
                     total = float.Parse(xmlReader.ReadString());
-                else if (elementName == Resources2.GetString(475942137))
+                else if (elementName == Resources2.ResolveString(475942137))
                     totalUnit = Amount.FromName(xmlReader.ReadString());
-                else if (elementName == Resources2.GetString(475942035))
+                else if (elementName == Resources2.ResolveString(475942035))
                     baseDate = DateTime.Parse(xmlReader.ReadString(), dateTimeFormat);
-                else if (elementName == Resources2.GetString(475942019))
+                else if (elementName == Resources2.ResolveString(475942019))
                     policy = SchedulePreset.FindByName(xmlReader.ReadString());
-                else if (elementName == Resources2.GetString(475942068))
+                else if (elementName == Resources2.ResolveString(475942068))
                     thirdRate = float.Parse(xmlReader.ReadString());
-                else if (elementName == Resources2.GetString(475942054))
+                else if (elementName == Resources2.ResolveString(475942054))
                     quarterRate = float.Parse(xmlReader.ReadString());
-                else if (elementName == Resources2.GetString(475941727))
+                else if (elementName == Resources2.ResolveString(475941727))
                     halfRate = float.Parse(xmlReader.ReadString());
-                else if (elementName == Resources2.GetString(475941709))
+                else if (elementName == Resources2.ResolveString(475941709))
                     weeklyRate = float.Parse(xmlReader.ReadString());
-                else if (elementName == Resources2.GetString(475941655) || elementName == Resources2.GetString(475941731))
+                else if (elementName == Resources2.ResolveString(475941655) || elementName == Resources2.ResolveString(475941731))
                     breakdown.ReadXml(xmlReader);
-                else if (elementName == Resources2.GetString(475944053))
+                else if (elementName == Resources2.ResolveString(475944053))
                 {
                     DayRecord record = new DayRecord();
                     record.ReadXml(document, xmlReader);
@@ -1489,7 +1489,7 @@ public sealed class TextBlock : LayoutElement
     public override void Measure(Graphics graphics)
     {
         StringFormat stringFormat = new StringFormat(StringFormat.GenericTypographic);
-        SizeF size = graphics.MeasureString(Resources2.GetString(475935876), GetFont(), new PointF(0, 0), stringFormat);
+        SizeF size = graphics.MeasureString(Resources2.ResolveString(475935876), GetFont(), new PointF(0, 0), stringFormat);
         // Top is set from the width of a fixed sample string and Left from the text width plus 10.
         Top((int)size.Width);
         size = graphics.MeasureString(text, GetFont(), new PointF(0, 0), stringFormat);

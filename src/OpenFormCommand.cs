@@ -13,7 +13,7 @@ public sealed class OpenFormCommand : CommandBase
 
 	public string Caption
 	{
-		get { return Resources2.GetString(475924540); }
+		get { return Resources2.ResolveString(475924540); }
 	}
 
 	public void Execute()

@@ -13,7 +13,7 @@ public sealed class OpenListCommand : CommandBase
 
 	public string Caption
 	{
-		get { return Resources2.GetString(475923503); }
+		get { return Resources2.ResolveString(475923503); }
 	}
 
 	public void Execute()

@@ -84,9 +84,9 @@ public sealed class ChartDemoForm : Form
 		this.chartGrid.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
 		this.chartGrid.BackColor = System.Drawing.Color.FromArgb(255, 255, 192);
 		this.chartGrid.SetBorder(null);
-		this.chartGrid.Font = new System.Drawing.Font(Resources2.GetString(475928162), 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+		this.chartGrid.Font = new System.Drawing.Font(Resources2.ResolveString(475928162), 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
 		this.chartGrid.Location = new System.Drawing.Point(8, 16);
-		this.chartGrid.Name = Resources2.GetString(475925819);
+		this.chartGrid.Name = Resources2.ResolveString(475925819);
 		this.chartGrid.Size = new System.Drawing.Size(500, 128);
 		this.chartGrid.TabIndex = 0;
 		this.chartGrid.TabStop = false;
@@ -97,7 +97,7 @@ public sealed class ChartDemoForm : Form
 		this.summaryGrid.BackColor = System.Drawing.Color.White;
 		this.summaryGrid.SetBorder(null);
 		this.summaryGrid.Location = new System.Drawing.Point(8, 160);
-		this.summaryGrid.Name = Resources2.GetString(475947322);
+		this.summaryGrid.Name = Resources2.ResolveString(475947322);
 		this.summaryGrid.Size = new System.Drawing.Size(408, 64);
 		this.summaryGrid.TabIndex = 3;
 		this.summaryGrid.TabStop = false;
@@ -105,10 +105,10 @@ public sealed class ChartDemoForm : Form
 		// button1
 		// 
 		this.button1.Location = new System.Drawing.Point(440, 160);
-		this.button1.Name = Resources2.GetString(475947306);
+		this.button1.Name = Resources2.ResolveString(475947306);
 		this.button1.Size = new System.Drawing.Size(64, 24);
 		this.button1.TabIndex = 4;
-		this.button1.Text = Resources2.GetString(475947476);
+		this.button1.Text = Resources2.ResolveString(475947476);
 		this.button1.Click += new System.EventHandler(this.button1_Click);
 		// 
 		// WebBrowser1
@@ -117,26 +117,26 @@ public sealed class ChartDemoForm : Form
         | System.Windows.Forms.AnchorStyles.Left) 
         | System.Windows.Forms.AnchorStyles.Right)));
 		this.WebBrowser1.Location = new System.Drawing.Point(8, 232);
-		this.WebBrowser1.Name = Resources2.GetString(475947459);
+		this.WebBrowser1.Name = Resources2.ResolveString(475947459);
 		this.WebBrowser1.Size = new System.Drawing.Size(504, 224);
 		this.WebBrowser1.TabIndex = 5;
 		// 
 		// quitButton
 		// 
 		this.quitButton.Location = new System.Drawing.Point(440, 192);
-		this.quitButton.Name = Resources2.GetString(475947468);
+		this.quitButton.Name = Resources2.ResolveString(475947468);
 		this.quitButton.Size = new System.Drawing.Size(64, 24);
 		this.quitButton.TabIndex = 6;
-		this.quitButton.Text = Resources2.GetString(475935656);
+		this.quitButton.Text = Resources2.ResolveString(475935656);
 		this.quitButton.Click += new System.EventHandler(this.button2_Click);
 		// 
 		// printNewButton
 		// 
 		this.printNewButton.Location = new System.Drawing.Point(416, 160);
-		this.printNewButton.Name = Resources2.GetString(475947518);
+		this.printNewButton.Name = Resources2.ResolveString(475947518);
 		this.printNewButton.Size = new System.Drawing.Size(16, 64);
 		this.printNewButton.TabIndex = 7;
-		this.printNewButton.Text = Resources2.GetString(475947518);
+		this.printNewButton.Text = Resources2.ResolveString(475947518);
 		this.printNewButton.Click += new System.EventHandler(this.quitButton_Click);
 		// 
 		// ChartDemoForm
@@ -144,8 +144,8 @@ public sealed class ChartDemoForm : Form
 		this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
 		this.ClientSize = new System.Drawing.Size(520, 461);
 		this.Controls.AddRange(new System.Windows.Forms.Control[] { this.printNewButton, this.quitButton, this.WebBrowser1, this.button1, this.summaryGrid, this.chartGrid });
-		this.Name = Resources2.GetString(475947496);
-		this.Text = Resources2.GetString(475947496);
+		this.Name = Resources2.ResolveString(475947496);
+		this.Text = Resources2.ResolveString(475947496);
 		this.ResumeLayout(false);
 	}
 	#endregion
@@ -160,11 +160,11 @@ public sealed class ChartDemoForm : Form
 		valueAxis.SetMinimum(-100d);
 		valueAxis.SetMaximum(300d);
 		valueAxis.SetMajorInterval(10d);
-		valueAxis.SetTitle(Resources2.GetString(475927991));
-		valueAxis.SetCaption(Resources2.GetString(475927087));
+		valueAxis.SetTitle(Resources2.ResolveString(475927991));
+		valueAxis.SetCaption(Resources2.ResolveString(475927087));
 
 		ChartModel firstModel = new ChartModel(valueAxis, new BarRenderer());
-		ChartSeries firstSeries = new ChartSeries(Resources2.GetString(475924294), System.Drawing.Color.Red);
+		ChartSeries firstSeries = new ChartSeries(Resources2.ResolveString(475924294), System.Drawing.Color.Red);
 		for (int i = 0; i < count; i++)
 		{
 			// Next(300) - 100 gives -100 to 199, inside the -100 to 300 value axis.
@@ -176,12 +176,12 @@ public sealed class ChartDemoForm : Form
 		secondaryAxis.SetMinimum(0d);
 		secondaryAxis.SetMaximum(170d);
 		secondaryAxis.SetMajorInterval(2d);
-		secondaryAxis.SetTitle(Resources2.GetString(475924705));
-		secondaryAxis.SetCaption(Resources2.GetString(475927087));
+		secondaryAxis.SetTitle(Resources2.ResolveString(475924705));
+		secondaryAxis.SetCaption(Resources2.ResolveString(475927087));
 		secondaryAxis.SetShowPoints(true);
 
 		ChartModel secondModel = new ChartModel(secondaryAxis, new ChartStyle());
-		ChartSeries secondSeries = new ChartSeries(Resources2.GetString(475924348), System.Drawing.Color.Blue);
+		ChartSeries secondSeries = new ChartSeries(Resources2.ResolveString(475924348), System.Drawing.Color.Blue);
 		for (int i = 0; i < count; i++)
 		{
 			// Next(60) gives 0 to 59, inside the 0 to 170 secondary axis.
@@ -194,11 +194,11 @@ public sealed class ChartDemoForm : Form
 		categoryAxis.SetMinimum(-0.5);
 		categoryAxis.SetMaximum(count);
 		categoryAxis.SetMajorInterval(1d);
-		categoryAxis.SetTitle(Resources2.GetString(475927572));
-		categoryAxis.SetCaption(Resources2.GetString(475927087));
+		categoryAxis.SetTitle(Resources2.ResolveString(475927572));
+		categoryAxis.SetCaption(Resources2.ResolveString(475927087));
 		categoryAxis.SetFormatter(new AxisFormatter(OpenLink));
 		// This caption replaces the one set a few lines above.
-		categoryAxis.SetCaption(string.Format(Resources2.GetString(475928016), DateTime.Now) + Resources2.GetString(475927552));
+		categoryAxis.SetCaption(string.Format(Resources2.ResolveString(475928016), DateTime.Now) + Resources2.ResolveString(475927552));
 		categoryAxis.SetShowPoints(true);
 
 		ChartDataSet dataSet = chartGrid.Table();
@@ -206,7 +206,7 @@ public sealed class ChartDemoForm : Form
 		dataSet.AddLabel(firstModel);
 		dataSet.AddLabel(secondModel);
 		dataSet.SetMargins(new Insets(10, 10, 10, 10));
-		dataSet.SetTitle(Resources2.GetString(475947423));
+		dataSet.SetTitle(Resources2.ResolveString(475947423));
 		dataSet.SetVisible(true);
 	}
 
@@ -221,28 +221,28 @@ public sealed class ChartDemoForm : Form
 		valueAxis.SetLabelsVisible(false);
 
 		ChartModel barModel = new ChartModel(valueAxis, new ChartStyle());
-		ChartSeries series = new ChartSeries(Resources2.GetString(475947404), System.Drawing.Color.Yellow);
+		ChartSeries series = new ChartSeries(Resources2.ResolveString(475947404), System.Drawing.Color.Yellow);
 		series.AddValue(18.5);
 		barModel.AddSeries(series);
 
-		series = new ChartSeries(Resources2.GetString(475947426), System.Drawing.Color.Green);
+		series = new ChartSeries(Resources2.ResolveString(475947426), System.Drawing.Color.Green);
 		series.AddValue(6.5);
 		barModel.AddSeries(series);
 
-		series = new ChartSeries(Resources2.GetString(475947437), System.Drawing.Color.Green);
+		series = new ChartSeries(Resources2.ResolveString(475947437), System.Drawing.Color.Green);
 		series.AddValue(5d);
 		barModel.AddSeries(series);
 
-		series = new ChartSeries(Resources2.GetString(475947100), System.Drawing.Color.Orange);
+		series = new ChartSeries(Resources2.ResolveString(475947100), System.Drawing.Color.Orange);
 		series.AddValue(10d);
 		barModel.AddSeries(series);
 
-		series = new ChartSeries(Resources2.GetString(475947080), System.Drawing.Color.Red);
+		series = new ChartSeries(Resources2.ResolveString(475947080), System.Drawing.Color.Red);
 		series.AddValue(15d);
 		barModel.AddSeries(series);
 
 		ChartModel detailModel = new ChartModel(valueAxis, new DetailedHandler());
-		series = new ChartSeries(Resources2.GetString(475947107), System.Drawing.Color.Cyan);
+		series = new ChartSeries(Resources2.ResolveString(475947107), System.Drawing.Color.Cyan);
 		series.AddValue(23d);
 		detailModel.AddSeries(series);
 
@@ -251,8 +251,8 @@ public sealed class ChartDemoForm : Form
 		categoryAxis.SetMinimum(-0.5);
 		categoryAxis.SetMaximum(0.5);
 		categoryAxis.SetMajorInterval(1d);
-		categoryAxis.SetCaption(Resources2.GetString(475947116));
-		categoryAxis.SetTitle(Resources2.GetString(475947116));
+		categoryAxis.SetCaption(Resources2.ResolveString(475947116));
+		categoryAxis.SetTitle(Resources2.ResolveString(475947116));
 		categoryAxis.SetShowPoints(false);
 
 		ChartDataSet dataSet = summaryGrid.Table();
@@ -272,7 +272,7 @@ public sealed class ChartDemoForm : Form
 		DateTime dataIndex = DateTime.Now;
 		dataIndex = dataIndex.AddDays(idx);
 
-		return string.Format(Resources2.GetString(475928016), dataIndex);
+		return string.Format(Resources2.ResolveString(475928016), dataIndex);
 	}
 
 	/// <summary>
@@ -284,31 +284,31 @@ public sealed class ChartDemoForm : Form
 		{
 			case 0:
 			{
-				return Resources2.GetString(475927540);
+				return Resources2.ResolveString(475927540);
 			}
 			case 1:
 			{
-				return Resources2.GetString(475944396);
+				return Resources2.ResolveString(475944396);
 			}
 			case 2:
 			{
-				return Resources2.GetString(475944243);
+				return Resources2.ResolveString(475944243);
 			}
 			case 3:
 			{
-				return Resources2.GetString(475944214);
+				return Resources2.ResolveString(475944214);
 			}
 			case 4:
 			{
-				return Resources2.GetString(475944298);
+				return Resources2.ResolveString(475944298);
 			}
 			case 5:
 			{
-				return Resources2.GetString(475944283);
+				return Resources2.ResolveString(475944283);
 			}
 			case 6:
 			{
-				return Resources2.GetString(475947034);
+				return Resources2.ResolveString(475947034);
 			}
 		}
 		return string.Empty;
@@ -321,7 +321,7 @@ public sealed class ChartDemoForm : Form
 	private void button1_Click(object sender, System.EventArgs e)
 	{
 		string xaml = chartGrid.Table().CreateXaml(600, 400);
-		string htmltext = Resources2.GetString(475947014) + xaml + Resources2.GetString(475947049);
+		string htmltext = Resources2.ResolveString(475947014) + xaml + Resources2.ResolveString(475947049);
 		WebBrowser1.DocumentText = htmltext;
 	}
 
@@ -334,7 +334,7 @@ public sealed class ChartDemoForm : Form
 	{
 		System.Windows.Forms.WebBrowser wb = new WebBrowser();
 		string xaml = chartGrid.Table().CreateXaml(600, 400);
-		string htmltext = Resources2.GetString(475947014) + xaml + Resources2.GetString(475947049);
+		string htmltext = Resources2.ResolveString(475947014) + xaml + Resources2.ResolveString(475947049);
 		WebBrowser1.DocumentText = htmltext;
 		wb.ShowPrintDialog();
 	}
@@ -418,33 +418,33 @@ public sealed class ItemEditDialog : HelpEnabledForm
 		valueLabel = new System.Windows.Forms.Label();
 		SuspendLayout();
 		okButton.Location = new System.Drawing.Point(86, 8);
-		okButton.Name = Resources2.GetString(475929745);
+		okButton.Name = Resources2.ResolveString(475929745);
 
 		nameLabel.AutoSize = true;
 		nameLabel.Location = new System.Drawing.Point(10, 16);
-		nameLabel.Name = Resources2.GetString(475940683);
+		nameLabel.Name = Resources2.ResolveString(475940683);
 		nameLabel.Size = new System.Drawing.Size(77, 16);
 		nameLabel.TabIndex = 101;
-		nameLabel.Text = Resources2.GetString(475960412);
+		nameLabel.Text = Resources2.ResolveString(475960412);
 
 		nameTextBox.Location = new System.Drawing.Point(95, 12);
-		nameTextBox.Name = Resources2.GetString(475926602);
+		nameTextBox.Name = Resources2.ResolveString(475926602);
 		nameTextBox.Size = new System.Drawing.Size(208, 20);
 		nameTextBox.TabIndex = 0;
 		nameTextBox.Text = string.Empty;
 
 		valueTextBox.Location = new System.Drawing.Point(95, 40);
-		valueTextBox.Name = Resources2.GetString(475960433);
+		valueTextBox.Name = Resources2.ResolveString(475960433);
 		valueTextBox.Size = new System.Drawing.Size(85, 20);
 		valueTextBox.TabIndex = 1;
 		valueTextBox.Text = string.Empty;
 
 		valueLabel.AutoSize = true;
 		valueLabel.Location = new System.Drawing.Point(10, 42);
-		valueLabel.Name = Resources2.GetString(475929225);
+		valueLabel.Name = Resources2.ResolveString(475929225);
 		valueLabel.Size = new System.Drawing.Size(33, 16);
 		valueLabel.TabIndex = 103;
-		valueLabel.Text = Resources2.GetString(475926325);
+		valueLabel.Text = Resources2.ResolveString(475926325);
 
 		AutoScaleBaseSize = new System.Drawing.Size(5, 13);
 		ClientSize = new System.Drawing.Size(322, 120);
@@ -452,8 +452,8 @@ public sealed class ItemEditDialog : HelpEnabledForm
 		Controls.Add(valueLabel);
 		Controls.Add(nameTextBox);
 		Controls.Add(nameLabel);
-		Name = Resources2.GetString(475960418);
-		Text = Resources2.GetString(475960350);
+		Name = Resources2.ResolveString(475960418);
+		Text = Resources2.ResolveString(475960350);
 		AddOkClickHandler(new System.EventHandler(okButton_Click));
 		Controls.SetChildIndex(nameLabel, 0);
 		Controls.SetChildIndex(nameTextBox, 0);
@@ -474,17 +474,17 @@ public sealed class ItemEditDialog : HelpEnabledForm
 
 		if (name == string.Empty)
 		{
-			MessageBox.Show(this, Resources2.GetString(475960383), Resources2.GetString(475928962), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+			MessageBox.Show(this, Resources2.ResolveString(475960383), Resources2.ResolveString(475928962), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 			nameTextBox.Focus();
 		}
-		else if (name.IndexOf(Resources2.GetString(475946129)) != -1)
+		else if (name.IndexOf(Resources2.ResolveString(475946129)) != -1)
 		{
-			MessageBox.Show(this, Resources2.GetString(475960532), Resources2.GetString(475928962), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+			MessageBox.Show(this, Resources2.ResolveString(475960532), Resources2.ResolveString(475928962), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 			nameTextBox.Focus();
 		}
-		else if (value.IndexOf(Resources2.GetString(475946129)) != -1)
+		else if (value.IndexOf(Resources2.ResolveString(475946129)) != -1)
 		{
-			MessageBox.Show(this, Resources2.GetString(475960566), Resources2.GetString(475928962), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+			MessageBox.Show(this, Resources2.ResolveString(475960566), Resources2.ResolveString(475928962), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 			valueTextBox.Focus();
 		}
 		else
@@ -494,7 +494,7 @@ public sealed class ItemEditDialog : HelpEnabledForm
 			{
 				if (definition.IsHidden() && definition.GetDisplayName().ToUpper() == name.ToUpper())
 				{
-					MessageBox.Show(this, Resources2.GetString(475960464), Resources2.GetString(475928962), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+					MessageBox.Show(this, Resources2.ResolveString(475960464), Resources2.ResolveString(475928962), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 					nameTextBox.Focus();
 					return;
 				}
@@ -507,7 +507,7 @@ public sealed class ItemEditDialog : HelpEnabledForm
 				// row is skipped so its name can stay the same.
 				if (definition.GetDisplayName().ToUpper() == name.ToUpper() && (added || index != selectedIndex))
 				{
-					MessageBox.Show(this, Resources2.GetString(475960464), Resources2.GetString(475928962), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+					MessageBox.Show(this, Resources2.ResolveString(475960464), Resources2.ResolveString(475928962), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 					nameTextBox.Focus();
 					return;
 				}

@@ -107,9 +107,9 @@ public sealed class PrintableGridControl : BorderedControl, IActionHandler
 					{
 						object[] parts = new object[5];
 						parts[0] = hit.Group().GetStyle();
-						parts[1] = Resources2.GetString(475928756);
+						parts[1] = Resources2.ResolveString(475928756);
 						parts[2] = hit.Index();
-						parts[3] = Resources2.GetString(475928756);
+						parts[3] = Resources2.ResolveString(475928756);
 						parts[4] = hit.Group().GetValue(hit.Index()).ToDisplayString();
 						text = string.Concat(parts);
 					}
@@ -169,14 +169,14 @@ public sealed class PrintableGridControl : BorderedControl, IActionHandler
 				width = DiaryDocumentManager.GetProfile().GetInt(ChangeKind.PrintWidth);
 				height = DiaryDocumentManager.GetProfile().GetInt(ChangeKind.PrintHeight);
 				html = Table().ToHtml(width, height);
-				page = string.Format(DiaryDocumentManager.GetHelpManager().GetString(Resources2.GetString(475928739)), Resources2.GetString(475928962), html);
+				page = string.Format(DiaryDocumentManager.GetHelpManager().GetString(Resources2.ResolveString(475928739)), Resources2.ResolveString(475928962), html);
 				DiaryDocumentManager.GetMainFrame().printInBrowser(page);
 				break;
 			case ActionId.PrintPreview:
 				width = DiaryDocumentManager.GetProfile().GetInt(ChangeKind.PrintWidth);
 				height = DiaryDocumentManager.GetProfile().GetInt(ChangeKind.PrintHeight);
 				html = Table().ToHtml(width, height);
-				page = string.Format(DiaryDocumentManager.GetHelpManager().GetString(Resources2.GetString(475928739)), Resources2.GetString(475928962), html);
+				page = string.Format(DiaryDocumentManager.GetHelpManager().GetString(Resources2.ResolveString(475928739)), Resources2.ResolveString(475928962), html);
 				DiaryDocumentManager.GetMainFrame().printPreviewInBrowser(page);
 				break;
 			case ActionId.SendByMail:
@@ -184,9 +184,9 @@ public sealed class PrintableGridControl : BorderedControl, IActionHandler
 				height = DiaryDocumentManager.GetProfile().GetInt(ChangeKind.PrintHeight);
 				// A fixed file name is used, so each mail export overwrites the previous temp
 				// file.
-				string path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Resources2.GetString(475928751));
+				string path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Resources2.ResolveString(475928751));
 				Table().SaveToFile(path, width, height);
-				ExportJob job = new ExportJob(Resources2.GetString(475928415), Resources2.GetString(475928437));
+				ExportJob job = new ExportJob(Resources2.ResolveString(475928415), Resources2.ResolveString(475928437));
 				job.GetAttachments().Add(path);
 				job.Send();
 				break;

@@ -23,7 +23,7 @@ public sealed class ReportSettings : IReportSettings
     /// </summary>
     public ReportSettings()
     {
-        _name = Resources2.GetString(475936674);
+        _name = Resources2.ResolveString(475936674);
         _type = LookupItem.Water;
         _beginDate = DateTime.Now.Date;
         _endDate = DateTime.Now.Date;
@@ -142,7 +142,7 @@ public sealed class ReportSettings : IReportSettings
 
     public void WriteXml(XmlWriter writer)
     {
-        writer.WriteStartElement(Resources2.GetString(475936341));
+        writer.WriteStartElement(Resources2.ResolveString(475936341));
         writer.WriteElementString("GRN", _name);
         writer.WriteElementString("GT", _type.GetKey());
         writer.WriteElementString("G_BD", string.Format("{0:yyyy.MM.dd}", _beginDate));

@@ -252,8 +252,8 @@ public sealed class ReportSettingsEditor : UserControl, ISettingsEditor
         {
             MessageBox.Show(
                 (IWin32Window)this, 
-                Resources2.GetString(475926581) + _gp_gid.Text + Resources2.GetString(475926560), 
-                Resources2.GetString(475928962), 
+                Resources2.ResolveString(475926581) + _gp_gid.Text + Resources2.ResolveString(475926560), 
+                Resources2.ResolveString(475928962), 
                 MessageBoxButtons.OK, 
                 MessageBoxIcon.Asterisk
             );

@@ -24,7 +24,7 @@ internal sealed class ResourceStrings
 	{
 		if (object.ReferenceEquals(resourceMan, null))
 		{
-			ResourceManager temp = new ResourceManager(Resources2.GetString(475928686), typeof(ResourceStrings).Assembly);
+			ResourceManager temp = new ResourceManager(Resources2.ResolveString(475928686), typeof(ResourceStrings).Assembly);
 			resourceMan = temp;
 		}
 		return resourceMan;

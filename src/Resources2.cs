@@ -49,6 +49,12 @@ internal static class Resources2
                     Assembly executingAssembly = Assembly.GetExecutingAssembly();
                     state = 1610370;
                     Stream stream = executingAssembly.GetManifestResourceStream("\u2002\u2007\u200B\u2007\u2006\u2005\u2002\u2008\u2000");
+                    if (stream == null)
+                    {
+                        result = "S" + id.ToString("X");
+                        cache.Add(id, result);
+                        return result;
+                    }
                     int depth = 1;
                     StackTrace trace = new StackTrace(depth, false);
                     state ^= 6470 | depth;

@@ -51,9 +51,9 @@ public sealed class ScheduleHtmlRenderer : HtmlReportBase, DayVisitor
         }
 
         StringBuilder report = new StringBuilder();
-        string format1 = string.Concat(Resources2.GetString(475924672), DiaryDocumentManager.GetProfile().GetString(ChangeKind.NumberFormat), "}");
-        this.SetReportTitle(Resources2.GetString(475936590));
-        string styleTemplate = HtmlTemplates.GetTemplate(Resources2.GetString(475938663));
+        string format1 = string.Concat(Resources2.ResolveString(475924672), DiaryDocumentManager.GetProfile().GetString(ChangeKind.NumberFormat), "}");
+        this.SetReportTitle(Resources2.ResolveString(475936590));
+        string styleTemplate = HtmlTemplates.GetTemplate(Resources2.ResolveString(475938663));
         object[] styleArgs = new object[7];
         styleArgs[0] = ColorToHtml(DiaryDocumentManager.GetProfile().GetColor(ChangeKind.BackgroundColor));
         styleArgs[1] = ColorToHtml(DiaryDocumentManager.GetProfile().GetColor(ChangeKind.TextColor));
@@ -72,15 +72,15 @@ public sealed class ScheduleHtmlRenderer : HtmlReportBase, DayVisitor
         // When no valid metric is selected, a fixed template is shown in place of the table, and
         // no day walk happens.
         if (this.relatedStatistics.Count == 0)
-            report.Append(HtmlTemplates.GetTemplate(Resources2.GetString(475937329)));
+            report.Append(HtmlTemplates.GetTemplate(Resources2.ResolveString(475937329)));
         else
         {
             // This widens the dates by reference before the header prints them. Row labels use the
             // widened date1 as well, so the header and the rows agree.
             Utils.AdjustWeekRange(ref date1, ref date2, period);
-            string headerFormat = Resources2.GetString(475936613);
+            string headerFormat = Resources2.ResolveString(475936613);
             report.Append(string.Format(
-                HtmlTemplates.GetTemplate(Resources2.GetString(475922615)),
+                HtmlTemplates.GetTemplate(Resources2.ResolveString(475922615)),
                 string.Concat(
                     WebUtility.HtmlEncode(pkg.Title),
                     string.Format(headerFormat, WebUtility.HtmlEncode(parentGraph.Name), date1, date2, period.GetDisplayName()))
@@ -90,17 +90,17 @@ public sealed class ScheduleHtmlRenderer : HtmlReportBase, DayVisitor
             // match the i-th entry of relatedStatistics.
             this.systems = new float[this.relatedStatistics.Count];
             this.samplesCounts = new int[this.relatedStatistics.Count];
-            report.Append(HtmlTemplates.GetTemplate(Resources2.GetString(475936984)));
-            report.Append(HtmlTemplates.GetTemplate(Resources2.GetString(475936523)));
+            report.Append(HtmlTemplates.GetTemplate(Resources2.ResolveString(475936984)));
+            report.Append(HtmlTemplates.GetTemplate(Resources2.ResolveString(475936523)));
             foreach (Metric statistic in this.relatedStatistics)
             {
                 report.Append(string.Format(
-                    HtmlTemplates.GetTemplate(Resources2.GetString(475936569)),
-                    string.Concat(statistic.GetLabel(), Resources2.GetString(475938787), statistic.GetUnit(), "]")
+                    HtmlTemplates.GetTemplate(Resources2.ResolveString(475936569)),
+                    string.Concat(statistic.GetLabel(), Resources2.ResolveString(475938787), statistic.GetUnit(), "]")
                 ));
             }
 
-            report.Append(HtmlTemplates.GetTemplate(Resources2.GetString(475936553)));
+            report.Append(HtmlTemplates.GetTemplate(Resources2.ResolveString(475936553)));
             // This must be reset before the walk, because RecordDayAverages appends to it. Row r
             // is labelled from date1 offset by r periods.
             this.statsData = new ArrayList();
@@ -108,28 +108,28 @@ public sealed class ScheduleHtmlRenderer : HtmlReportBase, DayVisitor
             for (int row = 0; row < this.statsData.Count; ++row)
             {
                 object[] values = (object[])this.statsData[row];
-                report.Append(string.Format(HtmlTemplates.GetTemplate(Resources2.GetString(475936729)), FormatPeriodLabel(row, date1, date2, period)));
+                report.Append(string.Format(HtmlTemplates.GetTemplate(Resources2.ResolveString(475936729)), FormatPeriodLabel(row, date1, date2, period)));
                 int index = 0;
                 foreach (Metric statistic in this.relatedStatistics)
                 {
                     // A null cell means the period had no usable value. A filler string is shown
                     // in that cell.
                     if (values[index] == null)
-                        report.Append(string.Format(HtmlTemplates.GetTemplate(Resources2.GetString(475936719)), Resources2.GetString(475938627)));
+                        report.Append(string.Format(HtmlTemplates.GetTemplate(Resources2.ResolveString(475936719)), Resources2.ResolveString(475938627)));
                     else
-                        report.Append(string.Format(HtmlTemplates.GetTemplate(Resources2.GetString(475936719)), string.Format(format1, (double)values[index])));
+                        report.Append(string.Format(HtmlTemplates.GetTemplate(Resources2.ResolveString(475936719)), string.Format(format1, (double)values[index])));
                     ++index;
                 }
 
-                report.Append(HtmlTemplates.GetTemplate(Resources2.GetString(475936767)));
+                report.Append(HtmlTemplates.GetTemplate(Resources2.ResolveString(475936767)));
             }
 
-            report.Append(HtmlTemplates.GetTemplate(Resources2.GetString(475936997)));
+            report.Append(HtmlTemplates.GetTemplate(Resources2.ResolveString(475936997)));
         }
 
         return string.Format(
-            DiaryDocumentManager.GetHelpManager().GetTemplate(Resources2.GetString(475937314)),
-            Resources2.GetString(475928962),
+            DiaryDocumentManager.GetHelpManager().GetTemplate(Resources2.ResolveString(475937314)),
+            Resources2.ResolveString(475928962),
             format2,
             report.ToString()
         );
@@ -203,17 +203,17 @@ public sealed class ScheduleHtmlRenderer : HtmlReportBase, DayVisitor
         {
             // The PeriodRange case steps one day per row.
             date = initDate.AddDays((double)div_b);
-            title = string.Format(Resources2.GetString(475928016), (object)date);
+            title = string.Format(Resources2.ResolveString(475928016), (object)date);
         }
         else if (ItemType.WeekRange == period)
         {
             date = initDate.AddDays((double)(div_b * 7));
-            title = string.Format(Resources2.GetString(475936751), (object)date);
+            title = string.Format(Resources2.ResolveString(475936751), (object)date);
         }
         else if (ItemType.MonthRange == period)
         {
             date = initDate.AddMonths(div_b);
-            title = string.Format(Resources2.GetString(475928028), (object)date);
+            title = string.Format(Resources2.ResolveString(475928028), (object)date);
         }
 
         return title;

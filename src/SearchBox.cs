@@ -63,7 +63,7 @@ using System.Collections;
         buAddButton.Enabled = true;
       else
         buAddButton.Enabled = false;
-      laSearchLabel.Text = Resources2.GetString(475924875);
+      laSearchLabel.Text = Resources2.ResolveString(475924875);
     }
 
     private void OnEntryRemoved(FoodItem item)
@@ -125,17 +125,17 @@ using System.Collections;
       if (teSearchText.Text.Length == 1)
       {
         clObjectsList.ShowFoodMatches(teSearchText.Text, this);
-        laSearchLabel.Text = Resources2.GetString(475923882) + teSearchText.Text + Resources2.GetString(475924599);
+        laSearchLabel.Text = Resources2.ResolveString(475923882) + teSearchText.Text + Resources2.ResolveString(475924599);
       }
       else if (teSearchText.Text.Length > 0)
       {
         clObjectsList.ShowFoodMatches(teSearchText.Text, this);
-        laSearchLabel.Text = Resources2.GetString(475923523) + teSearchText.Text + Resources2.GetString(475924599);
+        laSearchLabel.Text = Resources2.ResolveString(475923523) + teSearchText.Text + Resources2.ResolveString(475924599);
       }
       else
       {
         clObjectsList.ShowFoods(null, null);
-        laSearchLabel.Text = Resources2.GetString(475924875);
+        laSearchLabel.Text = Resources2.ResolveString(475924875);
       }
     }
 

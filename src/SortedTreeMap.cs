@@ -562,7 +562,7 @@ public sealed class SortedTreeMap
 
         public override string ToString()
         {
-            return string.Concat(Key, Resources2.GetString(475933584), Value);
+            return string.Concat(Key, Resources2.ResolveString(475933584), Value);
         }
     }
 

@@ -9,9 +9,9 @@ public sealed class StatKind: NamedItem {
 
 	public static NameIndexedList	kinds = new NameIndexedList();
 
-	public static StatKind			Default = new StatKind(Resources2.bft(475925665), Resources2.bft(475925665));
-	public static StatKind			Average = new StatKind(Resources2.bft(475945704), Resources2.bft(475945704));
-	public static StatKind			Total = new StatKind(Resources2.bft(475924725), Resources2.bft(475924725));
+	public static StatKind			Default = new StatKind(Resources2.ResolveString(475925665), Resources2.ResolveString(475925665));
+	public static StatKind			Average = new StatKind(Resources2.ResolveString(475945704), Resources2.ResolveString(475945704));
+	public static StatKind			Total = new StatKind(Resources2.ResolveString(475924725), Resources2.ResolveString(475924725));
 
 	public static StatKind Find(string key) {
 		return (StatKind)kinds.FindByKey(key);

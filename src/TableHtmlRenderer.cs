@@ -43,9 +43,9 @@ public sealed class TableHtmlRenderer : HtmlReportBase
         }
 
         StringBuilder report = new StringBuilder();
-        string valueFormat = string.Concat(Resources2.GetString(475924672), DiaryDocumentManager.GetProfile().GetString(ChangeKind.NumberFormat), "}");
-        this.SetReportTitle(Resources2.GetString(475936329));
-        string styleTemplate = HtmlTemplates.GetTemplate(Resources2.GetString(475938663));
+        string valueFormat = string.Concat(Resources2.ResolveString(475924672), DiaryDocumentManager.GetProfile().GetString(ChangeKind.NumberFormat), "}");
+        this.SetReportTitle(Resources2.ResolveString(475936329));
+        string styleTemplate = HtmlTemplates.GetTemplate(Resources2.ResolveString(475938663));
         object[] styleArgs = new object[7];
         styleArgs[0] = ColorToHtml(DiaryDocumentManager.GetProfile().GetColor(ChangeKind.BackgroundColor));
         styleArgs[1] = ColorToHtml(DiaryDocumentManager.GetProfile().GetColor(ChangeKind.TextColor));
@@ -61,30 +61,30 @@ public sealed class TableHtmlRenderer : HtmlReportBase
         style = style.Replace("]", "}");
 
         if (this.metrics.Count == 0)
-            report.Append(HtmlTemplates.GetTemplate(Resources2.GetString(475937329)));
+            report.Append(HtmlTemplates.GetTemplate(Resources2.ResolveString(475937329)));
         else
         {
-            report.Append(string.Format(HtmlTemplates.GetTemplate(Resources2.GetString(475922615)), WebUtility.HtmlEncode(profile.Name)));
-            report.Append(HtmlTemplates.GetTemplate(Resources2.GetString(475936984)));
-            report.Append(HtmlTemplates.GetTemplate(Resources2.GetString(475936523)));
+            report.Append(string.Format(HtmlTemplates.GetTemplate(Resources2.ResolveString(475922615)), WebUtility.HtmlEncode(profile.Name)));
+            report.Append(HtmlTemplates.GetTemplate(Resources2.ResolveString(475936984)));
+            report.Append(HtmlTemplates.GetTemplate(Resources2.ResolveString(475936523)));
             foreach (Metric2 metric in this.metrics)
             {
                 report.Append(string.Format(
-                    HtmlTemplates.GetTemplate(Resources2.GetString(475936569)),
-                    string.Concat(metric.GetDisplayName(), Resources2.GetString(475938787), metric.GetTrait().GetDisplayName(), "]")
+                    HtmlTemplates.GetTemplate(Resources2.ResolveString(475936569)),
+                    string.Concat(metric.GetDisplayName(), Resources2.ResolveString(475938787), metric.GetTrait().GetDisplayName(), "]")
                 ));
             }
 
-            report.Append(HtmlTemplates.GetTemplate(Resources2.GetString(475936553)));
+            report.Append(HtmlTemplates.GetTemplate(Resources2.ResolveString(475936553)));
             // Only selected foods become rows. Cell order matches the order of the metrics list.
             foreach (FoodItem food in DiaryDocumentManager.GetActiveDocument().getFoodItems())
             {
                 if (food.IsSelected())
                 {
                     report.Append(string.Format(
-                        HtmlTemplates.GetTemplate(Resources2.GetString(475936729)),
+                        HtmlTemplates.GetTemplate(Resources2.ResolveString(475936729)),
                         WebUtility.HtmlEncode(food.GetName()),
-                        string.Concat(food.GetAmount(), Resources2.GetString(475928527), WebUtility.HtmlEncode(food.GetUnitName()))
+                        string.Concat(food.GetAmount(), Resources2.ResolveString(475928527), WebUtility.HtmlEncode(food.GetUnitName()))
                     ));
                     Aggregator totals = food.GetTotals();
                     foreach (Metric2 metric in this.metrics)
@@ -92,24 +92,24 @@ public sealed class TableHtmlRenderer : HtmlReportBase
                         // A total equal to ScaleFactor is shown as the empty filler, not as a
                         // number.
                         if (totals.GetValue(metric) == DiaryDocumentManager.ScaleFactor)
-                            report.Append(string.Format(HtmlTemplates.GetTemplate(Resources2.GetString(475936719)), Resources2.GetString(475938627)));
+                            report.Append(string.Format(HtmlTemplates.GetTemplate(Resources2.ResolveString(475936719)), Resources2.ResolveString(475938627)));
                         else
                         {
                             float value = totals.GetValue(metric);
-                            report.Append(string.Format(HtmlTemplates.GetTemplate(Resources2.GetString(475936719)), string.Format(valueFormat, value)));
+                            report.Append(string.Format(HtmlTemplates.GetTemplate(Resources2.ResolveString(475936719)), string.Format(valueFormat, value)));
                         }
                     }
 
-                    report.Append(HtmlTemplates.GetTemplate(Resources2.GetString(475936767)));
+                    report.Append(HtmlTemplates.GetTemplate(Resources2.ResolveString(475936767)));
                 }
             }
 
-            report.Append(HtmlTemplates.GetTemplate(Resources2.GetString(475936997)));
+            report.Append(HtmlTemplates.GetTemplate(Resources2.ResolveString(475936997)));
         }
 
         return string.Format(
-            DiaryDocumentManager.GetHelpManager().GetTemplate(Resources2.GetString(475937314)),
-            Resources2.GetString(475928962),
+            DiaryDocumentManager.GetHelpManager().GetTemplate(Resources2.ResolveString(475937314)),
+            Resources2.ResolveString(475928962),
             style,
             report.ToString()
         );

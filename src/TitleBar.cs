@@ -31,7 +31,7 @@ using System.Drawing.Text;
 			// set properties
 			this.SetPadding(new Insets(2, 2, 2, 2));
 			SetIsActive(true);
-			tt.SetToolTip(closeButton, Resources2.GetString(475928514));
+			tt.SetToolTip(closeButton, Resources2.ResolveString(475928514));
 		}
 
 		/// <summary>

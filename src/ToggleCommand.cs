@@ -16,7 +16,7 @@ public sealed class ToggleCommand:RecordBase2
 
   public override string Description
   {
-    get { return Resources2.GetString (475932241); }
+    get { return Resources2.ResolveString (475932241); }
   }
 
   /// <summary>
@@ -67,7 +67,7 @@ public sealed class RelocateCommand:CommandBase
 
   public string Description
   {
-    get { return Resources2.GetString (475931982); }
+    get { return Resources2.ResolveString (475931982); }
   }
 
   public void Execute ()

@@ -28,17 +28,17 @@ public sealed class TrendChart : TimelineGrid
         // Clears the existing columns before adding, so repeated calls do not duplicate them.
         timeScale.bng().edk();
 
-        ChartTitle iTitleField = new ChartTitle(Resources2.bft(475923448));
+        ChartTitle iTitleField = new ChartTitle(Resources2.ResolveString(475923448));
         iTitleField.bgq = Alignment.bwk;
         timeScale.bng().bvv(new ColumnModel.ColumnSpec(iTitleField, 80, true));
 
-        timeScale.bng().bvv(new ColumnModel.ColumnSpec(Resources2.bft(475924725), 50, true));
+        timeScale.bng().bvv(new ColumnModel.ColumnSpec(Resources2.ResolveString(475924725), 50, true));
 
-        timeScale.bng().bvv(new ColumnModel.ColumnSpec(Resources2.bft(475926356), 40, true));
+        timeScale.bng().bvv(new ColumnModel.ColumnSpec(Resources2.ResolveString(475926356), 40, true));
 
-        timeScale.bng().bvv(new ColumnModel.ColumnSpec(Resources2.bft(475923433), 100, true));
+        timeScale.bng().bvv(new ColumnModel.ColumnSpec(Resources2.ResolveString(475923433), 100, true));
 
-        timeScale.bng().bvv(new ColumnModel.ColumnSpec(Resources2.bft(475923349), 50, true));
+        timeScale.bng().bvv(new ColumnModel.ColumnSpec(Resources2.ResolveString(475923349), 50, true));
 
         this.GetRows().Clear();
         // A single row of five cells. The first is of a different kind from the four that follow,

@@ -137,14 +137,14 @@ public sealed class TrendChartControl : System.Windows.Forms.UserControl
 		_chart.SetBorder(null);
 		_chart.Dock = DockStyle.Fill;
 		_chart.Location = new Point(2, 2);
-		_chart.Name = Resources2.bft(475924627);
+		_chart.Name = Resources2.ResolveString(475924627);
 		_chart.Size = new Size(636, 164);
 		_chart.TabIndex = 2;
 		_chart.TabStop = false;
-		_chart.Text = Resources2.bft(475925803);
+		_chart.Text = Resources2.ResolveString(475925803);
 		this.Controls.AddRange(new Control[] { _chart });
 		this.DockPadding.All = 2;
-		this.Name = Resources2.bft(475922713);
+		this.Name = Resources2.ResolveString(475922713);
 		this.Size = new System.Drawing.Size(640, 168);
 		this.ResumeLayout(false);
 	}
@@ -174,11 +174,11 @@ public sealed class TrendChartControl : System.Windows.Forms.UserControl
 		_yaxis.wx(5000d);
 		_yaxis.xa(0d);
 		_yaxis.xc(1d);
-		_yaxis.xa(Resources2.bft(475927991));
-		_yaxis.wx(Resources2.bft(475927087));
+		_yaxis.xa(Resources2.ResolveString(475927991));
+		_yaxis.wx(Resources2.ResolveString(475927087));
 
 		ChartModel model = new ChartModel(_yaxis, new DetailedHandler());
-		_series = new ChartSeries(Resources2.bft(475922747));
+		_series = new ChartSeries(Resources2.ResolveString(475922747));
 		_series.ata(ChangeKind.aqc);
 		_series.ata(false);
 		// Pre-fills sixty zero slots so the window is populated before any data is loaded.
@@ -194,13 +194,13 @@ public sealed class TrendChartControl : System.Windows.Forms.UserControl
 		_xaxis.xc(1d);
 		_xaxis.wv(new AxisFormatter(GetAxisText));
 		_xaxis.wx(false);
-		_xaxis.wx(string.Format(Resources2.bft(475928016), DateTime.Now));
+		_xaxis.wx(string.Format(Resources2.ResolveString(475928016), DateTime.Now));
 
 		_data = _chart.Table();
 		_data.ass((ValueAxis) _xaxis);
 		_data.ass((ChartLabel) model);
 		_data.ass(new Insets(1, 2, 1, 2));
-		_data.ass(Resources2.bft(475922902) + 60 + Resources2.bft(475924277));
+		_data.ass(Resources2.ResolveString(475922902) + 60 + Resources2.ResolveString(475924277));
 		_data.ass(true);
 
 		_chart.TooltipFunction += new SelectionChangedHandler(GetTipText);
@@ -213,7 +213,7 @@ public sealed class TrendChartControl : System.Windows.Forms.UserControl
 		// itself.
 		System.DateTime date = DiaryDocumentManager.GetActiveDocument().dzh().AddDays(-59d);
 		date = date.AddDays((int) group.ata(index).aun());
-		return string.Format(Resources2.bft(475924256), group.ata(), group.ata(index).auo(), date);
+		return string.Format(Resources2.ResolveString(475924256), group.ata(), group.ata(index).auo(), date);
 	}
 
 	string GetAxisText(ValueAxis axis, double value)
@@ -221,7 +221,7 @@ public sealed class TrendChartControl : System.Windows.Forms.UserControl
 		int index = (int) value;
 		System.DateTime date = DiaryDocumentManager.GetActiveDocument().dzh().AddDays(-59d);
 		date = date.AddDays(index);
-		return string.Format(Resources2.bft(475928016), date);
+		return string.Format(Resources2.ResolveString(475928016), date);
 	}
 
 	public void RefreshChart()

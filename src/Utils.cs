@@ -504,12 +504,12 @@ public sealed class Utils
         {
             if (showMessage)
             {
-                lpMessage = Resources2.bft(475933520);
-                if (age < 18) lpMessage += Resources2.bft(475933562);
-                if (weight <= 0) lpMessage += Resources2.bft(475933546);
-                if (height <= 0) lpMessage += Resources2.bft(475933440);
+                lpMessage = Resources2.ResolveString(475933520);
+                if (age < 18) lpMessage += Resources2.ResolveString(475933562);
+                if (weight <= 0) lpMessage += Resources2.ResolveString(475933546);
+                if (height <= 0) lpMessage += Resources2.ResolveString(475933440);
 
-                MessageBox.Show(DiaryDocumentManager.GetMainFrame(), lpMessage, Resources2.bft(475928962), MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                MessageBox.Show(DiaryDocumentManager.GetMainFrame(), lpMessage, Resources2.ResolveString(475928962), MessageBoxButtons.OK, MessageBoxIcon.Warning);
             }
             return false;
         }
@@ -556,11 +556,11 @@ public sealed class Utils
         {
             if (showMessage)
             {
-                lpMessage = Resources2.bft(475933502);
-                if (weight <= 0) lpMessage += Resources2.bft(475933546);
-                if (height <= 0) lpMessage += Resources2.bft(475933440);
+                lpMessage = Resources2.ResolveString(475933502);
+                if (weight <= 0) lpMessage += Resources2.ResolveString(475933546);
+                if (height <= 0) lpMessage += Resources2.ResolveString(475933440);
 
-                MessageBox.Show(DiaryDocumentManager.GetMainFrame(), lpMessage, Resources2.bft(475928962), MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                MessageBox.Show(DiaryDocumentManager.GetMainFrame(), lpMessage, Resources2.ResolveString(475928962), MessageBoxButtons.OK, MessageBoxIcon.Warning);
             }
 
             return 0;
@@ -597,12 +597,12 @@ public sealed class Utils
         {
             if (showMessage)
             {
-                string lpMessage = Resources2.bft(475933658);
-                if (age < 18) lpMessage += Resources2.bft(475933562);
-                if (weight <= 0) lpMessage += Resources2.bft(475933546);
-                if (waist <= 0) lpMessage += Resources2.bft(475933689);
+                string lpMessage = Resources2.ResolveString(475933658);
+                if (age < 18) lpMessage += Resources2.ResolveString(475933562);
+                if (weight <= 0) lpMessage += Resources2.ResolveString(475933546);
+                if (waist <= 0) lpMessage += Resources2.ResolveString(475933689);
 
-                MessageBox.Show(DiaryDocumentManager.GetMainFrame(), lpMessage, Resources2.bft(475928962), MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                MessageBox.Show(DiaryDocumentManager.GetMainFrame(), lpMessage, Resources2.ResolveString(475928962), MessageBoxButtons.OK, MessageBoxIcon.Warning);
             }
 
             return 0;

@@ -17,7 +17,7 @@ public sealed partial class WorkerThread
 		// ends.
 		thread = new System.Threading.Thread(new System.Threading.ThreadStart(ProcessLoop));
 		thread.IsBackground=true;
-		thread.Name = Resources2.GetString(475933884);
+		thread.Name = Resources2.ResolveString(475933884);
 		thread.Priority = System.Threading.ThreadPriority.Lowest;
 		thread.Start();
 	}
