@@ -170,8 +170,8 @@ public sealed class FoodListView : System.Windows.Forms.UserControl, IActionHand
 			ItemListControl.ListItem current = m_list.GetCurrentItem();
 			if(current != null) {
 				ActionContextMenu menu = new ActionContextMenu();
-				menu.MenuItems.Add(MenuFactory.CreateCommandMenu(ActionId.FoodListUse, this, null));
-				menu.MenuItems.Add(MenuFactory.CreateCommandMenu(ActionId.FoodListEdit, this, null));
+				menu.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.FoodListUse, this, null));
+				menu.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.FoodListEdit, this, null));
 				menu.Show(m_list, new Point(e.X, e.Y));
 			}
 		}

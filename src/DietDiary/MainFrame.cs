@@ -611,18 +611,18 @@ namespace DietDiary
 		{
 			MenuItem m = new PopupMenuItem("&Edit");
 			m.MergeOrder = 5;
-			m.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.UNDO, DiaryDocumentManager.GetReminders(), 10));
-			m.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.REDO, DiaryDocumentManager.GetReminders(), 20));
+			m.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.Undo, DiaryDocumentManager.GetReminders(), 10));
+			m.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.Redo, DiaryDocumentManager.GetReminders(), 20));
 			MenuItem miAdv = new MenuItem("-");
 			m.MenuItems.Add(miAdv);
 			miAdv.MergeOrder = 100;
-			m.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.FIND, DiaryDocumentManager.GetMainFrame(), 110));
+			m.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.Find, DiaryDocumentManager.GetMainFrame(), 110));
 			m.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.FIND_NEXT, DiaryDocumentManager.GetMainFrame(), 120));
 			m.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.FIND_PREV, DiaryDocumentManager.GetMainFrame(), 130));
 			miAdv = new MenuItem("-");
 			miAdv.MergeOrder = 200;
 			m.MenuItems.Add(miAdv);
-			m.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.OPTIONS, DiaryDocumentManager.GetMainFrame(), 210));
+			m.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.Options, DiaryDocumentManager.GetMainFrame(), 210));
 			return m;
 		}
 
@@ -1298,9 +1298,9 @@ namespace DietDiary
 				case ActionId.EXPORT_OPTIONS:
 					DoExportOptions(); 
 					break;
-				case ActionId.PRINT:
-				case ActionId.PREVIEW:
-				case ActionId.REPORT:
+				case ActionId.Print:
+				case ActionId.PrintPreview:
+				case ActionId.SendByMail:
 				{                            
 					DiaryReportRenderer report = GetDailyReport();
 					string html = "";
@@ -1331,15 +1331,15 @@ namespace DietDiary
 						html = report.BuildReportHtml(DiaryDocumentManager.GetActiveDocument().GetCurrentAccount(), DiaryDocumentManager.GetActiveDocument().GetDate (), 
 							DiaryDocumentManager.GetActiveDocument().GetDate (), false, null, false, false, false, false, true, true);
 					}
-					if (id == ActionId.PRINT)
+					if (id == ActionId.Print)
 					{
 						printInBrowser(html);
 					}
-					else if (id == ActionId.PREVIEW)
+					else if (id == ActionId.PrintPreview)
 					{
 						printPreviewInBrowser(html);
 					}
-					else if (id == ActionId.REPORT)
+					else if (id == ActionId.SendByMail)
 					{
 						ExportJob form = new ExportJob("Daily Nutritional Report", "");
 						form.SetHtml(html);
@@ -1377,7 +1377,7 @@ namespace DietDiary
 				case ActionId.SHOW_SHORTCUTBAR:
 					ShortCutPanel.Visible = !ShortCutPanel.Visible;
 					break;
-				case ActionId.FIND:
+				case ActionId.Find:
 					if (CurrentView == _foodView)
 						_foodView.RunRefreshAction();
 					else if (CurrentView == _exerciseView)
@@ -1429,7 +1429,7 @@ namespace DietDiary
 					userDialog.ShowDialog();
 					userDialog.Close();
 					break;
-				case ActionId.OPTIONS:
+				case ActionId.Options:
 					OptionsDialog.LoadSettings();
 					OptionsDialog.ShowDialog();
 					break;
