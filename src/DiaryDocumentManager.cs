@@ -699,7 +699,7 @@ public sealed partial class DiaryDocumentManager
 		object result = null;
 		foreach (IActionSource plugin in plugins)
 		{
-			result = plugin.ala();
+			result = plugin.GetSelectedItem();
 			if (result != null)
 			{
 				break;

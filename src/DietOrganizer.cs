@@ -83,9 +83,9 @@ public sealed class ItemTreeView : ItemListControl, IActionSource
         // text must not be null. With empty text the usage table is walked instead of the full
         // exercise list.
         if (text.Length > 0)
-            DiaryDocumentManager.GetPreferences().BeginMatch(DiaryDocumentManager.GetActiveDocument().GetExercises().GetEnumerator(), text, new IResultSink(MatchItem), new IProgressSink(ShowMatches), owner);
+            DiaryDocumentManager.GetPreferences().Run(DiaryDocumentManager.GetActiveDocument().GetExercises().GetEnumerator(), text, new IResultSink(ShowMatches), new IProgressSink(MatchItem), owner);
         else
-            DiaryDocumentManager.GetPreferences().BeginMatch(DiaryDocumentManager.GetActiveDocument().GetExerciseUsage().GetEnumerator(), text, new IResultSink(MatchItem), new IProgressSink(ShowMatches), owner);
+            DiaryDocumentManager.GetPreferences().Run(DiaryDocumentManager.GetActiveDocument().GetExerciseUsage().GetEnumerator(), text, new IResultSink(ShowMatches), new IProgressSink(MatchItem), owner);
     }
 
     private string MatchItem(object item, object pattern)

@@ -230,7 +230,7 @@ using DietDiary.Dialogs;
   /// <summary>
   /// Returns the plan name only while this panel holds focus, otherwise null.
   /// </summary>
-  public object GetSelectedObject() {
+  public object GetSelectedItem() {
     if (routineList.GetCurrentItem() != null) {
       MealPlan plan = (MealPlan)routineList.GetCurrentItem().GetData();
       if (this.ContainsFocus && plan != null) {

@@ -77,11 +77,11 @@ public sealed class FoodListControl : ItemListControl, IActionSource
         // One typed character searches only the foods that have usage counts; two or more search
         // the whole food list.
         if (startString.Length > 1)
-            DiaryDocumentManager.GetPreferences().Search(DiaryDocumentManager.GetActiveDocument().GetFoods().GetEnumerator(),
+            DiaryDocumentManager.GetPreferences().Run(DiaryDocumentManager.GetActiveDocument().GetFoods().GetEnumerator(),
                 startString, new IResultSink(MatchesFound),
                 new IProgressSink(MatchFood), parentControl);
         else
-            DiaryDocumentManager.GetPreferences().Search(DiaryDocumentManager.GetActiveDocument().GetUsageCounter().GetEnumerator(),
+            DiaryDocumentManager.GetPreferences().Run(DiaryDocumentManager.GetActiveDocument().GetUsageCounter().GetEnumerator(),
                 startString, new IResultSink(MatchesFound),
                 new IProgressSink(MatchFood), parentControl);
     }
@@ -619,7 +619,7 @@ public sealed class FoodListControl : ItemListControl, IActionSource
     }
 
     // the selected item
-    public object SelectedItem()
+    public object GetSelectedItem()
     {
         object fd = null;
         // Nothing is returned unless the control has focus; header rows also return null.

@@ -310,7 +310,7 @@ using System.Windows.Forms;
     return false;
   }
 
-  public object GetSelectedObject() {
-    return foodTree.GetSelectedObject();
+  public object GetSelectedItem() {
+    return foodTree.GetSelectedItem();
   }
 }

@@ -361,7 +361,7 @@ public sealed class LookupBox : DropDownHost, IKeyInvoker, IActionSource
 		}
 	}
 
-	public object GetSelectedValue()
+	public object GetSelectedItem()
 	{
 		object result = null;
 		// Gives a value only while this control has focus, the drop-down is open and the current

@@ -291,8 +291,8 @@ public sealed class SchedulePanel : System.Windows.Forms.UserControl, IActionHan
 		return false;
 	}
 
-	public object GetSource()
+	public object GetSelectedItem()
 	{
-		return foodList.SelectedItem();
+		return foodList.GetSelectedItem();
 	}
 }	

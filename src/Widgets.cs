@@ -309,7 +309,7 @@ public sealed class ComboBoxEditor : DropDownHost, IKeyInvoker, IActionSource {
 	/// <summary>
 	/// Returns the user specified value of the selected item.  This is useful for working with databases and such.
 	/// </summary>
-	public object GetSelectedValue() {
+	public object GetSelectedItem() {
 		ItemListControl.ListItem aItem = listControl.GetCurrentItem();
 		if( aItem != null )
 			return ((ComboItem)aItem.GetData()).GetValue();

@@ -38,4 +38,39 @@ public sealed partial class WorkerThread
 			System.Threading.Monitor.Pulse(this);
 		}
 	}
+	/// <summary>
+	/// The thread's loop: waits for a job, asks the matcher for each item's sort key and hands the
+	/// matches to the result sink on the control's thread. A job is dropped unfinished when Run
+	/// gives a newer one.
+	/// </summary>
+	private void ProcessLoop()
+	{
+		while (true)
+		{
+			System.Collections.IEnumerator items;
+			object pattern;
+			IResultSink results;
+			IProgressSink matcher;
+			System.Windows.Forms.Control target;
+			lock(this)
+			{
+				while (work == null) System.Threading.Monitor.Wait(this);
+				items = work;
+				pattern = state;
+				results = resultSink;
+				matcher = progressSink;
+				target = invokeTarget;
+				work = null;
+			}
+			SortedList matches = new SortedList();
+			while (System.Threading.Volatile.Read(ref work) == null && items.MoveNext())
+			{
+				string key = matcher(items.Current, pattern);
+				if (key != null && !matches.ContainsKey(key)) matches.Add(key, items.Current);
+			}
+			if (System.Threading.Volatile.Read(ref work) != null) continue;
+			if (target != null) target.BeginInvoke(results, new object[] { pattern, matches });
+			else results(pattern, matches);
+		}
+	}
 }

@@ -235,7 +235,7 @@ public sealed class WorkspaceControl : UserControl, IActionHandler, IActionSourc
 	/// Returns a key only when the entry view has focus and exactly one row is selected; otherwise
 	/// null.
 	/// </summary>
-	public object GetSelectedKey()
+	public object GetSelectedItem()
 	{
 		object selectedFile = null;
 		if (_collectionView.ContainsFocus && _collectionView.caw().ebd() != null && !_collectionView.caw().ebl() && _collectionView.caw().ebd().edm() == 1)

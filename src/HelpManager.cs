@@ -1,0 +1,31 @@
+using System.Reflection;
+using System.Resources;
+
+/// <summary>
+/// Looks up the HTML page templates of the reports and printouts by key. A template takes
+/// {0} the title, {1} the style and {2} the body. The templates come from the resource named by
+/// LoadTemplates; a key that the resource lacks gets the plain page template below.
+/// </summary>
+public sealed class HelpManager
+{
+	public const string PageTemplate = "<html>\r\n<head>\r\n<title>{0}</title>\r\n<style type=\"text/css\">{1}</style>\r\n</head>\r\n<body>\r\n{2}\r\n</body>\r\n</html>";
+
+	private ResourceManager resources;
+
+	/// <summary>
+	/// Takes the templates from the embedded resource of that base name, if the assembly has one.
+	/// </summary>
+	public void LoadTemplates(string resourceBase)
+	{
+		Assembly assembly = typeof(HelpManager).Assembly;
+		if (assembly.GetManifestResourceInfo(resourceBase + ".resources") != null)
+			resources = new ResourceManager(resourceBase, assembly);
+	}
+
+	public string GetTemplate(string key)
+	{
+		string template = null;
+		if (resources != null) template = resources.GetString(key);
+		return template != null ? template : PageTemplate;
+	}
+}
