@@ -714,7 +714,7 @@ public sealed partial class DiaryDocumentManager
 		if (helpManager == null)
 		{
 			helpManager = new HelpManager();
-			helpManager.eaz("org.tortetor.announcements");
+			helpManager.LoadTemplates("org.tortetor.announcements");
 		}
 		return helpManager;
 	}

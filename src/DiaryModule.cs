@@ -72,9 +72,9 @@ public sealed class DiaryModule : DiaryView
 		// Separator order keeps module items grouped apart from the frame's items.
 		separator.MergeOrder = 90;
 		item.MenuItems.Add(separator);
-		item.MenuItems.Add((MenuItem) MenuFactory.bmj(ActionId.Print, (IActionHandler) DiaryDocumentManager.GetMainFrame()));
-		item.MenuItems.Add((MenuItem) MenuFactory.bmj(ActionId.PrintPreview, (IActionHandler) DiaryDocumentManager.GetMainFrame()));
-		item.MenuItems.Add((MenuItem) MenuFactory.bmj(ActionId.PageSetup, (IActionHandler) DiaryDocumentManager.GetMainFrame()));
+		item.MenuItems.Add((MenuItem) MenuFactory.CreateMenuItem(ActionId.Print, (IActionHandler) DiaryDocumentManager.GetMainFrame()));
+		item.MenuItems.Add((MenuItem) MenuFactory.CreateMenuItem(ActionId.PrintPreview, (IActionHandler) DiaryDocumentManager.GetMainFrame()));
+		item.MenuItems.Add((MenuItem) MenuFactory.CreateMenuItem(ActionId.PageSetup, (IActionHandler) DiaryDocumentManager.GetMainFrame()));
 
 		item = new PopupMenuItem(Resources2.ResolveString(475928243));
 		item.MergeOrder = 10;
@@ -84,11 +84,11 @@ public sealed class DiaryModule : DiaryView
 		separator = new MenuItem(Resources2.ResolveString(475928203));
 		separator.MergeOrder = 99;
 		item.MenuItems.Add(separator);
-		item.MenuItems.Add((MenuItem) MenuFactory.bmj(ActionId.ShowChart, _panel));
+		item.MenuItems.Add((MenuItem) MenuFactory.CreateMenuItem(ActionId.ShowChart, _panel));
 		item.MenuItems.Add(Resources2.ResolveString(475928203));
-		item.MenuItems.Add((MenuItem) MenuFactory.bmj(ActionId.Today, (IActionHandler) _header));
-		item.MenuItems.Add((MenuItem) MenuFactory.bmj(ActionId.PreviousDay, (IActionHandler) _header));
-		item.MenuItems.Add((MenuItem) MenuFactory.bmj(ActionId.NextDay, (IActionHandler) _header));
+		item.MenuItems.Add((MenuItem) MenuFactory.CreateMenuItem(ActionId.Today, (IActionHandler) _header));
+		item.MenuItems.Add((MenuItem) MenuFactory.CreateMenuItem(ActionId.PreviousDay, (IActionHandler) _header));
+		item.MenuItems.Add((MenuItem) MenuFactory.CreateMenuItem(ActionId.NextDay, (IActionHandler) _header));
 
 		return menu;
 	}
@@ -96,17 +96,17 @@ public sealed class DiaryModule : DiaryView
 	private ToolBar BuildToolBar()
 	{
 		AppToolBar toolBar = new AppToolBar();
-		toolBar.Buttons.Add(MenuFactory.bmj());
-		toolBar.Buttons.Add((ToolBarButton) MenuFactory.eba(ActionId.Print, (IActionHandler) DiaryDocumentManager.GetMainFrame()));
-		toolBar.Buttons.Add(MenuFactory.bmj());
-		toolBar.Buttons.Add((ToolBarButton) MenuFactory.eba(ActionId.Copy, (IActionHandler) DiaryDocumentManager.GetMainFrame()));
-		toolBar.Buttons.Add((ToolBarButton) MenuFactory.eba(ActionId.Undo, (IActionHandler) DiaryDocumentManager.GetReminders()));
-		toolBar.Buttons.Add((ToolBarButton) MenuFactory.eba(ActionId.Redo, (IActionHandler) DiaryDocumentManager.GetReminders()));
-		toolBar.Buttons.Add((ToolBarButton) MenuFactory.eba(ActionId.SelectDate, (IActionHandler) DiaryDocumentManager.GetMainFrame()));
-		toolBar.Buttons.Add(MenuFactory.bmj());
-		toolBar.Buttons.Add((ToolBarButton) MenuFactory.eba(ActionId.Options, (IActionHandler) DiaryDocumentManager.GetMainFrame()));
-		toolBar.Buttons.Add(MenuFactory.bmj());
-		toolBar.Buttons.Add((ToolBarButton) MenuFactory.eba(ActionId.ShowChart, _panel));
+		toolBar.Buttons.Add(MenuFactory.CreateSeparator());
+		toolBar.Buttons.Add((ToolBarButton) MenuFactory.CreateToolBarButton(ActionId.Print, (IActionHandler) DiaryDocumentManager.GetMainFrame()));
+		toolBar.Buttons.Add(MenuFactory.CreateSeparator());
+		toolBar.Buttons.Add((ToolBarButton) MenuFactory.CreateToolBarButton(ActionId.Copy, (IActionHandler) DiaryDocumentManager.GetMainFrame()));
+		toolBar.Buttons.Add((ToolBarButton) MenuFactory.CreateToolBarButton(ActionId.Undo, (IActionHandler) DiaryDocumentManager.GetReminders()));
+		toolBar.Buttons.Add((ToolBarButton) MenuFactory.CreateToolBarButton(ActionId.Redo, (IActionHandler) DiaryDocumentManager.GetReminders()));
+		toolBar.Buttons.Add((ToolBarButton) MenuFactory.CreateToolBarButton(ActionId.SelectDate, (IActionHandler) DiaryDocumentManager.GetMainFrame()));
+		toolBar.Buttons.Add(MenuFactory.CreateSeparator());
+		toolBar.Buttons.Add((ToolBarButton) MenuFactory.CreateToolBarButton(ActionId.Options, (IActionHandler) DiaryDocumentManager.GetMainFrame()));
+		toolBar.Buttons.Add(MenuFactory.CreateSeparator());
+		toolBar.Buttons.Add((ToolBarButton) MenuFactory.CreateToolBarButton(ActionId.ShowChart, _panel));
 		return toolBar;
 	}
 }

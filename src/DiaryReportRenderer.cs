@@ -473,7 +473,7 @@ public sealed class DiaryReportRenderer : HtmlReportBase
 
         // The final page fills the help template with a fixed value, the styled header and the
         // collected day blocks, in that order.
-        string res = String.Format(DiaryDocumentManager.GetHelpManager().Get(Resources2.ResolveString(475937314)),
+        string res = String.Format(DiaryDocumentManager.GetHelpManager().GetTemplate(Resources2.ResolveString(475937314)),
             Resources2.ResolveString(475928962), HeaderHTML, MainDairies.ToString());
         return res;
     }

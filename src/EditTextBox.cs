@@ -143,13 +143,13 @@ public sealed class EditTextBox : TextBox, IActionHandler {
     
     private ContextMenu CreateContextMenu() {
         ContextMenu acc = new ActionContextMenu();
-        acc.MenuItems.Add(MenuFactory.bmj(ActionId.Cut, this));
-        acc.MenuItems.Add(MenuFactory.bmj(ActionId.Copy, this));
-        acc.MenuItems.Add(MenuFactory.bmj(ActionId.Paste, this));
+        acc.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.Cut, this));
+        acc.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.Copy, this));
+        acc.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.Paste, this));
         acc.MenuItems.Add(new MenuItem("-"));
-        acc.MenuItems.Add(MenuFactory.bmj(ActionId.Find, this));
+        acc.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.Find, this));
         acc.MenuItems.Add(new MenuItem("-"));
-        acc.MenuItems.Add(MenuFactory.bmj(ActionId.SelectAll, this));
+        acc.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.SelectAll, this));
         return acc;
     }
     

@@ -104,7 +104,7 @@ public sealed class HtmlReport : HtmlReportBase, IComparer
 			}
 		}
 		html.Append(HtmlTemplates.bmh(Resources2.ResolveString(475936997)));
-		string result = String.Format(DiaryDocumentManager.GetHelpManager().bmh(Resources2.ResolveString(475937314)), Resources2.ResolveString(475928962), style, html.ToString());
+		string result = String.Format(DiaryDocumentManager.GetHelpManager().GetTemplate(Resources2.ResolveString(475937314)), Resources2.ResolveString(475928962), style, html.ToString());
 		return result;
 	}
 	

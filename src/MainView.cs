@@ -88,9 +88,9 @@ public sealed class MainView : DiaryView {
 		fileSeparator.MergeOrder = 90;
 		menuItem.MenuItems.Add(fileSeparator);
 
-		menuItem.MenuItems.Add(MenuFactory.bmj(ActionId.Print, DiaryDocumentManager.GetMainFrame()));
-		menuItem.MenuItems.Add(MenuFactory.bmj(ActionId.PrintPreview, DiaryDocumentManager.GetMainFrame()));
-		menuItem.MenuItems.Add(MenuFactory.bmj(ActionId.PageSetup, DiaryDocumentManager.GetMainFrame()));
+		menuItem.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.Print, DiaryDocumentManager.GetMainFrame()));
+		menuItem.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.PrintPreview, DiaryDocumentManager.GetMainFrame()));
+		menuItem.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.PageSetup, DiaryDocumentManager.GetMainFrame()));
 
 		menuItem = new PopupMenuItem(Resources2.ResolveString(475926231));
 		menuItem.MergeOrder = 5;
@@ -101,27 +101,27 @@ public sealed class MainView : DiaryView {
 		editSeparator.MergeOrder = 50;
 		menuItem.MenuItems.Add(editSeparator);
 
-		menuItem.MenuItems.Add(MenuFactory.bmj(ActionId.Cut, model, 51));
-		menuItem.MenuItems.Add(MenuFactory.bmj(ActionId.Copy, model, 52));
-		menuItem.MenuItems.Add(MenuFactory.bmj(ActionId.Paste, model, 53));
+		menuItem.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.Cut, model, 51));
+		menuItem.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.Copy, model, 52));
+		menuItem.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.Paste, model, 53));
 
 		MenuItem entrySeparator = new MenuItem(Resources2.ResolveString(475928203));
 		entrySeparator.MergeOrder = 150;
 		menuItem.MenuItems.Add(entrySeparator);
 
-		menuItem.MenuItems.Add(MenuFactory.bmj(ActionId.AddFood, model, 151));
-		menuItem.MenuItems.Add(MenuFactory.bmj(ActionId.AddRecipe, model, 152));
-		menuItem.MenuItems.Add(MenuFactory.bmj(ActionId.AddActivity, model, 153));
-		menuItem.MenuItems.Add(MenuFactory.bmj(ActionId.AddNote, model, 154));
+		menuItem.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.AddFood, model, 151));
+		menuItem.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.AddRecipe, model, 152));
+		menuItem.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.AddActivity, model, 153));
+		menuItem.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.AddNote, model, 154));
 
 		// These later items have no merge order, so their position comes only from the order in
 		// which they are added.
 		menuItem.MenuItems.Add(Resources2.ResolveString(475928203));
-		menuItem.MenuItems.Add(MenuFactory.bmj(ActionId.Delete, model));
-		menuItem.MenuItems.Add(MenuFactory.bmj(ActionId.MoveUp, model));
-		menuItem.MenuItems.Add(MenuFactory.bmj(ActionId.MoveDown, model));
+		menuItem.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.Delete, model));
+		menuItem.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.MoveUp, model));
+		menuItem.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.MoveDown, model));
 		menuItem.MenuItems.Add(new MenuItem(Resources2.ResolveString(475928203)));
-		menuItem.MenuItems.Add(MenuFactory.bmj(ActionId.SelectAll, model, 156));
+		menuItem.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.SelectAll, model, 156));
 
 		menuItem = new PopupMenuItem(Resources2.ResolveString(475928243));
 		menuItem.MergeOrder = 10;
@@ -132,12 +132,12 @@ public sealed class MainView : DiaryView {
 		viewSeparator.MergeOrder = 99;
 		menuItem.MenuItems.Add(viewSeparator);
 
-		menuItem.MenuItems.Add(MenuFactory.bmj(ActionId.PreviousDay, diaryView));
-		menuItem.MenuItems.Add(MenuFactory.bmj(ActionId.NextDay, diaryView));
+		menuItem.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.PreviousDay, diaryView));
+		menuItem.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.NextDay, diaryView));
 		menuItem.MenuItems.Add(Resources2.ResolveString(475928203));
-		menuItem.MenuItems.Add(MenuFactory.bmj(ActionId.ZoomReset, infoPanel));
-		menuItem.MenuItems.Add(MenuFactory.bmj(ActionId.ZoomIn, infoPanel));
-		menuItem.MenuItems.Add(MenuFactory.bmj(ActionId.ZoomOut, infoPanel));
+		menuItem.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.ZoomReset, infoPanel));
+		menuItem.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.ZoomIn, infoPanel));
+		menuItem.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.ZoomOut, infoPanel));
 
 		return mainMenu;
 	}
@@ -148,31 +148,31 @@ public sealed class MainView : DiaryView {
 	FolderItem model = diaryView.GetDiaryModel();
 
 		// The items with no arguments act as toolbar separators between the groups of buttons.
-		toolBar.Buttons.Add(MenuFactory.bmj());
-		toolBar.Buttons.Add(MenuFactory.eba(ActionId.Print, DiaryDocumentManager.GetMainFrame()));
-		toolBar.Buttons.Add(MenuFactory.bmj());
-		toolBar.Buttons.Add(MenuFactory.eba(ActionId.Cut, model));
-		toolBar.Buttons.Add(MenuFactory.eba(ActionId.Copy, model));
-		toolBar.Buttons.Add(MenuFactory.eba(ActionId.Paste, model));
-		toolBar.Buttons.Add(MenuFactory.bmj());
-		toolBar.Buttons.Add(MenuFactory.eba(ActionId.Properties, DiaryDocumentManager.GetMainFrame()));
-		toolBar.Buttons.Add(MenuFactory.eba(ActionId.Undo, DiaryDocumentManager.GetReminders()));
-		toolBar.Buttons.Add(MenuFactory.eba(ActionId.Redo, DiaryDocumentManager.GetReminders()));
-		toolBar.Buttons.Add(MenuFactory.eba(ActionId.Calendar, DiaryDocumentManager.GetMainFrame()));
-		toolBar.Buttons.Add(MenuFactory.bmj());
-		toolBar.Buttons.Add(MenuFactory.eba(ActionId.Options, DiaryDocumentManager.GetMainFrame()));
-		toolBar.Buttons.Add(MenuFactory.bmj());
-		toolBar.Buttons.Add(MenuFactory.eba(ActionId.PreviousDay, diaryView));
-		toolBar.Buttons.Add(MenuFactory.eba(ActionId.NextDay, diaryView));
-		toolBar.Buttons.Add(MenuFactory.bmj());
-		toolBar.Buttons.Add(MenuFactory.eba(ActionId.AddFood, model));
-		toolBar.Buttons.Add(MenuFactory.eba(ActionId.AddRecipe, model));
-		toolBar.Buttons.Add(MenuFactory.eba(ActionId.AddActivity, model));
-		toolBar.Buttons.Add(MenuFactory.eba(ActionId.AddNote, model));
-		toolBar.Buttons.Add(MenuFactory.bmj());
-		toolBar.Buttons.Add(MenuFactory.eba(ActionId.Delete, model));
-		toolBar.Buttons.Add(MenuFactory.eba(ActionId.MoveUp, model));
-		toolBar.Buttons.Add(MenuFactory.eba(ActionId.MoveDown, model));
+		toolBar.Buttons.Add(MenuFactory.CreateSeparator());
+		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.Print, DiaryDocumentManager.GetMainFrame()));
+		toolBar.Buttons.Add(MenuFactory.CreateSeparator());
+		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.Cut, model));
+		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.Copy, model));
+		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.Paste, model));
+		toolBar.Buttons.Add(MenuFactory.CreateSeparator());
+		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.Properties, DiaryDocumentManager.GetMainFrame()));
+		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.Undo, DiaryDocumentManager.GetReminders()));
+		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.Redo, DiaryDocumentManager.GetReminders()));
+		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.Calendar, DiaryDocumentManager.GetMainFrame()));
+		toolBar.Buttons.Add(MenuFactory.CreateSeparator());
+		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.Options, DiaryDocumentManager.GetMainFrame()));
+		toolBar.Buttons.Add(MenuFactory.CreateSeparator());
+		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.PreviousDay, diaryView));
+		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.NextDay, diaryView));
+		toolBar.Buttons.Add(MenuFactory.CreateSeparator());
+		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.AddFood, model));
+		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.AddRecipe, model));
+		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.AddActivity, model));
+		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.AddNote, model));
+		toolBar.Buttons.Add(MenuFactory.CreateSeparator());
+		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.Delete, model));
+		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.MoveUp, model));
+		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.MoveDown, model));
 
 		return toolBar;
 	}

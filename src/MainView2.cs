@@ -96,11 +96,11 @@ public sealed class MainView2 : DiaryView
 		mis.MergeOrder = 90;
 		mi.MenuItems.Add(mis);
 		
-		mi.MenuItems.Add(MenuFactory.bmj(ActionId.Print, DiaryDocumentManager.GetMainFrame()));
+		mi.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.Print, DiaryDocumentManager.GetMainFrame()));
 
-		mi.MenuItems.Add(MenuFactory.bmj(ActionId.PrintPreview, DiaryDocumentManager.GetMainFrame()));
+		mi.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.PrintPreview, DiaryDocumentManager.GetMainFrame()));
 		
-		mi.MenuItems.Add(MenuFactory.bmj(ActionId.PageSetup, DiaryDocumentManager.GetMainFrame()));
+		mi.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.PageSetup, DiaryDocumentManager.GetMainFrame()));
 		
 		mi = new PopupMenuItem(Resources2.ResolveString(475926231));
 		mi.MergeOrder = 5;
@@ -113,35 +113,35 @@ public sealed class MainView2 : DiaryView
 
 		// The trailing numbers are merge orders: 51 to 54 follow the separator at 50 and 151 to
 		// 154 follow the one at 150.
-		mi.MenuItems.Add(MenuFactory.bmj(ActionId.Cut, panel, 51));
+		mi.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.Cut, panel, 51));
 		
-		mi.MenuItems.Add(MenuFactory.bmj(ActionId.Copy, panel, 52));
+		mi.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.Copy, panel, 52));
 		
-		mi.MenuItems.Add(MenuFactory.bmj(ActionId.Paste, panel, 53));
+		mi.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.Paste, panel, 53));
 
-		mi.MenuItems.Add(MenuFactory.bmj(ActionId.Delete, panel, 54));
+		mi.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.Delete, panel, 54));
 		
 		mis = new MenuItem(Resources2.ResolveString(475928203));
 		mis.MergeOrder = 150;
 		mi.MenuItems.Add(mis);
 		
-		mi.MenuItems.Add(MenuFactory.bmj(ActionId.MoveUp, panel, 151));
+		mi.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.MoveUp, panel, 151));
 		
-		mi.MenuItems.Add(MenuFactory.bmj(ActionId.MoveDown, panel, 152));
+		mi.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.MoveDown, panel, 152));
 		
-		mi.MenuItems.Add(MenuFactory.bmj(ActionId.MoveToPreviousCategory, panel, 153));
+		mi.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.MoveToPreviousCategory, panel, 153));
 
-		mi.MenuItems.Add(MenuFactory.bmj(ActionId.MoveToNextCategory, panel, 154));
+		mi.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.MoveToNextCategory, panel, 154));
 
 		// A plain string item is added here in place of a separator MenuItem with a merge order,
 		// so it has no explicit place when merged.
 		mi.MenuItems.Add(Resources2.ResolveString(475928203));
-		mi.MenuItems.Add(MenuFactory.bmj(ActionId.ExpandAll, panel));
-		mi.MenuItems.Add(MenuFactory.bmj(ActionId.CollapseAll, panel));
-		mi.MenuItems.Add(MenuFactory.bmj(ActionId.ShowTotals, panel));
+		mi.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.ExpandAll, panel));
+		mi.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.CollapseAll, panel));
+		mi.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.ShowTotals, panel));
 
 		mi.MenuItems.Add(new MenuItem(Resources2.ResolveString(475928203)));
-		mi.MenuItems.Add(MenuFactory.bmj(ActionId.SelectAll, panel, 156));
+		mi.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.SelectAll, panel, 156));
 		
 		mi = new PopupMenuItem(Resources2.ResolveString(475928243));
 		mi.MergeOrder = 10;
@@ -152,17 +152,17 @@ public sealed class MainView2 : DiaryView
 		mis.MergeOrder = 99;
 		mi.MenuItems.Add(mis);
 		
-		mi.MenuItems.Add(MenuFactory.bmj(ActionId.ToggleLeftPanel, _collectionPanel));
+		mi.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.ToggleLeftPanel, _collectionPanel));
 
-		mi.MenuItems.Add(MenuFactory.bmj(ActionId.ToggleBottomPanel, _collectionPanel));
+		mi.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.ToggleBottomPanel, _collectionPanel));
 
 		mi.MenuItems.Add(Resources2.ResolveString(475928203));
 		
-		mi.MenuItems.Add(MenuFactory.bmj(ActionId.ZoomIn, _mainTableInfo));
+		mi.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.ZoomIn, _mainTableInfo));
 
-		mi.MenuItems.Add(MenuFactory.bmj(ActionId.ZoomOut, _mainTableInfo));
+		mi.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.ZoomOut, _mainTableInfo));
 
-		mi.MenuItems.Add(MenuFactory.bmj(ActionId.ZoomReset, _mainTableInfo));
+		mi.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.ZoomReset, _mainTableInfo));
 		
 		return menu;
 	}
@@ -175,44 +175,44 @@ public sealed class MainView2 : DiaryView
 		AppToolBar toolBar = new AppToolBar();
 		BatchSink panel = _collectionPanel.GetController();
 
-		toolBar.Buttons.Add(MenuFactory.bmj());
+		toolBar.Buttons.Add(MenuFactory.CreateSeparator());
 		
-		toolBar.Buttons.Add(MenuFactory.eba(ActionId.Print, DiaryDocumentManager.GetMainFrame()));
+		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.Print, DiaryDocumentManager.GetMainFrame()));
 
-		toolBar.Buttons.Add(MenuFactory.bmj());
+		toolBar.Buttons.Add(MenuFactory.CreateSeparator());
 		
-		toolBar.Buttons.Add(MenuFactory.eba(ActionId.Cut, panel));
-		toolBar.Buttons.Add(MenuFactory.eba(ActionId.Copy, panel));
-		toolBar.Buttons.Add(MenuFactory.eba(ActionId.Paste, panel));
+		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.Cut, panel));
+		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.Copy, panel));
+		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.Paste, panel));
 
-		toolBar.Buttons.Add(MenuFactory.bmj());
+		toolBar.Buttons.Add(MenuFactory.CreateSeparator());
 
-		toolBar.Buttons.Add(MenuFactory.eba(ActionId.Refresh, DiaryDocumentManager.GetMainFrame()));
-		toolBar.Buttons.Add(MenuFactory.eba(ActionId.AddReminder, DiaryDocumentManager.GetReminders()));
-		toolBar.Buttons.Add(MenuFactory.eba(ActionId.ShowReminders, DiaryDocumentManager.GetReminders()));
-		toolBar.Buttons.Add(MenuFactory.eba(ActionId.GoToToday, DiaryDocumentManager.GetMainFrame()));
+		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.Refresh, DiaryDocumentManager.GetMainFrame()));
+		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.AddReminder, DiaryDocumentManager.GetReminders()));
+		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.ShowReminders, DiaryDocumentManager.GetReminders()));
+		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.GoToToday, DiaryDocumentManager.GetMainFrame()));
 
-		toolBar.Buttons.Add(MenuFactory.bmj());
+		toolBar.Buttons.Add(MenuFactory.CreateSeparator());
 		
-		toolBar.Buttons.Add(MenuFactory.eba(ActionId.Options, DiaryDocumentManager.GetMainFrame()));
+		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.Options, DiaryDocumentManager.GetMainFrame()));
 
-		toolBar.Buttons.Add(MenuFactory.bmj());
+		toolBar.Buttons.Add(MenuFactory.CreateSeparator());
 
-		toolBar.Buttons.Add(MenuFactory.eba(ActionId.ToggleLeftPanel, _collectionPanel));
-		toolBar.Buttons.Add(MenuFactory.eba(ActionId.ToggleBottomPanel, _collectionPanel));
+		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.ToggleLeftPanel, _collectionPanel));
+		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.ToggleBottomPanel, _collectionPanel));
 		
-		toolBar.Buttons.Add(MenuFactory.bmj());
+		toolBar.Buttons.Add(MenuFactory.CreateSeparator());
 		
-		toolBar.Buttons.Add(MenuFactory.eba(ActionId.MoveUp, panel));
-		toolBar.Buttons.Add(MenuFactory.eba(ActionId.MoveDown, panel));
-		toolBar.Buttons.Add(MenuFactory.eba(ActionId.MoveToPreviousCategory, panel));
-		toolBar.Buttons.Add(MenuFactory.eba(ActionId.MoveToNextCategory, panel));
+		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.MoveUp, panel));
+		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.MoveDown, panel));
+		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.MoveToPreviousCategory, panel));
+		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.MoveToNextCategory, panel));
 		
-		toolBar.Buttons.Add(MenuFactory.bmj());
+		toolBar.Buttons.Add(MenuFactory.CreateSeparator());
 		
-		toolBar.Buttons.Add(MenuFactory.eba(ActionId.ExpandAll, panel));
-		toolBar.Buttons.Add(MenuFactory.eba(ActionId.CollapseAll, panel));
-		toolBar.Buttons.Add(MenuFactory.eba(ActionId.ShowTotals, panel));
+		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.ExpandAll, panel));
+		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.CollapseAll, panel));
+		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.ShowTotals, panel));
 		
 		return toolBar;
 	}
