@@ -621,9 +621,9 @@ public sealed partial class DiaryDocumentManager
 	/// </summary>
 	public static bool ConfirmSaveChanges()
 	{
-		// CurrentView.ub() is called before the modified flag is read, and only when a document is
+		// CurrentView.CommitPendingEdits() is called before the modified flag is read, and only when a document is
 		// open.
-		if (activeDocument != null) GetMainFrame().CurrentView.ub();
+		if (activeDocument != null) GetMainFrame().CurrentView.CommitPendingEdits();
 		bool flag = activeDocument != null && activeDocument.dzk();
 		if (flag)
 		{

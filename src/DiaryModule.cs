@@ -9,11 +9,11 @@ public sealed class DiaryModule : DiaryView
 	public DiaryModule()
 	{
 		_panel = new DiaryContainerPanel();
-		ckq = Resources2.ResolveString(475922933);
-		ckl = _panel;
-		ckm = Resources2.ResolveString(475922835);
-		ckn = Shortcut.CtrlF4;
-		cko = DiaryDocumentManager.elk(Resources2.ResolveString(475922845));
+		label = Resources2.ResolveString(475922933);
+		control = _panel;
+		helpKeyword = Resources2.ResolveString(475922835);
+		shortcut = Shortcut.CtrlF4;
+		icon = DiaryDocumentManager.LoadImage(Resources2.ResolveString(475922845));
 		_header = new dh();
 		DiaryDocumentManager.AddClosingHandler(new ActionHandler(OnRefreshRequested));
 	}
@@ -23,13 +23,13 @@ public sealed class DiaryModule : DiaryView
 		RefreshView();
 	}
 
-	public override void ShowModule()
+	public override void Activate()
 	{
 		RefreshView();
 		DiaryDocumentManager.GetMainFrame().SetPanels(BuildMenu(), BuildToolBar(), _header);
 	}
 
-	public override void DeactivateModule()
+	public override void Deactivate()
 	{
 		_panel.GetEntryView().ToggleDropDown();
 	}
@@ -39,7 +39,7 @@ public sealed class DiaryModule : DiaryView
 	/// </summary>
 	public override void RefreshView()
 	{
-		if (ckl.Visible)
+		if (control.Visible)
 		{
 			DateTime date = DiaryDocumentManager.GetActiveDocument().dzh();
 			Account account = DiaryDocumentManager.GetActiveDocument().dzg();

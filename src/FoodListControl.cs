@@ -295,7 +295,7 @@ public sealed class FoodListControl : ItemListControl, IActionSource
 
                 if (fOb.GetMethod() != null)
                 {
-                    Image methodImage = DiaryDocumentManager.GetImage(
+                    Image methodImage = DiaryDocumentManager.LoadImage(
                         DietOrganizerForm.GetMethodImage);
                     int off = rt.Y + (rt.Height - methodImage.Height) / 2;
                     g.DrawImage(methodImage, rt.X, off, 16, 16);

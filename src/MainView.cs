@@ -14,11 +14,11 @@ public sealed class MainView : DiaryView {
 
 		diaryView = new MainDiaryView();
 
-		ckq = Resources2.ResolveString(475924441);
-		ckl = diaryView;
-		ckm = Resources2.ResolveString(475927922);
-		ckn = Shortcut.CtrlF3;
-		cko = DiaryDocumentManager.elk(Resources2.ResolveString(475924466));
+		label = Resources2.ResolveString(475924441);
+		control = diaryView;
+		helpKeyword = Resources2.ResolveString(475927922);
+		shortcut = Shortcut.CtrlF3;
+		icon = DiaryDocumentManager.LoadImage(Resources2.ResolveString(475924466));
 
 		infoPanel = new dh();
 
@@ -36,13 +36,13 @@ public sealed class MainView : DiaryView {
 	/// The view is refreshed before the menus, toolbar and info panel are handed to the main frame,
 	/// so they reflect the current day.
 	/// </summary>
-	public override void UpdatePanels() {
+	public override void Activate() {
 
 		RefreshView();
 		DiaryDocumentManager.GetMainFrame().SetPanels(CreateMainMenu(),CreateToolBar(),infoPanel);
 	}
 
-	public override void HideEditor() {
+	public override void Deactivate() {
 
 		diaryView.GetDiaryModel().ToggleDropDown();
 	}
@@ -50,7 +50,7 @@ public sealed class MainView : DiaryView {
 	public override void RefreshView() {
 
 		// Skipped while hidden. A later UpdatePanels call refreshes the view when it is shown.
-		if (ckl.Visible) {
+		if (control.Visible) {
 
 			DateTime date = DiaryDocumentManager.GetActiveDocument().dzh();
 			Account planie = DiaryDocumentManager.GetActiveDocument().dzg();

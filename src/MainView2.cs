@@ -16,11 +16,11 @@ public sealed class MainView2 : DiaryView
 		_collectionPanel = new WorkspaceControl();
 		// The inherited fields set here describe this view to its host: the control it shows, a
 		// second label, the Ctrl+F2 shortcut and a value obtained from the document manager.
-		ckq = Resources2.ResolveString(475923385);
-		ckl = _collectionPanel;
-		ckm = Resources2.ResolveString(475923374);
-		ckn = Shortcut.CtrlF2;
-		cko = DiaryDocumentManager.elk(Resources2.ResolveString(475923034));
+		label = Resources2.ResolveString(475923385);
+		control = _collectionPanel;
+		helpKeyword = Resources2.ResolveString(475923374);
+		shortcut = Shortcut.CtrlF2;
+		icon = DiaryDocumentManager.LoadImage(Resources2.ResolveString(475923034));
 		_mainTableInfo = new dh();
 		// The controller is prepared before the closing handler is registered, so a callback never
 		// reaches an uninitialised controller.
@@ -59,7 +59,7 @@ public sealed class MainView2 : DiaryView
 	/// </summary>
 	public override void RefreshView()
 	{
-		if (ckl.Visible)
+		if (control.Visible)
 		{
 			System.DateTime d = DiaryDocumentManager.GetActiveDocument().dzh();
 			Account ct = DiaryDocumentManager.GetActiveDocument().dzg();
