@@ -323,7 +323,7 @@ public class CalculatorForm:HelpEnabledForm{
 		Text = DietOrganizer.str.calculator;		
 
 		//Callbacks
-		qy(new System.EventHandler(this.equals_Click));
+		AddOkClickedHandler(new System.EventHandler(this.equals_Click));
 		KeyPress+=new System.Windows.Forms.KeyPressEventHandler(calculator_keypress);
 		Activated+=new System.EventHandler(this.Form_Activated);
 		ResumeLayout(false);

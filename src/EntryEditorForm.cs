@@ -323,12 +323,12 @@ public sealed class EntryEditorForm : HelpEnabledForm {
         this.infoTextBox.Text = @"After distribution, please note the new exchange rate you receive as this could be the rate of each new unit for future purchases with the vendor.
 
 Note that some vendors may not give you an offical exchange rate.  If they don't, the money you enter when making a buy transaction defines the rate you obtained.";
-        this.rf(new EventHandler(OnDeleteClick));
-        this.qy(new EventHandler(OnOkClick));
+        this.AddDeleteClickedHandler(new EventHandler(OnDeleteClick));
+        this.AddOkClickedHandler(new EventHandler(OnOkClick));
     }
     
     public void SetActionsVisible(bool visible) {
-        this.qz().Visible = visible;
+        this.GetDeleteButton().Visible = visible;
     }
     
     /// <summary>
@@ -341,17 +341,17 @@ Note that some vendors may not give you an offical exchange rate.  If they don't
         if (create) {
             this.editedItem = item;
             this.Text = "Create Vendor";
-            this.qz().Visible = false;
+            this.GetDeleteButton().Visible = false;
         }
         else {
             this.editedItem = ((Serving)(this.originalItem.Clone()));
             this.Text = "Edit Vendor";
-            this.qz().Visible = true;
+            this.GetDeleteButton().Visible = true;
             if (this.editedItem.Selected()) {
-                this.qz().Enabled = true;
+                this.GetDeleteButton().Enabled = true;
             }
             else {
-                this.qz().Enabled = false;
+                this.GetDeleteButton().Enabled = false;
             }
         }
         this.nameTextBox.Text = this.editedItem.Label();

@@ -105,7 +105,7 @@ public sealed class FolderPickerDialog : HelpEnabledForm
 		Name = Resources2.ResolveString(475951609);
 		helpProvider.SetShowHelp(this, true);
 		Text = Resources2.ResolveString(475951504);
-		AddOkClickHandler(new System.EventHandler(okButton_Click));
+		AddOkClickedHandler(new System.EventHandler(okButton_Click));
 		Controls.SetChildIndex(dvdivX, 0);
 		Controls.SetChildIndex(dvdixX, 0);
 		ResumeLayout(false);

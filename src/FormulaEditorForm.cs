@@ -413,8 +413,8 @@ public sealed class FormulaEditorForm: HelpEnabledForm
 		this.m_IngredientListView.GetListControl().EnableAllowDecimal(false);
 		this.m_IngredientListView.GetListControl().AddChangeHandler(new ChangeHandler(this.OnIngredientsChanged));
 
-		AddAcceptHandler(new System.EventHandler(this.DialogClosing));
-		AddDeleteHandler(new System.EventHandler(this.DeleteClick));
+		AddOkClickedHandler(new System.EventHandler(this.DialogClosing));
+		AddDeleteClickedHandler(new System.EventHandler(this.DeleteClick));
 	}
 
 	/// <summary>

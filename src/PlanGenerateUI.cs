@@ -454,7 +454,7 @@ public sealed class ItemEditDialog : HelpEnabledForm
 		Controls.Add(nameLabel);
 		Name = Resources2.ResolveString(475960418);
 		Text = Resources2.ResolveString(475960350);
-		AddOkClickHandler(new System.EventHandler(okButton_Click));
+		AddOkClickedHandler(new System.EventHandler(okButton_Click));
 		Controls.SetChildIndex(nameLabel, 0);
 		Controls.SetChildIndex(nameTextBox, 0);
 		Controls.SetChildIndex(valueLabel, 0);
@@ -582,7 +582,7 @@ public sealed class ItemEditDialog : HelpEnabledForm
 		}
 
 		GetCancelButton().Visible = false;
-		GetApplyButton().Visible = false;
+		GetDeleteButton().Visible = false;
 	}
 	#endregion
 }

@@ -72,12 +72,12 @@ public sealed class SingleValueForm : HelpEnabledForm {
     #endregion
     
     /// <summary>
-    /// Hides the two inherited controls returned by qz() and dvj(), which this prompt does not
+    /// Hides the two inherited controls returned by GetDeleteButton() and GetHelpButton(), which this prompt does not
     /// show.
     /// </summary>
     private void HideActions() {
-        this.qz().Visible = false;
-        this.dvj().Visible = false;
+        this.GetDeleteButton().Visible = false;
+        this.GetHelpButton().Visible = false;
     }
     
     public string GetValue() {

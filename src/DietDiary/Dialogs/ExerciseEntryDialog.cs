@@ -376,7 +376,7 @@ namespace DietDiary.Dialogs
 			this.durationUnits.Items.Add(Amount.Miles.GetDisplayName());
 			this.durationUnits.Items.Add(Amount.Kilometers.GetDisplayName());
 
-			base.PostInitialization(new EventHandler(this.OnExerciseEntryDialogLoad));
+			base.AddOkClickedHandler(new EventHandler(this.OnExerciseEntryDialogLoad));
 		}
 
 		/// <summary>
@@ -447,7 +447,7 @@ namespace DietDiary.Dialogs
 
 		#region Event Handlers
 		/// <summary>
-		/// Registered through base.PostInitialization; closes with OK after saving.
+		/// Registered through base.AddOkClickedHandler; closes with OK after saving.
 		/// </summary>
 		private void OnExerciseEntryDialogLoad(object sender, System.EventArgs e)
 		{

@@ -93,7 +93,7 @@ namespace DietDiary.Dialogs
 			this.GetDeleteButton().Visible = false;
 			this.GetHelpButton().Visible = false;
 
-			base.PostInitialization(new EventHandler(this.OnLoadDialog));
+			base.AddOkClickedHandler(new EventHandler(this.OnLoadDialog));
 
 			this.routinesList.Focus();
 

@@ -130,8 +130,8 @@ namespace DietDiary.Dialogs
 			this.exListView.GetContainingForm().AddControl(this.okButton);
 			this.exListView.GetContainingForm().AddTextControl(this.nameEntry);
 
-			base.PostInitialization(new EventHandler(this.OnLoadDialog));
-			base.SetDeleteHandler(new EventHandler(this.OnDeleteButtonClick));
+			base.AddOkClickedHandler(new EventHandler(this.OnLoadDialog));
+			base.AddDeleteClickedHandler(new EventHandler(this.OnDeleteButtonClick));
 		}
 
 		/// <summary>
