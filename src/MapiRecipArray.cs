@@ -37,6 +37,11 @@ public sealed class MapiRecipArray : IDisposable
 		}
 	}
 
+	public IntPtr GetHandle()
+	{
+		return handle;
+	}
+
 	public void Dispose()
 	{
 		// Dispose can run more than once, because the handle and count are reset once the block is

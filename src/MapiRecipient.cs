@@ -39,4 +39,16 @@ public sealed class MapiRecipient
 		Address = address;
 		RecipientType = type;
 	}
+
+	/// <summary>
+	/// The MAPI form of this recipient, as MapiRecipArray copies it into unmanaged memory.
+	/// </summary>
+	public MapiNative.MapiRecipDesc ToRecipDesc()
+	{
+		MapiNative.MapiRecipDesc desc = new MapiNative.MapiRecipDesc();
+		desc.RecipClass = (int)RecipientType;
+		desc.Name = Name;
+		desc.Address = Address;
+		return desc;
+	}
 }

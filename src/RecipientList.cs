@@ -4,10 +4,19 @@ using System.Collections;
 /// The collection holds MapiRecipient objects, which MapiRecipArray reads back in enumeration
 /// order.
 /// </summary>
-[System.Reflection.DefaultMember("Item")]
 public sealed class RecipientList : CollectionBase
 {
 	public RecipientList()
 	{
+	}
+
+	public MapiRecipient this[int index]
+	{
+		get { return (MapiRecipient)List[index]; }
+	}
+
+	public int Add(MapiRecipient recipient)
+	{
+		return List.Add(recipient);
 	}
 }

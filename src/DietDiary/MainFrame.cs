@@ -1343,7 +1343,7 @@ namespace DietDiary
 					{
 						ExportJob form = new ExportJob("Daily Nutritional Report", "");
 						form.SetHtml(html);
-						form.ShowForm();
+						form.Send();
 					}
 					break;
 				}
