@@ -6,12 +6,12 @@ public sealed class BarRenderer:BarRendererBase
 	public BarRenderer ()
 	{}
 
-	public RenderMode GetRenderMode ()
+	public override RenderMode GetRenderMode ()
 	{
 	  return RenderMode.Bars;
 	}
 
-	public void DrawBars (Graphics graphics, Rectangle bounds, BarSeries series, ChartLabel label, System.Collections.ArrayList hitInfos)
+	public override void DrawBars (Graphics graphics, Rectangle bounds, BarSeries series, ChartLabel label, System.Collections.ArrayList hitInfos)
 	{
 		ScaleMapper valueMapper=new ScaleMapper (series.GetAxis (), series.GetPlotArea ());
 
