@@ -99,51 +99,51 @@ public sealed class ChartPanel : UserControl {
 		// The left axis runs 0 to 500 with ticks every 50. The right axis below runs 0 to 60 with
 		// ticks every 10.
 		primaryAxis = new AxisOptions(AxisPosition.Left);
-		primaryAxis.wx(0);
-		primaryAxis.xa(500);
-		primaryAxis.xc(50);
-		primaryAxis.xa(Resources2.ResolveString(475927991));
-		primaryAxis.wx(Resources2.ResolveString(475927087));
+		primaryAxis.Minimum = 0;
+		primaryAxis.Maximum = 500;
+		primaryAxis.SetTickSpacing(50);
+		primaryAxis.SetTitle(Resources2.ResolveString(475927991));
+		primaryAxis.SetSampleText(Resources2.ResolveString(475927087));
 		ChartModel incomeModel = new ChartModel(primaryAxis, new BarRenderer());
 
 		incomeSeries = new ChartSeries(Resources2.ResolveString(475924294));
-		incomeSeries.ata(ChangeKind.aqc);
+		incomeSeries.SetStyle(ChangeKind.aqc);
 		// Both series are preloaded with 14 zeros so RefreshData can set values by index 0 to 13.
 		for (int i=0; i<14; i++)
-			incomeSeries.atb(0);
-		incomeModel.yg(incomeSeries);
+			incomeSeries.AddValue(0);
+		incomeModel.AddSeries(incomeSeries);
 
 		AxisOptions secondaryAxis = new AxisOptions(AxisPosition.Right);
-		secondaryAxis.wx(0);
-		secondaryAxis.xa(60);
-		secondaryAxis.xc(10);
-		secondaryAxis.xa(Resources2.ResolveString(475924705));
-		secondaryAxis.wx(Resources2.ResolveString(475927968));
+		secondaryAxis.Minimum = 0;
+		secondaryAxis.Maximum = 60;
+		secondaryAxis.SetTickSpacing(10);
+		secondaryAxis.SetTitle(Resources2.ResolveString(475924705));
+		secondaryAxis.SetSampleText(Resources2.ResolveString(475927968));
 		ChartModel expenseModel = new ChartModel(secondaryAxis, new BarRenderer());
 
 		expenseSeries = new ChartSeries(Resources2.ResolveString(475924348));
-		expenseSeries.ata(ChangeKind.aqd);
+		expenseSeries.SetStyle(ChangeKind.aqd);
 		for (int i=0; i<14; i++)
-			expenseSeries.atb(0);
-		expenseModel.yg(expenseSeries);
+			expenseSeries.AddValue(0);
+		expenseModel.AddSeries(expenseSeries);
 
 		AxisOptions dateAxis = new AxisOptions(AxisPosition.Bottom);
 		// The range -0.5 to 13.5 with a step of 1 centres each of the 14 bars on a whole-number
 		// tick.
-		dateAxis.wv(-.5);
-		dateAxis.ww(13.5);
-		dateAxis.xc(1);
-		dateAxis.wv(new AxisFormatter(FormatAxisLabel));
-		dateAxis.wx(false);
-		dateAxis.wx(string.Format(Resources2.ResolveString(475928016), System.DateTime.Now));
+		dateAxis.Minimum = -.5;
+		dateAxis.Maximum = 13.5;
+		dateAxis.SetTickSpacing(1);
+		dateAxis.SetLabelFormatter(new AxisFormatter(FormatAxisLabel));
+		dateAxis.SetShowPoints(false);
+		dateAxis.SetSampleText(string.Format(Resources2.ResolveString(475928016), System.DateTime.Now));
 
 		ChartDataSet dataSet = chartGrid.Table();
-		dataSet.ass(dateAxis);
-		dataSet.ass(incomeModel);
-		dataSet.ass(expenseModel);
-		dataSet.ass(new Insets(1, 2, 1, 2));
-		dataSet.ass(Resources2.ResolveString(475924251) + 14 + Resources2.ResolveString(475924277));
-		dataSet.ass(true);
+		dataSet.SetIndexAxis(dateAxis);
+		dataSet.AddModel(incomeModel);
+		dataSet.AddModel(expenseModel);
+		dataSet.SetMargins(new Insets(1, 2, 1, 2));
+		dataSet.SetTitle(Resources2.ResolveString(475924251) + 14 + Resources2.ResolveString(475924277));
+		dataSet.SetLegendVisible(true);
 		
 		chartGrid.TooltipFunction += new SelectionChangedHandler(FormatTooltip);
 		chartGrid.ApplyColorStyles();
@@ -155,7 +155,7 @@ public sealed class ChartPanel : UserControl {
 		// minus 13 days.
 		DateTime dT = DiaryDocumentManager.GetActiveDocument().dzh().AddDays(-13);
 		dT = dT.AddDays(index);
-		return string.Format(Resources2.ResolveString(475924256), group.ata(), group.ata(index).auo(), dT);
+		return string.Format(Resources2.ResolveString(475924256), group.GetName(), group.GetSegment(index).GetValue(), dT);
 	}
 
 	private string FormatAxisLabel(ValueAxis axis, double value) {
@@ -179,17 +179,17 @@ public sealed class ChartPanel : UserControl {
 		for (int i=0; i<14; i++) {
 			DayRecord info = thisPlan.Entries().cli(ds);
 			if (info != null) {
-				incomeSeries.atb(i, (int)Math.Round(info.GetAccruedIncome()));
-				expenseSeries.atb(i, (int)Math.Round(info.GetAccruedExpense()));
+				incomeSeries.SetValue(i, (int)Math.Round(info.GetAccruedIncome()));
+				expenseSeries.SetValue(i, (int)Math.Round(info.GetAccruedExpense()));
 			} else {
-				incomeSeries.atb(i, 0);
-				expenseSeries.atb(i, 0);
+				incomeSeries.SetValue(i, 0);
+				expenseSeries.SetValue(i, 0);
 			}
 			ds = ds.AddDays(1);
 		}
 		// The data set is refreshed before the grid is invalidated so the repaint uses the new
 		// values.
-		chartGrid.Table().ast();
+		chartGrid.Table().Recompute();
 		chartGrid.Invalidate();
 	}
 

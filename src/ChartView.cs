@@ -196,63 +196,63 @@ public sealed class ChartView : UserControl
         // The bottom axis runs from 0 to 100 with ticks every 10, the range of the percentage
         // bars.
         AxisOptions ie = new AxisOptions(AxisPosition.Bottom);
-        ie.wv(0d);
-        ie.ww(100d);
-        ie.xc(10d);
-        ie.wx(Resources2.ResolveString(475927968));
-        ie.xa(false);
+        ie.Minimum = 0d;
+        ie.Maximum = 100d;
+        ie.SetTickSpacing(10d);
+        ie.SetSampleText(Resources2.ResolveString(475927968));
+        ie.SetLabelsVisible(false);
 
         im = new ChartModel(ie, new ChartStyle());
         series2 = new ChartSeries(Resources2.ResolveString(475927509));
-        series2.ata((object)ChangeKind.apz);
+        series2.SetStyle((object)ChangeKind.apz);
 
         // Each series gets three slots. Slot 0 holds the target, slot 1 the day total, and slot 2
         // the current selection. RefreshCharts and OnApplicationIdle write to them by index, so
         // the count must stay at three.
-        series2.atb(0d);
-        series2.atb(0d);
-        series2.atb(0d);
-        im.yg(series2);
+        series2.AddValue(0d);
+        series2.AddValue(0d);
+        series2.AddValue(0d);
+        im.AddSeries(series2);
 
         series3 = new ChartSeries(Resources2.ResolveString(475927498));
-        series3.ata((object)ChangeKind.aqa);
+        series3.SetStyle((object)ChangeKind.aqa);
 
-        series3.atb(0d);
-        series3.atb(0d);
-        series3.atb(0d);
-        im.yg(series3);
+        series3.AddValue(0d);
+        series3.AddValue(0d);
+        series3.AddValue(0d);
+        im.AddSeries(series3);
 
         series1 = new ChartSeries(Resources2.ResolveString(475927540));
-        series1.ata((object)ChangeKind.apy);
+        series1.SetStyle((object)ChangeKind.apy);
 
-        series1.atb(0d);
-        series1.atb(0d);
-        series1.atb(0d);
-        im.yg(series1);
+        series1.AddValue(0d);
+        series1.AddValue(0d);
+        series1.AddValue(0d);
+        im.AddSeries(series1);
 
         series4 = new ChartSeries(Resources2.ResolveString(475927522));
-        series4.ata((object)ChangeKind.aqb);
+        series4.SetStyle((object)ChangeKind.aqb);
 
-        series4.atb(0d);
-        series4.atb(0d);
-        series4.atb(0d);
-        im.yg(series4);
+        series4.AddValue(0d);
+        series4.AddValue(0d);
+        series4.AddValue(0d);
+        im.AddSeries(series4);
 
         // The left axis runs from -0.5 to 2.5 with a step of 1, so the three slots sit at 0, 1 and
         // 2 with half a unit of margin. FormatAxisLabel names each position.
         AxisOptions iDefaultNutrientsExist = new AxisOptions(AxisPosition.Left);
-        iDefaultNutrientsExist.wv(-0.5);
-        iDefaultNutrientsExist.ww(2.5);
-        iDefaultNutrientsExist.xc(1d);
-        iDefaultNutrientsExist.wx(Resources2.ResolveString(475928639));
-        iDefaultNutrientsExist.wv(new AxisFormatter(FormatAxisLabel));
-        iDefaultNutrientsExist.wx(false);
+        iDefaultNutrientsExist.Minimum = -0.5;
+        iDefaultNutrientsExist.Maximum = 2.5;
+        iDefaultNutrientsExist.SetTickSpacing(1d);
+        iDefaultNutrientsExist.SetSampleText(Resources2.ResolveString(475928639));
+        iDefaultNutrientsExist.SetLabelFormatter(new AxisFormatter(FormatAxisLabel));
+        iDefaultNutrientsExist.SetShowPoints(false);
 
         ChartDataSet iInstructionsFor = nutrientGrid.Table();
-        iInstructionsFor.ass((ValueAxis)iDefaultNutrientsExist); // به عنوان قلم
-        iInstructionsFor.ass((ChartLabel)im);
-        iInstructionsFor.ass(Resources2.ResolveString(475923237));
-        iInstructionsFor.ass(true);
+        iInstructionsFor.SetIndexAxis((ValueAxis)iDefaultNutrientsExist); // به عنوان قلم
+        iInstructionsFor.AddModel((ChartLabel)im);
+        iInstructionsFor.SetTitle(Resources2.ResolveString(475923237));
+        iInstructionsFor.SetLegendVisible(true);
 
         nutrientGrid.TooltipFunction += new SelectionChangedHandler(GetTooltip);
         nutrientGrid.ApplyColorStyles();
@@ -271,13 +271,13 @@ public sealed class ChartView : UserControl
 
         if (selection == null)
         {
-            series1.atb(2, 0d);
+            series1.SetValue(2, 0d);
 
-            series2.atb(2, 0d);
+            series2.SetValue(2, 0d);
 
-            series3.atb(2, 0d);
+            series3.SetValue(2, 0d);
 
-            series4.atb(2, 0d);
+            series4.SetValue(2, 0d);
         }
         else if (selection is FoodItem)
         {
@@ -289,13 +289,13 @@ public sealed class ChartView : UserControl
             {
                 NutrientSummary im = id.efc().eju();
 
-                series1.atb(2, im.csb());
+                series1.SetValue(2, im.csb());
 
-                series2.atb(2, im.csc());
+                series2.SetValue(2, im.csc());
 
-                series3.atb(2, im.csd());
+                series3.SetValue(2, im.csd());
 
-                series4.atb(2, im.cse());
+                series4.SetValue(2, im.cse());
             }
         }
         else if (selection is ActivityEntry)
@@ -307,13 +307,13 @@ public sealed class ChartView : UserControl
             {
                 NutrientSummary im = id.GetDetails().eju();
 
-                series1.atb(2, im.csb());
+                series1.SetValue(2, im.csb());
 
-                series2.atb(2, im.csc());
+                series2.SetValue(2, im.csc());
 
-                series3.atb(2, im.csd());
+                series3.SetValue(2, im.csd());
 
-                series4.atb(2, im.cse());
+                series4.SetValue(2, im.cse());
             }
         }
 
@@ -333,7 +333,7 @@ public sealed class ChartView : UserControl
     /// </summary>
     private string GetTooltip(ChartDataSet dataSet, BarGroup group, int index)
     {
-        return string.Format(Resources2.ResolveString(475923421), group.ata(), group.ata(index).auo());
+        return string.Format(Resources2.ResolveString(475923421), group.GetName(), group.GetSegment(index).GetValue());
     }
 
     /// <summary>
@@ -381,26 +381,26 @@ public sealed class ChartView : UserControl
 
         //- روزآمدسازی نمودارها
         NutrientSummary iTotalNutritionalFacts = iMenu.GetTotals().ekt().eju();
-        series1.atb(1, iTotalNutritionalFacts.csb());
-        series2.atb(1, iTotalNutritionalFacts.csc());
-        series3.atb(1, iTotalNutritionalFacts.csd());
-        series4.atb(1, iTotalNutritionalFacts.cse());
+        series1.SetValue(1, iTotalNutritionalFacts.csb());
+        series2.SetValue(1, iTotalNutritionalFacts.csc());
+        series3.SetValue(1, iTotalNutritionalFacts.csd());
+        series4.SetValue(1, iTotalNutritionalFacts.cse());
 
         // The targets are used only when at least one of ThirdRate, QuarterRate or HalfRate is
         // nonzero. WeeklyRate alone does not enable them. Otherwise the target bars are zeroed.
         if (iNutritionalFacts.ThirdRate() != 0 || iNutritionalFacts.QuarterRate() != 0 || iNutritionalFacts.HalfRate() != 0)
         {
-            series1.atb(0, iNutritionalFacts.ThirdRate());
-            series2.atb(0, iNutritionalFacts.QuarterRate());
-            series3.atb(0, iNutritionalFacts.HalfRate());
-            series4.atb(0, iNutritionalFacts.WeeklyRate());
+            series1.SetValue(0, iNutritionalFacts.ThirdRate());
+            series2.SetValue(0, iNutritionalFacts.QuarterRate());
+            series3.SetValue(0, iNutritionalFacts.HalfRate());
+            series4.SetValue(0, iNutritionalFacts.WeeklyRate());
         }
         else
         {
-            series1.atb(0, 0d);
-            series2.atb(0, 0d);
-            series3.atb(0, 0d);
-            series4.atb(0, 0d);
+            series1.SetValue(0, 0d);
+            series2.SetValue(0, 0d);
+            series3.SetValue(0, 0d);
+            series4.SetValue(0, 0d);
         }
 
         nutrientGrid.Invalidate();

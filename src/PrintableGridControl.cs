@@ -58,7 +58,7 @@ public sealed class PrintableGridControl : BorderedControl, IActionHandler
 		for (int labelIndex = 0; labelIndex < dataSet.LabelCount(); labelIndex++)
 		{
 			ChartLabel label = dataSet.GetLabel(labelIndex);
-			for (int groupIndex = 0; groupIndex < label.GroupCount(); groupIndex++)
+			for (int groupIndex = 0; groupIndex < label.GetGroupCount(); groupIndex++)
 			{
 				BarGroup group = label.GetGroup(groupIndex);
 				if (group.GetStyle() is ChangeKind)
@@ -110,7 +110,7 @@ public sealed class PrintableGridControl : BorderedControl, IActionHandler
 						parts[1] = Resources2.ResolveString(475928756);
 						parts[2] = hit.Index();
 						parts[3] = Resources2.ResolveString(475928756);
-						parts[4] = hit.Group().GetValue(hit.Index()).ToDisplayString();
+						parts[4] = hit.Group().GetSegment(hit.Index()).ToDisplayString();
 						text = string.Concat(parts);
 					}
 				}

@@ -171,37 +171,37 @@ public sealed class TrendChartControl : System.Windows.Forms.UserControl
 
 		_yaxis = new AxisOptions(AxisPosition.Left);
 		// Default axis range until RefreshChart sets the unit label for the selected measurement.
-		_yaxis.wx(5000d);
-		_yaxis.xa(0d);
-		_yaxis.xc(1d);
-		_yaxis.xa(Resources2.ResolveString(475927991));
-		_yaxis.wx(Resources2.ResolveString(475927087));
+		_yaxis.Minimum = 5000d;
+		_yaxis.Maximum = 0d;
+		_yaxis.SetTickSpacing(1d);
+		_yaxis.SetTitle(Resources2.ResolveString(475927991));
+		_yaxis.SetSampleText(Resources2.ResolveString(475927087));
 
 		ChartModel model = new ChartModel(_yaxis, new DetailedHandler());
 		_series = new ChartSeries(Resources2.ResolveString(475922747));
-		_series.ata(ChangeKind.aqc);
-		_series.ata(false);
+		_series.SetStyle(ChangeKind.aqc);
+		_series.SetMarkersVisible(false);
 		// Pre-fills sixty zero slots so the window is populated before any data is loaded.
 		for (int k = 0; k < 60; k++)
-			_series.atb(0d);
-		model.yg(_series);
+			_series.AddValue(0d);
+		model.AddSeries(_series);
 
 		_xaxis = new AxisOptions(AxisPosition.Bottom);
 		// The x range runs from -0.5 to 59.5 so each of the sixty day indices 0 to 59 sits centred
 		// in its own bar slot.
-		_xaxis.wv(-0.5);
-		_xaxis.ww(59.5);
-		_xaxis.xc(1d);
-		_xaxis.wv(new AxisFormatter(GetAxisText));
-		_xaxis.wx(false);
-		_xaxis.wx(string.Format(Resources2.ResolveString(475928016), DateTime.Now));
+		_xaxis.Minimum = -0.5;
+		_xaxis.Maximum = 59.5;
+		_xaxis.SetTickSpacing(1d);
+		_xaxis.SetLabelFormatter(new AxisFormatter(GetAxisText));
+		_xaxis.SetShowPoints(false);
+		_xaxis.SetSampleText(string.Format(Resources2.ResolveString(475928016), DateTime.Now));
 
 		_data = _chart.Table();
-		_data.ass((ValueAxis) _xaxis);
-		_data.ass((ChartLabel) model);
-		_data.ass(new Insets(1, 2, 1, 2));
-		_data.ass(Resources2.ResolveString(475922902) + 60 + Resources2.ResolveString(475924277));
-		_data.ass(true);
+		_data.SetIndexAxis((ValueAxis) _xaxis);
+		_data.AddModel((ChartLabel) model);
+		_data.SetMargins(new Insets(1, 2, 1, 2));
+		_data.SetTitle(Resources2.ResolveString(475922902) + 60 + Resources2.ResolveString(475924277));
+		_data.SetLegendVisible(true);
 
 		_chart.TooltipFunction += new SelectionChangedHandler(GetTipText);
 		_chart.ApplyColorStyles();
@@ -212,8 +212,8 @@ public sealed class TrendChartControl : System.Windows.Forms.UserControl
 		// Index 0 is the day 59 days before the current date, so index 59 is the current date
 		// itself.
 		System.DateTime date = DiaryDocumentManager.GetActiveDocument().dzh().AddDays(-59d);
-		date = date.AddDays((int) group.ata(index).aun());
-		return string.Format(Resources2.ResolveString(475924256), group.ata(), group.ata(index).auo(), date);
+		date = date.AddDays((int) group.GetSegment(index).GetCategory());
+		return string.Format(Resources2.ResolveString(475924256), group.GetName(), group.GetSegment(index).GetValue(), date);
 	}
 
 	string GetAxisText(ValueAxis axis, double value)
@@ -243,11 +243,11 @@ public sealed class TrendChartControl : System.Windows.Forms.UserControl
 		if (allocation != null)
 			unit = Amount.dak(allocation.eiw());
 
-		_yaxis.xa(unit.GetDisplayName());
-		_series.ata(_definition.GetDisplayName());
+		_yaxis.SetTitle(unit.GetDisplayName());
+		_series.SetName(_definition.GetDisplayName());
 
 		date = date.AddDays(-59d);
-		_series.atc();
+		_series.Clear();
 
 		foreach (DayRecord record in account.Entries())
 		{
@@ -261,11 +261,11 @@ public sealed class TrendChartControl : System.Windows.Forms.UserControl
 				// Records outside the window give day offsets below 0 or above 59; the series
 				// receives them as they are.
 				TimeSpan span = record.GetDate().Date - date.Date;
-				_series.atb(Math.Round((double) span.Days), value);
+				_series.AddPoint(Math.Round((double) span.Days), value);
 			}
 		}
 
-		_chart.Table().ast();
+		_chart.Table().Recompute();
 		_chart.Invalidate();
 	}
 
