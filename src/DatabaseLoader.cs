@@ -59,7 +59,6 @@ using FoodListGenerator;
           // FoodID is read as text and parsed; a non-numeric value throws FormatException.
           food.Code = Int32.Parse((string)reader["FoodID"]);
           food.FoodDescription = (string)reader["Descrip"];
-          food.Category = (string)reader["CatDescrip"];
 
           Ingredients.Add(food.Code, food);
 
@@ -129,13 +128,13 @@ using FoodListGenerator;
 
           Food food =  new Food();
           food.Id = Int32.Parse(reader.GetString(0));
-          food.Name = (string)reader["Name"];
+          food.Name = (string)reader["Descrip"];
           // Brand stays null when column 2 is DBNull.
           if( !reader.IsDBNull(2) ) {
-            food.Brand = (string)reader["Brand"];
+            food.Brand = reader.GetString(2);
           }
           food.Description = (string)reader["FdGrp_Desc"];
-          food.Barcode = (string)reader["Barcode"];
+          food.Barcode = (string)reader["LangDescDescription"];
 
           Foods.Add(food.Id, food);
 
@@ -155,7 +154,7 @@ using FoodListGenerator;
         int count = 0;
         while( reader.Read () ) {
           Routine n =  new Routine();
-          n.FoodCode = int.Parse((string)reader["FoodID"]);
+          n.FoodCode = int.Parse((string)reader["FdGrp_Cd"]);
           n.Amount = (float)reader.GetDouble(2);
           n.Description = (string)reader["FdGrp_Desc"];
           n.Calories = (float)reader.GetDouble(4);
@@ -183,16 +182,20 @@ using FoodListGenerator;
     /// </summary>
     public void PrintReport() {
         Console.WriteLine ("printing food nutrient table..." + Metric2.Metrics.GetCount());
-        foreach (Metric2 metric in Metric2.Metrics) {
-            Food food = (Food) Foods[metric.GetId()];
-            Console.WriteLine (food.Description);
+        foreach (Food food in Foods.Values) {
+            foreach (Metric2 metric in Metric2.Metrics) {
+                if (Portions.ContainsKey(food.Id + "_" + metric.GetId())) {
+                    Console.WriteLine (food.Description);
+                    break;
+                }
+            }
         }
 
         Console.WriteLine ("foods without nutrient data:");
         foreach (Food food in Foods.Values) {
             bool found = false;
             foreach (Metric2 metric in Metric2.Metrics) {
-                if (food.Id == metric.GetId()) {
+                if (Portions.ContainsKey(food.Id + "_" + metric.GetId())) {
                     found = true;
                     break;
                 }

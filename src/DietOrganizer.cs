@@ -613,8 +613,8 @@ public sealed class ItemTreeView : ItemListControl, IActionSource
 
 public sealed class Ingredient
 {
-    public int ordinal;
-    public string title;
+    public int Code;
+    public string FoodDescription;
     public string note;
 
     public Ingredient()
@@ -624,10 +624,10 @@ public sealed class Ingredient
 
 public sealed class Routine
 {
-    public int rank;
-    public float weight;
-    public string label;
-    public float ratio;
+    public int FoodCode;
+    public float Amount;
+    public string Description;
+    public float Calories;
 
     public Routine()
     {
