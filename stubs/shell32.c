@@ -1,6 +1,6 @@
 /*
  * Stand-in for the Windows shell's SHAddToRecentDocs (shell32.dll), which Linux lacks.
- * Built by DietDiary.csproj into libshell32.so and mapped by the dllmap in DietDiary.dll.config.
+ * Built by DietDiary.csproj into libshell32.so and mapped by the dllmap in app.config.
  * Like the shell's Recent folder, it records each document path it is given, one UTF-8 line
  * each, in $XDG_DATA_HOME/recent_docs.txt (~/.local/share/recent_docs.txt); a null path
  * clears the list. Item id lists (SHARD_PIDL) are not kept.
