@@ -193,7 +193,7 @@ public sealed class DailyEntryView : TimelineGrid
 				info = new DropDownListControl.LayoutInfo();
 				info.bwo(this);
 				DiaryDocumentManager.GetReminders().ug(new dy(_account, _day, row.Entry, value,
-					(string) _comboBox.GetSelectedItem(), this, info));
+					(string) _comboBox.GetSelectedValue(), this, info));
 			}
 			break;
 		}

@@ -701,12 +701,12 @@ public partial class ExerciseGrid : TimelineGrid, IActionHandler
                 else if( category == FoodCategory.Metric )
                 {
                     eLine2.SetSecondaryAmount(ParseAmount(NoteEditor.Text));
-                    eLine2.SetSecondaryUnit((string) NoteEditor.GetSelectedItem());
+                    eLine2.SetSecondaryUnit((string) NoteEditor.GetSelectedValue());
                 }
                 else if( category == FoodCategory.Custom )
                 {
                     eLine2.SetTertiaryAmount(ParseAmount(NoteEditor.Text));
-                    eLine2.SetTertiaryUnit((string) NoteEditor.GetSelectedItem());
+                    eLine2.SetTertiaryUnit((string) NoteEditor.GetSelectedValue());
                 }
                 else if( category == FoodCategory.Default )
                 {

@@ -309,7 +309,7 @@ public sealed class ComboBoxEditor : DropDownHost, IKeyInvoker, IActionSource {
 	/// <summary>
 	/// Returns the user specified value of the selected item.  This is useful for working with databases and such.
 	/// </summary>
-	public object GetSelectedItem() {
+	public object GetSelectedValue() {
 		ItemListControl.ListItem aItem = listControl.GetCurrentItem();
 		if( aItem != null )
 			return ((ComboItem)aItem.GetData()).GetValue();
@@ -455,7 +455,7 @@ public sealed class ComboBoxEditor : DropDownHost, IKeyInvoker, IActionSource {
 	/// Returns the value of the highlighted item while the control has focus and the drop down list is shown, otherwise null.
 	/// </summary>
 	/// <returns></returns>
-	public object GetValue() {
+	public object GetSelectedItem() {
 		object value = null;
 		// Returns null unless the control has focus, the list is open and an item is highlighted.
 		if( this.ContainsFocus && this.dropDown.Visible && this.listControl.GetCurrentItem() != null ) {
