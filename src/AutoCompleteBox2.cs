@@ -20,6 +20,16 @@ public sealed class AutoCompleteBox2 : DropDownHost, IKeyInvoker
 			this.text = text;
 			this.value = value;
 		}
+
+		public string Text()
+		{
+			return text;
+		}
+
+		public object Value()
+		{
+			return value;
+		}
 	}
 
 	private ChangeHandler3 keyForwarder;
@@ -115,12 +125,12 @@ public sealed class AutoCompleteBox2 : DropDownHost, IKeyInvoker
 
 	public bool IsTextBoxReadOnly()
 	{
-		return textBox.GetAutoHeight();
+		return textBox.GetTextBox().ReadOnly;
 	}
 
 	public void SetTextBoxReadOnly(bool value)
 	{
-		textBox.SetAutoHeight(value);
+		textBox.GetTextBox().ReadOnly = value;
 	}
 
 	public void ClearItems()
@@ -152,7 +162,7 @@ public sealed class AutoCompleteBox2 : DropDownHost, IKeyInvoker
 	/// When read-only this jumps to an item. Otherwise it replaces the text with the character and
 	/// puts the caret after it.
 	/// </summary>
-	public void HandleCharInput(char c)
+	public void TypeCharacter(char c)
 	{
 		if (textBox.GetTextBox().ReadOnly)
 		{
@@ -274,7 +284,7 @@ public sealed class AutoCompleteBox2 : DropDownHost, IKeyInvoker
 		format.Trimming = StringTrimming.EllipsisCharacter;
 		format.Alignment = StringAlignment.Near;
 		format.LineAlignment = StringAlignment.Center;
-		Rectangle bounds = item.Bounds();
+		Rectangle bounds = item.GetBounds();
 		// Leaves 2 pixels on each side and 1 pixel above and below the text.
 		bounds.Inflate(-2, -1);
 		ItemEntry entry = (ItemEntry)item.GetData();

@@ -42,7 +42,7 @@ public sealed class BorderlessTextBox : BorderedControl, IKeyInvoker
     /// An empty allowed set means any character; otherwise characters not in the set are ignored
     /// and the text stays as it was.
     /// </summary>
-    public void ReplaceWithChar(char c)
+    public void TypeCharacter(char c)
     {
         string allowed = textBox.GetAllowedChars();
         if (allowed == string.Empty || allowed.IndexOf(c) != -1)

@@ -26,15 +26,15 @@ public sealed class HorizontalTabStrip : ItemStrip
             int rowHeight = 0;
             foreach (ItemStrip.ListItem item in Items)
             {
-                Size size = DrawingHelper.Measure(g, Font, item.Content);
+                Size size = DrawingHelper.MeasureContent(g, Font, item.Content);
                 rowHeight = Math.Max(rowHeight, size.Height);
             }
 
             int index = 0;
-            int top = GetPadding().GetTop();
+            int top = GetPadding().Top();
             foreach (ItemStrip.ListItem item in Items)
             {
-                item.Bounds = new Rectangle(GetPadding().GetLeft(), top, Width - GetPadding().GetHorizontal(), rowHeight + 4);
+                item.Bounds = new Rectangle(GetPadding().Left(), top, Width - GetPadding().VerticalInset(), rowHeight + 4);
                 item.Index = index;
                 top += rowHeight + 4;
                 index++;
@@ -50,7 +50,7 @@ public sealed class HorizontalTabStrip : ItemStrip
         e.Graphics.TextRenderingHint = TextRenderingHint.AntiAlias;
         Rectangle bounds = ClientRectangle;
         Brush background = new SolidBrush(Color.White);
-        DrawingHelper.DrawRoundRect(e.Graphics, new Pen(SystemColors.ControlDark), background, bounds, 3);
+        DrawingHelper.DrawRoundedPanel(e.Graphics, new Pen(SystemColors.ControlDark), background, bounds, 3);
     }
 
     protected override void PaintContent(Graphics g, Rectangle bounds)
@@ -69,17 +69,17 @@ public sealed class HorizontalTabStrip : ItemStrip
             bounds = item.Bounds;
             if (item.Index == SelectedIndex)
             {
-                DrawingHelper.DrawRoundRect(g, new Pen(selectedBackground), selectedBackground, bounds, 3);
-                DrawingHelper.DrawTitle(g, bounds, Font, selectedText, item.Content);
+                DrawingHelper.DrawRoundedPanel(g, new Pen(selectedBackground), selectedBackground, bounds, 3);
+                DrawingHelper.DrawContent(g, bounds, Font, selectedText, item.Content);
             }
             else if (item == HoveredItem)
             {
-                DrawingHelper.DrawRoundRect(g, new Pen(SystemColors.ControlDark), null, bounds, 3);
-                DrawingHelper.DrawTitle(g, bounds, Font, text, item.Content);
+                DrawingHelper.DrawRoundedPanel(g, new Pen(SystemColors.ControlDark), null, bounds, 3);
+                DrawingHelper.DrawContent(g, bounds, Font, text, item.Content);
             }
             else
             {
-                DrawingHelper.DrawTitle(g, bounds, Font, text, item.Content);
+                DrawingHelper.DrawContent(g, bounds, Font, text, item.Content);
             }
         }
     }

@@ -109,7 +109,7 @@ public class ImageLabel : BorderedControl
 			ChartTitle title = new ChartTitle(Text, image);
 			using (Graphics g = CreateGraphics())
 			{
-				Size size = DrawingHelper.MeasureTitle(g, Font, title);
+				Size size = DrawingHelper.MeasureContent(g, Font, title);
 				Height = size.Height + GetPadding().HorizontalInset() + 2;
 				Width = size.Width + GetPadding().VerticalInset() + 2;
 			}
@@ -121,14 +121,14 @@ public class ImageLabel : BorderedControl
 	{
 		if (pressed)
 		{
-			DrawingHelper.DrawButtonFrame(g, bounds, false, BackColor);
+			DrawingHelper.DrawEdgeWithColor(g, bounds, false, BackColor);
 		}
 		else
 		{
 			// The raised frame is drawn while hovered. It is also drawn when ShowBorder is false.
 			if (hovered || !showBorder)
 			{
-				DrawingHelper.DrawButtonFrame(g, bounds, true, BackColor);
+				DrawingHelper.DrawEdgeWithColor(g, bounds, true, BackColor);
 			}
 		}
 		base.DrawBorder(g, bounds);
@@ -160,7 +160,7 @@ public class ImageLabel : BorderedControl
 					bounds.Offset(1, 1);
 				}
 				ChartTitle title = new ChartTitle(Text, image);
-				DrawingHelper.DrawTitle(g, bounds, Font, brush, title);
+				DrawingHelper.DrawContent(g, bounds, Font, brush, title);
 			}
 		}
 	}

@@ -137,7 +137,7 @@ public partial class ItemStrip : BorderedControl
         {
         }
 
-        public ListItem(string text, Image image) : this(new ChartTitle(text, image, Alignment.Center, Alignment.Left))
+        public ListItem(string text, Image image) : this(new ChartTitle(text, image, Alignment.Middle, Alignment.Near))
         {
         }
 

@@ -129,14 +129,14 @@ public partial class ItemListControl : BorderedControl
 			// view with pageSize 450 gives width 450.
 			this.Width = Math.Max(scroller.GetViewRectangle().Width, pageSize);
 		}
-		itemWidth = Width - GetBorder().GetHorizontalSize();
+		itemWidth = Width - GetPadding().VerticalInset();
 		currentFound = false;
-		top = GetBorder().GetTop();
+		top = GetPadding().Top();
 		index = 0;
 		foreach(ListItem i in this.items)
 		{
 			if(i == this.currentItem) currentFound = true;
-			i.bounds.X = GetBorder().GetLeft();
+			i.bounds.X = GetPadding().Left();
 			i.bounds.Y = top;
 			i.bounds.Width = itemWidth;
 			i.bounds.Height = MeasureItemHeight(i.GetGroup());
@@ -145,7 +145,7 @@ public partial class ItemListControl : BorderedControl
 			top += MeasureItemHeight(i.GetGroup());
 		}
 		if(!currentFound) SetCurrentItem(null, false);
-		this.Height = top + GetBorder().GetBottom();
+		this.Height = top + GetPadding().Right();
 		this.Invalidate();
 	}
 	/// <summary>
@@ -357,7 +357,7 @@ public partial class ItemListControl : BorderedControl
 			newIndex = Math.Max(0, Math.Min(newIndex, this.GetItemAccessor().Count()-1));
 			if(newIndex != currentItem.displayIndex)
 			{
-				ListItem item = this.GetItemAccessor().Get(newIndex);
+				ListItem item = this.GetItemAccessor().GetAt(newIndex);
 				if(CanChangeSelection())
 				{
 					if(shift && multiSelect)
@@ -407,7 +407,7 @@ public partial class ItemListControl : BorderedControl
 		int i = currentItem.GetIndex();
 		while(i < this.GetItemAccessor().Count() && total < height)
 		{
-			total += this.GetItemAccessor().Get(i).GetBounds().Height;
+			total += this.GetItemAccessor().GetAt(i).GetBounds().Height;
 			i++;
 		}
 		return i-1;
@@ -425,7 +425,7 @@ public partial class ItemListControl : BorderedControl
 		int i = currentItem.GetIndex();
 		while(i >= 0 && total < height)
 		{
-			total += this.GetItemAccessor().Get(i).GetBounds().Height;
+			total += this.GetItemAccessor().GetAt(i).GetBounds().Height;
 			i--;
 		}
 		return i+1;
@@ -444,7 +444,7 @@ public partial class ItemListControl : BorderedControl
 			if(pos.Y < viewRect.Y) cursor--;
 			else if(pos.Y > viewRect.Bottom) cursor++;
 			cursor = Math.Max(0, Math.Min(cursor, this.GetItemAccessor().Count()-1));
-			ListItem item = this.GetItemAccessor().Get(cursor);
+			ListItem item = this.GetItemAccessor().GetAt(cursor);
 			if(multiSelect)
 			{
 				if((Control.ModifierKeys & Keys.Control) == 0) ClearSelection();
@@ -643,7 +643,7 @@ public abstract partial class DropDownListControl : ItemListControl
 				if(e.KeyChar != '\r')
 				{
 					SetDropped(true);
-					if(dropped) ((IKeyInvoker)dropDownControl).InvokeKey(e.KeyChar);
+					if(dropped) ((IKeyInvoker)dropDownControl).TypeCharacter(e.KeyChar);
 				}
 				else SetDropped(false);
 			}
@@ -870,11 +870,44 @@ public abstract partial class DropDownListControl : ItemListControl
 	}
 	public sealed class LayoutInfo
 	{
-		private int[] widths;
-		private int count;
-		private int total;
+		private int[] selectedRows;
+		private int activeCell;
+		private int currentRow;
 		public LayoutInfo()
 		{
+		}
+		/// <summary>
+		/// Remembers the grid's current row, its active cell and the selected rows, so that a
+		/// command can bring the view back when it is done or undone.
+		/// </summary>
+		public void Capture(DropDownListControl grid)
+		{
+			currentRow = grid.GetCurrentItem() == null ? -1 : grid.GetCurrentItem().GetIndex();
+			activeCell = grid.GetActiveSubItem() == null ? -1 : grid.GetActiveSubItem().GetIndex();
+			ArrayList rows = new ArrayList();
+			foreach(ListItem item in grid.items)
+			{
+				if(item.IsSelected()) rows.Add(item.GetIndex());
+			}
+			selectedRows = (int[])rows.ToArray(typeof(int));
+		}
+		/// <summary>
+		/// Rows that no longer exist are skipped; with the current row gone nothing changes.
+		/// </summary>
+		public void Restore(DropDownListControl grid)
+		{
+			int count = grid.GetItemAccessor().Count();
+			if(currentRow < 0 || currentRow >= count) return;
+			grid.SetCurrentItem(grid.GetItemAccessor().GetAt(currentRow), false);
+			grid.ClearSelection();
+			foreach(int row in selectedRows)
+			{
+				if(row < count) grid.GetItemAccessor().GetAt(row).SetSelected(true);
+			}
+			int group = grid.GetCurrentItem().GetGroup();
+			if(activeCell >= 0 && activeCell < grid.GetSubItemCount(group)) grid.SetActiveSubItem(grid.GetSubItem(group, activeCell));
+			grid.OnSelectionChanged();
+			grid.Invalidate();
 		}
 	}
 }

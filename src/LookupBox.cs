@@ -187,7 +187,7 @@ public sealed class LookupBox : DropDownHost, IKeyInvoker, IActionSource
 		}
 	}
 
-	public void SetInitialChar(char character)
+	public void TypeCharacter(char character)
 	{
 		inputBox.Text = character.ToString();
 		// The caret goes after the single character, so the next keystroke appends instead of

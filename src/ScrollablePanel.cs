@@ -227,15 +227,15 @@ using System.Windows.Forms;
 		}
 
 		private void SetVScroll(int Val) {
-			// This upper limit is Maximum minus LargeChange; for example, content 500 and viewport
-			// 200 give 499 - 200 = 299.
-			int UpperLimit = vertScroll.Maximum - vertScroll.LargeChange;
+			// This upper limit is Maximum minus LargeChange plus one; for example, content 500 and
+			// viewport 200 give 499 - 200 + 1 = 300, which shows the last row.
+			int UpperLimit = vertScroll.Maximum - vertScroll.LargeChange + 1;
 			int LowerLimit = vertScroll.Minimum;
 			vertScroll.Value = Math.Max(LowerLimit, Math.Min(UpperLimit, Val));
 		}
 
 		private void SetHScroll(int Val) {
-			int UpperLimit = horzScroll.Maximum - horzScroll.LargeChange;
+			int UpperLimit = horzScroll.Maximum - horzScroll.LargeChange + 1;
 			int LowerLimit = horzScroll.Minimum;
 			horzScroll.Value = Math.Max(LowerLimit, Math.Min(UpperLimit, Val));
 		}
@@ -245,9 +245,9 @@ using System.Windows.Forms;
 		/// </summary>
 		/// <param name="e">The mouse wheel event arguments.</param>
 		protected override void OnMouseWheel(MouseEventArgs e) {
-			// Delta is multiplied by SmallChange directly, so one wheel notch of 120 moves 120
-			// small steps; wheel up gives a positive delta and scrolls toward the top.
-			SetVScroll(vertScroll.Value - vertScroll.SmallChange * e.Delta);
+			// One wheel notch (a Delta of 120) moves one small step; wheel up gives a positive
+			// delta and scrolls toward the top.
+			SetVScroll(vertScroll.Value - vertScroll.SmallChange * e.Delta / 120);
 		}
 		
 		/// <summary>

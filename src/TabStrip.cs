@@ -40,7 +40,7 @@ public sealed class TabStrip : ItemStrip
             int index = 0;
             foreach (ItemStrip.ListItem item in Items)
             {
-                Size size = DrawingHelper.Measure(g, Font, item.Content);
+                Size size = DrawingHelper.MeasureContent(g, Font, item.Content);
                 item.TextWidth = size.Width + 6;
                 item.Index = index;
                 totalWidth += item.TextWidth;
@@ -102,11 +102,11 @@ public sealed class TabStrip : ItemStrip
                     g.DrawLine(Pens.Black, bounds.Right - 2, bounds.Bottom - 2, bounds.Right - 2, bounds.Top);
                     g.DrawLine(Pens.Black, bounds.Right - 2, bounds.Top, bounds.Right - 1, bounds.Top);
                 }
-                DrawingHelper.DrawTitle(g, textBounds, Font, SystemBrushes.ControlText, item.Content);
+                DrawingHelper.DrawContent(g, textBounds, Font, SystemBrushes.ControlText, item.Content);
             }
             else
             {
-                DrawingHelper.DrawTitle(g, textBounds, Font, SystemBrushes.ControlDark, item.Content);
+                DrawingHelper.DrawContent(g, textBounds, Font, SystemBrushes.ControlDark, item.Content);
                 // A separator is drawn to the left of each unselected tab except the first, and
                 // left out next to the selected one so it looks joined to the page.
                 if (item.Index != 0 && SelectedIndex != item.Index - 1)

@@ -30,26 +30,26 @@ public partial class TimelineGrid: DropDownListControl {
 	/// </summary>
 	protected override void PaintItem(Graphics graphics, ItemListControl.ListItem item) {
 
-		if (item.edn())
-			graphics.FillRectangle(SystemBrushes.Highlight, item.edo());
+		if (item.IsSelected())
+			graphics.FillRectangle(SystemBrushes.Highlight, item.GetBounds());
 		// Border colour for the bottom line of the row and the right edge of each cell.
 		Pen borders = new Pen(SystemColors.Control);
-		graphics.DrawLine(borders, item.edo().Left, item.edo().Bottom - 1,
-			item.edo().Right, item.edo().Bottom - 1);
+		graphics.DrawLine(borders, item.GetBounds().Left, item.GetBounds().Bottom - 1,
+			item.GetBounds().Right, item.GetBounds().Bottom - 1);
 		// The item's index into rows selects the Row model, so rows must stay in step with the
 		// list items.
-		Row thisRow = (Row)rows[item.edm()];
+		Row thisRow = (Row)rows[item.GetGroup()];
 		int currentLeft = 0;
 		// Cells are painted left to right. Each fill starts one pixel after the previous cell's
 		// right edge, so the divider lines are never painted over.
-		foreach (Cell thisCell in thisRow.edt()) {
-			if (!item.edn())
-				graphics.FillRectangle(new SolidBrush(thisCell.edv()), currentLeft,
-					item.edo().Y, (thisCell.edy().Right - currentLeft),
-					item.edo().Height - 1);
-			graphics.DrawLine(borders, thisCell.edy().Right, item.edo().Top,
-				thisCell.edy().Right, item.edo().Bottom - 1);
-			currentLeft = thisCell.edy().Right + 1;
+		foreach (Cell thisCell in thisRow.GetCells()) {
+			if (!item.IsSelected())
+				graphics.FillRectangle(new SolidBrush(thisCell.GetColor()), currentLeft,
+					item.GetBounds().Y, (thisCell.GetBounds().Right - currentLeft),
+					item.GetBounds().Height - 1);
+			graphics.DrawLine(borders, thisCell.GetBounds().Right, item.GetBounds().Top,
+				thisCell.GetBounds().Right, item.GetBounds().Bottom - 1);
+			currentLeft = thisCell.GetBounds().Right + 1;
 		}
 		Pen innerPen = new Pen(Color.White);
 		Pen outerPen = new Pen(Color.Black);
@@ -59,8 +59,8 @@ public partial class TimelineGrid: DropDownListControl {
 			Rectangle focusRectangle;
 			// A row without sub-items frames the whole row. Height drops by 2 to keep the bottom
 			// border line visible.
-			if (GetSubItemCount(item.edm()) == 0) {
-				focusRectangle = item.edo();
+			if (GetSubItemCount(item.GetGroup()) == 0) {
+				focusRectangle = item.GetBounds();
 				focusRectangle.Height -= 2;
 				focusRectangle.Width -= 1;
 				graphics.DrawRectangle(outerPen, focusRectangle);
@@ -69,8 +69,8 @@ public partial class TimelineGrid: DropDownListControl {
 			} else if (activeSubItem != null) {
 				// The sub-item bounds are relative to the row, so they are shifted by the row's
 				// origin before drawing.
-				focusRectangle = activeSubItem.eds();
-				focusRectangle.Offset(item.edo().X, item.edo().Y);
+				focusRectangle = activeSubItem.GetBounds();
+				focusRectangle.Offset(item.GetBounds().X, item.GetBounds().Y);
 				focusRectangle.Height -= 1;
 				focusRectangle.Width -= 1;
 				graphics.DrawRectangle(outerPen, focusRectangle);
@@ -85,15 +85,15 @@ public partial class TimelineGrid: DropDownListControl {
 	/// </summary>
 	public override int GetSubItemCount(int rowndex) {
 		Row thisRow = (Row)rows[rowndex];
-		return thisRow.edu().bxl();
+		return thisRow.GetSubItems().Count();
 	}
 
 	public override DropDownListControl.SubItem GetSubItem(int rowndex, int columndex) {
 		Row thisRow = (Row)rows[rowndex];
 		// Returns null for a row that has no sub-items, instead of indexing into an empty list.
-		if (thisRow.edu().bxl() == 0)
+		if (thisRow.GetSubItems().Count() == 0)
 			return null;
-		return thisRow.edu().bxl(columndex);
+		return thisRow.GetSubItems().GetAt(columndex);
 	}
 
 	/// <summary>
@@ -106,31 +106,31 @@ public partial class TimelineGrid: DropDownListControl {
 		if (timeScale != null) {
 			timeScale.RefreshLayout();
 			// Calculate column width
-			Width = timeScale.ebc();
+			Width = timeScale.GetTotalWidth();
 			foreach (Row thisRow in rows) {
-				foreach (Cell thisCell in thisRow.edt()) {
+				foreach (Cell thisCell in thisRow.GetCells()) {
 					// Each cell runs from the left edge of its first column to the right edge of
 					// its last column, minus one pixel for the divider. Its height follows the
 					// row's measured item height.
-					thisCell.bxg(new Rectangle(
-						timeScale.bng().edl(thisCell.bxg()).edi().X,
+					thisCell.SetBounds(new Rectangle(
+						timeScale.GetColumns().GetAt(thisCell.GetFirstColumn()).GetBounds().X,
 						0,
-						timeScale.bng().edl(thisCell.bxh()).edi().Right -
-						timeScale.bng().edl(thisCell.bxg()).edi().X - 1,
-						MeasureItemHeight(thisRow.bwx())));
+						timeScale.GetColumns().GetAt(thisCell.GetLastColumn()).GetBounds().Right -
+						timeScale.GetColumns().GetAt(thisCell.GetFirstColumn()).GetBounds().X - 1,
+						MeasureItemHeight(thisRow.GetIndex())));
 					// An attached control gets the cell bounds one pixel shorter so the row's
 					// bottom border is not covered.
-					if (thisCell.edx() != null) {
-						Rectangle tmpRectangle = thisCell.edy();
+					if (thisCell.GetSubItem() != null) {
+						Rectangle tmpRectangle = thisCell.GetBounds();
 						tmpRectangle.Height -= 1;
-						thisCell.edx().bwj(tmpRectangle);
+						thisCell.GetSubItem().SetBounds(tmpRectangle);
 					}
 				}
 			}
 			// An open drop-down is moved to follow its sub-item after the layout changes.
 			if (dropped) {
-				Rectangle dropRectangle = activeSubItem.eds();
-				dropRectangle.Offset(GetCurrentItem().edo().X, GetCurrentItem().edo().Y);
+				Rectangle dropRectangle = activeSubItem.GetBounds();
+				dropRectangle.Offset(GetCurrentItem().GetBounds().X, GetCurrentItem().GetBounds().Y);
 				dropDownControl.Bounds = dropRectangle;
 			}
 		}
@@ -177,6 +177,10 @@ public partial class TimelineGrid: DropDownListControl {
 			public IEnumerator GetEnumerator() {
 				return FmRow.FmCells.GetEnumerator();
 			}
+
+			public Cell GetAt(int index) {
+				return (Cell)FmRow.FmCells[index];
+			}
 		}
 
 		public sealed class ItemsView : IEnumerable {
@@ -189,6 +193,14 @@ public partial class TimelineGrid: DropDownListControl {
 
 			public IEnumerator GetEnumerator() {
 				return FmRow.FmItems.GetEnumerator();
+			}
+
+			public int Count() {
+				return FmRow.FmItems.Count;
+			}
+
+			public DropDownListControl.SubItem GetAt(int index) {
+				return (DropDownListControl.SubItem)FmRow.FmItems[index];
 			}
 		}
 	}

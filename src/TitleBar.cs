@@ -92,8 +92,8 @@ using System.Drawing.Text;
 			r.Width -= 22;
 			// The gradient runs from a lighter blend of the caption colour down to the full
 			// caption colour.
-			Brush brush = new LinearGradientBrush(clip, DrawingHelper.Blend(SystemColors.InactiveCaption, 0.8f), SystemColors.InactiveCaption, LinearGradientMode.Vertical);
-			DrawingHelper.FillRoundedRectangle(gfx, new Pen(DrawingHelper.Blend(SystemColors.InactiveCaption, 0.8f)), brush, clip, 2);
+			Brush brush = new LinearGradientBrush(clip, DrawingHelper.ScaleColor(SystemColors.InactiveCaption, 0.8f), SystemColors.InactiveCaption, LinearGradientMode.Vertical);
+			DrawingHelper.DrawRoundedPanel(gfx, new Pen(DrawingHelper.ScaleColor(SystemColors.InactiveCaption, 0.8f)), brush, clip, 2);
 			// The pen and brushes created here are not disposed.
 			gfx.DrawString(Text, Font, new SolidBrush(SystemColors.ActiveCaptionText), r, sf);			
 		}
@@ -118,7 +118,7 @@ using System.Drawing.Text;
 		/// <param name="clip">The rectangle containing the predrawn part of the background.</param>
 		public void DrawGlyph(Graphics gfx, Rectangle clip) {
 			Pen pen = new Pen(SystemColors.ActiveCaptionText, 2);
-			DrawingHelper.DrawMagicXButton(gfx, clip, pen);
+			DrawingHelper.DrawCross(gfx, clip, pen);
 			pen.Dispose();
 		}
 	}
