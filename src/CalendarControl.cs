@@ -291,7 +291,7 @@ public sealed class CalendarControl : BorderedControl
 		// The title follows the grid's selection, which can be ahead of displayedDate during
 		// keyboard navigation.
 		string title = string.Format("{0:MMMM yyyy}", monthGrid.GetSelectedDate());
-		Brush brush = new LinearGradientBrush(bounds, DrawingHelper.Lighten(SystemColors.InactiveCaption, 0.8f), SystemColors.InactiveCaption, LinearGradientMode.Vertical);
+		Brush brush = new LinearGradientBrush(bounds, DrawingHelper.ScaleColor(SystemColors.InactiveCaption, 0.8f), SystemColors.InactiveCaption, LinearGradientMode.Vertical);
 		graphics.FillRectangle(brush, new Rectangle(0, 0, Width, headerHeight));
 		graphics.DrawString(title, Font, SystemBrushes.ActiveCaptionText, titleBounds, format);
 	}

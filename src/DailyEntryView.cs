@@ -16,7 +16,7 @@ public sealed class DailyEntryView : TimelineGrid
 
 	public DailyEntryView()
 	{
-		Font = DiaryDocumentManager.GetProfile().dyg(ChangeKind.aqp);
+		Font = DiaryDocumentManager.GetProfile().dyg(ChangeKind.MainFont);
 		_comboBox = new ComboBoxEditor();
 		_amountBox = new AmountBox();
 		_amountBox.eie().bxp(true);
@@ -33,7 +33,7 @@ public sealed class DailyEntryView : TimelineGrid
 		if (sender == (object) this)
 		{
 			DropDownListControl.LayoutInfo info = (DropDownListControl.LayoutInfo) state;
-			info.bwp(this);
+			info.Restore(this);
 		}
 	}
 
@@ -61,15 +61,15 @@ public sealed class DailyEntryView : TimelineGrid
 
 	private void OpenEntryDialog()
 	{
-		DayEntryRow row = (DayEntryRow) GetCurrentItem().bwb();
+		DayEntryRow row = (DayEntryRow) GetCurrentItem().GetData();
 		DropDownListControl.LayoutInfo info = new DropDownListControl.LayoutInfo();
-		info.bwo(this);
+		info.Capture(this);
 		DiaryDocumentManager.GetReminders().ug(new dy(_account, _day, row.Entry, null, null, this, info));
 	}
 
 	public override void SetDropped(bool dropped)
 	{
-		DayEntryRow row = (DayEntryRow) GetCurrentItem().bwb();
+		DayEntryRow row = (DayEntryRow) GetCurrentItem().GetData();
 		Allocation allocation = _day.GetBalances().GetAllocation(row.Entry);
 		Amount[] units = Definition.FindByCode(row.Entry.GetKey()).GetTags();
 
@@ -113,7 +113,7 @@ public sealed class DailyEntryView : TimelineGrid
 
 			// If no listed unit matched, the first list item is selected so a unit is always set.
 			if (_comboBox.GetListBox().GetCurrentItem() == null)
-				_comboBox.GetListBox().SetCurrentItem(_comboBox.GetListBox().GetItemAccessor().edr(0), true);
+				_comboBox.GetListBox().SetCurrentItem(_comboBox.GetListBox().GetItemAccessor().GetAt(0), true);
 
 			bog(_comboBox);
 			if (allocation != null)
@@ -129,7 +129,7 @@ public sealed class DailyEntryView : TimelineGrid
 
 	public override bool IsDropDownOpen()
 	{
-		DayEntryRow row = (DayEntryRow) GetCurrentItem().bwb();
+		DayEntryRow row = (DayEntryRow) GetCurrentItem().GetData();
 
 		// Returns false and keeps the editor open when the text is not a number; blank text is
 		// accepted and means no value.
@@ -165,7 +165,7 @@ public sealed class DailyEntryView : TimelineGrid
 
 	public override void OpenDropDown()
 	{
-		DayEntryRow row = (DayEntryRow) GetCurrentItem().bwb();
+		DayEntryRow row = (DayEntryRow) GetCurrentItem().GetData();
 		Amount[] units = Definition.FindByCode(row.Entry.GetKey()).GetTags();
 		object value;
 		DropDownListControl.LayoutInfo info;
@@ -178,7 +178,7 @@ public sealed class DailyEntryView : TimelineGrid
 			if (_amountBox.eie().Text.Trim() != string.Empty)
 				value = float.Parse(_amountBox.eie().Text);
 			info = new DropDownListControl.LayoutInfo();
-			info.bwo(this);
+			info.Capture(this);
 			string unit = units[0].GetDisplayName();
 			DiaryDocumentManager.GetReminders().ug(new dy(_account, _day, row.Entry, value, unit, this, info));
 			break;
@@ -191,7 +191,7 @@ public sealed class DailyEntryView : TimelineGrid
 			if (_comboBox.GetListBox().GetCurrentItem() != null)
 			{
 				info = new DropDownListControl.LayoutInfo();
-				info.bwo(this);
+				info.Capture(this);
 				DiaryDocumentManager.GetReminders().ug(new dy(_account, _day, row.Entry, value,
 					(string) _comboBox.GetSelectedValue(), this, info));
 			}
@@ -206,13 +206,13 @@ public sealed class DailyEntryView : TimelineGrid
 		// before the rows are rebuilt.
 		if (GetCurrentItem() != null)
 		{
-			DayEntryRow row = (DayEntryRow) GetCurrentItem().bwb();
+			DayEntryRow row = (DayEntryRow) GetCurrentItem().GetData();
 			if (!Definition.ContainsEntry(row.Entry))
 				HideDropDown();
 		}
 
 		BuildColumns();
-		Font = DiaryDocumentManager.GetProfile().dyg(ChangeKind.aqp);
+		Font = DiaryDocumentManager.GetProfile().dyg(ChangeKind.MainFont);
 		if (_account != null && _day != null)
 			LoadDay(_account, _day);
 		Invalidate();
@@ -220,26 +220,26 @@ public sealed class DailyEntryView : TimelineGrid
 
 	public void BuildColumns()
 	{
-		timeScale.bng().edk();
+		timeScale.GetColumns().Clear();
 		// Column widths come from the profile; EntryPanelHost.Refresh writes them back in the same
 		// order.
-		ConfigColumnList columns = DiaryDocumentManager.GetProfile().dyh(ChangeKind.arc);
+		ConfigColumnList columns = DiaryDocumentManager.GetProfile().dyh(ChangeKind.MeasurementColumns);
 
 		ChartTitle title = new ChartTitle(Resources2.ResolveString(475922767));
-		title.bgq = Alignment.Left;
-		timeScale.bng().bvv(new ColumnModel.ColumnSpec(title, columns.GetWidth(0), true));
-		timeScale.bng().bvv(new ColumnModel.ColumnSpec(Resources2.ResolveString(475925665), columns.GetWidth(1), true));
-		timeScale.bng().bvv(new ColumnModel.ColumnSpec(Resources2.ResolveString(475925431), columns.GetWidth(2), true));
-		timeScale.bng().bvv(new ColumnModel.ColumnSpec(Resources2.ResolveString(475922813), columns.GetWidth(3), true));
-		timeScale.bng().bvv(new ColumnModel.ColumnSpec(Resources2.ResolveString(475922794), columns.GetWidth(4), true));
+		title.HorizontalAlign = Alignment.Near;
+		timeScale.GetColumns().AddColumn(new ColumnModel.ColumnSpec(title, columns.GetWidth(0), true));
+		timeScale.GetColumns().AddColumn(new ColumnModel.ColumnSpec(Resources2.ResolveString(475925665), columns.GetWidth(1), true));
+		timeScale.GetColumns().AddColumn(new ColumnModel.ColumnSpec(Resources2.ResolveString(475925431), columns.GetWidth(2), true));
+		timeScale.GetColumns().AddColumn(new ColumnModel.ColumnSpec(Resources2.ResolveString(475922813), columns.GetWidth(3), true));
+		timeScale.GetColumns().AddColumn(new ColumnModel.ColumnSpec(Resources2.ResolveString(475922794), columns.GetWidth(4), true));
 
 		GetRows().Clear();
 		TimelineGrid.Row row = new TimelineGrid.Row(0, 20);
-		row.bwx(1, ChangeKind.app, (DropDownListControl.SubItem) null);
-		row.bwx(1, ChangeKind.apr, new DropDownListControl.SubItem(0));
-		row.bwx(1, ChangeKind.aps, (DropDownListControl.SubItem) null);
-		row.bwx(1, ChangeKind.aps, (DropDownListControl.SubItem) null);
-		row.bwx(1, ChangeKind.aps, (DropDownListControl.SubItem) null);
+		row.AddCell(1, ChangeKind.Caption, (DropDownListControl.SubItem) null);
+		row.AddCell(1, ChangeKind.ValueCell, new DropDownListControl.SubItem(0));
+		row.AddCell(1, ChangeKind.Plain, (DropDownListControl.SubItem) null);
+		row.AddCell(1, ChangeKind.Plain, (DropDownListControl.SubItem) null);
+		row.AddCell(1, ChangeKind.Plain, (DropDownListControl.SubItem) null);
 		GetRows().Add(row);
 
 		((BorderedControl) this).RefreshLayout();

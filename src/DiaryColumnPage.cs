@@ -198,12 +198,12 @@ public sealed class DiaryColumnPage : ColumnPanelBase
 
 		// The width left for the columns is the scroller width minus its vertical inset and one
 		// more pixel.
-		int itemWidth = scroller.Width - ((BorderedControl)scroller).RefreshLayout().VerticalInset() - 1;
+		int itemWidth = scroller.Width - ((BorderedControl)scroller).GetPadding().VerticalInset() - 1;
 
 		timeScale.GetColumns().AddColumn(new ColumnModel.ColumnSpec(string.Empty, 18, false));
 
 		ChartTitle title = new ChartTitle(Resources2.ResolveString(475923633));
-		title.TextAlignment = Alignment.Left;
+		title.HorizontalAlign = Alignment.Near;
 
 		// The name column takes whatever the 18-pixel lead column and the 80-pixel amount column
 		// leave. With 400 pixels available it is 400 - 18 - 80 = 302.

@@ -593,7 +593,7 @@ public sealed partial class DiaryDocumentManager
 			GetActiveDocument().avz(fileName);
 			GetMainFrame().Text = "DietFacade - " + Path.GetFileName(activeDocument.dzj());
 			OpenFile(fileName);
-			GetProfile().ars(ChangeKind.aph, fileName);
+			GetProfile().ars(ChangeKind.RecentFile, fileName);
 			Utils.AddToRecentDocs(fileName);
 			fileHistory.AddRecentFile(fileName);
 			SaveProfileXml();

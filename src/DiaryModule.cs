@@ -48,9 +48,9 @@ public sealed class DiaryModule : DiaryView
 
 			_panel.GetEntryView().LoadDay(account, day);
 			// Selects the first row so the chart always has a measurement to plot.
-			_panel.GetEntryView().SetCurrentItem(_panel.GetEntryView().GetItemAccessor().edr(0), true);
+			_panel.GetEntryView().SetCurrentItem(_panel.GetEntryView().GetItemAccessor().GetAt(0), true);
 
-			_header.Text = string.Format(DiaryDocumentManager.GetProfile().dyb(ChangeKind.apg), date);
+			_header.Text = string.Format(DiaryDocumentManager.GetProfile().dyb(ChangeKind.HeaderDateFormat), date);
 			((BorderedControl) _header).RefreshLayout();
 			// The chart is refreshed after the rows load, since it reads the selected row.
 			_panel.RefreshChart();

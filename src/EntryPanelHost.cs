@@ -18,10 +18,10 @@ public sealed class EntryPanelHost : HostPanel
 	{
 		((BorderedControl) Host).RefreshLayout();
 
-		ConfigColumnList columns = DiaryDocumentManager.GetProfile().dyh(ChangeKind.arc);
+		ConfigColumnList columns = DiaryDocumentManager.GetProfile().dyh(ChangeKind.MeasurementColumns);
 		// Saves the current column widths back to the profile so BuildColumns restores them.
-		foreach (ColumnModel.ColumnSpec column in GetContentPanel().bng())
-			columns.SetWidth(column.bvs(), column.bvm);
-		DiaryDocumentManager.GetProfile().ars(ChangeKind.arc, columns);
+		foreach (ColumnModel.ColumnSpec column in GetContentPanel().GetColumns())
+			columns.SetWidth(column.GetId(), column.Width);
+		DiaryDocumentManager.GetProfile().ars(ChangeKind.MeasurementColumns, columns);
 	}
 }

@@ -167,7 +167,7 @@ public sealed class FieldGridEditor : TimelineGrid
 	{
 		timeScale.GetColumnModel().Clear();
 
-		int width = scroller.Width - scroller.GetBorder().GetWidth();
+		int width = scroller.Width - scroller.GetPadding().VerticalInset();
 		// The name column takes the width the four fixed columns and a 5 pixel allowance leave
 		// over.
 		int nameWidth = width - 15 - 40 - 40 - 80 - 5;

@@ -116,7 +116,7 @@ public sealed class ItemsEditor : ColumnPanelBase
     timeScale.GetColumns().Clear();
     // The title column takes what is left after the 18 px and 80 px columns. For example, width
     // 400 with inset 2 gives tlt 397 and a title column of 299.
-    int tlt = scroller.Width - ( (BorderedControl)scroller ).RefreshLayout().VerticalInset() - 1;
+    int tlt = scroller.Width - ( (BorderedControl)scroller ).GetPadding().VerticalInset() - 1;
     timeScale.GetColumns().AddColumn( 
       new ColumnModel.ColumnSpec( string.Empty, 18, false ) );
     ChartTitle bt = new ChartTitle( Resources2.ResolveString( 475923633 ) ); 

@@ -141,9 +141,9 @@ public sealed class LookupBox : DropDownHost, IKeyInvoker, IActionSource
 			ModifyStyle(FoodItem.cax);
 		else
 		{
-			noItem = lookupList.GetCurrentItem().edm() != 1;
+			noItem = lookupList.GetCurrentItem().GetGroup() != 1;
 			if (!noItem)
-				ModifyStyle((FoodItem)lookupList.GetCurrentItem().bwb());
+				ModifyStyle((FoodItem)lookupList.GetCurrentItem().GetData());
 		}
 	}
 
@@ -161,7 +161,7 @@ public sealed class LookupBox : DropDownHost, IKeyInvoker, IActionSource
 	public override void RefreshLayout()
 	{
 		if (singleLine)
-			Height = Font.Height + GetPadding().sf() + 4;
+			Height = Font.Height + GetPadding().HorizontalInset() + 4;
 		base.RefreshLayout();
 	}
 
@@ -282,7 +282,7 @@ public sealed class LookupBox : DropDownHost, IKeyInvoker, IActionSource
 		}
 		// The form is at least as wide as this control. Its height is the list plus padding, but
 		// never more than a third of the screen height.
-		dropDownForm.Size = new Size(Math.Max(DropDown().GetMinWidth(), Width), Math.Min(Screen.PrimaryScreen.WorkingArea.Height / 3, lookupList.Height + scrollPanel.GetPadding().sf()));
+		dropDownForm.Size = new Size(Math.Max(DropDown().GetMinWidth(), Width), Math.Min(Screen.PrimaryScreen.WorkingArea.Height / 3, lookupList.Height + scrollPanel.GetPadding().HorizontalInset()));
 		dropDownForm.ComputeBounds();
 	}
 
@@ -307,7 +307,7 @@ public sealed class LookupBox : DropDownHost, IKeyInvoker, IActionSource
 		bool notFocused = !inputBox.Focused;
 		if (!notFocused)
 		{
-			bool empty = lookupList.GetItemAccessor().bwe() <= 0;
+			bool empty = lookupList.GetItemAccessor().Count() <= 0;
 			if (!empty)
 			{
 				bool visible = dropDownForm.Visible;
@@ -369,9 +369,9 @@ public sealed class LookupBox : DropDownHost, IKeyInvoker, IActionSource
 		bool skip = !(ContainsFocus && dropDownForm.Visible) || lookupList.GetCurrentItem() == null;
 		if (!skip)
 		{
-			skip = !(lookupList.GetCurrentItem().edm() == 1);
+			skip = !(lookupList.GetCurrentItem().GetGroup() == 1);
 			if (!skip)
-				result = lookupList.GetCurrentItem().bwb();
+				result = lookupList.GetCurrentItem().GetData();
 		}
 
 		return result;

@@ -60,8 +60,8 @@ public sealed class MainView : DiaryView {
 
 			diaryView.GetDiaryModel().bkn(planie, info);
 			// The selection is reset to the first item every time the view is refreshed.
-			diaryView.GetDiaryModel().SetCurrentItem(diaryView.GetDiaryModel().GetItemAccessor().edr(0), true);
-			infoPanel.Text = string.Format(DiaryDocumentManager.GetProfile().dyb(ChangeKind.apg), date);
+			diaryView.GetDiaryModel().SetCurrentItem(diaryView.GetDiaryModel().GetItemAccessor().GetAt(0), true);
+			infoPanel.Text = string.Format(DiaryDocumentManager.GetProfile().dyb(ChangeKind.HeaderDateFormat), date);
 			infoPanel.RefreshLayout();
 			diaryView.RefreshView();
 		}

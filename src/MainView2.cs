@@ -67,9 +67,9 @@ public sealed class MainView2 : DiaryView
 			// account.
 			DayRecord cs = ct.GetOrCreateEntry(d);
 			_collectionPanel.GetController().cbt(ct, cs);
-			_collectionPanel.GetController().aas(_collectionPanel.GetController().bnv().edr(0), true);
+			_collectionPanel.GetController().aas(_collectionPanel.GetController().bnv().GetAt(0), true);
 			// The profile string is a format pattern whose placeholder receives the date.
-			_mainTableInfo.Text = string.Format(DiaryDocumentManager.GetProfile().dyb(ChangeKind.apg), d);
+			_mainTableInfo.Text = string.Format(DiaryDocumentManager.GetProfile().dyb(ChangeKind.HeaderDateFormat), d);
 			_mainTableInfo.RefreshLayout();
 			_collectionPanel.RefreshContent();
 		}

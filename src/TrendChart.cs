@@ -26,29 +26,29 @@ public sealed class TrendChart : TimelineGrid
     public void RebuildChart()
     {
         // Clears the existing columns before adding, so repeated calls do not duplicate them.
-        timeScale.bng().edk();
+        timeScale.GetColumns().Clear();
 
         ChartTitle iTitleField = new ChartTitle(Resources2.ResolveString(475923448));
-        iTitleField.bgq = Alignment.bwk;
-        timeScale.bng().bvv(new ColumnModel.ColumnSpec(iTitleField, 80, true));
+        iTitleField.HorizontalAlign = Alignment.bwk;
+        timeScale.GetColumns().AddColumn(new ColumnModel.ColumnSpec(iTitleField, 80, true));
 
-        timeScale.bng().bvv(new ColumnModel.ColumnSpec(Resources2.ResolveString(475924725), 50, true));
+        timeScale.GetColumns().AddColumn(new ColumnModel.ColumnSpec(Resources2.ResolveString(475924725), 50, true));
 
-        timeScale.bng().bvv(new ColumnModel.ColumnSpec(Resources2.ResolveString(475926356), 40, true));
+        timeScale.GetColumns().AddColumn(new ColumnModel.ColumnSpec(Resources2.ResolveString(475926356), 40, true));
 
-        timeScale.bng().bvv(new ColumnModel.ColumnSpec(Resources2.ResolveString(475923433), 100, true));
+        timeScale.GetColumns().AddColumn(new ColumnModel.ColumnSpec(Resources2.ResolveString(475923433), 100, true));
 
-        timeScale.bng().bvv(new ColumnModel.ColumnSpec(Resources2.ResolveString(475923349), 50, true));
+        timeScale.GetColumns().AddColumn(new ColumnModel.ColumnSpec(Resources2.ResolveString(475923349), 50, true));
 
         this.GetRows().Clear();
         // A single row of five cells. The first is of a different kind from the four that follow,
         // so the order matches the columns above.
         TimelineGrid.Row iBalanceList = new TimelineGrid.Row(0, 20);
-        iBalanceList.bwx(1, ChangeKind.app, (DropDownListControl.SubItem)null);
-        iBalanceList.bwx(1, ChangeKind.aps, (DropDownListControl.SubItem)null);
-        iBalanceList.bwx(1, ChangeKind.aps, (DropDownListControl.SubItem)null);
-        iBalanceList.bwx(1, ChangeKind.aps, (DropDownListControl.SubItem)null);
-        iBalanceList.bwx(1, ChangeKind.aps, (DropDownListControl.SubItem)null);
+        iBalanceList.AddCell(1, ChangeKind.Caption, (DropDownListControl.SubItem)null);
+        iBalanceList.AddCell(1, ChangeKind.Plain, (DropDownListControl.SubItem)null);
+        iBalanceList.AddCell(1, ChangeKind.Plain, (DropDownListControl.SubItem)null);
+        iBalanceList.AddCell(1, ChangeKind.Plain, (DropDownListControl.SubItem)null);
+        iBalanceList.AddCell(1, ChangeKind.Plain, (DropDownListControl.SubItem)null);
         this.GetRows().Add(iBalanceList);
         ((BorderedControl)this).RefreshLayout();
     }
@@ -73,7 +73,7 @@ public sealed class TrendChart : TimelineGrid
     /// </summary>
     public int GetPlotOffset()
     {
-        return ((BorderedControl)scroller).RefreshLayout().sg() + SystemInformation.VerticalScrollBarWidth + timeScale.ebc();
+        return ((BorderedControl)scroller).GetPadding().VerticalInset() + SystemInformation.VerticalScrollBarWidth + timeScale.GetTotalWidth();
     }
 
     /// <summary>

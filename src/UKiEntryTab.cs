@@ -230,7 +230,7 @@ public sealed class TrendChartControl : System.Windows.Forms.UserControl
 		if (_container.GetEntryView().GetCurrentItem() == null)
 			return;
 
-		DailyEntryView.DayEntryRow row = (DailyEntryView.DayEntryRow) _container.GetEntryView().GetCurrentItem().bwb();
+		DailyEntryView.DayEntryRow row = (DailyEntryView.DayEntryRow) _container.GetEntryView().GetCurrentItem().GetData();
 		_definition = row.Entry;
 
 		Account account = DiaryDocumentManager.GetActiveDocument().dzg();

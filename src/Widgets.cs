@@ -341,7 +341,7 @@ public sealed class ComboBoxEditor : DropDownHost, IKeyInvoker, IActionSource {
 		// The drop-down is never narrower than the control, and its height is limited to a third
 		// of the primary screen's working area. With a 900-pixel working area, a long list gets a
 		// 300-pixel drop-down and scrolls.
-		this.dropDown.Size = new Size( Math.Max( this.DropDown().GetMinWidth(), Width ), Math.Min( Screen.PrimaryScreen.WorkingArea.Height / 3, this.listControl.Height + this.scrollPanel.GetPadding().GetVerticalTotal() ) );
+		this.dropDown.Size = new Size( Math.Max( this.DropDown().GetMinWidth(), Width ), Math.Min( Screen.PrimaryScreen.WorkingArea.Height / 3, this.listControl.Height + this.scrollPanel.GetPadding().HorizontalInset() ) );
 	}
 	private void PaintItem( Graphics graphics, ItemListControl.ListItem aItem ) {
 		this.listControl.PaintItemBackground( graphics, aItem );
@@ -499,11 +499,11 @@ public sealed class AutoSizeLabel : ImageLabel {
 			ChartTitle title = new ChartTitle( this.Text, this.image );
 			Graphics mr = CreateGraphics();
 			try {
-				Size av = DrawingHelper.MeasureTitle( mr, Font, title );
-				Height = av.Height + this.GetPadding().GetVerticalTotal() + 2;
+				Size av = DrawingHelper.MeasureContent( mr, Font, title );
+				Height = av.Height + this.GetPadding().HorizontalInset() + 2;
 				// The extra 11 pixels leave room for the drop-down arrow, and the extra 2 pixels
 				// allow for the border.
-				Width = av.Width + this.GetPadding().GetHorizontalTotal() + 2 + 11;
+				Width = av.Width + this.GetPadding().VerticalInset() + 2 + 11;
 			}
 			finally {
 				if( mr != null ) ((IDisposable)mr).Dispose();
@@ -633,15 +633,15 @@ public sealed class DropDownButton : ImageLabel {
 			ChartTitle title = new ChartTitle( this.Text, this.image );
 			Graphics mr = CreateGraphics();
 			try {
-				Size av = DrawingHelper.MeasureTitle( mr, Font, title );
+				Size av = DrawingHelper.MeasureContent( mr, Font, title );
 				// size is the button height needed for the text. Half of it plus 4 pixels is added
 				// to the width for the arrow. For a text 16 pixels high with no padding, size is
 				// 18 and the width grows by 13.
-				int size = av.Height + this.GetPadding().GetVerticalTotal() + 2;
-				Width = av.Width + this.GetPadding().GetHorizontalTotal() + 2 + ( size / 2 + 4 );
+				int size = av.Height + this.GetPadding().HorizontalInset() + 2;
+				Width = av.Width + this.GetPadding().VerticalInset() + 2 + ( size / 2 + 4 );
 				// The height is at least one line of the font plus padding, even when the measured
 				// title is shorter.
-				Height = Math.Max( Font.Height + this.GetPadding().GetVerticalTotal() + 2, size );
+				Height = Math.Max( Font.Height + this.GetPadding().HorizontalInset() + 2, size );
 			}
 			finally {
 				if( mr != null ) ((IDisposable)mr).Dispose();

@@ -139,11 +139,11 @@ public sealed class WorkspaceControl : UserControl, IActionHandler, IActionSourc
 
 		_collectionView.BackColor = Color.White;
 		
-		_leftSidePanel.Width = DiaryDocumentManager.GetProfile().dya(ChangeKind.aqq);
-		SetLeftVisible(DiaryDocumentManager.GetProfile().dyc(ChangeKind.aqr));
+		_leftSidePanel.Width = DiaryDocumentManager.GetProfile().dya(ChangeKind.FoodLeftPanelWidth);
+		SetLeftVisible(DiaryDocumentManager.GetProfile().dyc(ChangeKind.FoodLeftPanelVisible));
 		// -1 in the profile means no stored height, so the designer height of 125 is kept.
-		if (DiaryDocumentManager.GetProfile().dya(ChangeKind.aqs) != -1) _mealDescPanel.Height = DiaryDocumentManager.GetProfile().dya(ChangeKind.aqs);
-		SetBottomVisible(DiaryDocumentManager.GetProfile().dyc(ChangeKind.aqt));
+		if (DiaryDocumentManager.GetProfile().dya(ChangeKind.FoodBottomPanelHeight) != -1) _mealDescPanel.Height = DiaryDocumentManager.GetProfile().dya(ChangeKind.FoodBottomPanelHeight);
+		SetBottomVisible(DiaryDocumentManager.GetProfile().dyc(ChangeKind.FoodBottomPanelVisible));
 
 		// Handlers are attached after the stored values are applied, so restoring them does not
 		// write them straight back to the profile.
@@ -238,9 +238,9 @@ public sealed class WorkspaceControl : UserControl, IActionHandler, IActionSourc
 	public object GetSelectedKey()
 	{
 		object selectedFile = null;
-		if (_collectionView.ContainsFocus && _collectionView.caw().ebd() != null && !_collectionView.caw().ebl() && _collectionView.caw().ebd().edm() == 1)
+		if (_collectionView.ContainsFocus && _collectionView.caw().ebd() != null && !_collectionView.caw().ebl() && _collectionView.caw().ebd().GetGroup() == 1)
 		{
-			ColumnPanelBase.jk fileListEntry = (ColumnPanelBase.jk)_collectionView.caw().ebd().bvw;
+			ColumnPanelBase.jk fileListEntry = (ColumnPanelBase.jk)_collectionView.caw().ebd().GetData();
 			selectedFile = fileListEntry.cdn;
 		}
 		
@@ -249,21 +249,21 @@ public sealed class WorkspaceControl : UserControl, IActionHandler, IActionSourc
 	
 	private void _leftSidePanel_SizeChanged(object sender, EventArgs e)
 	{
-		DiaryDocumentManager.GetProfile().ars(ChangeKind.aqq, _leftSidePanel.Width);
+		DiaryDocumentManager.GetProfile().ars(ChangeKind.FoodLeftPanelWidth, _leftSidePanel.Width);
 	}
 
 	private void _leftSidePanel_VisibleChanged(object sender, EventArgs e)
 	{
-		DiaryDocumentManager.GetProfile().ars(ChangeKind.aqr, _leftSidePanel.Visible);
+		DiaryDocumentManager.GetProfile().ars(ChangeKind.FoodLeftPanelVisible, _leftSidePanel.Visible);
 	}
 	
 	private void _mealDescPanel_SizeChanged(object sender, EventArgs e)
 	{
-		DiaryDocumentManager.GetProfile().ars(ChangeKind.aqs, _mealDescPanel.Height);
+		DiaryDocumentManager.GetProfile().ars(ChangeKind.FoodBottomPanelHeight, _mealDescPanel.Height);
 	}
 	
 	private void _mealDescPanel_VisibleChanged(object sender, EventArgs e)
 	{
-		DiaryDocumentManager.GetProfile().ars(ChangeKind.aqt, _mealDescPanel.Visible);
+		DiaryDocumentManager.GetProfile().ars(ChangeKind.FoodBottomPanelVisible, _mealDescPanel.Visible);
 	}
 }
