@@ -39,8 +39,8 @@ public sealed class DiaryColumnPage : ColumnPanelBase
 	/// </summary>
 	public override void ProcessTabKey(Keys key, bool shift, bool control)
 	{
-		if(GetCurrentItem() != null && GetCurrentItem().GetIndex() == GetItemAccessor().GetCount() - 1
-			&& GetActiveSubItem() != null && GetActiveSubItem().GetColumnIndex() == GetSubItemCount(GetCurrentItem().GetKind()) - 1 && key == Keys.Tab && !shift)
+		if(GetCurrentItem() != null && GetCurrentItem().GetIndex() == GetItemAccessor().Count() - 1
+			&& GetActiveSubItem() != null && GetActiveSubItem().GetIndex() == GetSubItemCount(GetCurrentItem().GetGroup()) - 1 && key == Keys.Tab && !shift)
 		{
 			// Any open drop-down is handled before focus leaves the grid, so it does not stay open
 			// over another control.
@@ -54,7 +54,7 @@ public sealed class DiaryColumnPage : ColumnPanelBase
 		else
 		{
 			if(GetCurrentItem() != null && GetCurrentItem().GetIndex() == 0
-				&& GetActiveSubItem() != null && GetActiveSubItem().GetColumnIndex() == 0 && key == Keys.Tab && shift)
+				&& GetActiveSubItem() != null && GetActiveSubItem().GetIndex() == 0 && key == Keys.Tab && shift)
 			{
 				if(dropped && IsDropDownOpen())
 				{

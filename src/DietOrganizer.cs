@@ -243,20 +243,20 @@ public sealed class ItemTreeView : ItemListControl, IActionSource
         Rectangle bounds = item.GetBounds();
         // This leaves a 2-pixel horizontal and 1-pixel vertical margin inside the item.
         bounds.Inflate(-2, -1);
-        switch (item.GetKind())
+        switch (item.GetGroup())
         {
             case 1:
             case 2:
                 Serving serving = null;
                 string text = string.Empty;
-                if (item.GetValue() is Serving)
+                if (item.GetData() is Serving)
                 {
-                    serving = (Serving)item.GetValue();
+                    serving = (Serving)item.GetData();
                     text = serving.Label();
                 }
                 else
                 {
-                    CellFormat line = (CellFormat)item.GetValue();
+                    CellFormat line = (CellFormat)item.GetData();
                     serving = line.GetStyleDefinition();
                     text = line.GetPrefix();
                 }
@@ -271,9 +271,9 @@ public sealed class ItemTreeView : ItemListControl, IActionSource
 
     public void EditSelectedItem()
     {
-        if (GetCurrentItem() != null && GetCurrentItem().GetKind() == 1)
+        if (GetCurrentItem() != null && GetCurrentItem().GetGroup() == 1)
         {
-            Serving serving = (Serving)GetCurrentItem().GetValue();
+            Serving serving = (Serving)GetCurrentItem().GetData();
             // The Serving.Empty entry has no exercise to edit.
             if (serving != Serving.Empty)
             {
@@ -282,9 +282,9 @@ public sealed class ItemTreeView : ItemListControl, IActionSource
                 editor.ShowDialog(this);
             }
         }
-        else if (GetCurrentItem() != null && GetCurrentItem().GetKind() == 2)
+        else if (GetCurrentItem() != null && GetCurrentItem().GetGroup() == 2)
         {
-            CellFormat line = (CellFormat)GetCurrentItem().GetValue();
+            CellFormat line = (CellFormat)GetCurrentItem().GetData();
             // Lines whose style id equals MinimumWidth are not opened in the editor.
             if (line.GetStyleId() != DiaryDocumentManager.MinimumWidth)
             {
@@ -297,9 +297,9 @@ public sealed class ItemTreeView : ItemListControl, IActionSource
 
     public void FindSelectedItem()
     {
-        if (GetCurrentItem() != null && GetCurrentItem().GetKind() == 1)
+        if (GetCurrentItem() != null && GetCurrentItem().GetGroup() == 1)
         {
-            Serving serving = (Serving)GetCurrentItem().GetValue();
+            Serving serving = (Serving)GetCurrentItem().GetData();
             if (serving.Quantity() != DiaryDocumentManager.MinimumWidth)
             {
                 ReplaceDialog dialog = DiaryDocumentManager.GetMainFrame().FindDialog;
@@ -307,9 +307,9 @@ public sealed class ItemTreeView : ItemListControl, IActionSource
                 dialog.OpenTab(1, null);
             }
         }
-        else if (GetCurrentItem() != null && GetCurrentItem().GetKind() == 2)
+        else if (GetCurrentItem() != null && GetCurrentItem().GetGroup() == 2)
         {
-            CellFormat line = (CellFormat)GetCurrentItem().GetValue();
+            CellFormat line = (CellFormat)GetCurrentItem().GetData();
             ReplaceDialog dialog = DiaryDocumentManager.GetMainFrame().FindDialog;
             dialog.SetExerciseChoice(line.GetStyleDefinition());
             dialog.OpenTab(1, line.GetPrefix());
@@ -385,19 +385,19 @@ public sealed class ItemTreeView : ItemListControl, IActionSource
         while (enumerator.MoveNext())
         {
             ItemListControl.ListItem item = (ItemListControl.ListItem)enumerator.Current;
-            if (item.IsSelected() && item.GetKind() == 1)
+            if (item.IsSelected() && item.GetGroup() == 1)
             {
-                Serving serving = (Serving)item.GetValue();
+                Serving serving = (Serving)item.GetData();
                 CellFormat line = new CellFormat();
                 line.SetStyleId(serving.Quantity());
                 if (!(askQuantity && !AskQuantity(line)))
                     lines.Add(line);
             }
-            else if (item.IsSelected() && item.GetKind() == 2)
+            else if (item.IsSelected() && item.GetGroup() == 2)
             {
                 // Only prefix and style id are copied. The amount comes from the quantity prompt
                 // when askQuantity is set.
-                CellFormat source = (CellFormat)item.GetValue();
+                CellFormat source = (CellFormat)item.GetData();
                 CellFormat line = new CellFormat();
                 line.SetPrefix(source.GetPrefix());
                 line.SetStyleId(source.GetStyleId());
@@ -493,7 +493,7 @@ public sealed class ItemTreeView : ItemListControl, IActionSource
                 items.Add(new ItemListControl.ListItem(serving, 1));
         }
         GetItemAccessor().SetItems(items);
-        if (GetItemAccessor().GetCount() > 0)
+        if (GetItemAccessor().Count() > 0)
             SetCurrentItem(GetItemAccessor().GetAt(selectedIndex), true);
     }
 
@@ -514,7 +514,7 @@ public sealed class ItemTreeView : ItemListControl, IActionSource
                 items.Add(new ItemListControl.ListItem(line, 2));
             }
             GetItemAccessor().SetItems(items);
-            if (GetItemAccessor().GetCount() > 0)
+            if (GetItemAccessor().Count() > 0)
                 SetCurrentItem(GetItemAccessor().GetAt(0), true);
         }
     }
@@ -585,7 +585,7 @@ public sealed class ItemTreeView : ItemListControl, IActionSource
                 items.Add(new ItemListControl.ListItem(serving, 1));
         }
         GetItemAccessor().SetItems(items);
-        if (GetItemAccessor().GetCount() > 0)
+        if (GetItemAccessor().Count() > 0)
             SetCurrentItem(GetItemAccessor().GetAt(selectedIndex), true);
     }
 
@@ -595,15 +595,15 @@ public sealed class ItemTreeView : ItemListControl, IActionSource
         // Returns null whenever the list does not have focus, even if an item is current.
         if (ContainsFocus && GetCurrentItem() != null)
         {
-            if (GetCurrentItem().GetKind() == 1)
+            if (GetCurrentItem().GetGroup() == 1)
             {
-                result = GetCurrentItem().GetValue();
+                result = GetCurrentItem().GetData();
             }
             else
             {
-                if (GetCurrentItem().GetKind() == 2)
+                if (GetCurrentItem().GetGroup() == 2)
                 {
-                    result = GetCurrentItem().GetValue();
+                    result = GetCurrentItem().GetData();
                 }
             }
         }
@@ -723,14 +723,14 @@ public sealed class FolderItem : ExerciseGrid
         DietDiary.Data.ConfigColumnList columns = DiaryDocumentManager.GetProfile().GetColumnList(ChangeKind.ExerciseColumns);
         ChartTitle title = new ChartTitle(Resources2.ResolveString(475927922));
         title.HorizontalAlign = Alignment.Near;
-        timeScale.GetColumns().Add(new ColumnModel.ColumnSpec(title, columns.GetWidth(0), true));
-        timeScale.GetColumns().Add(new ColumnModel.ColumnSpec(Resources2.ResolveString(475924705), columns.GetWidth(1), true));
+        timeScale.GetColumns().AddColumn(new ColumnModel.ColumnSpec(title, columns.GetWidth(0), true));
+        timeScale.GetColumns().AddColumn(new ColumnModel.ColumnSpec(Resources2.ResolveString(475924705), columns.GetWidth(1), true));
         int index = 2;
         while (index < columns.Count)
         {
             FoodCategory category = (FoodCategory)FoodCategory.Registry.FindByKey(columns.GetId(index));
             ColumnModel.ColumnSpec column = new ColumnModel.ColumnSpec(category.GetDisplayName(), columns.GetWidth(index), true);
-            timeScale.GetColumns().Add(column);
+            timeScale.GetColumns().AddColumn(column);
             index++;
         }
         GetRows().Clear();

@@ -195,13 +195,13 @@ public partial class ExerciseGrid : TimelineGrid, IActionHandler
             ClearSelection();
 
             // move to the row inserted
-            if( GetCurrentItem().GetRowIndex() == 1 )
+            if( GetCurrentItem().GetGroup() == 1 )
             {
-                SetCurrentItem(GetItemAccessor().GetItemAt(currentIndex), true);
+                SetCurrentItem(GetItemAccessor().GetAt(currentIndex), true);
             }
             else
             {
-                SetCurrentItem(GetItemAccessor().GetItemAt(currentIndex+1), true);
+                SetCurrentItem(GetItemAccessor().GetAt(currentIndex+1), true);
             }
         }
     }
@@ -224,7 +224,7 @@ public partial class ExerciseGrid : TimelineGrid, IActionHandler
             GridItem gridItem = (GridItem) item.GetData();
             // Only exercise rows (row index 0) are used; empty rows (row index 1) are skipped even
             // when selected.
-            if( item.GetRowIndex() == 0 && item.IsSelected() )
+            if( item.GetGroup() == 0 && item.IsSelected() )
             {
                 CellFormat line = gridItem.Line;
                 int position = CountLinesBefore(item);
@@ -248,7 +248,7 @@ public partial class ExerciseGrid : TimelineGrid, IActionHandler
         foreach( ItemListControl.ListItem item in GetItemAccessor() )
         {
             GridItem gridItem = (GridItem) item.GetData();
-            if( item.GetRowIndex() == 0 && item.IsSelected() )
+            if( item.GetGroup() == 0 && item.IsSelected() )
             {
                 CellFormat line = gridItem.Line;
                 // The position is 0 because flagging needs only the line, not where it sits.
@@ -278,7 +278,7 @@ public partial class ExerciseGrid : TimelineGrid, IActionHandler
         foreach( ItemListControl.ListItem item in GetItemAccessor() )
         {
             GridItem gridItem = (GridItem) item.GetData();
-            if( item.GetRowIndex() == 0 && item.IsSelected() )
+            if( item.GetGroup() == 0 && item.IsSelected() )
             {
                 CellFormat line = gridItem.Line;
                 eList.Add(new ClipboardExerciseLine(line));
@@ -352,7 +352,7 @@ public partial class ExerciseGrid : TimelineGrid, IActionHandler
 
         // GetCurrentItem is not checked for null here, so the grid needs a current item when this
         // is called.
-        if( GetCurrentItem().GetRowIndex() == 0 )
+        if( GetCurrentItem().GetGroup() == 0 )
         {
             GridItem gridItem = (GridItem) GetCurrentItem().data;
             Serving serving = gridItem.Line.GetStyleDefinition();
@@ -374,7 +374,7 @@ public partial class ExerciseGrid : TimelineGrid, IActionHandler
     {
         ToggleDropDown();
 
-        if( GetCurrentItem().GetRowIndex() == 0 )
+        if( GetCurrentItem().GetGroup() == 0 )
         {
             GridItem gridItem = (GridItem) GetCurrentItem().data;
             // The dialog works on a clone, so the line is left untouched when the user cancels.
@@ -401,7 +401,7 @@ public partial class ExerciseGrid : TimelineGrid, IActionHandler
         int count = 0;
         foreach( ItemListControl.ListItem item in GetItemAccessor() )
         {
-            if( item.GetRowIndex() == 0 )
+            if( item.GetGroup() == 0 )
             {
                 // lineNumber is zero-based and counts only exercise rows.
                 if( count == lineNumber )
@@ -455,7 +455,7 @@ public partial class ExerciseGrid : TimelineGrid, IActionHandler
         int count = 0;
         foreach( ItemListControl.ListItem item in GetItemAccessor() )
         {
-            if( item.GetRowIndex() == 0 )
+            if( item.GetGroup() == 0 )
             {
                 ++count;
             }
@@ -471,10 +471,10 @@ public partial class ExerciseGrid : TimelineGrid, IActionHandler
     public override void SetDropped(bool noPopup)
     {
         GridItem gridItem = (GridItem) GetCurrentItem().GetData();
-        TimelineGrid.Row row = (TimelineGrid.Row) rows[GetCurrentItem().GetRowIndex()];
+        TimelineGrid.Row row = (TimelineGrid.Row) rows[GetCurrentItem().GetGroup()];
         CellFormat eLine = gridItem.Line;
         Serving serving = eLine.GetStyleDefinition();
-        switch( GetActiveSubItem().GetColumn() )
+        switch( GetActiveSubItem().GetIndex() )
         {
             // Exercise Name
             case 0:
@@ -522,7 +522,7 @@ public partial class ExerciseGrid : TimelineGrid, IActionHandler
             }
             default:
             {
-                TimelineGrid.Cell cell = row.GetCells().GetAt(GetActiveSubItem().GetColumn());
+                TimelineGrid.Cell cell = row.GetCells().GetAt(GetActiveSubItem().GetIndex());
                 FoodCategory category = (FoodCategory) cell.GetTag();
                 string text = string.Empty;
                 if( category == FoodCategory.Standard )
@@ -608,11 +608,11 @@ public partial class ExerciseGrid : TimelineGrid, IActionHandler
     public override void OpenDropDown()
     {
         GridItem gridItem = (GridItem) GetCurrentItem().GetData();
-        TimelineGrid.Row row = (TimelineGrid.Row) rows[GetCurrentItem().GetRowIndex()];
+        TimelineGrid.Row row = (TimelineGrid.Row) rows[GetCurrentItem().GetGroup()];
         CellFormat eLine = gridItem.Line;
         bool changed = false;
         CellFormat eLine2;
-        switch( GetActiveSubItem().GetColumn() )
+        switch( GetActiveSubItem().GetIndex() )
         {
             // Exercise Name
             case 0:
@@ -691,7 +691,7 @@ public partial class ExerciseGrid : TimelineGrid, IActionHandler
             }
             default:
             {
-                TimelineGrid.Cell cell = row.GetCells().GetAt(GetActiveSubItem().GetColumn());
+                TimelineGrid.Cell cell = row.GetCells().GetAt(GetActiveSubItem().GetIndex());
                 FoodCategory category = (FoodCategory) cell.GetTag();
                 eLine2 = (CellFormat) eLine.Clone();
                 if( category == FoodCategory.Standard )
@@ -737,8 +737,8 @@ public partial class ExerciseGrid : TimelineGrid, IActionHandler
         {
             // When the edited line is last, or the next row is the empty row, a blank line is
             // added, so there is always a line to type into.
-            if( GetCurrentItem().GetIndex() == GetItemAccessor().GetCount() - 1 ||
-                GetItemAccessor().GetItemAt(GetCurrentItem().GetIndex() + 1).GetRowIndex() == 1 )
+            if( GetCurrentItem().GetIndex() == GetItemAccessor().Count() - 1 ||
+                GetItemAccessor().GetAt(GetCurrentItem().GetIndex() + 1).GetGroup() == 1 )
             {
                 InsertLineAt(CountLinesBefore(GetCurrentItem()), new CellFormat());
             }
@@ -784,7 +784,7 @@ public partial class ExerciseGrid : TimelineGrid, IActionHandler
         ToggleDropDown();
 
         ReplaceDialog findDialog = DiaryDocumentManager.GetMainFrame().FindDialog;
-        if( GetCurrentItem() != null && GetCurrentItem().GetRowIndex() == 0 )
+        if( GetCurrentItem() != null && GetCurrentItem().GetGroup() == 0 )
         {
             GridItem gridItem = (GridItem) GetCurrentItem().GetData();
             CellFormat eLine = gridItem.Line;
@@ -806,7 +806,7 @@ public partial class ExerciseGrid : TimelineGrid, IActionHandler
         foreach( ItemListControl.ListItem item in GetItemAccessor() )
         {
             GridItem gridItem = (GridItem) item.GetData();
-            if( item.GetRowIndex() == 0 && item.IsSelected() )
+            if( item.GetGroup() == 0 && item.IsSelected() )
             {
                 CellFormat eLine = gridItem.Line;
                 routine.Portions().Add(eLine);
@@ -852,7 +852,7 @@ public partial class ExerciseGrid : TimelineGrid, IActionHandler
         // line instead.
         if( GetCurrentItem().IsSelected() && !dropped )
         {
-            if( GetCurrentItem().GetRowIndex() == 0 )
+            if( GetCurrentItem().GetGroup() == 0 )
             {
                 GridItem gridItem = (GridItem) GetCurrentItem().data;
                 CellFormat eLine = gridItem.Line;
@@ -996,7 +996,7 @@ public partial class ExerciseGrid : TimelineGrid, IActionHandler
                 int count = 0;
                 foreach( ItemListControl.ListItem item in GetItemAccessor() )
                 {
-                    if( item.GetRowIndex() == 0 && item.IsSelected() )
+                    if( item.GetGroup() == 0 && item.IsSelected() )
                     {
                         ++count;
                     }
@@ -1007,11 +1007,11 @@ public partial class ExerciseGrid : TimelineGrid, IActionHandler
             case ActionId.EditEntry:
             {
                 // Needs a current item; only exercise rows allow the calculator and entry editing.
-                return GetCurrentItem().GetRowIndex() == 0;
+                return GetCurrentItem().GetGroup() == 0;
             }
             case ActionId.EditExercise:
             {
-                if( GetCurrentItem().GetRowIndex() == 0 )
+                if( GetCurrentItem().GetGroup() == 0 )
                 {
                     GridItem gridItem = (GridItem) GetCurrentItem().data;
                     // Lines whose style id equals MinimumWidth have no exercise to edit.
@@ -1072,7 +1072,7 @@ public partial class ExerciseGrid : TimelineGrid, IActionHandler
     // Turn the empty row into a new exercise line
     public void HandleBackspace()
     {
-        if( GetCurrentItem() == null || GetCurrentItem().GetRowIndex() != 1 )
+        if( GetCurrentItem() == null || GetCurrentItem().GetGroup() != 1 )
         {
             return;
         }
@@ -1082,14 +1082,14 @@ public partial class ExerciseGrid : TimelineGrid, IActionHandler
         // the current item back to its old index.
         if( GetCurrentItem().displayIndex > 0 )
         {
-            SetCurrentItem(GetItemAccessor().GetItemAt(GetCurrentItem().displayIndex - 1), true);
+            SetCurrentItem(GetItemAccessor().GetAt(GetCurrentItem().displayIndex - 1), true);
         }
         InsertLineAfterCurrent(new CellFormat());
-        if( GetSubItemCount(GetCurrentItem().GetRowIndex()) > 0 )
+        if( GetSubItemCount(GetCurrentItem().GetGroup()) > 0 )
         {
-            SetActiveSubItem(GetSubItem(GetCurrentItem().GetRowIndex(), 0));
+            SetActiveSubItem(GetSubItem(GetCurrentItem().GetGroup(), 0));
         }
-        SetCurrentItem(GetItemAccessor().GetItemAt(currentIndex), true);
+        SetCurrentItem(GetItemAccessor().GetAt(currentIndex), true);
     }
 
     // Exercise Name

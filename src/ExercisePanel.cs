@@ -141,9 +141,9 @@ using DietDiary.Dialogs;
     }
     routineList.GetItemAccessor().AddRange(items);
 
-    if (routineList.GetItemAccessor().GetCount() > 0) {
+    if (routineList.GetItemAccessor().Count() > 0) {
       // The first routine becomes current, so Apply has a target straight after a refresh.
-      routineList.SetCurrentItem(routineList.GetItemAccessor().GetItem(0), true);
+      routineList.SetCurrentItem(routineList.GetItemAccessor().GetAt(0), true);
       applyBtn.Enabled = true;
     }
     else {

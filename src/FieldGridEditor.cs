@@ -115,7 +115,7 @@ public sealed class FieldGridEditor : TimelineGrid
 					index --;
 			}
 
-			SetCurrentItem(GetItemAccessor().GetItem(index), true);
+			SetCurrentItem(GetItemAccessor().GetAt(index), true);
 
 			RefreshLayout();
 		}
@@ -130,7 +130,7 @@ public sealed class FieldGridEditor : TimelineGrid
 
 			ClearSelection();
 
-			SetCurrentItem(GetItemAccessor().GetItem(index + 1), true);
+			SetCurrentItem(GetItemAccessor().GetAt(index + 1), true);
 
 			RefreshLayout();
 		}
@@ -139,7 +139,7 @@ public sealed class FieldGridEditor : TimelineGrid
 	public override void HandleNavigationKey(Keys key, bool shift, bool control)
 	{
 		if (GetCurrentItem() != null && GetCurrentItem().GetIndex() == GetItemAccessor().GetItemCount() - 1
-			&& GetActiveSubItem() != null && GetActiveSubItem().GetIndex() == GetSubItemCount(GetCurrentItem().GetRowType()) - 1
+			&& GetActiveSubItem() != null && GetActiveSubItem().GetIndex() == GetSubItemCount(GetCurrentItem().GetGroup()) - 1
 			&& key == Keys.Tab && !shift)
 		{
 			// Commits an open editor before focus leaves the grid.
@@ -165,18 +165,18 @@ public sealed class FieldGridEditor : TimelineGrid
 
 	public void BuildHeader()
 	{
-		timeScale.GetColumnModel().Clear();
+		timeScale.GetColumns().Clear();
 
 		int width = scroller.Width - scroller.GetPadding().VerticalInset();
 		// The name column takes the width the four fixed columns and a 5 pixel allowance leave
 		// over.
 		int nameWidth = width - 15 - 40 - 40 - 80 - 5;
 
-		timeScale.GetColumnModel().AddColumn(new ColumnModel.ColumnSpec(Resources2.ResolveString(475944820), 40, true));
-		timeScale.GetColumnModel().AddColumn(new ColumnModel.ColumnSpec(Resources2.ResolveString(475940844), nameWidth, true));
-		timeScale.GetColumnModel().AddColumn(new ColumnModel.ColumnSpec(Resources2.ResolveString(475933584), 15, false));
-		timeScale.GetColumnModel().AddColumn(new ColumnModel.ColumnSpec(Resources2.ResolveString(475944820), 40, true));
-		timeScale.GetColumnModel().AddColumn(new ColumnModel.ColumnSpec(Resources2.ResolveString(475940764), 80, true));
+		timeScale.GetColumns().AddColumn(new ColumnModel.ColumnSpec(Resources2.ResolveString(475944820), 40, true));
+		timeScale.GetColumns().AddColumn(new ColumnModel.ColumnSpec(Resources2.ResolveString(475940844), nameWidth, true));
+		timeScale.GetColumns().AddColumn(new ColumnModel.ColumnSpec(Resources2.ResolveString(475933584), 15, false));
+		timeScale.GetColumns().AddColumn(new ColumnModel.ColumnSpec(Resources2.ResolveString(475944820), 40, true));
+		timeScale.GetColumns().AddColumn(new ColumnModel.ColumnSpec(Resources2.ResolveString(475940764), 80, true));
 
 		GetRows().Clear();
 
@@ -204,7 +204,7 @@ public sealed class FieldGridEditor : TimelineGrid
 
 		GetItemAccessor().SetItems(items);
 
-		SetCurrentItem(GetItemAccessor().GetItem(0), true);
+		SetCurrentItem(GetItemAccessor().GetAt(0), true);
 	}
 
 	public bool ValidateFields(FoodItem food)
@@ -337,7 +337,7 @@ public sealed class FieldGridEditor : TimelineGrid
 		if (failedIndex != -1)
 		{
 			ClearSelection();
-			SetCurrentItem(GetItemAccessor().GetItem(failedIndex), true);
+			SetCurrentItem(GetItemAccessor().GetAt(failedIndex), true);
 			ShowMessage(message);
 			return false;
 		}
@@ -392,7 +392,7 @@ public sealed class FieldGridEditor : TimelineGrid
 
 		// The field keys are 0 amount, 1 name, 2 total and 3 group, matching the SubItem indexes
 		// in BuildHeader.
-		switch (GetActiveSubItem().GetFieldKey())
+		switch (GetActiveSubItem().GetIndex())
 		{
 			case 0:
 				ShowEditor(textEditor);
@@ -489,7 +489,7 @@ public sealed class FieldGridEditor : TimelineGrid
 	/// </summary>
 	public override bool IsDropDownOpen()
 	{
-		switch (GetActiveSubItem().GetFieldKey())
+		switch (GetActiveSubItem().GetIndex())
 		{
 			case 0:
 			case 2:
@@ -536,7 +536,7 @@ public sealed class FieldGridEditor : TimelineGrid
 	{
 		LineItem line = (LineItem) GetCurrentItem().GetData();
 
-		switch (GetActiveSubItem().GetFieldKey())
+		switch (GetActiveSubItem().GetIndex())
 		{
 			case 0:
 				if (textEditor.GetTextBox().Text.Trim() == string.Empty)

@@ -275,20 +275,20 @@ public sealed class FoodListControl : ItemListControl, IActionSource
         rt.Inflate(-2, -1);
 
         // Food or entry
-        switch (row.GetKind())
+        switch (row.GetGroup())
         {
             case FoodKind:
             case EntryKind:
                 FoodItem fOb = null;
                 string aString = string.Empty;
-                if (row.GetKind() == FoodKind)
+                if (row.GetGroup() == FoodKind)
                 {
-                    fOb = (FoodItem)row.GetValue();
+                    fOb = (FoodItem)row.GetData();
                     aString = fOb.GetName();
                 }
                 else
                 {
-                    ActivityEntry pOb = (ActivityEntry)row.GetValue();
+                    ActivityEntry pOb = (ActivityEntry)row.GetData();
                     fOb = pOb.GetDay();
                     aString = pOb.GetNotes();
                 }
@@ -311,7 +311,7 @@ public sealed class FoodListControl : ItemListControl, IActionSource
                 break;
 
             case CategoryKind:
-                EntryCategory header = (EntryCategory)row.GetValue();
+                EntryCategory header = (EntryCategory)row.GetData();
                 // Meal headers get the menu bar color only when unselected, so the selection
                 // background stays visible.
                 if (!row.IsSelected())
@@ -328,9 +328,9 @@ public sealed class FoodListControl : ItemListControl, IActionSource
         ListItem currentRow = this.GetCurrentItem();
         if (currentRow != null)
         {
-            if (currentRow.GetKind() == FoodKind)
+            if (currentRow.GetGroup() == FoodKind)
             {
-                FoodItem fOb = (FoodItem)currentRow.GetValue();
+                FoodItem fOb = (FoodItem)currentRow.GetData();
                 // The Empty placeholder is compared by reference and never opens the editor.
                 if ((object)fOb != (object)FoodItem.Empty)
                 {
@@ -339,9 +339,9 @@ public sealed class FoodListControl : ItemListControl, IActionSource
                     fd.ShowDialog(this);
                 }
             }
-            else if (currentRow.GetKind() == EntryKind)
+            else if (currentRow.GetGroup() == EntryKind)
             {
-                ActivityEntry pOb = (ActivityEntry)currentRow.GetValue();
+                ActivityEntry pOb = (ActivityEntry)currentRow.GetData();
                 if (pOb.GetDayId() != DiaryDocumentManager.MinimumWidth)
                 {
                     FormulaEditorForm fd = DiaryDocumentManager.GetMainFrame().FoodDialog;
@@ -358,9 +358,9 @@ public sealed class FoodListControl : ItemListControl, IActionSource
         ListItem currentRow = this.GetCurrentItem();
         if (currentRow != null)
         {
-            if (currentRow.GetKind() == FoodKind)
+            if (currentRow.GetGroup() == FoodKind)
             {
-                FoodItem fOb = (FoodItem)currentRow.GetValue();
+                FoodItem fOb = (FoodItem)currentRow.GetData();
                 if (fOb.GetId() != DiaryDocumentManager.MinimumWidth)
                 {
                     ReplaceDialog fd = DiaryDocumentManager.GetMainFrame().FindDialog;
@@ -368,9 +368,9 @@ public sealed class FoodListControl : ItemListControl, IActionSource
                     fd.OpenTab(0, null);
                 }
             }
-            else if (currentRow.GetKind() == EntryKind)
+            else if (currentRow.GetGroup() == EntryKind)
             {
-                ActivityEntry pOb = (ActivityEntry)currentRow.GetValue();
+                ActivityEntry pOb = (ActivityEntry)currentRow.GetData();
                 ReplaceDialog fd = DiaryDocumentManager.GetMainFrame().FindDialog;
                 fd.SetFoodChoice(pOb.GetDay());
                 fd.OpenTab(0, pOb.GetNotes());
@@ -450,18 +450,18 @@ public sealed class FoodListControl : ItemListControl, IActionSource
         while (rows.MoveNext())
         {
             ListItem row = (ListItem)rows.Current;
-            if (row.IsSelected() && row.GetKind() == FoodKind)
+            if (row.IsSelected() && row.GetGroup() == FoodKind)
             {
-                FoodItem food = (FoodItem)row.GetValue();
+                FoodItem food = (FoodItem)row.GetData();
                 ActivityEntry entry = new ActivityEntry();
                 entry.SetDayId(food.GetId());
                 entry.SetCategory(category);
                 if (!askQuantity || AskQuantity(entry))
                     entries.AddItem(entry);
             }
-            else if (row.IsSelected() && row.GetKind() == EntryKind)
+            else if (row.IsSelected() && row.GetGroup() == EntryKind)
             {
-                ActivityEntry existing = (ActivityEntry)row.GetValue();
+                ActivityEntry existing = (ActivityEntry)row.GetData();
                 ActivityEntry entry = new ActivityEntry();
                 entry.SetNotes(existing.GetNotes());
                 entry.SetDayId(existing.GetDayId());
@@ -469,11 +469,11 @@ public sealed class FoodListControl : ItemListControl, IActionSource
                 if (!askQuantity || AskQuantity(entry))
                     entries.AddItem(entry);
             }
-            else if (row.GetKind() == CategoryKind)
+            else if (row.GetGroup() == CategoryKind)
             {
                 // A header row, selected or not, sets the category for the selected rows below it,
                 // so the row order decides each entry's meal.
-                category = (EntryCategory)row.GetValue();
+                category = (EntryCategory)row.GetData();
             }
         }
 
@@ -546,7 +546,7 @@ public sealed class FoodListControl : ItemListControl, IActionSource
                 _insertHere.Add(new ListItem(p, EntryKind));
             }
             this.GetItemAccessor().SetItems(_insertHere);
-            if (this.GetItemAccessor().GetCount() > 0)
+            if (this.GetItemAccessor().Count() > 0)
                 this.SetCurrentItem(this.GetItemAccessor().GetAt(0), true);
         }
     }
@@ -614,7 +614,7 @@ public sealed class FoodListControl : ItemListControl, IActionSource
         }
 
         this.GetItemAccessor().SetItems(_insertHere);
-        if (this.GetItemAccessor().GetCount() > 0)
+        if (this.GetItemAccessor().Count() > 0)
             this.SetCurrentItem(this.GetItemAccessor().GetAt(0), true);
     }
 
@@ -625,10 +625,10 @@ public sealed class FoodListControl : ItemListControl, IActionSource
         // Nothing is returned unless the control has focus; header rows also return null.
         if (this.ContainsFocus && this.GetCurrentItem() != null)
         {
-            if (this.GetCurrentItem().GetKind() == FoodKind)
-                fd = this.GetCurrentItem().GetValue();
-            else if (this.GetCurrentItem().GetKind() == EntryKind)
-                fd = this.GetCurrentItem().GetValue();
+            if (this.GetCurrentItem().GetGroup() == FoodKind)
+                fd = this.GetCurrentItem().GetData();
+            else if (this.GetCurrentItem().GetGroup() == EntryKind)
+                fd = this.GetCurrentItem().GetData();
         }
         return fd;
     }

@@ -134,7 +134,7 @@ public sealed class FoodListView : System.Windows.Forms.UserControl, IActionHand
 			items.Add(new ItemListControl.ListItem(group));
 		}
 		m_list.GetItemAccessor().AddRange(items);
-		if(m_list.GetItemAccessor().GetCount() > 0) {
+		if(m_list.GetItemAccessor().Count() > 0) {
 			m_list.SetCurrentItem(m_list.GetItemAccessor().GetAt(0), true);
 			m_select_button.Enabled = true;
 		}

@@ -155,7 +155,7 @@ using System.Windows.Forms;
 		Account account = DiaryDocumentManager.GetActiveDocument().GetAccount();
 		foodTree.LoadItems(account, date);
 
-		if(foodTree.GetItemAccessor().GetCount() > 0){
+		if(foodTree.GetItemAccessor().Count() > 0){
 			importBtn.Enabled = true;
 		}
 	}
@@ -208,7 +208,7 @@ using System.Windows.Forms;
   private void foodTree_SelectionChanged(object sender, EventArgs e) {
     int count = 0;
     foreach (ItemListControl.ListItem item in foodTree.GetItemAccessor()) {
-      if (item.IsSelected() && item.GetDepth() == 2) {
+      if (item.IsSelected() && item.GetGroup() == 2) {
         count++;
       }
     }
@@ -239,7 +239,7 @@ using System.Windows.Forms;
 
     ItemListControl.ListItem item = foodTree.GetCurrentItem();
     // Items not at depth 2 get no context menu.
-    if (item == null || item.GetDepth() != 2) {
+    if (item == null || item.GetGroup() != 2) {
       return;
     }
 
@@ -262,7 +262,7 @@ using System.Windows.Forms;
     ArrayList formats = new ArrayList();
 
     foreach (ItemListControl.ListItem item in foodTree.GetItemAccessor()) {
-      if (item.IsSelected() && item.GetDepth() == 2) {
+      if (item.IsSelected() && item.GetGroup() == 2) {
         formats.Add((CellFormat)item.GetData());
       }
     }

@@ -58,8 +58,8 @@ public sealed class ItemsEditor : ColumnPanelBase
 		// Tab on the last cell of the last row leaves the grid forward. Shift+Tab on the first
 		// cell of the first row leaves it backward. Both targets must be set before either key
 		// reaches these cells.
-		if( GetCurrentItem() != null && GetCurrentItem().GetIndex() == GetItemAccessor().GetCount() - 1 &&
-          GetActiveSubItem() != null && GetActiveSubItem().GetIndex() == GetSubItemCount( GetCurrentItem().GetRowType() ) - 1 &&
+		if( GetCurrentItem() != null && GetCurrentItem().GetIndex() == GetItemAccessor().Count() - 1 &&
+          GetActiveSubItem() != null && GetActiveSubItem().GetIndex() == GetSubItemCount( GetCurrentItem().GetGroup() ) - 1 &&
           key == Keys.Tab && !shift ) {
       // jump to next control
       if( dropped && IsDropDownOpen() ) 
@@ -137,34 +137,34 @@ public sealed class ItemsEditor : ColumnPanelBase
 
     GetRows().Clear();
     TimelineGrid.Row rim = new TimelineGrid.Row( 0, 20 );
-    rim.AddCells( 3 + cl.Count, 
+    rim.AddCell( 3 + cl.Count, 
       ChangeKind.Caption, (DropDownListControl.SubItem)null );
     GetRows().Add( rim );
     rim = new TimelineGrid.Row( 1, 20 );
-    rim.AddCells( 1, ChangeKind.Plain, (DropDownListControl.SubItem)null );
-    rim.AddCells( 1, ChangeKind.Plain, new DropDownListControl.SubItem(0) );
-    rim.AddCells( 1, ChangeKind.Summary, new DropDownListControl.SubItem(1) );
+    rim.AddCell( 1, ChangeKind.Plain, (DropDownListControl.SubItem)null );
+    rim.AddCell( 1, ChangeKind.Plain, new DropDownListControl.SubItem(0) );
+    rim.AddCell( 1, ChangeKind.Summary, new DropDownListControl.SubItem(1) );
     // Sub-item indices continue from 0 and 1, so nutrient columns get 2, 3, ….
     int adc = 3;
     foreach( Metric2 cc in cl ) {
-      TimelineGrid.Cell rid = rim.AddCells( 1, 
+      TimelineGrid.Cell rid = rim.AddCell( 1, 
         ChangeKind.ColumnHeader, new DropDownListControl.SubItem(adc-1));
       rid.SetTag( cc );
       adc++;
     }
     GetRows().Add( rim );
     rim = new TimelineGrid.Row( 2, 115 );
-    rim.AddCells( 3, ChangeKind.Plain, (DropDownListControl.SubItem)null );
+    rim.AddCell( 3, ChangeKind.Plain, (DropDownListControl.SubItem)null );
     foreach( Metric2 cc in cl ) {
-      TimelineGrid.Cell rid = rim.AddCells( 1, 
+      TimelineGrid.Cell rid = rim.AddCell( 1, 
         ChangeKind.ColumnValue, (DropDownListControl.SubItem)null );
       rid.SetTag( cc );
     }
     GetRows().Add( rim );
     rim = new TimelineGrid.Row( 3, 20 );
-    rim.AddCells( 3, ChangeKind.Plain, (DropDownListControl.SubItem)null );
+    rim.AddCell( 3, ChangeKind.Plain, (DropDownListControl.SubItem)null );
     foreach( Metric2 cc in cl ) {
-      TimelineGrid.Cell rid = rim.AddCells( 1, 
+      TimelineGrid.Cell rid = rim.AddCell( 1, 
         ChangeKind.ColumnValue, (DropDownListControl.SubItem)null );
       rid.SetTag( cc );
     }

@@ -309,7 +309,7 @@ public sealed class MainDiaryView :
 		// Returns the grid line only when the grid has focus and the current row is at level 0.
 		// Other rows give null.
 		if(m_unregfoodlistview.ContainsFocus && m_unregfoodlistview.GetFolder().GetCurrentItem() != null) {
-			if(m_unregfoodlistview.GetFolder().GetCurrentItem().GetLevel() == 0) {
+			if(m_unregfoodlistview.GetFolder().GetCurrentItem().GetGroup() == 0) {
 				ExerciseGrid.GridItem item = (ExerciseGrid.GridItem)m_unregfoodlistview.GetFolder().GetCurrentItem().data;
 				o = item.Line;
 			}

@@ -181,7 +181,7 @@ public sealed class SchedulePanel : System.Windows.Forms.UserControl, IActionHan
 		// it would add something.
 		foreach (ItemListControl.ListItem item in foodList.GetItemAccessor())
 		{
-			if (item.IsChecked() == true && item.GetKind() == 2)
+			if (item.IsSelected() == true && item.GetGroup() == 2)
 			{
 				count++;
 			}
@@ -214,9 +214,9 @@ public sealed class SchedulePanel : System.Windows.Forms.UserControl, IActionHan
 			ItemListControl.ListItem item = foodList.GetCurrentItem();
 			if (item != null)
 			{
-				if (item.GetKind() == 2)
+				if (item.GetGroup() == 2)
 				{
-					ActivityEntry entry = ((ActivityEntry)item.GetTag());
+					ActivityEntry entry = ((ActivityEntry)item.GetData());
 					ActionContextMenu menu = new ActionContextMenu();
 
 					menu.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.Add, this, null));
@@ -239,9 +239,9 @@ public sealed class SchedulePanel : System.Windows.Forms.UserControl, IActionHan
 		System.Collections.ArrayList entries = new System.Collections.ArrayList();
 		foreach (ItemListControl.ListItem item in foodList.GetItemAccessor())
 		{
-			if (item.IsChecked() == true && item.GetKind() == 2)
+			if (item.IsSelected() == true && item.GetGroup() == 2)
 			{
-				ActivityEntry entry = ((ActivityEntry)item.GetTag());
+				ActivityEntry entry = ((ActivityEntry)item.GetData());
 				entries.Add(entry);
 			}
 		}

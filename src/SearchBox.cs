@@ -59,7 +59,7 @@ using System.Collections;
     {
       clObjectsList.ShowFoods(null, null);
       // Add is enabled only when the refreshed list holds at least one item.
-      if (clObjectsList.GetItemAccessor().GetCount() > 0)
+      if (clObjectsList.GetItemAccessor().Count() > 0)
         buAddButton.Enabled = true;
       else
         buAddButton.Enabled = false;
@@ -102,9 +102,9 @@ using System.Collections;
         {
           ActionContextMenu menu = new ActionContextMenu();
           menu.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.Add, this, null));
-          if (item.GetKind() == 1)
+          if (item.GetGroup() == 1)
           {
-            FoodItem food = (FoodItem)item.GetValue();
+            FoodItem food = (FoodItem)item.GetData();
             // Edit and Find are offered only for foods outside this category.
             if (food.GetCategory() != DiaryDocumentManager.MinimumWidth)
             {
@@ -165,8 +165,8 @@ using System.Collections;
         ItemListControl.ListItem item = (ItemListControl.ListItem)items.Current;
         // Only selected entries of kind 1 (foods) are collected, so the enumeration finishes
         // before any addition changes the list.
-        if (item.IsSelected() && item.GetKind() == 1)
-          foods.Add((FoodItem)item.GetValue());
+        if (item.IsSelected() && item.GetGroup() == 1)
+          foods.Add((FoodItem)item.GetData());
       }
 
       foreach (FoodItem food in foods)
@@ -225,8 +225,8 @@ using System.Collections;
       // offered a stale selection.
       if (this.ContainsFocus && clObjectsList.GetCurrentItem() != null)
       {
-        if (clObjectsList.GetCurrentItem().GetKind() == 1)
-          result = clObjectsList.GetCurrentItem().GetValue();
+        if (clObjectsList.GetCurrentItem().GetGroup() == 1)
+          result = clObjectsList.GetCurrentItem().GetData();
       }
       return result;
     }

@@ -160,7 +160,7 @@ public sealed class SearchPanel : UserControl, IActionHandler, IActionSource
 	private void ResetFilter()
 	{
         productTree.SetFilter( null, null );
-        if (productTree.GetItemAccessor().GetCount() > 0)
+        if (productTree.GetItemAccessor().Count() > 0)
             addButton.Enabled = true;
         else 
             addButton.Enabled = false;
@@ -219,7 +219,7 @@ public sealed class SearchPanel : UserControl, IActionHandler, IActionSource
 				u.MenuItems.Add( MenuFactory.CreateMenuItem( ActionId.Add, this, null ) );
 
 				// Only level-1 items hold a Serving, so the level is checked before the cast.
-				if( t.GetLevel() == 1 )
+				if( t.GetGroup() == 1 )
 				{
 					Serving serving = (Serving)t.GetData();
 					// Entries whose quantity equals DiaryDocumentManager.MinimumWidth get only
@@ -284,7 +284,7 @@ public sealed class SearchPanel : UserControl, IActionHandler, IActionSource
         
         foreach( ItemListControl.ListItem dr in productTree.GetItemAccessor() )
         {
-			if( dr.IsSelected() && dr.GetLevel() == 1 )
+			if( dr.IsSelected() && dr.GetGroup() == 1 )
 			{
 				Serving dx = (Serving)dr.GetData();
 				dm.Add( dx );
@@ -353,7 +353,7 @@ public sealed class SearchPanel : UserControl, IActionHandler, IActionSource
 		// Returns null unless this panel holds focus and the current item is a level-1 serving.
 		if( this.ContainsFocus && ( productTree.GetCurrentItem() != null ) )
 		{
-			if( productTree.GetCurrentItem().GetLevel() == 1 )
+			if( productTree.GetCurrentItem().GetGroup() == 1 )
 				gba = (Serving)productTree.GetCurrentItem().GetData();
 		}
 		return gba;

@@ -303,8 +303,8 @@ public sealed class ComboBoxEditor : DropDownHost, IKeyInvoker, IActionSource {
 		}
 		// If no item's text matches, the first item is selected, so a non-empty list always ends
 		// with a current item.
-		if( listControl.GetItemAccessor().GetCount() > 0 && listControl.GetCurrentItem() == null )
-			listControl.SetCurrentItem( listControl.GetItemAccessor().GetItem( 0 ), true );
+		if( listControl.GetItemAccessor().Count() > 0 && listControl.GetCurrentItem() == null )
+			listControl.SetCurrentItem( listControl.GetItemAccessor().GetAt( 0 ), true );
 	}
 	/// <summary>
 	/// Returns the user specified value of the selected item.  This is useful for working with databases and such.
@@ -331,8 +331,8 @@ public sealed class ComboBoxEditor : DropDownHost, IKeyInvoker, IActionSource {
 			}
 		}
 		// If no item's value matches, the first item is selected, as in SelectItemByText.
-		if( listControl.GetItemAccessor().GetCount() > 0 && listControl.GetCurrentItem() == null )
-			listControl.SetCurrentItem( listControl.GetItemAccessor().GetItem( 0 ), true );
+		if( listControl.GetItemAccessor().Count() > 0 && listControl.GetCurrentItem() == null )
+			listControl.SetCurrentItem( listControl.GetItemAccessor().GetAt( 0 ), true );
 	}
 	/// <summary>
 	/// Sizes the drop down list to fit under the control.
@@ -375,13 +375,13 @@ public sealed class ComboBoxEditor : DropDownHost, IKeyInvoker, IActionSource {
 		int j = this.searchIndex;
 		// searchIndex can be out of range after items are cleared or after the last item matched,
 		// so it is brought back to the first item before the loop starts.
-		if( ( j >= 0 && j < this.listControl.GetItemAccessor().GetCount() ) == false ) this.searchIndex = 0;
+		if( ( j >= 0 && j < this.listControl.GetItemAccessor().Count() ) == false ) this.searchIndex = 0;
 		j = this.searchIndex;
 		ItemListControl.ListItem aItem;
 		ComboItem anObject;
 		string strA;
 		do {
-			aItem = this.listControl.GetItemAccessor().GetItem( j );
+			aItem = this.listControl.GetItemAccessor().GetAt( j );
 			anObject = (ComboItem)aItem.GetData();
 			strA = anObject.GetText();
 			// The comparison is case-insensitive, because both the item text and the typed
@@ -392,7 +392,7 @@ public sealed class ComboBoxEditor : DropDownHost, IKeyInvoker, IActionSource {
 				break;
 			}
 			j++;
-			if( j >= this.listControl.GetItemAccessor().GetCount() ) j = 0;
+			if( j >= this.listControl.GetItemAccessor().Count() ) j = 0;
 		} while( j != this.searchIndex );
 		// Searching resumes after the match on the next keystroke. A value past the end is brought
 		// back into range on the next call.
