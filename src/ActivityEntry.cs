@@ -24,13 +24,13 @@ public sealed class ActivityEntry : ICloneable
 
     public ActivityEntry()
     {
-        category = EntryCategory.clk;
+        category = EntryCategory.None;
         // MinimumWidth marks the absence of a food id, and ScaleFactor marks an unset amount. Both
         // sentinels are tested throughout this class.
         dayId = DiaryDocumentManager.MinimumWidth;
         notes = string.Empty;
         amount = DiaryDocumentManager.ScaleFactor;
-        unit = Amount.czj.GetDisplayName();
+        unit = Amount.Grams.GetDisplayName();
 
         details = new Aggregator();
     }
@@ -51,7 +51,7 @@ public sealed class ActivityEntry : ICloneable
         unit = other.unit;
         // Details are copied into this instance's own Aggregator, so the clone does not share that
         // object.
-        details.crh(other.details);
+        details.CopyFrom(other.details);
     }
 
     /// <summary>
@@ -85,14 +85,14 @@ public sealed class ActivityEntry : ICloneable
     }
 
     /// <summary>
-    /// Never returns null. An unknown id falls back to FoodItem.cax.
+    /// Never returns null. An unknown id falls back to FoodItem.Empty.
     /// </summary>
     public FoodItem GetDay()
     {
-        FoodItem iFoodClass = DiaryDocumentManager.GetActiveDocument().dyx().cgj(dayId);
+        FoodItem iFoodClass = DiaryDocumentManager.GetActiveDocument().GetFoodItems().FindById(dayId);
 
         if (iFoodClass == null)
-            iFoodClass = FoodItem.cax;
+            iFoodClass = FoodItem.Empty;
 
         return iFoodClass;
     }
@@ -143,9 +143,9 @@ public sealed class ActivityEntry : ICloneable
     {
         if (dayId != DiaryDocumentManager.MinimumWidth)
         {
-            FoodItem iFoodClass = DiaryDocumentManager.GetActiveDocument().dyx().cgj(dayId);
+            FoodItem iFoodClass = DiaryDocumentManager.GetActiveDocument().GetFoodItems().FindById(dayId);
             if (iFoodClass != null && amount != DiaryDocumentManager.ScaleFactor)
-                iFoodClass.cbn(Amount.dak(unit), amount, details);
+                iFoodClass.CalculateNutrition(Amount.FromName(unit), amount, details);
         }
     }
 
@@ -156,10 +156,10 @@ public sealed class ActivityEntry : ICloneable
     {
         System.Text.StringBuilder iText = new StringBuilder();
 
-        if (category != EntryCategory.clk)
+        if (category != EntryCategory.None)
         {
             iText.Append(Resources2.ResolveString(475925632));
-            iText.Append(category.eiq());
+            iText.Append(category.GetDisplayName());
             iText.Append(Resources2.ResolveString(475925632));
         }
 
@@ -182,7 +182,7 @@ public sealed class ActivityEntry : ICloneable
         }
         else iText.Append(separator);
 
-        iText.Append(details.ejw(separator, columns));
+        iText.Append(details.BuildRowText(separator, columns));
 
         return iText.ToString();
     }
@@ -218,7 +218,7 @@ public sealed class ActivityEntry : ICloneable
         iText.Append(Resources2.ResolveString(475944688));
         iText.Append(Resources2.ResolveString(475925632));
 
-        iText.Append(Aggregator.crh(separator, columns));
+        iText.Append(Aggregator.BuildHeaderText(separator, columns));
 
         return iText.ToString();
     }
@@ -232,7 +232,7 @@ public sealed class ActivityEntry : ICloneable
 
         // The category is written as a one-based index. ReadXml subtracts one again for numeric
         // values.
-        if (withCategory) writer.WriteElementString(Resources2.ResolveString(475946488), (category.cln() + 1).ToString());
+        if (withCategory) writer.WriteElementString(Resources2.ResolveString(475946488), (category.GetIndex() + 1).ToString());
 
         if (dayId != DiaryDocumentManager.MinimumWidth) writer.WriteElementString(Resources2.ResolveString(475944645), dayId.ToString());
 
@@ -246,7 +246,7 @@ public sealed class ActivityEntry : ICloneable
             writer.WriteElementString(Resources2.ResolveString(475944688), unit);
         }
 
-        details.crh(document, writer);
+        details.WriteXml(document, writer);
 
         writer.WriteEndElement();
     }
@@ -275,14 +275,14 @@ public sealed class ActivityEntry : ICloneable
 
                         // Four fixed strings map to the first four document categories. Any other
                         // value must be a one-based integer, or int.Parse throws.
-                        if (lpUse == Resources2.ResolveString(475946901)) category = (EntryCategory)document.dzf()[0];
-                        else if (lpUse == Resources2.ResolveString(475946885)) category = (EntryCategory)document.dzf()[1];
-                        else if (lpUse == Resources2.ResolveString(475946929)) category = (EntryCategory)document.dzf()[2];
-                        else if (lpUse == Resources2.ResolveString(475946940)) category = (EntryCategory)document.dzf()[3];
+                        if (lpUse == Resources2.ResolveString(475946901)) category = (EntryCategory)document.GetCategories()[0];
+                        else if (lpUse == Resources2.ResolveString(475946885)) category = (EntryCategory)document.GetCategories()[1];
+                        else if (lpUse == Resources2.ResolveString(475946929)) category = (EntryCategory)document.GetCategories()[2];
+                        else if (lpUse == Resources2.ResolveString(475946940)) category = (EntryCategory)document.GetCategories()[3];
                         else
                         {
                             int lpIndex = int.Parse(lpUse);
-                            category = (EntryCategory)document.dzf()[lpIndex - 1];
+                            category = (EntryCategory)document.GetCategories()[lpIndex - 1];
                         }
                     }
                 }
@@ -303,11 +303,11 @@ public sealed class ActivityEntry : ICloneable
                 else if (lpName == Resources2.ResolveString(475944688))
                 {
                     unit = reader.ReadString();
-                    unit = Amount.elf(unit);
+                    unit = Amount.NormalizeName(unit);
                 }
                 else if (lpName == Resources2.ResolveString(475937473))
                 {
-                    details.crh(document, reader);
+                    details.ReadXml(document, reader);
                     lpNutritionalFactsExist = true;
                 }
             }
@@ -326,9 +326,9 @@ public sealed class ActivityEntry : ICloneable
         // food is absent.
         if (notes == string.Empty && dayId != DiaryDocumentManager.MinimumWidth)
         {
-            FoodItem iFoodClass = DiaryDocumentManager.GetActiveDocument().dyx().cgj(dayId);
+            FoodItem iFoodClass = DiaryDocumentManager.GetActiveDocument().GetFoodItems().FindById(dayId);
 
-            if (iFoodClass != null) notes = iFoodClass.eey();
+            if (iFoodClass != null) notes = iFoodClass.GetName();
             else notes = Resources2.ResolveString(475944545) + dayId + Resources2.ResolveString(475944380);
         }
     }

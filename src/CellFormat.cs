@@ -27,9 +27,9 @@ public sealed class CellFormat : ICloneable
 		amount = DiaryDocumentManager.ScaleFactor;
 		computedAmount = DiaryDocumentManager.ScaleFactor;
 		secondaryAmount = DiaryDocumentManager.ScaleFactor;
-		secondaryUnit = Amount.dac.GetDisplayName();
+		secondaryUnit = Amount.Miles.GetDisplayName();
 		tertiaryAmount = DiaryDocumentManager.ScaleFactor;
-		tertiaryUnit = Amount.czm.GetDisplayName();
+		tertiaryUnit = Amount.Kilograms.GetDisplayName();
 		minimumAmount = DiaryDocumentManager.ScaleFactor;
 		maximumAmount = DiaryDocumentManager.ScaleFactor;
 		suffix = string.Empty;
@@ -70,7 +70,7 @@ public sealed class CellFormat : ICloneable
 
 	public Serving GetStyleDefinition()
 	{
-		Serving serving = DiaryDocumentManager.GetActiveDocument().dyy().bzc(styleId);
+		Serving serving = DiaryDocumentManager.GetActiveDocument().GetExercises().GetItemByIndex(styleId);
 		if (serving == null)
 			serving = Serving.Empty;
 		return serving;
@@ -506,8 +506,8 @@ public sealed class CellFormat : ICloneable
 		if (!(prefix == string.Empty) || styleId == DiaryDocumentManager.MinimumWidth)
 			return;
 
-		Serving serving = DiaryDocumentManager.GetActiveDocument().dyy().bzc(styleId);
+		Serving serving = DiaryDocumentManager.GetActiveDocument().GetExercises().GetItemByIndex(styleId);
 		if (serving != null)
-			prefix = serving.Label();
+			prefix = serving.Label;
 	}
 }

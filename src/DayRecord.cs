@@ -95,20 +95,20 @@ public sealed class DayRecord
 	/// </summary>
 	public void Recalculate()
 	{
-		_nl.cxv();
+		_nl.Clear();
 		_amountCi  = 0f;
 		
 		foreach (ActivityEntry d in GetTransactions())
 		{
 			Aggregator dm = d.GetDetails();
-			_nl.cxu(d.GetCategory(), dm);
+			_nl.Add(d.GetCategory(), dm);
 			
 			// An item adds to _amountCi unless all three metrics equal ScaleFactor, which here
 			// marks an unset value.
-			if (!(dm.cri(Metric2.Metric204) == DiaryDocumentManager.ScaleFactor &&
-				  dm.cri(Metric2.Metric205) == DiaryDocumentManager.ScaleFactor &&
-				  dm.cri(Metric2.Metric203) == DiaryDocumentManager.ScaleFactor))
-				_amountCi += d.GetDetails().cri(Metric2.Metric208);
+			if (!(dm.GetValue(Metric2.Metric204) == DiaryDocumentManager.ScaleFactor &&
+				  dm.GetValue(Metric2.Metric205) == DiaryDocumentManager.ScaleFactor &&
+				  dm.GetValue(Metric2.Metric203) == DiaryDocumentManager.ScaleFactor))
+				_amountCi += d.GetDetails().GetValue(Metric2.Metric208);
 		}
 
 		_volume    = 0f;
@@ -124,6 +124,29 @@ public sealed class DayRecord
 				_massWater += record.GetAmount();
 		}
 	}
+
+	#region Save
+
+	/// <summary>
+	/// The mirror of ReadXml. The date is written as yyyy-MM-dd, which the reader's parse takes
+	/// whatever its long date pattern.
+	/// </summary>
+	public void WriteXml(DiaryDocument document, XmlWriter writer)
+	{
+		writer.WriteStartElement(Resources2.ResolveString(475944053));
+		writer.WriteElementString(Resources2.ResolveString(475922813), _createtime.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture));
+		foreach (ActivityEntry d in GetTransactions())
+			d.WriteXml(document, writer, true);
+		foreach (CellFormat record in GetTransfers())
+			record.WriteXml(document, writer);
+		foreach (Allocation allocation in _al)
+			allocation.WriteXml(document, writer);
+		if (_notes != string.Empty)
+			writer.WriteElementString(Resources2.ResolveString(475944035), _notes);
+		writer.WriteEndElement();
+	}
+
+	#endregion
 
 	#region Load
 
@@ -151,21 +174,21 @@ public sealed class DayRecord
 					d.ReadXml(document, reader, true);
 					GetTransactions().AddItem(d);
 					// Each loaded item and entry is registered with the document's usage counts.
-					document.dyz().Increment(d.GetDayId());
+					document.GetUsageCounter().Increment(d.GetDayId());
 				}
-				else if (element == Resources2.ResolveString(475944885))
+				else if (element == "Filter")
 				{
 					CellFormat record = new CellFormat();
 					record.ReadXml(document, reader);
 					GetTransfers().Add(record);
-					document.dza().efl(record.GetStyleId());
+					document.GetExerciseUsage().Increment(record.GetStyleId());
 				}
 				else if (element == Resources2.ResolveString(475922767))
 				{
 					Allocation allocation = new Allocation();
-					allocation.cmq(document, reader);
+					allocation.ReadXml(document, reader);
 					// Allocations that fail to resolve are dropped.
-					if (allocation.cmq() != null)
+					if (allocation.GetDefinition() != null)
 						_al.AddAllocation(allocation);
 				}
 				else if (element == Resources2.ResolveString(475944035))

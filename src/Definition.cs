@@ -40,23 +40,23 @@ public sealed class Definition : NamedItem
 	static Definition()
 	{
 		Registry = new NameIndexedList();
-		Preset01 = new Definition(Resources2.ResolveString(475944802), Resources2.ResolveString(475944802), Resources2.ResolveString(475944040), new Amount[] { Amount.czl, Amount.czm }, EntryTypeKind.HasPropertyThatIsEqualTo, true);
-		Preset02 = new Definition(Resources2.ResolveString(475943958), Resources2.ResolveString(475927889), Resources2.ResolveString(475943946), new Amount[] { Amount.czi }, EntryTypeKind.IsEqualTo, true);
-		Preset03 = new Definition(Resources2.ResolveString(475943988), Resources2.ResolveString(475943988), Resources2.ResolveString(475943988), new Amount[] { Amount.czx, Amount.czw }, EntryTypeKind.HasPropertyThatIsEqualTo, true);
-		Preset04 = new Definition(Resources2.ResolveString(475943969), Resources2.ResolveString(475943969), Resources2.ResolveString(475943969), new Amount[] { Amount.czx, Amount.czw }, EntryTypeKind.HasPropertyThatIsEqualTo, true);
-		Preset05 = new Definition(Resources2.ResolveString(475943981), Resources2.ResolveString(475943981), Resources2.ResolveString(475943981), new Amount[] { Amount.czx, Amount.czw }, EntryTypeKind.HasPropertyThatIsEqualTo, true);
-		Preset06 = new Definition(Resources2.ResolveString(475944153), Resources2.ResolveString(475944135), Resources2.ResolveString(475944135), new Amount[] { Amount.czx, Amount.czw }, EntryTypeKind.HasPropertyThatIsEqualTo, true);
-		Preset07 = new Definition(Resources2.ResolveString(475944140), Resources2.ResolveString(475944163), Resources2.ResolveString(475944087), new Amount[] { Amount.czx, Amount.czw }, EntryTypeKind.HasPropertyThatIsEqualTo, true);
-		Preset08 = new Definition(Resources2.ResolveString(475944071), Resources2.ResolveString(475944117), Resources2.ResolveString(475944104), new Amount[] { Amount.czx, Amount.czw }, EntryTypeKind.HasPropertyThatIsEqualTo, true);
-		Preset09 = new Definition(Resources2.ResolveString(475943768), Resources2.ResolveString(475943758), Resources2.ResolveString(475943777), new Amount[] { Amount.czx, Amount.czw }, EntryTypeKind.HasPropertyThatIsEqualTo, true);
-		Preset10 = new Definition(Resources2.ResolveString(475943699), Resources2.ResolveString(475943680), Resources2.ResolveString(475943738), new Amount[] { Amount.czx, Amount.czw }, EntryTypeKind.HasPropertyThatIsEqualTo, true);
-		Preset11 = new Definition(Resources2.ResolveString(475943716), Resources2.ResolveString(475943892), Resources2.ResolveString(475943881), new Amount[] { Amount.czx, Amount.czw }, EntryTypeKind.HasPropertyThatIsEqualTo, true);
-		Preset12 = new Definition(Resources2.ResolveString(475943930), Resources2.ResolveString(475943913), Resources2.ResolveString(475943837), new Amount[] { Amount.czx, Amount.czw }, EntryTypeKind.HasPropertyThatIsEqualTo, true);
-		Preset13 = new Definition(Resources2.ResolveString(475943822), Resources2.ResolveString(475943871), Resources2.ResolveString(475943853), new Amount[] { Amount.czx, Amount.czw }, EntryTypeKind.HasPropertyThatIsEqualTo, true);
-		Preset14 = new Definition(Resources2.ResolveString(475943519), Resources2.ResolveString(475943503), Resources2.ResolveString(475943548), new Amount[] { Amount.czx, Amount.czw }, EntryTypeKind.HasPropertyThatIsEqualTo, true);
-		Preset15 = new Definition(Resources2.ResolveString(475943534), Resources2.ResolveString(475943448), Resources2.ResolveString(475943433), new Amount[] { Amount.czz }, EntryTypeKind.IsEqualTo, true);
-		Preset16 = new Definition(Resources2.ResolveString(475943476), Resources2.ResolveString(475943632), Resources2.ResolveString(475943664), new Amount[] { Amount.daa }, EntryTypeKind.IsEqualTo, true);
-		Preset17 = new Definition(Resources2.ResolveString(475943651), Resources2.ResolveString(475943582), Resources2.ResolveString(475943613), new Amount[] { Amount.daa }, EntryTypeKind.IsEqualTo, true);
+		Preset01 = new Definition(Resources2.ResolveString(475944802), Resources2.ResolveString(475944802), Resources2.ResolveString(475944040), new Amount[] { Amount.Pounds, Amount.Kilograms }, EntryTypeKind.HasPropertyThatIsEqualTo, true);
+		Preset02 = new Definition(Resources2.ResolveString(475943958), Resources2.ResolveString(475927889), Resources2.ResolveString(475943946), new Amount[] { Amount.Kilocalories }, EntryTypeKind.IsEqualTo, true);
+		Preset03 = new Definition(Resources2.ResolveString(475943988), Resources2.ResolveString(475943988), Resources2.ResolveString(475943988), new Amount[] { Amount.Inches, Amount.Centimeters }, EntryTypeKind.HasPropertyThatIsEqualTo, true);
+		Preset04 = new Definition(Resources2.ResolveString(475943969), Resources2.ResolveString(475943969), Resources2.ResolveString(475943969), new Amount[] { Amount.Inches, Amount.Centimeters }, EntryTypeKind.HasPropertyThatIsEqualTo, true);
+		Preset05 = new Definition(Resources2.ResolveString(475943981), Resources2.ResolveString(475943981), Resources2.ResolveString(475943981), new Amount[] { Amount.Inches, Amount.Centimeters }, EntryTypeKind.HasPropertyThatIsEqualTo, true);
+		Preset06 = new Definition(Resources2.ResolveString(475944153), Resources2.ResolveString(475944135), Resources2.ResolveString(475944135), new Amount[] { Amount.Inches, Amount.Centimeters }, EntryTypeKind.HasPropertyThatIsEqualTo, true);
+		Preset07 = new Definition(Resources2.ResolveString(475944140), Resources2.ResolveString(475944163), Resources2.ResolveString(475944087), new Amount[] { Amount.Inches, Amount.Centimeters }, EntryTypeKind.HasPropertyThatIsEqualTo, true);
+		Preset08 = new Definition(Resources2.ResolveString(475944071), Resources2.ResolveString(475944117), Resources2.ResolveString(475944104), new Amount[] { Amount.Inches, Amount.Centimeters }, EntryTypeKind.HasPropertyThatIsEqualTo, true);
+		Preset09 = new Definition(Resources2.ResolveString(475943768), Resources2.ResolveString(475943758), Resources2.ResolveString(475943777), new Amount[] { Amount.Inches, Amount.Centimeters }, EntryTypeKind.HasPropertyThatIsEqualTo, true);
+		Preset10 = new Definition(Resources2.ResolveString(475943699), Resources2.ResolveString(475943680), Resources2.ResolveString(475943738), new Amount[] { Amount.Inches, Amount.Centimeters }, EntryTypeKind.HasPropertyThatIsEqualTo, true);
+		Preset11 = new Definition(Resources2.ResolveString(475943716), Resources2.ResolveString(475943892), Resources2.ResolveString(475943881), new Amount[] { Amount.Inches, Amount.Centimeters }, EntryTypeKind.HasPropertyThatIsEqualTo, true);
+		Preset12 = new Definition(Resources2.ResolveString(475943930), Resources2.ResolveString(475943913), Resources2.ResolveString(475943837), new Amount[] { Amount.Inches, Amount.Centimeters }, EntryTypeKind.HasPropertyThatIsEqualTo, true);
+		Preset13 = new Definition(Resources2.ResolveString(475943822), Resources2.ResolveString(475943871), Resources2.ResolveString(475943853), new Amount[] { Amount.Inches, Amount.Centimeters }, EntryTypeKind.HasPropertyThatIsEqualTo, true);
+		Preset14 = new Definition(Resources2.ResolveString(475943519), Resources2.ResolveString(475943503), Resources2.ResolveString(475943548), new Amount[] { Amount.Inches, Amount.Centimeters }, EntryTypeKind.HasPropertyThatIsEqualTo, true);
+		Preset15 = new Definition(Resources2.ResolveString(475943534), Resources2.ResolveString(475943448), Resources2.ResolveString(475943433), new Amount[] { Amount.Percent }, EntryTypeKind.IsEqualTo, true);
+		Preset16 = new Definition(Resources2.ResolveString(475943476), Resources2.ResolveString(475943632), Resources2.ResolveString(475943664), new Amount[] { Amount.MillimetersOfMercury }, EntryTypeKind.IsEqualTo, true);
+		Preset17 = new Definition(Resources2.ResolveString(475943651), Resources2.ResolveString(475943582), Resources2.ResolveString(475943613), new Amount[] { Amount.MillimetersOfMercury }, EntryTypeKind.IsEqualTo, true);
 
 		Registry.Add(Preset01);
 		Registry.Add(Preset02);
@@ -257,7 +257,7 @@ public sealed class Definition : NamedItem
 		}
 		// The entry is added even when no name was read. Two entries with the same name can be
 		// added this way, and nothing here checks for duplicates.
-		Definition entry = new Definition(name, name, name, new Amount[] { Amount.dak(unitKey) }, EntryTypeKind.IsEqualTo, false);
+		Definition entry = new Definition(name, name, name, new Amount[] { Amount.FromName(unitKey) }, EntryTypeKind.IsEqualTo, false);
 		Registry.Add(entry);
 	}
 	
@@ -314,7 +314,7 @@ public sealed class AllocationMap : System.Collections.IEnumerable
 	
 	public void AddAllocation(Allocation allocation)
 	{
-		this.allocations.Add(allocation.cmq(), allocation);
+		this.allocations.Add(allocation.GetDefinition(), allocation);
 	}
 	
 	public void RemoveAllocation(Definition definition)
@@ -377,10 +377,10 @@ public sealed class AllocationMap : System.Collections.IEnumerable
 			}
 			else
 			{
-				builder.Append(allocation.eiv().ToString());
+				builder.Append(allocation.GetValue().ToString());
 				builder.Append(separator);
 				builder.Append(Resources2.ResolveString(475925632));
-				builder.Append(allocation.eiw());
+				builder.Append(allocation.GetUnitName());
 				builder.Append(Resources2.ResolveString(475925632));
 			}
 		}

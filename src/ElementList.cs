@@ -84,7 +84,7 @@ public sealed class ElementList : IEnumerable
 		while (entries.MoveNext())
 		{
 			SelectedRow entry = (SelectedRow)entries.Current;
-			deleted.Add(entry.xg(), null);
+			deleted.Add(entry.GetEntry(), null);
 		}
 		
 		ArrayList toDelete = new ArrayList();
@@ -93,13 +93,13 @@ public sealed class ElementList : IEnumerable
 		while (entries.MoveNext())
 		{
 			SelectedRow entry = (SelectedRow)entries.Current;
-			ActivityEntry meal = (ActivityEntry)entry.xg();
+			ActivityEntry meal = (ActivityEntry)entry.GetEntry();
 			int index = IndexOfItem(meal);
 			// The first entry can only change category; at category 0 it cannot go further up and
 			// is deselected.
 			if (index == 0)
 			{
-				if (meal.GetCategory().cln() == 0)
+				if (meal.GetCategory().GetIndex() == 0)
 				{
 					toDelete.Add(entry);
 				}
@@ -107,7 +107,7 @@ public sealed class ElementList : IEnumerable
 				{
 					// Categories are looked up by position, so index cln() - 1 is the previous
 					// category. Example: cln() of 2 gives the entry category 1.
-					meal.SetCategory((EntryCategory)DiaryDocumentManager.GetActiveDocument().dzf()[meal.GetCategory().cln() - 1]);
+					meal.SetCategory((EntryCategory)DiaryDocumentManager.GetActiveDocument().GetCategories()[meal.GetCategory().GetIndex() - 1]);
 				}
 			}
 			else
@@ -127,7 +127,7 @@ public sealed class ElementList : IEnumerable
 				}
 				else
 				{
-					meal.SetCategory((EntryCategory)DiaryDocumentManager.GetActiveDocument().dzf()[meal.GetCategory().cln() - 1]);
+					meal.SetCategory((EntryCategory)DiaryDocumentManager.GetActiveDocument().GetCategories()[meal.GetCategory().GetIndex() - 1]);
 				}
 			}
 		}
@@ -135,7 +135,7 @@ public sealed class ElementList : IEnumerable
 		while (entries.MoveNext())
 		{
 			SelectedRow entry = (SelectedRow)entries.Current;
-			selectedEntries.wi(entry);
+			selectedEntries.Remove(entry);
 		}
 	}
 	
@@ -151,27 +151,27 @@ public sealed class ElementList : IEnumerable
 		while (entries.MoveNext())
 		{
 			SelectedRow entry = (SelectedRow)entries.Current;
-			deleted.Add(entry.xg(), null);
+			deleted.Add(entry.GetEntry(), null);
 		}
 		
 		ArrayList toDelete = new ArrayList();
 
-		for (int i = selectedEntries.wh() - 1; i >= 0; i--)
+		for (int i = selectedEntries.GetSelectedCount() - 1; i >= 0; i--)
 		{
-			SelectedRow entry = selectedEntries.wh(i);
-			ActivityEntry meal = (ActivityEntry)entry.xg();
+			SelectedRow entry = selectedEntries.GetSelectedRow(i);
+			ActivityEntry meal = (ActivityEntry)entry.GetEntry();
 			int index = IndexOfItem(meal);
 			if (index == Count() - 1)
 			{
 				// The last category is dzf().Count - 1; an entry already there at the bottom is
 				// deselected.
-				if (meal.GetCategory().cln() == DiaryDocumentManager.GetActiveDocument().dzf().Count - 1)
+				if (meal.GetCategory().GetIndex() == DiaryDocumentManager.GetActiveDocument().GetCategories().Count - 1)
 				{
 					toDelete.Add(entry);
 				}
 				else
 				{
-					meal.SetCategory((EntryCategory)DiaryDocumentManager.GetActiveDocument().dzf()[meal.GetCategory().cln() + 1]);
+					meal.SetCategory((EntryCategory)DiaryDocumentManager.GetActiveDocument().GetCategories()[meal.GetCategory().GetIndex() + 1]);
 				}
 			}
 			else
@@ -191,7 +191,7 @@ public sealed class ElementList : IEnumerable
 				}
 				else
 				{
-					meal.SetCategory((EntryCategory)DiaryDocumentManager.GetActiveDocument().dzf()[meal.GetCategory().cln() + 1]);
+					meal.SetCategory((EntryCategory)DiaryDocumentManager.GetActiveDocument().GetCategories()[meal.GetCategory().GetIndex() + 1]);
 				}
 			}
 		}
@@ -199,7 +199,7 @@ public sealed class ElementList : IEnumerable
 		while (entries.MoveNext())
 		{
 			SelectedRow entry = (SelectedRow)entries.Current;
-			selectedEntries.wi(entry);
+			selectedEntries.Remove(entry);
 		}
 	}
 }

@@ -34,7 +34,7 @@ using System.Collections;
       if (!_isSorted)
       {
         foreach (Serving i in _itemList.Values)
-          _sortedList.Add(i.Label().Trim().ToUpper(), i);
+          _sortedList.Add(i.Label.Trim().ToUpper(), i);
 
         _isSorted = true;
       }
@@ -104,9 +104,9 @@ using System.Collections;
       // The sorted entry is added before the hashtable entry, so a duplicate Quantity throws after
       // the label has already been inserted.
       if (_isSorted)
-        _sortedList.Add(item.Label().Trim().ToUpper(), item);
+        _sortedList.Add(item.Label.Trim().ToUpper(), item);
       
-      _itemList.Add(item.Quantity(), item);
+      _itemList.Add(item.Quantity, item);
     }
 
 		/// <summary>
@@ -115,7 +115,7 @@ using System.Collections;
 		/// <param name="item">The item to be removed.</param>
 		public void RemoveItem(Serving item)
 		{
-      _sortedList.Remove(item.Label().Trim().ToUpper());
-      _itemList.Remove(item.Quantity());
+      _sortedList.Remove(item.Label.Trim().ToUpper());
+      _itemList.Remove(item.Quantity);
 		}
   }

@@ -32,10 +32,10 @@ public sealed class Metric {
 	string[] strArr = strInger.Split('/');
 
 		valid = true;
-		dataKind = DataSource.blb(strArr[0]);
-		if ((dataKind == DataSource.bkr) || (dataKind == DataSource.bla))
+		dataKind = DataSource.FindByName(strArr[0]);
+		if ((dataKind == DataSource.FieldKindOne) || (dataKind == DataSource.FieldKindTen))
 			subject = Metric2.FindByName(strArr[1]);
-		else if (dataKind == DataSource.bku) {
+		else if (dataKind == DataSource.FieldKindFour) {
 			subject = Definition.FindByCode(strArr[1]);
 			// An unknown definition code marks the metric invalid instead of throwing. Callers
 			// should check IsValid.
@@ -43,7 +43,7 @@ public sealed class Metric {
 				valid = false;
 		}
 
-		unit = Amount.dak(strArr[2]);
+		unit = Amount.FromName(strArr[2]);
 		statKind = StatKind.Find(strArr[3]);
 	}
 
@@ -77,61 +77,61 @@ public sealed class Metric {
 
 	public string GetLabel() {
 
-		if ( (dataKind == DataSource.bkr) )
+		if ( (dataKind == DataSource.FieldKindOne) )
 			return ((Metric2)subject).GetDisplayName();
-		else if ( (dataKind == DataSource.bks) )
+		else if ( (dataKind == DataSource.FieldKindTwo) )
 			return Resources2.ResolveString(475927922);
-		else if ( (dataKind == DataSource.bkt) )
+		else if ( (dataKind == DataSource.FieldKindThree) )
 			return Resources2.ResolveString(475927922);
-		else if ( (dataKind == DataSource.bku) )
+		else if ( (dataKind == DataSource.FieldKindFour) )
 			return ((Definition)subject).GetDisplayName();
-		else if ( (dataKind == DataSource.bkv) )
+		else if ( (dataKind == DataSource.FieldKindFive) )
 			return Resources2.ResolveString(475945626);
-		else if ( (dataKind == DataSource.bkw) )
+		else if ( (dataKind == DataSource.FieldKindSix) )
 			return Resources2.ResolveString(475927540);
-		else if ( (dataKind == DataSource.bkx) )
+		else if ( (dataKind == DataSource.FieldKindSeven) )
 			return Resources2.ResolveString(475927509);
-		else if ( (dataKind == DataSource.bky) )
+		else if ( (dataKind == DataSource.FieldKindEight) )
 			return Resources2.ResolveString(475927498);
-		else if ( (dataKind == DataSource.bkz) )
+		else if ( (dataKind == DataSource.FieldKindNine) )
 			return Resources2.ResolveString(475927522);
-		else if ( (dataKind == DataSource.bla) )
+		else if ( (dataKind == DataSource.FieldKindTen) )
 			return Resources2.ResolveString(475945615) + ((Metric2)subject).GetDisplayName();
 		return string.Empty;
 	}
 
 	public string GetTooltip() {
 
-		if ( (dataKind == DataSource.bkr) )
+		if ( (dataKind == DataSource.FieldKindOne) )
 			return ((Metric2)subject).GetLabel();
-		else if ( (dataKind == DataSource.bks) ) 
+		else if ( (dataKind == DataSource.FieldKindTwo) ) 
 			return Resources2.ResolveString(475945659);
-		else if ( (dataKind == DataSource.bkt) ) 
+		else if ( (dataKind == DataSource.FieldKindThree) ) 
 			return Resources2.ResolveString(475945636);
-		else if ( (dataKind == DataSource.bku) ) 
+		else if ( (dataKind == DataSource.FieldKindFour) ) 
 			return ((Definition)subject).GetAltName() + Resources2.ResolveString(475928527) + unit.GetDisplayName();
-		else if ( (dataKind == DataSource.bkv) ) 
+		else if ( (dataKind == DataSource.FieldKindFive) ) 
 			return Resources2.ResolveString(475945301);
-		else if ( (dataKind == DataSource.bkw) ) 
+		else if ( (dataKind == DataSource.FieldKindSix) ) 
 			return Resources2.ResolveString(475945287);
-		else if ( (dataKind == DataSource.bkx) ) 
+		else if ( (dataKind == DataSource.FieldKindSeven) ) 
 			return Resources2.ResolveString(475945292);
-		else if ( (dataKind == DataSource.bky) ) 
+		else if ( (dataKind == DataSource.FieldKindEight) ) 
 			return Resources2.ResolveString(475945336);
-		else if ( (dataKind == DataSource.bkz) ) 
+		else if ( (dataKind == DataSource.FieldKindNine) ) 
 			return Resources2.ResolveString(475945316);
-		else if ( (dataKind == DataSource.bla) ) 
+		else if ( (dataKind == DataSource.FieldKindTen) ) 
 			return Resources2.ResolveString(475945615) + ((Metric2)subject).GetLabel();
 		return string.Empty;
 	}
 
 	public string GetShortName() {
 
-		if ( (dataKind == DataSource.bkr) )
+		if ( (dataKind == DataSource.FieldKindOne) )
 			return ((Metric2)subject).GetKey();
-		else if ( (dataKind == DataSource.bku) )
+		else if ( (dataKind == DataSource.FieldKindFour) )
 			return ((Definition)subject).GetKey();
-		else if ( (dataKind == DataSource.bla) )
+		else if ( (dataKind == DataSource.FieldKindTen) )
 			return ((Metric2)subject).GetKey();
 		
 		return string.Empty;
@@ -151,42 +151,42 @@ public sealed class Metric {
 	/// </summary>
 	public float ComputeValue(Account planie, DayRecord info) {
 
-		if ( (dataKind == DataSource.bkr) ) {
-			Aggregator m = info.GetTotals().ekt();
-			if (m.cri(((Metric2)subject)) == DiaryDocumentManager.ScaleFactor)
+		if ( (dataKind == DataSource.FieldKindOne) ) {
+			Aggregator m = info.GetTotals().GetTotal();
+			if (m.GetValue(((Metric2)subject)) == DiaryDocumentManager.ScaleFactor)
 				return -1;
 			else
-				return m.cri(((Metric2)subject));
-		}	else if (dataKind == DataSource.bks) {
-			// Income and expense are reported only when the day's transaction count is zero and
+				return m.GetValue(((Metric2)subject));
+		}	else if (dataKind == DataSource.FieldKindTwo) {
+			// Exercise energy and amount are reported only when the day has exercise lines and
 			// the amount is non-zero.
-			if ( (info.GetTransactions().cge() != 0) || (info.GetAccruedIncome() == 0) )
+			if ( (info.GetTransfers().GetCount() == 0) || (info.GetAccruedIncome() == 0) )
 				return -1;
 			else
 				return info.GetAccruedIncome();
-		}	else if (dataKind == DataSource.bkt) {
-			if ( (info.GetTransactions().cge() != 0) || (info.GetAccruedExpense() == 0) )
+		}	else if (dataKind == DataSource.FieldKindThree) {
+			if ( (info.GetTransfers().GetCount() == 0) || (info.GetAccruedExpense() == 0) )
 				return -1;
 			else
 				return info.GetAccruedExpense();
-		}	else if (dataKind == DataSource.bku) {
-			if ( (subject == null) || (info.GetBalances().cns((Definition)subject) == null) )
+		}	else if (dataKind == DataSource.FieldKindFour) {
+			if ( (subject == null) || (info.GetBalances().GetAllocation((Definition)subject) == null) )
 				return -1;
 			else {
-				Allocation ls = info.GetBalances().cns((Definition)subject);
+				Allocation ls = info.GetBalances().GetAllocation((Definition)subject);
 				// Converts the stored quantity into this metric's unit through the ratio of the
 				// two unit factors. For example, 2 in a unit with factor 100, read in a unit with
 				// factor 1, gives 200.
-				return (float)(ls.eiv() * Amount.dak(ls.eiw()).elb() / unit.elb());
+				return (float)(ls.GetValue() * Amount.FromName(ls.GetUnitName()).ToBaseFactor() / unit.ToBaseFactor());
 			}
-		}	else if (dataKind == DataSource.bkv) {
-			Aggregator m = info.GetTotals().ekt();
-			if (m.cri(Metric2.Metric208) == DiaryDocumentManager.ScaleFactor)
+		}	else if (dataKind == DataSource.FieldKindFive) {
+			Aggregator m = info.GetTotals().GetTotal();
+			if (m.GetValue(Metric2.Metric208) == DiaryDocumentManager.ScaleFactor)
 				return -1;
 			else {
 				// A sum of four rounded whole numbers, with the nutrient total and the account
 				// duration negated. It returns -1 whenever the preset amount rounds to 0.
-				int w = -(int)Math.Round(m.cri(Metric2.Metric208));
+				int w = -(int)Math.Round(m.GetValue(Metric2.Metric208));
 				int x = (int)Math.Round(planie.GetAmount(Definition.Preset02, info.GetDate()));
 				int y = (int)Math.Round(info.GetAccruedIncome());
 				int z = -planie.ComputeDuration();
@@ -195,42 +195,42 @@ public sealed class Metric {
 				else
 					return -1;
 			}
-		}	else if (dataKind == DataSource.bkw) {
-			Aggregator m = info.GetTotals().ekt();
-			if (m.cri(Metric2.Metric208) == DiaryDocumentManager.ScaleFactor)
+		}	else if (dataKind == DataSource.FieldKindSix) {
+			Aggregator m = info.GetTotals().GetTotal();
+			if (m.GetValue(Metric2.Metric208) == DiaryDocumentManager.ScaleFactor)
 				return -1;
 			else {
-				NutrientSummary summary = m.eju();
-				return summary.csb();
+				NutrientSummary summary = m.GetSummary();
+				return summary.GetPrimaryShare();
 			}
-		}	else if (dataKind == DataSource.bkx) {
-			Aggregator m = info.GetTotals().ekt();
-			if (m.cri(Metric2.Metric208) == DiaryDocumentManager.ScaleFactor)
+		}	else if (dataKind == DataSource.FieldKindSeven) {
+			Aggregator m = info.GetTotals().GetTotal();
+			if (m.GetValue(Metric2.Metric208) == DiaryDocumentManager.ScaleFactor)
 				return -1;
 			else {
-				NutrientSummary summary = m.eju();
-				return summary.csc();
+				NutrientSummary summary = m.GetSummary();
+				return summary.GetSecondaryShare();
 			}
-		}	else if (dataKind == DataSource.bky) {
-			Aggregator m = info.GetTotals().ekt();
-			if (m.cri(Metric2.Metric208) == DiaryDocumentManager.ScaleFactor)
+		}	else if (dataKind == DataSource.FieldKindEight) {
+			Aggregator m = info.GetTotals().GetTotal();
+			if (m.GetValue(Metric2.Metric208) == DiaryDocumentManager.ScaleFactor)
 				return -1;
 			else {
-				NutrientSummary summary = m.eju();
-				return summary.csd();
+				NutrientSummary summary = m.GetSummary();
+				return summary.GetTertiaryShare();
 			}
-		}	else if (dataKind == DataSource.bkz) {
-			Aggregator m = info.GetTotals().ekt();
-			if (m.cri(Metric2.Metric208) == DiaryDocumentManager.ScaleFactor)
+		}	else if (dataKind == DataSource.FieldKindNine) {
+			Aggregator m = info.GetTotals().GetTotal();
+			if (m.GetValue(Metric2.Metric208) == DiaryDocumentManager.ScaleFactor)
 				return -1;
 			else {
-				NutrientSummary summary = m.eju();
-				return summary.cse();
+				NutrientSummary summary = m.GetSummary();
+				return summary.GetOtherShare();
 			}
-		}	else if (dataKind == DataSource.bla) {
-			Aggregator m = info.GetTotals().ekt();
+		}	else if (dataKind == DataSource.FieldKindTen) {
+			Aggregator m = info.GetTotals().GetTotal();
 			Metric2 nutrient = (Metric2)subject;
-			if (m.cri(Metric2.Metric208) == DiaryDocumentManager.ScaleFactor)
+			if (m.GetValue(Metric2.Metric208) == DiaryDocumentManager.ScaleFactor)
 				return -1;
 			else {
 				// Percentage of the account's target. For example, 50 against a target of 200
@@ -239,7 +239,7 @@ public sealed class Metric {
 				if (rda == -1)
 					return -1;
 				else
-					return (m.crh(nutrient) * 100 / rda);
+					return (m.GetValue(nutrient) * 100 / rda);
 			}
 		}
 		// Kinds not listed above yield 0, not -1.
@@ -292,39 +292,39 @@ public sealed class Metric {
 
 	ArrayList al = new ArrayList();
 	
-		Metric pre_total = new Metric(DataSource.bkv, null, Amount.czi, StatKind.Default);
+		Metric pre_total = new Metric(DataSource.FieldKindFive, null, Amount.Kilocalories, StatKind.Default);
 		al.Add(pre_total);
 
 		foreach (Metric2 ls in Metric2.Metrics) {
-			Metric tt = new Metric(DataSource.bkr, ls, ls.GetTrait(), StatKind.Default);
+			Metric tt = new Metric(DataSource.FieldKindOne, ls, ls.GetTrait(), StatKind.Default);
 			al.Add(tt);
 			if (ls.GetFormula() != null) {
-				Metric percentage = new Metric(DataSource.bla, ls, Amount.czz, StatKind.Default);
+				Metric percentage = new Metric(DataSource.FieldKindTen, ls, Amount.Percent, StatKind.Default);
 				al.Add(percentage);
 			}
 		}
 		
-		Metric total = new Metric(DataSource.bkw, null, Amount.czz, StatKind.Default);
+		Metric total = new Metric(DataSource.FieldKindSix, null, Amount.Percent, StatKind.Default);
 		al.Add(total);
 		
-		Metric total2 = new Metric(DataSource.bkx, null, Amount.czz, StatKind.Default);
+		Metric total2 = new Metric(DataSource.FieldKindSeven, null, Amount.Percent, StatKind.Default);
 		al.Add(total2);
 		
-		Metric total3 = new Metric(DataSource.bky, null, Amount.czz, StatKind.Default);
+		Metric total3 = new Metric(DataSource.FieldKindEight, null, Amount.Percent, StatKind.Default);
 		al.Add(total3);
 		
-		Metric total4 = new Metric(DataSource.bkz, null, Amount.czz, StatKind.Default);
+		Metric total4 = new Metric(DataSource.FieldKindNine, null, Amount.Percent, StatKind.Default);
 		al.Add(total4);
 		
-		pre_total = new Metric(DataSource.bks, null, Amount.czi, StatKind.Default);
+		pre_total = new Metric(DataSource.FieldKindTwo, null, Amount.Kilocalories, StatKind.Default);
 		al.Add(pre_total);
 		
-		pre_total = new Metric(DataSource.bkt, null, Amount.czy, StatKind.Default);
+		pre_total = new Metric(DataSource.FieldKindThree, null, Amount.Minutes, StatKind.Default);
 		al.Add(pre_total);
 		
 		foreach (Definition lt in Definition.Registry) {
 			foreach (Amount a in lt.GetTags()) {
-				Metric b = new Metric(DataSource.bku, lt, a, StatKind.Default);
+				Metric b = new Metric(DataSource.FieldKindFour, lt, a, StatKind.Default);
 				al.Add(b);
 			}
 		}

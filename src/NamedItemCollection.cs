@@ -27,7 +27,7 @@ public sealed class NamedItemCollection : IEnumerable
 			{
 				// SortedList.Add throws on duplicate keys, so two foods whose names differ only by
 				// case or surrounding spaces fail here.
-				_mealsByName.Add(meal.eey().Trim().ToUpper(), meal);
+				_mealsByName.Add(meal.GetName().Trim().ToUpper(), meal);
 			}
 			_isSorted = true;
 		}
@@ -65,14 +65,14 @@ public sealed class NamedItemCollection : IEnumerable
 		
 	public void AddItem(FoodItem meal)
 	{
-		if (_isSorted) _mealsByName.Add(meal.eey().Trim().ToUpper(), meal);
+		if (_isSorted) _mealsByName.Add(meal.GetName().Trim().ToUpper(), meal);
 		// Hashtable.Add throws if another food already has the same id.
-		_meals.Add(meal.cbn(), meal);
+		_meals.Add(meal.GetId(), meal);
 	}
 	
 	public void RemoveItem(FoodItem meal)
 	{
-		_mealsByName.Remove(meal.eey().Trim().ToUpper());
-		_meals.Remove(meal.cbn());
+		_mealsByName.Remove(meal.GetName().Trim().ToUpper());
+		_meals.Remove(meal.GetId());
 	}
 }

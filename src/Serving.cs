@@ -30,7 +30,7 @@ public sealed partial class Serving : ICloneable {
 		m_portion_amount = 0;
 		m_source_portion_amount = 0;
 		m_servings_per_container = 150;
-		m_serving_conversion = Amount.Default.GetDisplayName();
+		m_serving_conversion = Amount.Pounds.GetDisplayName();
 		m_serving_conversion_factor = null;
 		m_form_conversion_factor = null;
 		m_is_registered = false;
@@ -145,6 +145,35 @@ public sealed partial class Serving : ICloneable {
 		}
 	}
 
+	public void CopyFrom(Serving other) {
+		m_id = other.m_id;
+		m_name = other.m_name;
+		m_portion_amount = other.m_portion_amount;
+		m_source_portion_amount = other.m_source_portion_amount;
+		m_servings_per_container = other.m_servings_per_container;
+		m_serving_conversion = other.m_serving_conversion;
+		m_serving_conversion_factor = other.m_serving_conversion_factor;
+		m_form_conversion_factor = other.m_form_conversion_factor;
+		m_is_registered = other.m_is_registered;
+		m_is_dirty_bit = other.m_is_dirty_bit;
+	}
+
+	/// <summary>
+	/// The mirror of ReadXml: the fields it reads, under the same element names.
+	/// </summary>
+	public void WriteXml(DiaryDocument doc, XmlWriter writer) {
+		writer.WriteStartElement("Exercise");
+		writer.WriteElementString("id", m_id.ToString());
+		writer.WriteElementString("name", m_name);
+		writer.WriteElementString("standard", m_portion_amount.ToString());
+		writer.WriteElementString("base", m_source_portion_amount.ToString());
+		writer.WriteElementString("factor", m_servings_per_container.ToString());
+		writer.WriteElementString("unit", m_serving_conversion);
+		if(m_form_conversion_factor != null)
+			writer.WriteElementString("source", m_form_conversion_factor);
+		writer.WriteEndElement();
+	}
+
 	/// <summary>
 	/// Reads child elements until the end tag whose name matches the element the reader was on.
 	/// Empty elements and unknown tags are skipped. Numbers are parsed with the current culture,
@@ -196,14 +225,14 @@ public sealed partial class Serving : ICloneable {
 	/// example, weight 50, delta 1, base 100, source 200, product 100 gives 50·1/100·200/100 = 1.
 	/// </summary>
 	public float ComputeAmount(float unit_delta, float source_amount) {
-		Amount cfgr = Amount.Convert(m_serving_conversion);
+		Amount cfgr = Amount.FromName(m_serving_conversion);
 
-		float servings_x_unit = m_servings_per_container * cfgr.QuantityFactor();
+		float servings_x_unit = m_servings_per_container * cfgr.ToBaseFactor();
 		if(servings_x_unit == 0)
-			servings_x_unit = 150f * Amount.Default.QuantityFactor();
+			servings_x_unit = 150f * Amount.Pounds.ToBaseFactor();
 
 		if(source_amount == 0)
-			source_amount = 150f * Amount.Default.QuantityFactor();
+			source_amount = 150f * Amount.Pounds.ToBaseFactor();
 
 		// A base of zero or less gives 0 rather than dividing by it.
 		if(m_source_portion_amount <= 0 || servings_x_unit == 0)

@@ -91,8 +91,8 @@ public sealed class Utils
 
             if (DiaryDocumentManager.GetActiveDocument() != null)
             {
-                start = DiaryDocumentManager.GetActiveDocument().dzh();
-                end = DiaryDocumentManager.GetActiveDocument().dzh();
+                start = DiaryDocumentManager.GetActiveDocument().GetCurrentDate();
+                end = DiaryDocumentManager.GetActiveDocument().GetCurrentDate();
             }
 
             return;
@@ -203,16 +203,16 @@ public sealed class Utils
         {
             //- دوره برنامه‌ریزی
 
-            Account iPlan = DiaryDocumentManager.GetActiveDocument().dzg();
+            Account iPlan = DiaryDocumentManager.GetActiveDocument().GetCurrentAccount();
 
             // The entries appear to be date-ordered. The first and last give the span, and the end
             // is extended to now.
-            if (iPlan.Entries().cli() > 0)
+            if (iPlan.Entries().Count() > 0)
             {
-                DayRecord iMenu = iPlan.Entries().cli(0);
+                DayRecord iMenu = iPlan.Entries().ItemAt(0);
                 start = iMenu.GetDate();
 
-                iMenu = iPlan.Entries().cli(iPlan.Entries().cli() - 1);
+                iMenu = iPlan.Entries().ItemAt(iPlan.Entries().Count() - 1);
                 end = iMenu.GetDate();
 
                 if (end < DateTime.Now)
@@ -238,7 +238,7 @@ public sealed class Utils
 
         //- نخست تاریخ آغاز را آماده کن
 
-        if (type == ItemType.cyr) //- شمارش سررسید بر اساس هفته
+        if (type == ItemType.WeekRange) //- شمارش سررسید بر اساس هفته
         {
             while (start.DayOfWeek != format.FirstDayOfWeek)
                 start = start.AddDays(-1);
@@ -249,7 +249,7 @@ public sealed class Utils
             while ((int)end.DayOfWeek != lpLastDayInWeek)
                 end = end.AddDays(1);
         }
-        else if (type == ItemType.cyq) //- شمارش سررسید بر اساس ماه
+        else if (type == ItemType.MonthRange) //- شمارش سررسید بر اساس ماه
         {
             start = start.AddDays(-(start.Day - 1));
             end = end.AddMonths(1);
@@ -274,30 +274,30 @@ public sealed class Utils
 
         while (lpPivotDate.Date <= end)
         {
-            DayRecord iMenu = account.Entries().cli(lpPivotDate);
+            DayRecord iMenu = account.Entries().Find(lpPivotDate);
 
             if (iMenu != null)
             {
                 isEmpty = false;
 
-                visitor.cpu(lpPivotDate, iMenu);
+                visitor.AccumulateValues(lpPivotDate, iMenu);
             }
 
             lpPivotDate = lpPivotDate.AddDays(1);
 
             bool lpContinue = false;
 
-            if (type == ItemType.cyp)
+            if (type == ItemType.Day)
                 lpContinue = true;
-            else if (type == ItemType.cyr && lpPivotDate.DayOfWeek == format.FirstDayOfWeek)
+            else if (type == ItemType.WeekRange && lpPivotDate.DayOfWeek == format.FirstDayOfWeek)
                 lpContinue = true;
-            else if (type == ItemType.cyq && lpPivotDate.Day == 1)
+            else if (type == ItemType.MonthRange && lpPivotDate.Day == 1)
                 lpContinue = true;
 
             if (lpContinue || lpPivotDate.Date > end)
             {
                 // Receives the date after the period and whether the period held no records.
-                visitor.cpu(lpPivotDate, isEmpty);
+                visitor.ApplyPercentages(lpPivotDate, isEmpty);
 
                 count++;
 
@@ -583,8 +583,8 @@ public sealed class Utils
     {
         // Both inputs are converted by unit factors before the check, so the thresholds apply to
         // the converted values.
-        weight /= Amount.czl.elb();
-        waist /= Amount.czx.elb();
+        weight /= Amount.Pounds.ToBaseFactor();
+        waist /= Amount.Inches.ToBaseFactor();
 
         if (age >= 18 && weight > 0 && waist > 0)
         {

@@ -1,0 +1,71 @@
+using System;
+
+/// <summary>
+/// A unit of measure with its factor to the base unit of its kind: grams for mass, centimetres for
+/// length, millilitres for volume; the other units are their own base. Units are found by key or
+/// by display name.
+/// </summary>
+public sealed class Amount : NamedItem
+{
+	private float factor;
+
+	public Amount(string key, string displayName, float factor) : base(key, displayName)
+	{
+		this.factor = factor;
+		Registry.Add(this);
+	}
+
+	/// <summary>
+	/// Declared before the instances, whose constructors add themselves to it.
+	/// </summary>
+	public static NameIndexedList Registry = new NameIndexedList();
+
+	public static Amount Kilocalories = new Amount("kcal", "kcal", 1f);
+	public static Amount Grams = new Amount("g", "g", 1f);
+	public static Amount Milligrams = new Amount("mg", "mg", 0.001f);
+	public static Amount Micrograms = new Amount("mcg", "mcg", 0.000001f);
+	public static Amount InternationalUnits = new Amount("IU", "IU", 1f);
+	public static Amount Kilograms = new Amount("kg", "kg", 1000f);
+	public static Amount Pounds = new Amount("lb", "lb", 453.59237f);
+	public static Amount Ounces = new Amount("oz", "oz", 28.349523f);
+	public static Amount Centimeters = new Amount("cm", "cm", 1f);
+	public static Amount Inches = new Amount("in", "in", 2.54f);
+	public static Amount Kilometers = new Amount("km", "km", 1f);
+	public static Amount Miles = new Amount("mi", "mi", 1.609344f);
+	public static Amount Milliliters = new Amount("ml", "ml", 1f);
+	public static Amount Cups = new Amount("cup", "cup", 236.5882f);
+	public static Amount Servings = new Amount("serving", "serving", 1f);
+	public static Amount Minutes = new Amount("min", "min", 1f);
+	public static Amount Percent = new Amount("%", "%", 1f);
+	public static Amount MillimetersOfMercury = new Amount("mmHg", "mmHg", 1f);
+
+	/// <summary>
+	/// The factor that turns a quantity in this unit into the base unit of its kind.
+	/// </summary>
+	public float ToBaseFactor()
+	{
+		return factor;
+	}
+
+	/// <summary>
+	/// Looks the unit up by its key, then by its display name; null when neither matches.
+	/// </summary>
+	public static Amount FromName(string name)
+	{
+		Amount unit = (Amount)Registry.FindByKey(name);
+		if (unit == null)
+			unit = (Amount)Registry.FindByName(name);
+		return unit;
+	}
+
+	/// <summary>
+	/// Gives the display name of the unit written as name, or name itself for an unknown unit.
+	/// </summary>
+	public static string NormalizeName(string name)
+	{
+		Amount unit = FromName(name.Trim());
+		if (unit == null)
+			return name;
+		return unit.GetDisplayName();
+	}
+}

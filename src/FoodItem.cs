@@ -1,0 +1,179 @@
+using System;
+using System.Text;
+using System.Xml;
+
+/// <summary>
+/// A food of the catalogue: its nutrients per serving size in the serving unit, and, for a dish,
+/// its ingredients. The food twin of Serving.
+/// </summary>
+public sealed class FoodItem : ICloneable
+{
+	/// <summary>
+	/// Shared markers that lists and dialogs compare against; they are never in a catalogue.
+	/// </summary>
+	public static FoodItem Empty = new FoodItem();
+	public static FoodItem Default = new FoodItem();
+	public static FoodItem NewItem = new FoodItem();
+	public static FoodItem Other = new FoodItem();
+	public static FoodItem None = new FoodItem();
+	public static FoodItem Placeholder = new FoodItem();
+
+	private int id;
+	private string name;
+	private UnitCategory category;
+	private float servingSize;
+	private string servingUnit;
+	private string source;
+	private string comments;
+	private bool selected;
+	private bool locked;
+	private Aggregator nutrients;
+	private ElementList ingredients;
+
+	public FoodItem()
+	{
+		id = DiaryDocumentManager.MinimumWidth;
+		name = string.Empty;
+		category = UnitCategory.Default;
+		servingSize = 100f;
+		servingUnit = Amount.Grams.GetDisplayName();
+		nutrients = new Aggregator();
+		ingredients = new ElementList();
+	}
+
+	public int GetId() { return id; }
+	public void SetId(int value) { id = value; }
+	public string GetName() { return name; }
+	public void SetName(string value) { name = value; }
+	public UnitCategory GetCategory() { return category; }
+	public void SetCategory(UnitCategory value) { category = value; }
+	public float GetServingSize() { return servingSize; }
+	public void SetServingSize(float value) { servingSize = value; }
+	public string GetServingUnit() { return servingUnit; }
+	public void SetServingUnit(string value) { servingUnit = value; }
+	public string GetSource() { return source; }
+	public void SetSource(string value) { source = value; }
+	public string GetComments() { return comments; }
+	public void SetComments(string value) { comments = value; }
+	public bool IsSelected() { return selected; }
+	public void SetSelected(bool value) { selected = value; }
+	public bool IsLocked() { return locked; }
+	public void SetLocked(bool value) { locked = value; }
+	public Aggregator GetNutrients() { return nutrients; }
+	public ElementList GetIngredients() { return ingredients; }
+	public void SetIngredients(ElementList value) { ingredients = value; }
+
+	public object Clone()
+	{
+		FoodItem copy = new FoodItem();
+		copy.CopyFrom(this);
+		return copy;
+	}
+
+	/// <summary>
+	/// The nutrients and ingredients are copied, not shared.
+	/// </summary>
+	public void CopyFrom(FoodItem other)
+	{
+		id = other.id;
+		name = other.name;
+		category = other.category;
+		servingSize = other.servingSize;
+		servingUnit = other.servingUnit;
+		source = other.source;
+		comments = other.comments;
+		selected = other.selected;
+		locked = other.locked;
+		nutrients.CopyFrom(other.nutrients);
+		ingredients = new ElementList();
+		foreach (ActivityEntry entry in other.ingredients)
+			ingredients.AddItem((ActivityEntry)entry.Clone());
+	}
+
+	/// <summary>
+	/// Puts into result the nutrients of amount of this food in unit: a number of servings, or a
+	/// quantity that is turned into servings through the unit factors.
+	/// </summary>
+	public void CalculateNutrition(Amount unit, float amount, Aggregator result)
+	{
+		float servings = amount;
+		if (unit != Amount.Servings)
+			servings = amount * unit.ToBaseFactor() / (servingSize * Amount.FromName(servingUnit).ToBaseFactor());
+		result.Clear();
+		foreach (Metric2 metric in Metric2.Metrics)
+		{
+			float value = nutrients.GetValue(metric);
+			if (value != DiaryDocumentManager.ScaleFactor)
+				result.SetValue(metric, value * servings);
+		}
+	}
+
+	public void WriteXml(DiaryDocument document, XmlWriter writer)
+	{
+		writer.WriteStartElement("Food");
+		writer.WriteElementString("id", id.ToString());
+		writer.WriteElementString("name", name);
+		writer.WriteElementString("category", category.GetDisplayName());
+		writer.WriteElementString("size", servingSize.ToString());
+		writer.WriteElementString("unit", servingUnit);
+		if (source != null) writer.WriteElementString("source", source);
+		if (comments != null) writer.WriteElementString("comments", comments);
+		if (selected) writer.WriteElementString("selected", "1");
+		if (locked) writer.WriteElementString("locked", "1");
+		nutrients.WriteXml(document, writer);
+		writer.WriteStartElement("ingredients");
+		foreach (ActivityEntry entry in ingredients)
+			entry.WriteXml(document, writer, false);
+		writer.WriteEndElement();
+		writer.WriteEndElement();
+	}
+
+	/// <summary>
+	/// Reads up to the end tag of the element the reader is on; empty elements are skipped.
+	/// </summary>
+	public void ReadXml(DiaryDocument document, XmlReader reader)
+	{
+		string elementName = reader.Name;
+		while (reader.Read())
+		{
+			if (reader.NodeType == XmlNodeType.Element && !reader.IsEmptyElement)
+			{
+				switch (reader.Name)
+				{
+					case "id": id = int.Parse(reader.ReadString()); break;
+					case "name": name = reader.ReadString(); break;
+					case "category": category = UnitCategory.FromName(reader.ReadString()); break;
+					case "size": servingSize = float.Parse(reader.ReadString()); break;
+					case "unit": servingUnit = Amount.NormalizeName(reader.ReadString()); break;
+					case "source": source = reader.ReadString(); break;
+					case "comments": comments = reader.ReadString(); break;
+					case "selected": selected = reader.ReadString() == "1"; break;
+					case "locked": locked = reader.ReadString() == "1"; break;
+					case "ingredients": ReadIngredients(document, reader); break;
+					default:
+						if (reader.Name == Resources2.ResolveString(475937473))
+							nutrients.ReadXml(document, reader);
+						break;
+				}
+			}
+			else if (reader.NodeType == XmlNodeType.EndElement && reader.Name == elementName)
+				break;
+		}
+	}
+
+	private void ReadIngredients(DiaryDocument document, XmlReader reader)
+	{
+		string elementName = reader.Name;
+		while (reader.Read())
+		{
+			if (reader.NodeType == XmlNodeType.Element && !reader.IsEmptyElement && reader.Name == Resources2.ResolveString(475944588))
+			{
+				ActivityEntry entry = new ActivityEntry();
+				entry.ReadXml(document, reader, false);
+				ingredients.AddItem(entry);
+			}
+			else if (reader.NodeType == XmlNodeType.EndElement && reader.Name == elementName)
+				break;
+		}
+	}
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// The base of the chart and report definitions that a diary holds, kept by name.
+/// </summary>
+public abstract class RecordBase
+{
+	public abstract string Name();
+}
