@@ -78,7 +78,7 @@ public sealed class DailyEntryView : TimelineGrid
 		switch (row.Entry.GetRank())
 		{
 		case EntryTypeKind.Number:
-			bog(_amountBox);
+			ShowEditor(_amountBox);
 			if (allocation != null)
 				_amountBox.eie().Text = allocation.eiv().ToString();
 			else
@@ -115,7 +115,7 @@ public sealed class DailyEntryView : TimelineGrid
 			if (_comboBox.GetListBox().GetCurrentItem() == null)
 				_comboBox.GetListBox().SetCurrentItem(_comboBox.GetListBox().GetItemAccessor().GetAt(0), true);
 
-			bog(_comboBox);
+			ShowEditor(_comboBox);
 			if (allocation != null)
 				_comboBox.GetEditor().Text = allocation.eiv().ToString();
 			else

@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Drawing;
+using System.Windows.Forms;
 
 public partial class ItemListControl
 {
@@ -76,6 +77,24 @@ public partial class ItemListControl
 
 public abstract partial class DropDownListControl
 {
+	/// <summary>
+	/// Puts the editor over the active cell of the current row and gives it the focus. The grid
+	/// stays dropped until the editor's value is taken (OpenDropDown) or it is hidden.
+	/// </summary>
+	protected void ShowEditor(Control editor)
+	{
+		if(dropped && dropDownControl != editor) dropDownControl.Hide();
+		dropDownControl = editor;
+		if(editor.Parent != this) Controls.Add(editor);
+		Rectangle bounds = activeSubItem.GetBounds();
+		bounds.Offset(GetCurrentItem().GetBounds().X, GetCurrentItem().GetBounds().Y);
+		editor.Bounds = bounds;
+		editor.Show();
+		editor.BringToFront();
+		editor.Focus();
+		dropped = true;
+	}
+
 	public sealed partial class SubItem
 	{
 		/// <summary>The cell's column, counted among the cells of its row that can be edited.</summary>

@@ -37,8 +37,7 @@ public class ControlsTests
     {
         public BorderlessTextBox Editor = new BorderlessTextBox();
         public string Committed;
-        public EditGrid() { dropDownControl = Editor; Controls.Add(Editor); Editor.Hide(); }
-        public override void SetDropped(bool value) { if (value && activeSubItem != null) { dropped = true; Editor.Show(); } }
+        public override void SetDropped(bool value) { ShowEditor(Editor); }
         public override void OpenDropDown() { Committed = Editor.GetTextBox().Text; HideDropDown(); }
         public void Type(char c) { OnKeyPress(new KeyPressEventArgs(c)); }
     }
@@ -62,9 +61,9 @@ public class ControlsTests
     {
         EditGrid grid = GridWithOneRow();
         grid.SetCurrentItem(grid.GetItemAccessor().GetAt(0), true);
-        Assert.Equal(new Rectangle(60, 0, 39, grid.MeasureItemHeight(0) - 1), grid.GetActiveSubItem().GetBounds());
         grid.Type('7');
         Assert.True(grid.GetDropped());
+        Assert.Equal(new Rectangle(60, 0, 39, grid.MeasureItemHeight(0) - 1), grid.Editor.Bounds);
         grid.HandleNavigationKey(Keys.Return, false, false);
         Assert.Equal("7", grid.Committed);
         Assert.False(grid.GetDropped());
