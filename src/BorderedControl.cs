@@ -73,6 +73,17 @@ public class BorderedControl : Control
 	}
 
 	/// <summary>
+	/// Paints the content inside the padding, then the border over the client area; Paint
+	/// handlers draw last, on top.
+	/// </summary>
+	protected override void OnPaint(PaintEventArgs e)
+	{
+		PaintContent(e.Graphics, GetContentBounds());
+		DrawBorder(e.Graphics, ClientRectangle);
+		base.OnPaint(e);
+	}
+
+	/// <summary>
 	/// Lets other code feed a window message straight into this control's message handler.
 	/// </summary>
 	public virtual void ProcessMessage(ref Message m)

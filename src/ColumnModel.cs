@@ -72,15 +72,14 @@ public class ColumnModel : BorderedControl
 		Invalidate();
 	}
 
-	protected override void OnPaint(PaintEventArgs e)
+	protected override void PaintContent(Graphics g, Rectangle bounds)
 	{
-		e.Graphics.FillRectangle(new SolidBrush(BackColor), ClientRectangle);
 		foreach (ColumnSpec column in columns)
 		{
-			DrawingHelper.DrawEdge3D(e.Graphics, column.bounds, true);
+			DrawingHelper.DrawEdge3D(g, column.bounds, true);
 			Rectangle zone = column.bounds;
 			zone.Inflate(-3, -1);
-			DrawingHelper.DrawContent(e.Graphics, zone, Font, SystemBrushes.ControlText, column.title);
+			DrawingHelper.DrawContent(g, zone, Font, SystemBrushes.ControlText, column.title);
 		}
 	}
 
