@@ -263,7 +263,7 @@ public sealed class DailyEntryView : TimelineGrid
 			items.Add(new ItemListControl.ListItem(new DayEntryRow(definition, previous), 0));
 		}
 
-		GetItemAccessor().bwf(items);
+		GetItemAccessor().SetItems(items);
 	}
 
 	public sealed class DayEntryRow

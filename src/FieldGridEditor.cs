@@ -106,12 +106,12 @@ public sealed class FieldGridEditor : TimelineGrid
 
 			// The grid is never left empty. If the last line is deleted, a blank one is added in
 			// its place.
-			if (GetItemAccessor().GetItemCount() == 0)
-				GetItemAccessor().AddItem(new ItemListControl.ListItem(new LineItem(), 0));
+			if (GetItemAccessor().Count() == 0)
+				GetItemAccessor().Add(new ItemListControl.ListItem(new LineItem(), 0));
 			else
 			{
 				// Deleting the last line moves the selection up to the new last line.
-				if (index > (GetItemAccessor().GetItemCount() - 1))
+				if (index > (GetItemAccessor().Count() - 1))
 					index --;
 			}
 
@@ -138,7 +138,7 @@ public sealed class FieldGridEditor : TimelineGrid
 
 	public override void HandleNavigationKey(Keys key, bool shift, bool control)
 	{
-		if (GetCurrentItem() != null && GetCurrentItem().GetIndex() == GetItemAccessor().GetItemCount() - 1
+		if (GetCurrentItem() != null && GetCurrentItem().GetIndex() == GetItemAccessor().Count() - 1
 			&& GetActiveSubItem() != null && GetActiveSubItem().GetIndex() == GetSubItemCount(GetCurrentItem().GetGroup()) - 1
 			&& key == Keys.Tab && !shift)
 		{
@@ -250,7 +250,7 @@ public sealed class FieldGridEditor : TimelineGrid
 		int failedIndex = -1;
 		string message = string.Empty;
 
-		IEnumerator items = GetItemAccessor().GetItemEnumerator();
+		IEnumerator items = GetItemAccessor().GetEnumerator();
 
 		while (items.MoveNext())
 		{
@@ -357,7 +357,7 @@ public sealed class FieldGridEditor : TimelineGrid
 		// The map is recreated empty and nothing here fills it.
 		fieldMap = new Hashtable();
 
-		IEnumerator items = GetItemAccessor().GetItemEnumerator();
+		IEnumerator items = GetItemAccessor().GetEnumerator();
 
 		while (items.MoveNext())
 		{
@@ -559,9 +559,9 @@ public sealed class FieldGridEditor : TimelineGrid
 		}
 
 		// keep an empty line at the end of the list
-		if (GetCurrentItem().displayIndex == GetItemAccessor().GetItemCount() - 1)
+		if (GetCurrentItem().displayIndex == GetItemAccessor().Count() - 1)
 		{
-			GetItemAccessor().AddItem(new ItemListControl.ListItem(new LineItem(), 0));
+			GetItemAccessor().Add(new ItemListControl.ListItem(new LineItem(), 0));
 
 			RefreshLayout();
 		}

@@ -68,6 +68,31 @@ public partial class ItemListControl
 			list.RefreshLayout();
 		}
 
+		/// <summary>Replaces the items with the given ones.</summary>
+		public void SetItems(ICollection items)
+		{
+			list.items.Clear();
+			AddRange(items);
+		}
+
+		public void AddRange(ICollection items)
+		{
+			list.items.AddRange(items);
+			list.RefreshLayout();
+		}
+
+		public void InsertItem(int index, ListItem item)
+		{
+			list.items.Insert(index, item);
+			list.RefreshLayout();
+		}
+
+		public void RemoveItem(int index)
+		{
+			list.items.RemoveAt(index);
+			list.RefreshLayout();
+		}
+
 		public IEnumerator GetEnumerator()
 		{
 			return list.items.GetEnumerator();

@@ -159,7 +159,7 @@ using System.Collections;
     private void OnAddClick(object sender, EventArgs e)
     {
       ArrayList foods = new ArrayList();
-      IEnumerator items = clObjectsList.GetItemAccessor().GetItemEnumerator();
+      IEnumerator items = clObjectsList.GetItemAccessor().GetEnumerator();
       while (items.MoveNext())
       {
         ItemListControl.ListItem item = (ItemListControl.ListItem)items.Current;

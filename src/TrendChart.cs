@@ -64,7 +64,7 @@ public sealed class TrendChart : TimelineGrid
             iVolume.Add(new ItemListControl.ListItem(new DataItem(iMetabolism)));
         }
 
-        GetItemAccessor().bwf(iVolume);
+        GetItemAccessor().SetItems(iVolume);
     }
 
     /// <summary>
