@@ -223,7 +223,7 @@ public sealed class CellFormat : ICloneable
 		if (amount != DiaryDocumentManager.ScaleFactor)
 			text.Append(amount.ToString());
 
-		ConfigColumnList columns = DiaryDocumentManager.GetProfile().dyh(ChangeKind.aqz);
+		ConfigColumnList columns = DiaryDocumentManager.GetProfile().GetColumnList(ChangeKind.aqz);
 		foreach (FoodCategory category in categories)
 		{
 			text.Append(separator);
@@ -312,7 +312,7 @@ public sealed class CellFormat : ICloneable
 		text.Append(Resources2.ResolveString(475925632));
 		text.Append("Weight");
 		text.Append(Resources2.ResolveString(475925632));
-		ConfigColumnList columns = DiaryDocumentManager.GetProfile().dyh(ChangeKind.aqz);
+		ConfigColumnList columns = DiaryDocumentManager.GetProfile().GetColumnList(ChangeKind.aqz);
 		foreach (FoodCategory category in categories)
 		{
 			text.Append(separator);

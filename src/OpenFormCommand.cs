@@ -8,21 +8,30 @@ public sealed class OpenFormCommand : CommandBase
 	public OpenFormCommand(Serving item)
 	{
 		serving = item;
-		serving.Selected(true);
+		serving.Selected = true;
 	}
 
-	public string Caption
+	public override string Description
 	{
 		get { return Resources2.ResolveString(475924540); }
 	}
 
-	public void Execute()
+	public override void Execute()
 	{
 		DiaryDocument document = DiaryDocumentManager.GetActiveDocument();
 		// The selection flag set in the constructor is replaced by the document's flag.
-		serving.Selected(document.GetServingSelected());
+		serving.Selected = document.GetServingSelected();
 
-		document.GetServings().Add(serving);
+		document.GetExercises().AddItem(serving);
 		DiaryDocumentManager.RaisePageAdded(serving);
+	}
+
+	/// <summary>
+	/// Takes the serving out of the diary again.
+	/// </summary>
+	public override void Refresh()
+	{
+		DiaryDocumentManager.GetActiveDocument().GetExercises().RemoveItem(serving);
+		DiaryDocumentManager.RaisePageRemoved(serving);
 	}
 }

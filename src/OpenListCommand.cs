@@ -11,18 +11,27 @@ public sealed class OpenListCommand : CommandBase
 		food.SetSelected(true);
 	}
 
-	public string Caption
+	public override string Description
 	{
 		get { return Resources2.ResolveString(475923503); }
 	}
 
-	public void Execute()
+	public override void Execute()
 	{
 		DiaryDocument document = DiaryDocumentManager.GetActiveDocument();
 		// The document's food-selected flag overrides the flag set in the constructor.
 		food.SetSelected(document.GetFoodSelected());
 
-		document.GetFoods().Add(food);
+		document.GetFoodItems().AddItem(food);
 		DiaryDocumentManager.RaiseEntryAdded(food);
+	}
+
+	/// <summary>
+	/// Takes the food out of the diary again.
+	/// </summary>
+	public override void Refresh()
+	{
+		DiaryDocumentManager.GetActiveDocument().GetFoodItems().RemoveItem(food);
+		DiaryDocumentManager.RaiseEntryRemoved(food);
 	}
 }

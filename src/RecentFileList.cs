@@ -55,7 +55,7 @@ public sealed class RecentFileList
         string[] xmlfiles = new string[recentXmlFileList.Count];
         for (int i = 0; i < recentXmlFileList.Count; ++i)
             xmlfiles[i] = (string)recentXmlFileList[i];
-        DiaryDocumentManager.GetProfile().SetStrings(ChangeKind.RecentFiles, xmlfiles);
+        DiaryDocumentManager.GetProfile().SetValue(ChangeKind.RecentFiles, xmlfiles);
     }
 
     /// <summary>

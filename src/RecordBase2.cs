@@ -12,7 +12,7 @@ public abstract class RecordBase2 : CommandBase, IRecord
 	protected object SecondaryValue;
 	protected object TertiaryValue;
 
-	public abstract void Refresh();
+	public abstract override void Refresh();
 
 	public Account GetDataSource()
 	{

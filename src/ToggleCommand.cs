@@ -26,10 +26,10 @@ public sealed class ToggleCommand:RecordBase2
   public override void Execute ()
   {
     if (adding)
-      DocumentInfo.GetTransactions ().Add (activity);
+      DocumentInfo.GetTransactions ().CompactBranches (activity);
 
     else
-      DocumentInfo.GetTransactions ().Remove (activity);
+      DocumentInfo.GetTransactions ().CompactBranchesReversed (activity);
 
     // Recalculates the day's totals after the list change and before subscribers are told, so they
     // see updated values.
@@ -41,10 +41,10 @@ public sealed class ToggleCommand:RecordBase2
   public override void Refresh ()
   {
     if (!adding)
-      DocumentInfo.GetTransactions ().Add (activity);
+      DocumentInfo.GetTransactions ().CompactBranches (activity);
 
     else
-      DocumentInfo.GetTransactions ().Remove (activity);
+      DocumentInfo.GetTransactions ().CompactBranchesReversed (activity);
 
     DocumentInfo.Recalculate ();
 
@@ -65,12 +65,12 @@ public sealed class RelocateCommand:CommandBase
     original=target.Clone ();
   }
 
-  public string Description
+  public override string Description
   {
     get { return Resources2.ResolveString (475931982); }
   }
 
-  public void Execute ()
+  public override void Execute ()
   {
     DiaryDocument document=DiaryDocumentManager.GetActiveDocument ();
 
@@ -82,6 +82,24 @@ public sealed class RelocateCommand:CommandBase
     target.CopyFrom (changes);
 
     if (original.GetName ()!=changes.GetName ())
+      document.GetAccounts ().Add (target);
+
+    DiaryDocumentManager.RaiseSectionChanged (target);
+  }
+
+  /// <summary>
+  /// Gives the person back the data it had when the command was made.
+  /// </summary>
+  public override void Refresh ()
+  {
+    DiaryDocument document=DiaryDocumentManager.GetActiveDocument ();
+
+    if (original.Name ()!=changes.Name ())
+      document.GetAccounts ().Remove (target);
+
+    target.CopyFrom (original);
+
+    if (original.Name ()!=changes.Name ())
       document.GetAccounts ().Add (target);
 
     DiaryDocumentManager.RaiseSectionChanged (target);

@@ -1055,7 +1055,7 @@ namespace DietDiary
 			{
 				DiaryDocumentManager.CloseFile();
 			    File.Copy(DiaryDocumentManager.GetActiveDocument().GetFilePath(), backupFilePath, true);
-				DiaryDocumentManager.ReopenFile(DiaryDocumentManager.GetActiveDocument().GetFilePath());	
+				DiaryDocumentManager.OpenFile(DiaryDocumentManager.GetActiveDocument().GetFilePath());	
 			}
 		}
 
@@ -1096,7 +1096,7 @@ namespace DietDiary
 					// file is closed first and reopened afterwards, then reloaded through DoOpen
 					// so the views pick up the imported data.
 					File.Copy(open.FileName, DiaryDocumentManager.GetActiveDocument().GetFilePath(), true);
-					DiaryDocumentManager.ReopenFile(DiaryDocumentManager.GetActiveDocument().GetFilePath());
+					DiaryDocumentManager.OpenFile(DiaryDocumentManager.GetActiveDocument().GetFilePath());
 					DoOpen(DiaryDocumentManager.GetActiveDocument().GetFilePath());
 					MessageBox.Show(this, "Import of the old database:\n" + open.FileName, "Diet Organizer", MessageBoxButtons.OK, MessageBoxIcon.Information);
 				}
