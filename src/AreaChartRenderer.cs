@@ -36,7 +36,7 @@ public sealed class AreaChartRenderer : ReportFormatter, DayVisitor
         if (DiaryDocumentManager.GetActiveDocument() == null)
             return;
         // 开启账簿
-        Account ledger = DiaryDocumentManager.GetActiveDocument().GetAccount();
+        Account ledger = DiaryDocumentManager.GetActiveDocument().GetCurrentAccount();
         // 绘制方式，在绘制图时供参考
         BarRendererBase currency = graphParam.GetDisplayMode().Handler;
 

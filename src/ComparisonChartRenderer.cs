@@ -39,7 +39,7 @@ public sealed class ComparisonChartRenderer : ReportFormatter, DayVisitor
         rangeStyle = new Hashtable();
         addedRanges = new ArrayList();
         // 开启账簿
-        Account ledger = DiaryDocumentManager.GetActiveDocument().GetAccount();
+        Account ledger = DiaryDocumentManager.GetActiveDocument().GetCurrentAccount();
         // 自动在第一个线条的左端设置图标
         AxisPosition axisPosition = AxisPosition.Left;
         // 各区间集合
@@ -145,7 +145,7 @@ public sealed class ComparisonChartRenderer : ReportFormatter, DayVisitor
     public void AccumulateValues(DateTime atDate, DayRecord cycledDocuments)
     {
         int i = 0;
-        Account ledger = DiaryDocumentManager.GetActiveDocument().GetAccount();
+        Account ledger = DiaryDocumentManager.GetActiveDocument().GetCurrentAccount();
         foreach (Metric iterater in cmpRanges)
         {
             ChartModel field = (ChartModel)rangeStyle[iterater.GetUnit().GetLabel()];

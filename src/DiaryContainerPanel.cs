@@ -195,8 +195,8 @@ public sealed class DiaryContainerPanel : System.Windows.Forms.UserControl, IAct
 
 	void EnterButton_Click(object obj, EventArgs e)
 	{
-		Account account = DiaryDocumentManager.GetActiveDocument().dzg();
-		DateTime date = DiaryDocumentManager.GetActiveDocument().dzh();
+		Account account = DiaryDocumentManager.GetActiveDocument().GetCurrentAccount();
+		DateTime date = DiaryDocumentManager.GetActiveDocument().GetCurrentDate();
 		DayRecord day = account.Entries().cli(date);
 		// A zero result is taken as cancel and nothing is recorded.
 		int value = account.PromptAmount(this, date, true);
@@ -207,8 +207,8 @@ public sealed class DiaryContainerPanel : System.Windows.Forms.UserControl, IAct
 
 	void CalculateButton_Click(object obj, EventArgs e)
 	{
-		Account account = DiaryDocumentManager.GetActiveDocument().dzg();
-		DateTime date = DiaryDocumentManager.GetActiveDocument().dzh();
+		Account account = DiaryDocumentManager.GetActiveDocument().GetCurrentAccount();
+		DateTime date = DiaryDocumentManager.GetActiveDocument().GetCurrentDate();
 		DayRecord day = account.Entries().cli(date);
 		// Rounded to a whole number; a zero result is not recorded.
 		double value = Math.Round(account.ComputeBalance(date, true));

@@ -482,7 +482,7 @@ public sealed partial class DiaryDocumentManager
 	/// </summary>
 	private static void MarkModified()
 	{
-		activeDocument.avz(true);
+		activeDocument.SetModified(true);
 	}
 
 	/// <summary>
@@ -492,7 +492,7 @@ public sealed partial class DiaryDocumentManager
 	/// </summary>
 	private static void UpdateMealsForServing(Serving serving)
 	{
-		foreach (Account account in activeDocument.dyw())
+		foreach (Account account in activeDocument.GetAccounts())
 		{
 			foreach (DayRecord day in account.Entries())
 			{
@@ -561,18 +561,18 @@ public sealed partial class DiaryDocumentManager
 			// A failed backup copy is caught here, so it never stops the save that follows.
 			try
 			{
-				string path = Path.GetFileNameWithoutExtension(GetActiveDocument().dzj()) + "(old)";
-				string backupPath = Path.Combine(Path.GetDirectoryName(GetActiveDocument().dzj()), path);
-				File.Copy(GetActiveDocument().dzj(), backupPath, true);
-				// A second, named backup is made only when dzm() returns something other than
+				string path = Path.GetFileNameWithoutExtension(GetActiveDocument().GetFilePath()) + "(old)";
+				string backupPath = Path.Combine(Path.GetDirectoryName(GetActiveDocument().GetFilePath()), path);
+				File.Copy(GetActiveDocument().GetFilePath(), backupPath, true);
+				// A second, named backup is made only when GetFileVersion() returns something other than
 				// "(Document)". For example, with a value X it writes "week(old X)" beside the
 				// first copy.
-				flag = !(GetActiveDocument().dzm() != "(Document)");
+				flag = !(GetActiveDocument().GetFileVersion() != "(Document)");
 				if (!flag)
 				{
-					path = Path.GetFileNameWithoutExtension(GetActiveDocument().dzj()) + "(old " + GetActiveDocument().dzm() + ")";
-					backupPath = Path.Combine(Path.GetDirectoryName(GetActiveDocument().dzj()), path);
-					File.Copy(GetActiveDocument().dzj(), backupPath, true);
+					path = Path.GetFileNameWithoutExtension(GetActiveDocument().GetFilePath()) + "(old " + GetActiveDocument().GetFileVersion() + ")";
+					backupPath = Path.Combine(Path.GetDirectoryName(GetActiveDocument().GetFilePath()), path);
+					File.Copy(GetActiveDocument().GetFilePath(), backupPath, true);
 				}
 			}
 			catch (System.Exception)
@@ -587,11 +587,11 @@ public sealed partial class DiaryDocumentManager
 		Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
 		try
 		{
-			activeDocument.avz(fileName, true);
+			activeDocument.Save(fileName, true);
 			// The document is saved through activeDocument but renamed through
 			// GetActiveDocument(). These two differ only while useSecondaryDocument is set.
-			GetActiveDocument().avz(fileName);
-			GetMainFrame().Text = "DietFacade - " + Path.GetFileName(activeDocument.dzj());
+			GetActiveDocument().SetFilePath(fileName);
+			GetMainFrame().Text = "DietFacade - " + Path.GetFileName(activeDocument.GetFilePath());
 			OpenFile(fileName);
 			GetProfile().ars(ChangeKind.aph, fileName);
 			Utils.AddToRecentDocs(fileName);
@@ -624,10 +624,10 @@ public sealed partial class DiaryDocumentManager
 		// CurrentView.ub() is called before the modified flag is read, and only when a document is
 		// open.
 		if (activeDocument != null) GetMainFrame().CurrentView.ub();
-		bool flag = activeDocument != null && activeDocument.dzk();
+		bool flag = activeDocument != null && activeDocument.IsModified();
 		if (flag)
 		{
-			FileInfo fileInfo = new FileInfo(activeDocument.dzj());
+			FileInfo fileInfo = new FileInfo(activeDocument.GetFilePath());
 			DialogResult dialogResult = MessageBox.Show(mainFrame, "Save file before close the file " + fileInfo.Name, "Error", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Exclamation);
 			// Cancel stops the close. No falls through to return true and discards the changes.
 			flag = !(dialogResult == DialogResult.Cancel);
@@ -640,15 +640,15 @@ public sealed partial class DiaryDocumentManager
 			flag = !(dialogResult == DialogResult.Yes);
 			if (!flag)
 			{
-				// When dzr() is true the user picks a target and no backup is made. Otherwise the
+				// When IsNew() is true the user picks a target and no backup is made. Otherwise the
 				// document is saved over its own path, with backups.
-				flag = !GetActiveDocument().dzr();
+				flag = !GetActiveDocument().IsNew();
 				if (!flag)
 				{
 					SaveFileDialog saveFileDialog = new SaveFileDialog();
 					saveFileDialog.Filter = "Datafiles|*.xml";
 					saveFileDialog.CheckPathExists = true;
-					saveFileDialog.FileName = GetActiveDocument().dzj();
+					saveFileDialog.FileName = GetActiveDocument().GetFilePath();
 					flag = !(saveFileDialog.ShowDialog() == DialogResult.OK);
 					if (!flag)
 					{
@@ -660,7 +660,7 @@ public sealed partial class DiaryDocumentManager
 				}
 				else
 				{
-					result = SaveToPath(activeDocument.dzj(), true);
+					result = SaveToPath(activeDocument.GetFilePath(), true);
 					return result;
 				}
 			}

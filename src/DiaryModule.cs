@@ -41,8 +41,8 @@ public sealed class DiaryModule : DiaryView
 	{
 		if (ckl.Visible)
 		{
-			DateTime date = DiaryDocumentManager.GetActiveDocument().dzh();
-			Account account = DiaryDocumentManager.GetActiveDocument().dzg();
+			DateTime date = DiaryDocumentManager.GetActiveDocument().GetCurrentDate();
+			Account account = DiaryDocumentManager.GetActiveDocument().GetCurrentAccount();
 			// Showing a day creates its record if it does not yet exist.
 			DayRecord day = account.GetOrCreateEntry(date);
 

@@ -46,7 +46,7 @@ public sealed class DiaryReportRenderer : HtmlReportBase
             ReportNutritiens.Add(nutritions);
         }
 
-        Account account = DiaryDocumentManager.GetActiveDocument().GetAccount();
+        Account account = DiaryDocumentManager.GetActiveDocument().GetCurrentAccount();
 
         // The final argument is false, so days without entries in a section do not get that
         // section forced; empty-day headings still depend on the stored options.

@@ -416,7 +416,7 @@ public sealed class ItemTreeView : ItemListControl, IActionSource
         ReportForm dialog = DiaryDocumentManager.GetMainFrame().ExerciseQtyDialog;
         float amount = 0f;
         bool found = false;
-        Account account = DiaryDocumentManager.GetActiveDocument().GetAccount();
+        Account account = DiaryDocumentManager.GetActiveDocument().GetCurrentAccount();
         // Days are scanned from the last index down, so the prefill is the amount of the most
         // recent line with the same style id. Lines whose amount equals ScaleFactor are skipped.
         for (int index = account.Entries().Count() - 1; index >= 0; index--)
@@ -438,7 +438,7 @@ public sealed class ItemTreeView : ItemListControl, IActionSource
         // The line is updated even when the dialog is cancelled, and callers use the return value
         // to discard it.
         line.SetAmount(dialog.GetQuantity());
-        line.UpdateAmount(DiaryDocumentManager.GetActiveDocument().GetAccount(), DiaryDocumentManager.GetActiveDocument().GetCurrentDate());
+        line.UpdateAmount(DiaryDocumentManager.GetActiveDocument().GetCurrentAccount(), DiaryDocumentManager.GetActiveDocument().GetCurrentDate());
         return dialog.DialogResult == DialogResult.OK;
     }
 

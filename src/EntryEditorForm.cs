@@ -385,8 +385,8 @@ Note that some vendors may not give you an offical exchange rate.  If they don't
         }
         // A name found on originalItem itself is allowed, so keeping or recasing the vendor's own
         // name passes.
-        if (((DiaryDocumentManager.GetActiveDocument().dyy().bzc(this.nameTextBox.Text) != null) 
-                    && (DiaryDocumentManager.GetActiveDocument().dyy().bzc(this.nameTextBox.Text) != this.originalItem))) {
+        if (((DiaryDocumentManager.GetActiveDocument().GetExercises().bzc(this.nameTextBox.Text) != null) 
+                    && (DiaryDocumentManager.GetActiveDocument().GetExercises().bzc(this.nameTextBox.Text) != this.originalItem))) {
             this.ShowInvalid("The vendor name \'" 
                         + (this.nameTextBox.Text + "\' is already in use."));
             this.nameTextBox.Focus();
@@ -482,7 +482,7 @@ Note that some vendors may not give you an offical exchange rate.  If they don't
     private void OnNameTextChanged(object sender, EventArgs e) {
         this.nameTextBox.ForeColor = SystemColors.ControlText;
         if ((this.nameTextBox.Text.Trim().ToUpper() != this.originalItem.Label().Trim().ToUpper())) {
-            if ((DiaryDocumentManager.GetActiveDocument().dyy().bzc(this.nameTextBox.Text) != null)) {
+            if ((DiaryDocumentManager.GetActiveDocument().GetExercises().bzc(this.nameTextBox.Text) != null)) {
                 this.nameTextBox.ForeColor = Color.Red;
             }
         }
@@ -498,7 +498,7 @@ Note that some vendors may not give you an offical exchange rate.  If they don't
         if ((res == DialogResult.Yes)) {
             string strError = string.Empty;
             int iStringNumber = 0;
-            foreach (Account aPayMethod in DiaryDocumentManager.GetActiveDocument().dyw()) {
+            foreach (Account aPayMethod in DiaryDocumentManager.GetActiveDocument().GetAccounts()) {
                 foreach (DayRecord aTransaction in aPayMethod.Entries()) {
                     foreach (CellFormat aVendorPurchase in aTransaction.GetTransfers()) {
                         if ((aVendorPurchase.GetStyleId() == this.originalItem.Quantity())) {

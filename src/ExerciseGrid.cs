@@ -634,7 +634,7 @@ public partial class ExerciseGrid : TimelineGrid, IActionHandler
                     {
                         created.Weight(eLine.GetComputedAmount());
                     }
-                    Allocation allocation = DiaryDocumentManager.GetActiveDocument().GetAccount().FindValue(Definition.Preset01, DateTime.Now);
+                    Allocation allocation = DiaryDocumentManager.GetActiveDocument().GetCurrentAccount().FindValue(Definition.Preset01, DateTime.Now);
                     if( allocation != null )
                     {
                         created.Factor(allocation.GetValue());
@@ -668,7 +668,7 @@ public partial class ExerciseGrid : TimelineGrid, IActionHandler
                     eLine2 = (CellFormat) eLine.Clone();
                     eLine2.SetStyleId(serving.Quantity());
                     eLine2.SetPrefix(serving.Label());
-                    eLine2.UpdateAmount(DiaryDocumentManager.GetActiveDocument().GetAccount(), DiaryDocumentManager.GetActiveDocument().GetCurrentDate());
+                    eLine2.UpdateAmount(DiaryDocumentManager.GetActiveDocument().GetCurrentAccount(), DiaryDocumentManager.GetActiveDocument().GetCurrentDate());
                     OnLineReplaced(eLine, eLine2);
                     changed = true;
                 }
@@ -683,7 +683,7 @@ public partial class ExerciseGrid : TimelineGrid, IActionHandler
                 {
                     eLine2 = (CellFormat) eLine.Clone();
                     eLine2.SetAmount(amount);
-                    eLine2.UpdateAmount(DiaryDocumentManager.GetActiveDocument().GetAccount(), DiaryDocumentManager.GetActiveDocument().GetCurrentDate());
+                    eLine2.UpdateAmount(DiaryDocumentManager.GetActiveDocument().GetCurrentAccount(), DiaryDocumentManager.GetActiveDocument().GetCurrentDate());
                     OnLineReplaced(eLine, eLine2);
                     changed = true;
                 }
@@ -865,7 +865,7 @@ public partial class ExerciseGrid : TimelineGrid, IActionHandler
                 {
                     CellFormat eLine2 = (CellFormat) eLine.Clone();
                     eLine2.SetAmount(dialog.GetAccumulator());
-                    eLine2.UpdateAmount(DiaryDocumentManager.GetActiveDocument().GetAccount(), DiaryDocumentManager.GetActiveDocument().GetCurrentDate());
+                    eLine2.UpdateAmount(DiaryDocumentManager.GetActiveDocument().GetCurrentAccount(), DiaryDocumentManager.GetActiveDocument().GetCurrentDate());
                     OnLineReplaced(eLine, eLine2);
                 }
             }

@@ -77,7 +77,7 @@ public sealed class FoodListControl : ItemListControl, IActionSource
         // One typed character searches only the foods that have usage counts; two or more search
         // the whole food list.
         if (startString.Length > 1)
-            DiaryDocumentManager.GetPreferences().Search(DiaryDocumentManager.GetActiveDocument().GetFoods().GetEnumerator(),
+            DiaryDocumentManager.GetPreferences().Search(DiaryDocumentManager.GetActiveDocument().GetFoodItems().GetEnumerator(),
                 startString, new IResultSink(MatchesFound),
                 new IProgressSink(MatchFood), parentControl);
         else
@@ -199,7 +199,7 @@ public sealed class FoodListControl : ItemListControl, IActionSource
         int numberOfDups = 0;
 
         // add all
-        if (DiaryDocumentManager.GetActiveDocument().GetFoods().FindByName(conditional) != null)
+        if (DiaryDocumentManager.GetActiveDocument().GetFoodItems().FindByName(conditional) != null)
             flag = true;
         else
         {
@@ -490,7 +490,7 @@ public sealed class FoodListControl : ItemListControl, IActionSource
         float defaultQty = 0f;
         string defaultMetric = null;
         bool foundOne = false;
-        Account account = DiaryDocumentManager.GetActiveDocument().GetAccount();
+        Account account = DiaryDocumentManager.GetActiveDocument().GetCurrentAccount();
 
         // traverse all days
         for (int i = account.Entries().GetCount() - 1; i >= 0; i--)
@@ -590,7 +590,7 @@ public sealed class FoodListControl : ItemListControl, IActionSource
                 _insertHere.Add(new ListItem(FoodItem.NewItem, FoodKind));
             if (productName != null)
             {
-                found = DiaryDocumentManager.GetActiveDocument().GetFoods().FindByName(productName);
+                found = DiaryDocumentManager.GetActiveDocument().GetFoodItems().FindByName(productName);
                 if (found == null)
                 {
                     if (this.otherItemShown)

@@ -152,7 +152,7 @@ using System.Windows.Forms;
 		importBtn.Enabled = false;
 
 		DateTime date = dateNavigator.GetDate();
-		Account account = DiaryDocumentManager.GetActiveDocument().GetAccount();
+		Account account = DiaryDocumentManager.GetActiveDocument().GetCurrentAccount();
 		foodTree.LoadItems(account, date);
 
 		if(foodTree.GetItemAccessor().GetCount() > 0){
@@ -175,7 +175,7 @@ using System.Windows.Forms;
   /// </summary>
   private void ResetDate() {
     DateTime lastDate = DiaryDocumentManager.GetActiveDocument().GetCurrentDate();
-    Account account = DiaryDocumentManager.GetActiveDocument().GetAccount();
+    Account account = DiaryDocumentManager.GetActiveDocument().GetCurrentAccount();
     DateTime date = DateTime.Now;
 
     foreach (DayRecord day in account.Entries()) {

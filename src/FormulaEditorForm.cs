@@ -530,7 +530,7 @@ public sealed class FormulaEditorForm: HelpEnabledForm
 
 		// A name match is allowed when it is the food being edited; for a new food m_defaultValues
 		// is the new item itself.
-		if (DiaryDocumentManager.GetActiveDocument().GetFoods().FindByName(m_Name.Text) != null && DiaryDocumentManager.GetActiveDocument().GetFoods().FindByName(m_Name.Text) != m_defaultValues)
+		if (DiaryDocumentManager.GetActiveDocument().GetFoodItems().FindByName(m_Name.Text) != null && DiaryDocumentManager.GetActiveDocument().GetFoodItems().FindByName(m_Name.Text) != m_defaultValues)
 		{
 			ComplainAbout("The new food name '" + m_Name.Text + "' is already used by another food.");
 			this.m_Name.Focus();
@@ -809,7 +809,7 @@ public sealed class FormulaEditorForm: HelpEnabledForm
 		// Later sources are scanned only while fewer than 5 uses have been found.
 		if (count < 5)
 		{
-			foreach (FoodItem food in DiaryDocumentManager.GetActiveDocument().GetFoods())
+			foreach (FoodItem food in DiaryDocumentManager.GetActiveDocument().GetFoodItems())
 			{
 				if (food.GetIngredients() == null)
 					continue;
@@ -834,7 +834,7 @@ public sealed class FormulaEditorForm: HelpEnabledForm
 
 		if (count < 5)
 		{
-			foreach (ItemGroup group in DiaryDocumentManager.GetActiveDocument().GetGroups())
+			foreach (ItemGroup group in DiaryDocumentManager.GetActiveDocument().GetItemGroups())
 			{
 				if (group.GetItems() == null)
 					continue;
@@ -875,7 +875,7 @@ public sealed class FormulaEditorForm: HelpEnabledForm
 		// surrounding spaces, and another food already has it. It is only a hint; CanCloseDialog
 		// enforces uniqueness.
 		if (m_Name.Text.Trim().ToUpper() != m_defaultValues.GetName().Trim().ToUpper())
-			if (DiaryDocumentManager.GetActiveDocument().GetFoods().FindByName(this.m_Name.Text) != null)
+			if (DiaryDocumentManager.GetActiveDocument().GetFoodItems().FindByName(this.m_Name.Text) != null)
 			{
 				this.m_Name.ForeColor = Color.Red;
 			}

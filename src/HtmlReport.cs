@@ -25,7 +25,7 @@ public sealed class HtmlReport : HtmlReportBase, IComparer
 	{
 		if (DiaryDocumentManager.GetActiveDocument() != null)
 		{
-			Account account = DiaryDocumentManager.GetActiveDocument().dzg();
+			Account account = DiaryDocumentManager.GetActiveDocument().GetCurrentAccount();
 			this.clq = BuildHtml(account, options.ejq(), options.crf(), options.ejr());
 			browser.DocumentText = this.clq;
 		}
@@ -92,7 +92,7 @@ public sealed class HtmlReport : HtmlReportBase, IComparer
 			// Groups whose food id cannot be resolved in the active document are left out of the
 			// table, but their amounts stay in the overall total. The shown shares then add up to
 			// less than 100.
-			FoodItem food = DiaryDocumentManager.GetActiveDocument().dyx().cgj(group.Key);
+			FoodItem food = DiaryDocumentManager.GetActiveDocument().GetFoodItems().cgj(group.Key);
 			if (food != null)
 			{
 				// A total equal to ScaleFactor is shown with the placeholder text in both columns

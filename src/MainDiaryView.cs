@@ -69,7 +69,7 @@ public sealed class MainDiaryView :
 	}
 
 	void UpdateTargetLabel() {
-		Allocation allocation = DiaryDocumentManager.GetActiveDocument().GetAccount().FindValue(Definition.Preset01, DiaryDocumentManager.GetActiveDocument().GetCurrentDate());
+		Allocation allocation = DiaryDocumentManager.GetActiveDocument().GetCurrentAccount().FindValue(Definition.Preset01, DiaryDocumentManager.GetActiveDocument().GetCurrentDate());
 		if(allocation != null) {
 			m_unregfoodlistview_label.Text = string.Concat("Target: ", allocation.GetValue(), ".{N}", allocation.GetUnit());
 		}

@@ -52,8 +52,8 @@ public sealed class MainView : DiaryView {
 		// Skipped while hidden. A later UpdatePanels call refreshes the view when it is shown.
 		if (ckl.Visible) {
 
-			DateTime date = DiaryDocumentManager.GetActiveDocument().dzh();
-			Account planie = DiaryDocumentManager.GetActiveDocument().dzg();
+			DateTime date = DiaryDocumentManager.GetActiveDocument().GetCurrentDate();
+			Account planie = DiaryDocumentManager.GetActiveDocument().GetCurrentAccount();
 			// This creates the day's entry if it is missing, so simply viewing a date can add a
 			// record to the account.
 			DayRecord info = planie.GetOrCreateEntry(date);

@@ -61,8 +61,8 @@ public sealed class MainView2 : DiaryView
 	{
 		if (ckl.Visible)
 		{
-			System.DateTime d = DiaryDocumentManager.GetActiveDocument().dzh();
-			Account ct = DiaryDocumentManager.GetActiveDocument().dzg();
+			System.DateTime d = DiaryDocumentManager.GetActiveDocument().GetCurrentDate();
+			Account ct = DiaryDocumentManager.GetActiveDocument().GetCurrentAccount();
 			// The day record is created if it is missing, so showing an empty day adds it to the
 			// account.
 			DayRecord cs = ct.GetOrCreateEntry(d);

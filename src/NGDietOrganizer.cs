@@ -665,7 +665,7 @@ public sealed class ProfileEditor : UserControl, IProfileEditor
         // clashes with itself.
         if (nameTextBox.Text != profileData.Name())
         {
-            if (DiaryDocumentManager.GetActiveDocument().Profiles().FindByName(nameTextBox.Text) != null)
+            if (DiaryDocumentManager.GetActiveDocument().GetObjectives().FindByName(nameTextBox.Text) != null)
             {
                 MessageBox.Show(this, string.Concat(Resources2.ResolveString(475926581), nameTextBox.Text, Resources2.ResolveString(475926560)), Resources2.ResolveString(475928962), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 nameTextBox.Focus();

@@ -22,7 +22,7 @@ public sealed class OpenFormCommand : CommandBase
 		// The selection flag set in the constructor is replaced by the document's flag.
 		serving.Selected(document.GetServingSelected());
 
-		document.GetServings().Add(serving);
+		document.GetExercises().Add(serving);
 		DiaryDocumentManager.RaisePageAdded(serving);
 	}
 }

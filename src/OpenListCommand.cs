@@ -22,7 +22,7 @@ public sealed class OpenListCommand : CommandBase
 		// The document's food-selected flag overrides the flag set in the constructor.
 		food.SetSelected(document.GetFoodSelected());
 
-		document.GetFoods().Add(food);
+		document.GetFoodItems().Add(food);
 		DiaryDocumentManager.RaiseEntryAdded(food);
 	}
 }

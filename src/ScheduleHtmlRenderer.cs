@@ -25,7 +25,7 @@ public sealed class ScheduleHtmlRenderer : HtmlReportBase, DayVisitor
     {
         if (DiaryDocumentManager.GetActiveDocument() != null)
         {
-            Account c = DiaryDocumentManager.GetActiveDocument().getSelectedMealContext();
+            Account c = DiaryDocumentManager.GetActiveDocument().GetCurrentAccount();
             // The relatedStatistics passed here is ignored. BuildReportHtml rebuilds that list
             // from pkg before it reads it.
             this.graphHtmlDoc = this.BuildReportHtml(c, pkg.StartDate(), pkg.EndDate(), pkg.Period(), (IList)relatedStatistics);
@@ -142,7 +142,7 @@ public sealed class ScheduleHtmlRenderer : HtmlReportBase, DayVisitor
     public void AccumulateMetrics(DateTime actualDate, DayRecord statData)
     {
         int del = 0;
-        Account k = DiaryDocumentManager.GetActiveDocument().getSelectedMealContext();
+        Account k = DiaryDocumentManager.GetActiveDocument().GetCurrentAccount();
         foreach (Metric nutrientInfo in this.relatedStatistics)
         {
             float value = nutrientInfo.ComputeValue(k, statData);

@@ -129,7 +129,7 @@ public sealed class SchedulePanel : System.Windows.Forms.UserControl, IActionHan
 	{
 		okButton.Enabled = false;
 		System.DateTime date = dateBar.GetDate();
-		Account account = DiaryDocumentManager.GetActiveDocument().GetAccount();
+		Account account = DiaryDocumentManager.GetActiveDocument().GetCurrentAccount();
 		foodList.ShowDayEntries(account, date);
 	}
 	public BatchSink GetSelected()
@@ -147,7 +147,7 @@ public sealed class SchedulePanel : System.Windows.Forms.UserControl, IActionHan
 	public void RefreshItems()
 	{
 		System.DateTime lastSaved = DiaryDocumentManager.GetActiveDocument().GetLastSaved();
-		Account account = DiaryDocumentManager.GetActiveDocument().GetAccount();
+		Account account = DiaryDocumentManager.GetActiveDocument().GetCurrentAccount();
 		System.DateTime date = System.DateTime.Now;
 		foreach (DayRecord record in account.Entries())
 		{

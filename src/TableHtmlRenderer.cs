@@ -20,7 +20,7 @@ public sealed class TableHtmlRenderer : HtmlReportBase
     {
         if (DiaryDocumentManager.GetActiveDocument() != null)
         {
-            Account account = DiaryDocumentManager.GetActiveDocument().getSelectedMealContext();
+            Account account = DiaryDocumentManager.GetActiveDocument().GetCurrentAccount();
             // The metrics field passed here is ignored, because BuildTableHtml rebuilds it from
             // the profile.
             this.graphHtmlDoc = this.BuildTableHtml(account, metrics);
@@ -77,7 +77,7 @@ public sealed class TableHtmlRenderer : HtmlReportBase
 
             report.Append(HtmlTemplates.GetTemplate(Resources2.ResolveString(475936553)));
             // Only selected foods become rows. Cell order matches the order of the metrics list.
-            foreach (FoodItem food in DiaryDocumentManager.GetActiveDocument().getFoodItems())
+            foreach (FoodItem food in DiaryDocumentManager.GetActiveDocument().GetFoodItems())
             {
                 if (food.IsSelected())
                 {

@@ -20,7 +20,7 @@ public sealed class TimelineChartRenderer : ReportFormatter {
     if (DiaryDocumentManager.GetActiveDocument() == null) {
       return;
     }
-    Account account = DiaryDocumentManager.GetActiveDocument().GetAccount();
+    Account account = DiaryDocumentManager.GetActiveDocument().GetCurrentAccount();
     DateTime start = profile.StartDate().Date;
     DateTime end = profile.EndDate().Date;
     unit = Amount.FromName(profile.Note());

@@ -1313,23 +1313,23 @@ namespace DietDiary
 						nutrTypesToExlude.Add (Metric2.Metric204);
 						nutrTypesToExlude.Add (Metric2.Metric205);
 						nutrTypesToExlude.Add (Metric2.Metric203);
-						html = report.BuildReportHtml(DiaryDocumentManager.GetActiveDocument().GetCurrentAccount(), DiaryDocumentManager.GetActiveDocument().GetDate (), DiaryDocumentManager.GetActiveDocument().GetDate (), 
+						html = report.BuildReportHtml(DiaryDocumentManager.GetActiveDocument().GetCurrentAccount(), DiaryDocumentManager.GetActiveDocument().GetCurrentDate (), DiaryDocumentManager.GetActiveDocument().GetCurrentDate (), 
 							true, nutrTypesToExlude, true, true, false, false, false, true);
 					}
 					else if (CurrentView == _exerciseView)
 					{
-						html = report.BuildReportHtml(DiaryDocumentManager.GetActiveDocument().GetCurrentAccount(), DiaryDocumentManager.GetActiveDocument().GetDate (), 
-							DiaryDocumentManager.GetActiveDocument().GetDate (), false, null, false, false, true, false, false, true);
+						html = report.BuildReportHtml(DiaryDocumentManager.GetActiveDocument().GetCurrentAccount(), DiaryDocumentManager.GetActiveDocument().GetCurrentDate (), 
+							DiaryDocumentManager.GetActiveDocument().GetCurrentDate (), false, null, false, false, true, false, false, true);
 					}
 					else if (CurrentView == _profileView)
 					{
-						html = report.BuildReportHtml(DiaryDocumentManager.GetActiveDocument().GetCurrentAccount(), DiaryDocumentManager.GetActiveDocument().GetDate (), 
-							DiaryDocumentManager.GetActiveDocument().GetDate (), false, null, false, false, false, true, false, true);
+						html = report.BuildReportHtml(DiaryDocumentManager.GetActiveDocument().GetCurrentAccount(), DiaryDocumentManager.GetActiveDocument().GetCurrentDate (), 
+							DiaryDocumentManager.GetActiveDocument().GetCurrentDate (), false, null, false, false, false, true, false, true);
 					}
 					else if (CurrentView == _textView)
 					{
-						html = report.BuildReportHtml(DiaryDocumentManager.GetActiveDocument().GetCurrentAccount(), DiaryDocumentManager.GetActiveDocument().GetDate (), 
-							DiaryDocumentManager.GetActiveDocument().GetDate (), false, null, false, false, false, false, true, true);
+						html = report.BuildReportHtml(DiaryDocumentManager.GetActiveDocument().GetCurrentAccount(), DiaryDocumentManager.GetActiveDocument().GetCurrentDate (), 
+							DiaryDocumentManager.GetActiveDocument().GetCurrentDate (), false, null, false, false, false, false, true, true);
 					}
 					if (id == ActionId.PRINT)
 					{

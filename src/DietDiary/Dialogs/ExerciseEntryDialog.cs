@@ -521,7 +521,7 @@ namespace DietDiary.Dialogs
 			// Unlike SaveObject, blank or unparsable text here becomes zero.
 			ed.BaseWeight(Utils.ParseFloatOrZero(this.numberEntry.Text));
 			ed.Weight(Utils.ParseFloatOrZero(this.caloriesEntry.Text));
-			Allocation category = DiaryDocumentManager.GetActiveDocument().GetAccount().FindValue(Definition.Preset01, DateTime.Now);
+			Allocation category = DiaryDocumentManager.GetActiveDocument().GetCurrentAccount().FindValue(Definition.Preset01, DateTime.Now);
 			if (category != null)
 				{
 				ed.Description(category.GetName());
@@ -545,8 +545,8 @@ namespace DietDiary.Dialogs
 			if (	(this.exercise != Serving.Empty) &&
 					(amt != DiaryDocumentManager.ScaleFactor)	)
 				{
-				Account pa = DiaryDocumentManager.GetActiveDocument().GetAccount();
-				DateTime dt = DiaryDocumentManager.GetActiveDocument().GetSelectedDate();
+				Account pa = DiaryDocumentManager.GetActiveDocument().GetCurrentAccount();
+				DateTime dt = DiaryDocumentManager.GetActiveDocument().GetCurrentDate();
 				// The result is rounded to a whole number before display.
 				float newCals = (float)Math.Round((double)this.exercise.ComputeAmount(amt, pa.GetAmount(Definition.Preset01, dt)));
 				this.caloriesEntry.Text = Utils.FormatFloat(newCals);

@@ -71,7 +71,7 @@ namespace DietDiary.Dialogs
 
         private void InitializeDialog()
         {
-            KeyedItemList menus = DiaryDocumentManager.GetActiveDocument().GetMenus();
+            KeyedItemList menus = DiaryDocumentManager.GetActiveDocument().GetItemGroups();
             foreach (ItemGroup menu in menus)
             {
                 this.menusList.Items.Add(menu.GetLabel());
@@ -99,7 +99,7 @@ namespace DietDiary.Dialogs
             string menuName = (string)menusList.SelectedItem;
             if (menuName != null)
             {
-                _menu = DiaryDocumentManager.GetActiveDocument().GetMenus().GetByKey(menuName);
+                _menu = DiaryDocumentManager.GetActiveDocument().GetItemGroups().GetByKey(menuName);
                 if (_menu != null)
                 {
                     DialogResult = DialogResult.OK;
@@ -110,7 +110,7 @@ namespace DietDiary.Dialogs
         private void _menusList_SelectedValueChanged(object sender, System.EventArgs e)
         {
             string menuName = (string)menusList.SelectedItem;
-            if (menuName != null) _menu = DiaryDocumentManager.GetActiveDocument().GetMenus().GetByKey(menuName);
+            if (menuName != null) _menu = DiaryDocumentManager.GetActiveDocument().GetItemGroups().GetByKey(menuName);
             this.DialogResult = DialogResult.OK;
         }
     }

@@ -172,7 +172,7 @@ namespace DietDiary.Dialogs
             match = menuName == _originalMenu.GetLabel();
             if (!match)
             {
-                match = DiaryDocumentManager.GetActiveDocument().GetMenus().GetByKey(menuName) == null || DiaryDocumentManager.GetActiveDocument().GetMenus().GetByKey(menuName) == _originalMenu;
+                match = DiaryDocumentManager.GetActiveDocument().GetItemGroups().GetByKey(menuName) == null || DiaryDocumentManager.GetActiveDocument().GetItemGroups().GetByKey(menuName) == _originalMenu;
                 if (!match)
                 {
                     _showMessage("Another Food Menu with name, " + textBox1.Text + ", exists.\n\nYou must use a unique name like: \"Breakfast 1\".");
@@ -221,12 +221,12 @@ namespace DietDiary.Dialogs
             {
                 if (this._addingMenu)
                 {
-                    DiaryDocumentManager.GetActiveDocument().GetMenus().AddItem(_menu);
+                    DiaryDocumentManager.GetActiveDocument().GetItemGroups().AddItem(_menu);
                 }
                 else
                 {
-                    DiaryDocumentManager.GetActiveDocument().GetMenus().RemoveItem(_originalMenu);
-                    DiaryDocumentManager.GetActiveDocument().GetMenus().AddItem(_menu);
+                    DiaryDocumentManager.GetActiveDocument().GetItemGroups().RemoveItem(_originalMenu);
+                    DiaryDocumentManager.GetActiveDocument().GetItemGroups().AddItem(_menu);
                 }
                 DiaryDocumentManager.RaiseExporting();
                 DialogResult = DialogResult.OK;
@@ -238,7 +238,7 @@ namespace DietDiary.Dialogs
             DialogResult result = MessageBox.Show(this, "Permanently Delete: " + _originalMenu.GetLabel(), "Diet Organizer", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
             if (result == DialogResult.Yes)
             {
-                DiaryDocumentManager.GetActiveDocument().GetMenus().RemoveItem(_originalMenu);
+                DiaryDocumentManager.GetActiveDocument().GetItemGroups().RemoveItem(_originalMenu);
                 DiaryDocumentManager.RaiseExporting();
                 DialogResult = DialogResult.OK;
             }
