@@ -80,7 +80,7 @@ public sealed class DailyEntryView : TimelineGrid
 		case EntryTypeKind.Number:
 			bog(_amountBox);
 			if (allocation != null)
-				_amountBox.eie().Text = allocation.eiv().ToString();
+				_amountBox.eie().Text = allocation.GetValue().ToString();
 			else
 				_amountBox.eie().Text = string.Empty;
 			_amountBox.eif().Text = units[0].GetDisplayName();
@@ -92,7 +92,7 @@ public sealed class DailyEntryView : TimelineGrid
 			// Unit preference: today's stored unit, then the previous day's unit, then the first
 			// tag.
 			if (allocation != null)
-				selected = allocation.eiw();
+				selected = allocation.GetUnitName();
 			else
 			{
 				selected = units[0].GetDisplayName();
@@ -100,7 +100,7 @@ public sealed class DailyEntryView : TimelineGrid
 				{
 					Allocation previous = row.PreviousDay.GetBalances().GetAllocation(row.Entry);
 					if (previous != null)
-						selected = previous.eiw();
+						selected = previous.GetUnitName();
 				}
 			}
 
@@ -117,7 +117,7 @@ public sealed class DailyEntryView : TimelineGrid
 
 			bog(_comboBox);
 			if (allocation != null)
-				_comboBox.GetEditor().Text = allocation.eiv().ToString();
+				_comboBox.GetEditor().Text = allocation.GetValue().ToString();
 			else
 				_comboBox.GetEditor().Text = string.Empty;
 			_comboBox.GetEditor().SelectAll();

@@ -499,7 +499,7 @@ public sealed partial class DiaryDocumentManager
 				bool flag = false;
 				foreach (CellFormat meal in day.GetTransfers())
 				{
-					if (meal.GetStyleId() == serving.Quantity())
+					if (meal.GetStyleId() == serving.Quantity)
 					{
 						meal.UpdateAmount(account, day.GetDate());
 						// Each RaiseMealAdded also raises totalsUpdated and marks the document

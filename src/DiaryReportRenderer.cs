@@ -355,7 +355,7 @@ public sealed class DiaryReportRenderer : HtmlReportBase
                     // it; a missing value stays ScaleFactor with no unit.
                     foreach (Definition definition in Definition.Registry)
                     {
-                        Allocation current = Day.GetBalances().Find(definition);
+                        Allocation current = Day.GetBalances().GetAllocation(definition);
                         float currentValue = DiaryDocumentManager.ScaleFactor;
                         Amount currentUnit = Amount.None;
                         float previousValue = DiaryDocumentManager.ScaleFactor;

@@ -91,7 +91,7 @@ public sealed class ItemTreeView : ItemListControl, IActionSource
     private string MatchItem(object item, object pattern)
     {
         Serving serving = (Serving)item;
-        string label = serving.Label();
+        string label = serving.Label;
         string query = (string)pattern;
         query = query.ToLower();
         label = label.ToLower();
@@ -134,7 +134,7 @@ public sealed class ItemTreeView : ItemListControl, IActionSource
             {
                 // More usage gives a smaller rank: 25 uses gives 9975. Rank, word position and
                 // label together form the sort key for the match list.
-                int rank = 10000 - DiaryDocumentManager.GetActiveDocument().GetExerciseUsage().GetUsageCount(serving.Quantity());
+                int rank = 10000 - DiaryDocumentManager.GetActiveDocument().GetExerciseUsage().GetUsageCount(serving.Quantity);
                 string key = string.Format(Resources2.ResolveString(475924606), rank, bestPosition, label);
                 return key;
             }
@@ -252,7 +252,7 @@ public sealed class ItemTreeView : ItemListControl, IActionSource
                 if (item.GetValue() is Serving)
                 {
                     serving = (Serving)item.GetValue();
-                    text = serving.Label();
+                    text = serving.Label;
                 }
                 else
                 {
@@ -260,9 +260,9 @@ public sealed class ItemTreeView : ItemListControl, IActionSource
                     serving = line.GetStyleDefinition();
                     text = line.GetPrefix();
                 }
-                if (serving.Selected())
+                if (serving.Selected)
                     text += Resources2.ResolveString(475924497);
-                if (serving.Locked())
+                if (serving.Locked)
                     text += Resources2.ResolveString(475924504);
                 graphics.DrawString(text, Font, brush, bounds, format);
                 break;
@@ -300,7 +300,7 @@ public sealed class ItemTreeView : ItemListControl, IActionSource
         if (GetCurrentItem() != null && GetCurrentItem().GetKind() == 1)
         {
             Serving serving = (Serving)GetCurrentItem().GetValue();
-            if (serving.Quantity() != DiaryDocumentManager.MinimumWidth)
+            if (serving.Quantity != DiaryDocumentManager.MinimumWidth)
             {
                 ReplaceDialog dialog = DiaryDocumentManager.GetMainFrame().FindDialog;
                 dialog.SetExerciseChoice(serving);
@@ -327,7 +327,7 @@ public sealed class ItemTreeView : ItemListControl, IActionSource
         if (serving == Serving.Default)
         {
             Serving created = new Serving();
-            created.Label(name);
+            created.Label = name;
             EntryEditorForm editor = DiaryDocumentManager.GetMainFrame().ExerciseDialog;
             editor.LoadItem(created, true);
             editor.ShowDialog(this);
@@ -340,8 +340,8 @@ public sealed class ItemTreeView : ItemListControl, IActionSource
                 if (answer == DialogResult.Yes)
                 {
                     CellFormat line = new CellFormat();
-                    line.SetStyleId(created.Quantity());
-                    line.SetPrefix(created.Label());
+                    line.SetStyleId(created.Quantity);
+                    line.SetPrefix(created.Label);
                     if (askQuantity)
                     {
                         result = AskQuantity(line);
@@ -358,7 +358,7 @@ public sealed class ItemTreeView : ItemListControl, IActionSource
         else
         {
             CellFormat line = new CellFormat();
-            line.SetStyleId(serving.Quantity());
+            line.SetStyleId(serving.Quantity);
             // For an existing exercise the typed text, not the exercise label, becomes the line
             // prefix.
             line.SetPrefix(text);
@@ -389,7 +389,7 @@ public sealed class ItemTreeView : ItemListControl, IActionSource
             {
                 Serving serving = (Serving)item.GetValue();
                 CellFormat line = new CellFormat();
-                line.SetStyleId(serving.Quantity());
+                line.SetStyleId(serving.Quantity);
                 if (!(askQuantity && !AskQuantity(line)))
                     lines.Add(line);
             }
@@ -451,7 +451,7 @@ public sealed class ItemTreeView : ItemListControl, IActionSource
         // match.
         if (selected != null && selected != Serving.Empty)
         {
-            if (selected.Label() == text)
+            if (selected.Label == text)
             {
                 items.Add(new ItemListControl.ListItem(selected, 1));
             }
@@ -526,7 +526,7 @@ public sealed class ItemTreeView : ItemListControl, IActionSource
         foreach (Serving serving in usage)
         {
             if (serving != null)
-                byUsage.Add(usage.GetUsageCount(serving.Quantity()) * 1000000 + serving.Quantity(), serving);
+                byUsage.Add(usage.GetUsageCount(serving.Quantity) * 1000000 + serving.Quantity, serving);
         }
         SortedList byLabel = new SortedList();
         int taken = 0;
@@ -535,7 +535,7 @@ public sealed class ItemTreeView : ItemListControl, IActionSource
         for (int index = byUsage.Count - 1; index >= 0; index--)
         {
             Serving serving = (Serving)byUsage.GetByIndex(index);
-            byLabel.Add(serving.Label(), serving);
+            byLabel.Add(serving.Label, serving);
             taken++;
             if (taken == 50)
                 break;
@@ -545,7 +545,7 @@ public sealed class ItemTreeView : ItemListControl, IActionSource
         int selectedIndex = 0;
         if (selected != null && selected != Serving.Empty)
         {
-            if (selected.Label() == text)
+            if (selected.Label == text)
             {
                 items.Add(new ItemListControl.ListItem(selected, 1));
             }

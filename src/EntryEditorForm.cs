@@ -347,22 +347,22 @@ Note that some vendors may not give you an offical exchange rate.  If they don't
             this.editedItem = ((Serving)(this.originalItem.Clone()));
             this.Text = "Edit Vendor";
             this.qz().Visible = true;
-            if (this.editedItem.Selected()) {
+            if (this.editedItem.Selected) {
                 this.qz().Enabled = true;
             }
             else {
                 this.qz().Enabled = false;
             }
         }
-        this.nameTextBox.Text = this.editedItem.Label();
-        this.unitsTextBox.Text = this.editedItem.Weight().ToString();
-        this.moneyTextBox.Text = this.editedItem.BaseWeight().ToString();
-        this.centsTextBox.Text = this.editedItem.Factor().ToString();
-        this.currencyComboBox.SelectedItem = this.editedItem.UnitName();
-        this.vendorTextBox.Text = this.editedItem.Source();
+        this.nameTextBox.Text = this.editedItem.Label;
+        this.unitsTextBox.Text = this.editedItem.Weight.ToString();
+        this.moneyTextBox.Text = this.editedItem.BaseWeight.ToString();
+        this.centsTextBox.Text = this.editedItem.Factor.ToString();
+        this.currencyComboBox.SelectedItem = this.editedItem.UnitName;
+        this.vendorTextBox.Text = this.editedItem.Source;
         // A null description is shown as an empty box.
-        if ((this.editedItem.Description() != null)) {
-            this.distributedTextBox.Text = this.editedItem.Description();
+        if ((this.editedItem.Description != null)) {
+            this.distributedTextBox.Text = this.editedItem.Description;
         }
         else {
             this.distributedTextBox.Text = string.Empty;
@@ -438,13 +438,13 @@ Note that some vendors may not give you an offical exchange rate.  If they don't
             this.centsTextBox.Focus();
             return false;
         }
-        this.editedItem.Label(this.nameTextBox.Text);
-        this.editedItem.Weight(float.Parse(this.unitsTextBox.Text));
-        this.editedItem.BaseWeight(float.Parse(this.moneyTextBox.Text));
-        this.editedItem.Factor(float.Parse(this.centsTextBox.Text));
-        this.editedItem.UnitName(((string)(this.currencyComboBox.SelectedItem)));
+        this.editedItem.Label = this.nameTextBox.Text;
+        this.editedItem.Weight = float.Parse(this.unitsTextBox.Text);
+        this.editedItem.BaseWeight = float.Parse(this.moneyTextBox.Text);
+        this.editedItem.Factor = float.Parse(this.centsTextBox.Text);
+        this.editedItem.UnitName = ((string)(this.currencyComboBox.SelectedItem));
         // An empty vendor box is stored as null rather than "".
-        this.editedItem.Source((this.vendorTextBox.Text.Equals(string.Empty) ? null : this.vendorTextBox.Text));
+        this.editedItem.Source = (this.vendorTextBox.Text.Equals(string.Empty) ? null : this.vendorTextBox.Text);
         return true;
     }
     
@@ -481,7 +481,7 @@ Note that some vendors may not give you an offical exchange rate.  If they don't
     /// </summary>
     private void OnNameTextChanged(object sender, EventArgs e) {
         this.nameTextBox.ForeColor = SystemColors.ControlText;
-        if ((this.nameTextBox.Text.Trim().ToUpper() != this.originalItem.Label().Trim().ToUpper())) {
+        if ((this.nameTextBox.Text.Trim().ToUpper() != this.originalItem.Label.Trim().ToUpper())) {
             if ((DiaryDocumentManager.GetActiveDocument().GetExercises().bzc(this.nameTextBox.Text) != null)) {
                 this.nameTextBox.ForeColor = Color.Red;
             }
@@ -494,14 +494,14 @@ Note that some vendors may not give you an offical exchange rate.  If they don't
     /// </summary>
     private void OnDeleteClick(object sender, EventArgs e) {
         DialogResult res = System.Windows.Forms.MessageBox.Show(this, "Do you really want to delete the vendor \'" 
-                        + this.originalItem.Label(), "Invalid Data", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                        + this.originalItem.Label, "Invalid Data", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
         if ((res == DialogResult.Yes)) {
             string strError = string.Empty;
             int iStringNumber = 0;
             foreach (Account aPayMethod in DiaryDocumentManager.GetActiveDocument().GetAccounts()) {
                 foreach (DayRecord aTransaction in aPayMethod.Entries()) {
                     foreach (CellFormat aVendorPurchase in aTransaction.GetTransfers()) {
-                        if ((aVendorPurchase.GetStyleId() == this.originalItem.Quantity())) {
+                        if ((aVendorPurchase.GetStyleId() == this.originalItem.Quantity)) {
                             strError = strError 
                                         + (((("vendor " 
                                         + aPayMethod.Name()) + " on ") 
@@ -526,7 +526,7 @@ Note that some vendors may not give you an offical exchange rate.  If they don't
             }
             if ((iStringNumber != 0)) {
                 System.Windows.Forms.MessageBox.Show(this, "The vendor \'" 
-                                + (this.originalItem.Label() + ("\' is used by these transactions:" 
+                                + (this.originalItem.Label + ("\' is used by these transactions:" 
                                 + (System.Environment.NewLine + strError))), "Invalid Data", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
             }
             else {

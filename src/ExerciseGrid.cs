@@ -364,7 +364,7 @@ public partial class ExerciseGrid : TimelineGrid, IActionHandler
             {
                 // The dialog edits the serving object in place; only its label is copied back to
                 // the line prefix, with no undoable command.
-                gridItem.Line.SetPrefix(serving.Label());
+                gridItem.Line.SetPrefix(serving.Label);
             }
         }
     }
@@ -429,7 +429,7 @@ public partial class ExerciseGrid : TimelineGrid, IActionHandler
         // The original line is not changed; the command holds both old and new lines, so the
         // change can be undone.
         CellFormat eLine = (CellFormat) line.Clone();
-        eLine.SetStyleId(serving.Quantity());
+        eLine.SetStyleId(serving.Quantity);
         eLine.SetPrefix(prefix);
         eLine.UpdateAmount(account, day.GetDate());
         DiaryDocumentManager.GetReminders().Execute(new LineChangeCommand(account, day, line, eLine, this, layout));
@@ -623,22 +623,22 @@ public partial class ExerciseGrid : TimelineGrid, IActionHandler
                 if( serving == Serving.Default )
                 {
                     Serving created = new Serving();
-                    created.Label(NameEditor.GetTextBox().Text);
+                    created.Label = NameEditor.GetTextBox().Text;
                     // Amounts still holding the ScaleFactor value are not copied into the new
                     // serving.
                     if( eLine.GetAmount() != DiaryDocumentManager.ScaleFactor )
                     {
-                        created.BaseWeight(eLine.GetAmount());
+                        created.BaseWeight = eLine.GetAmount();
                     }
                     if( eLine.GetComputedAmount() != DiaryDocumentManager.ScaleFactor )
                     {
-                        created.Weight(eLine.GetComputedAmount());
+                        created.Weight = eLine.GetComputedAmount();
                     }
                     Allocation allocation = DiaryDocumentManager.GetActiveDocument().GetCurrentAccount().FindValue(Definition.Preset01, DateTime.Now);
                     if( allocation != null )
                     {
-                        created.Factor(allocation.GetValue());
-                        created.UnitName(allocation.GetUnit());
+                        created.Factor = allocation.GetValue();
+                        created.UnitName = allocation.GetUnitName();
                     }
 
                     EntryEditorForm dialog = DiaryDocumentManager.GetMainFrame().ExerciseDialog;
@@ -658,16 +658,16 @@ public partial class ExerciseGrid : TimelineGrid, IActionHandler
                 if( serving == Serving.Unspecified )
                 {
                     eLine2 = (CellFormat) eLine.Clone();
-                    eLine2.SetStyleId(Serving.Empty.Quantity());
+                    eLine2.SetStyleId(Serving.Empty.Quantity);
                     eLine2.SetPrefix(NameEditor.GetTextBox().Text);
                     OnLineReplaced(eLine, eLine2);
                     changed = true;
                 }
-                else if( serving.Quantity() != eLine.GetStyleId() )
+                else if( serving.Quantity != eLine.GetStyleId() )
                 {
                     eLine2 = (CellFormat) eLine.Clone();
-                    eLine2.SetStyleId(serving.Quantity());
-                    eLine2.SetPrefix(serving.Label());
+                    eLine2.SetStyleId(serving.Quantity);
+                    eLine2.SetPrefix(serving.Label);
                     eLine2.UpdateAmount(DiaryDocumentManager.GetActiveDocument().GetCurrentAccount(), DiaryDocumentManager.GetActiveDocument().GetCurrentDate());
                     OnLineReplaced(eLine, eLine2);
                     changed = true;

@@ -71,7 +71,7 @@ public sealed class MainDiaryView :
 	void UpdateTargetLabel() {
 		Allocation allocation = DiaryDocumentManager.GetActiveDocument().GetCurrentAccount().FindValue(Definition.Preset01, DiaryDocumentManager.GetActiveDocument().GetCurrentDate());
 		if(allocation != null) {
-			m_unregfoodlistview_label.Text = string.Concat("Target: ", allocation.GetValue(), ".{N}", allocation.GetUnit());
+			m_unregfoodlistview_label.Text = string.Concat("Target: ", allocation.GetValue(), ".{N}", allocation.GetUnitName());
 		}
 		else
 			m_unregfoodlistview_label.Text = "Target: none, " + Amount.Default.GetDisplayName();

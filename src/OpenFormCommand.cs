@@ -8,7 +8,7 @@ public sealed class OpenFormCommand : CommandBase
 	public OpenFormCommand(Serving item)
 	{
 		serving = item;
-		serving.Selected(true);
+		serving.Selected = true;
 	}
 
 	public string Caption
@@ -20,7 +20,7 @@ public sealed class OpenFormCommand : CommandBase
 	{
 		DiaryDocument document = DiaryDocumentManager.GetActiveDocument();
 		// The selection flag set in the constructor is replaced by the document's flag.
-		serving.Selected(document.GetServingSelected());
+		serving.Selected = document.GetServingSelected();
 
 		document.GetExercises().Add(serving);
 		DiaryDocumentManager.RaisePageAdded(serving);

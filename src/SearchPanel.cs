@@ -224,7 +224,7 @@ public sealed class SearchPanel : UserControl, IActionHandler, IActionSource
 					Serving serving = (Serving)t.GetData();
 					// Entries whose quantity equals DiaryDocumentManager.MinimumWidth get only
 					// Add, with no Edit or Delete.
-					if( serving.Quantity() != DiaryDocumentManager.MinimumWidth )
+					if( serving.Quantity != DiaryDocumentManager.MinimumWidth )
 					{
 						u.MenuItems.Add( MenuFactory.CreateMenuItem( ActionId.Edit, this, null ) );
 						u.MenuItems.Add( MenuFactory.CreateMenuItem( ActionId.Delete, this, null ) );
@@ -295,7 +295,7 @@ public sealed class SearchPanel : UserControl, IActionHandler, IActionSource
 		// first AddServing that returns false, so the selected servings after it are not added.
 		foreach( Serving at in dm )
         {
-			String a = at.Label();
+			String a = at.Label;
 			// A serving equal to Serving.Unspecified has no label of its own, so the typed search
 			// text becomes its label.
 			if (at == Serving.Unspecified)

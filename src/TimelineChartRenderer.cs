@@ -71,7 +71,7 @@ public sealed class TimelineChartRenderer : ReportFormatter {
     for (DateTime date = start; date.Date <= end; date = date.AddDays(1d)) {
       DayRecord record = account.Entries().FindByDate(date);
       if (record != null) {
-        Allocation allocation = record.GetBalances().Find(Definition.Preset01);
+        Allocation allocation = record.GetBalances().GetAllocation(Definition.Preset01);
         if (allocation != null) {
           float value = ConvertToUnit(allocation.GetValue(), Amount.FromName(allocation.GetUnitName()));
           min = Math.Min(value, min);

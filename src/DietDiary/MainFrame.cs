@@ -1201,18 +1201,18 @@ namespace DietDiary
 					else if (item is Serving)
 					{
 						Serving serving = (Serving)item;
-						if (serving.Description() != null)
-							_statusBarPanel.Text = serving.Label() + " (" + serving.Description() + ")";
+						if (serving.Description != null)
+							_statusBarPanel.Text = serving.Label + " (" + serving.Description + ")";
 						else
-							_statusBarPanel.Text = serving.Label();
+							_statusBarPanel.Text = serving.Label;
 					}
 					else if (item is CellFormat)
 					{
 						CellFormat format = (CellFormat)item;
 						string text = "";
 						Serving serving = format.GetStyleDefinition();
-						if (serving != Serving.Empty && serving.Description() != null)
-							text = format.GetPrefix() + " (" + serving.Description() + ")";
+						if (serving != Serving.Empty && serving.Description != null)
+							text = format.GetPrefix() + " (" + serving.Description + ")";
 						else
 							text = format.GetPrefix();
 						// Here the amount alone is appended, with no unit, whenever it differs

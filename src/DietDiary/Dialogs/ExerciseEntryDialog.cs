@@ -408,7 +408,7 @@ namespace DietDiary.Dialogs
 		/// </summary>
 		private bool SaveObject()
 		{
-			this.exerciseLine.SetStyleId(exercise.Quantity());
+			this.exerciseLine.SetStyleId(exercise.Quantity);
 			this.exerciseLine.SetPrefix(exerciseNameSearchTextBox.Text);
 			// Blank or unparsable numeric text is stored as the ParseFloatOrDefault default rather
 			// than rejected.
@@ -489,7 +489,7 @@ namespace DietDiary.Dialogs
 				// Serving.Empty.
 				if (edc.DialogResult == DialogResult.OK)
 					{
-					this.exerciseNameSearchTextBox.Text = edd.Label();
+					this.exerciseNameSearchTextBox.Text = edd.Label;
 					this.exercise = edd;
 					this.UpdateCalories();
 					}
@@ -503,7 +503,7 @@ namespace DietDiary.Dialogs
 				edc.ShowDialog(this);
 				if (edc.DialogResult == DialogResult.OK)
 					{
-					this.exerciseNameSearchTextBox.Text = this.exercise.Label();
+					this.exerciseNameSearchTextBox.Text = this.exercise.Label;
 					this.UpdateCalories();
 					}
 				}
@@ -517,15 +517,15 @@ namespace DietDiary.Dialogs
 		{
 			Serving ed = new Serving();
 
-			ed.Label(this.exerciseNameSearchTextBox.Text);
+			ed.Label = this.exerciseNameSearchTextBox.Text;
 			// Unlike SaveObject, blank or unparsable text here becomes zero.
-			ed.BaseWeight(Utils.ParseFloatOrZero(this.numberEntry.Text));
-			ed.Weight(Utils.ParseFloatOrZero(this.caloriesEntry.Text));
+			ed.BaseWeight = Utils.ParseFloatOrZero(this.numberEntry.Text);
+			ed.Weight = Utils.ParseFloatOrZero(this.caloriesEntry.Text);
 			Allocation category = DiaryDocumentManager.GetActiveDocument().GetCurrentAccount().FindValue(Definition.Preset01, DateTime.Now);
 			if (category != null)
 				{
-				ed.Description(category.GetName());
-				ed.UnitName(category.GetUnitName());
+				ed.Description = category.GetName();
+				ed.UnitName = category.GetUnitName();
 				}
 			return ed;
 		}
