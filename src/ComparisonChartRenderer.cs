@@ -94,7 +94,7 @@ public sealed class ComparisonChartRenderer : ReportFormatter, DayVisitor
             pieStyle[temp].SetColor(DiaryDocumentManager.GetProfile().GetColors()[pieNo % (DiaryDocumentManager.GetProfile().GetColors().Length)]);
             ++pieNo;
             // 类型，柱还是线
-            if (iem.GetKind() == DataSource.Measurement)
+            if (iem.GetKind() == DataSource.FieldKindFour)
                 pieStyle[temp].SetAsLine(true);
             field.AddSeries(pieStyle[temp]);
             ++temp;

@@ -197,24 +197,24 @@ public sealed class DiaryContainerPanel : System.Windows.Forms.UserControl, IAct
 	{
 		Account account = DiaryDocumentManager.GetActiveDocument().GetCurrentAccount();
 		DateTime date = DiaryDocumentManager.GetActiveDocument().GetCurrentDate();
-		DayRecord day = account.Entries().cli(date);
+		DayRecord day = account.Entries().Find(date);
 		// A zero result is taken as cancel and nothing is recorded.
 		int value = account.PromptAmount(this, date, true);
 		if (value != 0)
 			DiaryDocumentManager.GetReminders().ug(new dy(account, day, Definition.Preset02, (float) value,
-				Amount.czi.GetDisplayName(), null, null));
+				Amount.Kilocalories.GetDisplayName(), null, null));
 	}
 
 	void CalculateButton_Click(object obj, EventArgs e)
 	{
 		Account account = DiaryDocumentManager.GetActiveDocument().GetCurrentAccount();
 		DateTime date = DiaryDocumentManager.GetActiveDocument().GetCurrentDate();
-		DayRecord day = account.Entries().cli(date);
+		DayRecord day = account.Entries().Find(date);
 		// Rounded to a whole number; a zero result is not recorded.
 		double value = Math.Round(account.ComputeBalance(date, true));
 		if (value != 0d)
 			DiaryDocumentManager.GetReminders().ug(new dy(account, day, Definition.Preset15, (float) value,
-				Amount.czz.GetDisplayName(), null, null));
+				Amount.Percent.GetDisplayName(), null, null));
 	}
 
 	void ChartPanel_SizeChanged(object obj, EventArgs e)

@@ -384,7 +384,7 @@ public sealed class DiaryReportRenderer : HtmlReportBase
                                 // current unit. For example 70000 in a unit of factor 1 against a
                                 // current unit of factor 1000 becomes 70, and a current 69.5 gives
                                 // -0.5.
-                                previousValue = previousValue * previousUnit.GetFactor() / currentUnit.GetFactor();
+                                previousValue = previousValue * previousUnit.ToBaseFactor() / currentUnit.ToBaseFactor();
                                 previousUnit = currentUnit;
                                 difference = currentValue - previousValue;
                                 hasDifference = true;

@@ -318,8 +318,8 @@ public sealed class EntryEditorForm : HelpEnabledForm {
     }
     
     private void InitializeExtras() {
-        this.currencyComboBox.Items.Add(Amount.czl.ede());
-        this.currencyComboBox.Items.Add(Amount.czm.ede());
+        this.currencyComboBox.Items.Add(Amount.Pounds.GetDisplayName());
+        this.currencyComboBox.Items.Add(Amount.Kilograms.GetDisplayName());
         this.infoTextBox.Text = @"After distribution, please note the new exchange rate you receive as this could be the rate of each new unit for future purchases with the vendor.
 
 Note that some vendors may not give you an offical exchange rate.  If they don't, the money you enter when making a buy transaction defines the rate you obtained.";
@@ -385,8 +385,8 @@ Note that some vendors may not give you an offical exchange rate.  If they don't
         }
         // A name found on originalItem itself is allowed, so keeping or recasing the vendor's own
         // name passes.
-        if (((DiaryDocumentManager.GetActiveDocument().GetExercises().bzc(this.nameTextBox.Text) != null) 
-                    && (DiaryDocumentManager.GetActiveDocument().GetExercises().bzc(this.nameTextBox.Text) != this.originalItem))) {
+        if (((DiaryDocumentManager.GetActiveDocument().GetExercises().GetItemByName(this.nameTextBox.Text) != null) 
+                    && (DiaryDocumentManager.GetActiveDocument().GetExercises().GetItemByName(this.nameTextBox.Text) != this.originalItem))) {
             this.ShowInvalid("The vendor name \'" 
                         + (this.nameTextBox.Text + "\' is already in use."));
             this.nameTextBox.Focus();
@@ -482,7 +482,7 @@ Note that some vendors may not give you an offical exchange rate.  If they don't
     private void OnNameTextChanged(object sender, EventArgs e) {
         this.nameTextBox.ForeColor = SystemColors.ControlText;
         if ((this.nameTextBox.Text.Trim().ToUpper() != this.originalItem.Label.Trim().ToUpper())) {
-            if ((DiaryDocumentManager.GetActiveDocument().GetExercises().bzc(this.nameTextBox.Text) != null)) {
+            if ((DiaryDocumentManager.GetActiveDocument().GetExercises().GetItemByName(this.nameTextBox.Text) != null)) {
                 this.nameTextBox.ForeColor = Color.Red;
             }
         }

@@ -216,10 +216,10 @@ public sealed class EventEditorControl : System.Windows.Forms.UserControl, IProf
     // that mode.
     statusComboBox.SelectedItem = LookupItem.Snack;
 	
-    typeComboBox.Items.Add(ItemType.Calories);
-    typeComboBox.Items.Add(ItemType.Weight);
-    typeComboBox.Items.Add(ItemType.Fat);
-    typeComboBox.SelectedItem = ItemType.Calories;
+    typeComboBox.Items.Add(ItemType.Day);
+    typeComboBox.Items.Add(ItemType.WeekRange);
+    typeComboBox.Items.Add(ItemType.MonthRange);
+    typeComboBox.SelectedItem = ItemType.Day;
   }
 
   #region IProfileEditor Members

@@ -54,14 +54,14 @@ public sealed class HtmlReport : HtmlReportBase, IComparer
 		// 'from' carries through unchanged.
 		while (date <= to)
 		{
-			DayRecord record = account.Entries().cli(date);
+			DayRecord record = account.Entries().Find(date);
 			if (record != null)
 			{
 				foreach (ActivityEntry entry in record.GetTransactions())
 				{
 					// Transactions carrying this particular food id are excluded from both the
 					// group totals and the overall total.
-					if (entry.GetDayId() == FoodItem.cax.cbn()) continue;
+					if (entry.GetDayId() == FoodItem.Empty.GetId()) continue;
 					GroupTotals group = ((GroupTotals) (groups[entry.GetDayId()]));
 					if (group == null)
 					{
@@ -71,8 +71,8 @@ public sealed class HtmlReport : HtmlReportBase, IComparer
 					// Each transaction is added to its own group and to the overall total. The
 					// overall total is the denominator for every share, so the shares of the
 					// listed foods add up to 100.
-					group.Totals.cri(entry.GetDetails());
-					totals.cri(entry.GetDetails());
+					group.Totals.Add(entry.GetDetails());
+					totals.Add(entry.GetDetails());
 				}
 			}
 			date = date.AddDays(1);
@@ -92,15 +92,15 @@ public sealed class HtmlReport : HtmlReportBase, IComparer
 			// Groups whose food id cannot be resolved in the active document are left out of the
 			// table, but their amounts stay in the overall total. The shown shares then add up to
 			// less than 100.
-			FoodItem food = DiaryDocumentManager.GetActiveDocument().GetFoodItems().cgj(group.Key);
+			FoodItem food = DiaryDocumentManager.GetActiveDocument().GetFoodItems().FindById(group.Key);
 			if (food != null)
 			{
 				// A total equal to ScaleFactor is shown with the placeholder text in both columns
 				// instead of a number and a share.
-				if (group.Totals.cri(metric) == DiaryDocumentManager.ScaleFactor)
-					html.Append(String.Format(HtmlTemplates.bmh(Resources2.ResolveString(475936975)), food.eey(), Resources2.ResolveString(475938627), Resources2.ResolveString(475938627)));
+				if (group.Totals.GetValue(metric) == DiaryDocumentManager.ScaleFactor)
+					html.Append(String.Format(HtmlTemplates.bmh(Resources2.ResolveString(475936975)), food.GetName(), Resources2.ResolveString(475938627), Resources2.ResolveString(475938627)));
 				else
-					html.Append(String.Format(HtmlTemplates.bmh(Resources2.ResolveString(475936975)), food.eey(), String.Format(valueFormat, group.Totals.cri(metric)), String.Format(Resources2.ResolveString(475937018), group.Totals.cri(metric) * 100.0f / totals.cri(metric))));
+					html.Append(String.Format(HtmlTemplates.bmh(Resources2.ResolveString(475936975)), food.GetName(), String.Format(valueFormat, group.Totals.GetValue(metric)), String.Format(Resources2.ResolveString(475937018), group.Totals.GetValue(metric) * 100.0f / totals.GetValue(metric))));
 			}
 		}
 		html.Append(HtmlTemplates.bmh(Resources2.ResolveString(475936997)));
@@ -116,8 +116,8 @@ public sealed class HtmlReport : HtmlReportBase, IComparer
 	{
 		GroupTotals first = ((GroupTotals) (x));
 		GroupTotals second = ((GroupTotals) (y));
-		float firstValue = first.Totals.cri(sortMetric);
-		float secondValue = second.Totals.cri(sortMetric);
+		float firstValue = first.Totals.GetValue(sortMetric);
+		float secondValue = second.Totals.GetValue(sortMetric);
 		return -firstValue.CompareTo(secondValue);
 	}
 }
@@ -171,15 +171,15 @@ public class ReportFormatter
 	public System.DateTime ShiftDate(int offset, System.DateTime start, ItemType period)
 	{
 		System.DateTime result = System.DateTime.Now;
-		if (period == ItemType.cyp)
+		if (period == ItemType.Day)
 		{
 			result = start.AddDays(offset);
 		}
-		else if (period == ItemType.cyr)
+		else if (period == ItemType.WeekRange)
 		{
 			result = start.AddDays(offset * 7);
 		}
-		else if (period == ItemType.cyq)
+		else if (period == ItemType.MonthRange)
 		{
 			result = start.AddMonths(offset);
 		}
@@ -194,17 +194,17 @@ public class ReportFormatter
 	{
 		System.DateTime date = System.DateTime.Now;
 		string label = string.Empty;
-		if (period == ItemType.cyp)
+		if (period == ItemType.Day)
 		{
 			date = start.AddDays(offset);
 			label = String.Format(Resources2.ResolveString(475928016), date);
 		}
-		else if (period == ItemType.cyr)
+		else if (period == ItemType.WeekRange)
 		{
 			date = start.AddDays(offset * 7);
 			label = String.Format(Resources2.ResolveString(475928016), date);
 		}
-		else if (period == ItemType.cyq)
+		else if (period == ItemType.MonthRange)
 		{
 			date = start.AddMonths(offset);
 			label = String.Format(Resources2.ResolveString(475928028), date);
@@ -220,17 +220,17 @@ public class ReportFormatter
 	{
 		string label = string.Empty;
 		System.DateTime date = System.DateTime.Now;
-		if (period == ItemType.cyp)
+		if (period == ItemType.Day)
 		{
 			date = start.AddDays(offset);
 			label = String.Format(Resources2.ResolveString(475928050), date);
 		}
-		else if (period == ItemType.cyr)
+		else if (period == ItemType.WeekRange)
 		{
 			date = start.AddDays(offset * 7);
 			label = String.Format(Resources2.ResolveString(475928035), date);
 		}
-		else if (period == ItemType.cyq)
+		else if (period == ItemType.MonthRange)
 		{
 			date = start.AddMonths(offset);
 			label = String.Format(Resources2.ResolveString(475927965), date);

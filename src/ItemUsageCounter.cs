@@ -55,7 +55,7 @@ public sealed class ItemUsageCounter : System.Collections.IEnumerable
 
 	public void Increment(int id)
 	{
-		// The id returned by cax.cbn() is never counted, in either direction.
+		// The id returned by Empty.GetId() is never counted, in either direction.
 		if (id == FoodItem.Empty.GetId())
 			return;
 

@@ -74,7 +74,7 @@ public sealed class MainDiaryView :
 			m_unregfoodlistview_label.Text = string.Concat("Target: ", allocation.GetValue(), ".{N}", allocation.GetUnitName());
 		}
 		else
-			m_unregfoodlistview_label.Text = "Target: none, " + Amount.Default.GetDisplayName();
+			m_unregfoodlistview_label.Text = "Target: none, " + Amount.Pounds.GetDisplayName();
 	}
 
 	void OnNavigatorClose(object sender, EventArgs e) {

@@ -60,7 +60,7 @@ public sealed class Profile : RecordBase
         kind       = LookupItem.Moderate;
         startDate  = DateTime.Now.Date;
         endDate    = DateTime.Now.Date;
-        note       = Amount.Default.GetDisplayName();
+        note       = Amount.Pounds.GetDisplayName();
         isEnabled  = true;
     }
 
@@ -531,9 +531,9 @@ public sealed class ProfileEditor : UserControl, IProfileEditor
         kindComboBox.SelectedItem = LookupItem.Snack;
 
         // The order items are added here is the order shown, and index 0 is the initial selection.
-        typeComboBox.Items.Add(ItemType.First);
-        typeComboBox.Items.Add(ItemType.Third);
-        typeComboBox.Items.Add(ItemType.Second);
+        typeComboBox.Items.Add(ItemType.Day);
+        typeComboBox.Items.Add(ItemType.WeekRange);
+        typeComboBox.Items.Add(ItemType.MonthRange);
         typeComboBox.SelectedIndex = 0;
 
         modeComboBox.Items.Add(DisplayMode.Detailed);

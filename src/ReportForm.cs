@@ -154,10 +154,10 @@ public sealed class ReportForm : CalculatorForm {
     #endregion
     
     /// <summary>
-    /// Every value shown gets " : " plus Amount.czy.ede() appended, e.g. "12" becomes "12 : "
+    /// Every value shown gets " : " plus Amount.Minutes.GetDisplayName() appended, e.g. "12" becomes "12 : "
     /// followed by that text.
     /// </summary>
     protected override void UpdateDisplay(string text) {
-        this.DisplayLabel.Text = (text + (" : " + Amount.czy.ede()));
+        this.DisplayLabel.Text = (text + (" : " + Amount.Minutes.GetDisplayName()));
     }
 }

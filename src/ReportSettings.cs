@@ -27,12 +27,12 @@ public sealed class ReportSettings : IReportSettings
         _type = LookupItem.Water;
         _beginDate = DateTime.Now.Date;
         _endDate = DateTime.Now.Date;
-        _totPeriod = ItemType.PeriodRange;
+        _totPeriod = ItemType.Day;
         relatedStatistics = new ArrayList();
-        relatedStatistics.Add(new Metric(DataSource.Nutrients, Metric2.Metric208, Metric2.Metric208.GetTrait(), StatKind.Default).GetSerializedKey());
-        relatedStatistics.Add(new Metric(DataSource.Nutrients, Metric2.Metric205, Metric2.Metric205.GetTrait(), StatKind.Default).GetSerializedKey());
-        relatedStatistics.Add(new Metric(DataSource.Nutrients, Metric2.Metric203, Metric2.Metric203.GetTrait(), StatKind.Default).GetSerializedKey());
-        relatedStatistics.Add(new Metric(DataSource.Nutrients, Metric2.Metric204, Metric2.Metric204.GetTrait(), StatKind.Default).GetSerializedKey());
+        relatedStatistics.Add(new Metric(DataSource.FieldKindOne, Metric2.Metric208, Metric2.Metric208.GetTrait(), StatKind.Default).GetSerializedKey());
+        relatedStatistics.Add(new Metric(DataSource.FieldKindOne, Metric2.Metric205, Metric2.Metric205.GetTrait(), StatKind.Default).GetSerializedKey());
+        relatedStatistics.Add(new Metric(DataSource.FieldKindOne, Metric2.Metric203, Metric2.Metric203.GetTrait(), StatKind.Default).GetSerializedKey());
+        relatedStatistics.Add(new Metric(DataSource.FieldKindOne, Metric2.Metric204, Metric2.Metric204.GetTrait(), StatKind.Default).GetSerializedKey());
     }
 
     public string Title

@@ -170,10 +170,10 @@ public sealed class ReportSettingsEditor : UserControl, ISettingsEditor
         // This is only a starting choice. loadData replaces it with the saved group.
         _bGraph_type.SelectedItem = LookupItem.Moderate;
         
-        _bGraph_TP.Items.Add((object)ItemType.PeriodRange);
+        _bGraph_TP.Items.Add((object)ItemType.Day);
         _bGraph_TP.Items.Add((object)ItemType.WeekRange);
         _bGraph_TP.Items.Add((object)ItemType.MonthRange);
-        _bGraph_TP.SelectedItem = ItemType.PeriodRange;
+        _bGraph_TP.SelectedItem = ItemType.Day;
     }
 
     public void loadData(IReportSettings obj)

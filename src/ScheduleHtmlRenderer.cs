@@ -199,7 +199,7 @@ public sealed class ScheduleHtmlRenderer : HtmlReportBase, DayVisitor
     {
         string title = string.Empty;
         DateTime date = DateTime.Now;
-        if (ItemType.PeriodRange == period)
+        if (ItemType.Day == period)
         {
             // The PeriodRange case steps one day per row.
             date = initDate.AddDays((double)div_b);

@@ -127,7 +127,7 @@ public sealed class TimelineChartRenderer : ReportFormatter {
   private float ConvertToUnit(float value, Amount valueUnit) {
     // Scales through a common base; for example, a factor of 1000 converted to a unit of factor 1
     // multiplies the value by 1000.
-    return value * valueUnit.GetFactor() / unit.GetFactor();
+    return value * valueUnit.ToBaseFactor() / unit.ToBaseFactor();
   }
 
   private string FormatDate(ValueAxis axis, double value) {

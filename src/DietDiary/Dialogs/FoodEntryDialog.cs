@@ -356,7 +356,7 @@ namespace DietDiary.Dialogs
             if (_foodInfoItem != FoodItem.Empty && amount != DiaryDocumentManager.ScaleFactor)
             {
                 Aggregator recalculatedNutrition = (Aggregator)_foodLine.GetDetails().Clone();
-                _foodInfoItem.CalculateNutrition(Amount.ParseUnit(cbFoodLineAmountUnit.Text), amount, recalculatedNutrition);
+                _foodInfoItem.CalculateNutrition(Amount.FromName(cbFoodLineAmountUnit.Text), amount, recalculatedNutrition);
                 if (!recalculatedNutrition.IsEmpty()) ((NutritionEditor)fmvFoodPlan.GetHost()).LoadValues(recalculatedNutrition, false);
             }
         }
