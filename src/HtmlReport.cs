@@ -26,7 +26,7 @@ public sealed class HtmlReport : HtmlReportBase, IComparer
 		if (DiaryDocumentManager.GetActiveDocument() != null)
 		{
 			Account account = DiaryDocumentManager.GetActiveDocument().GetCurrentAccount();
-			this.clq = BuildHtml(account, options.ejq(), options.crf(), options.ejr());
+			this.clq = BuildHtml(account, options.GetStartDate(), options.GetEndDate(), options.GetMetric());
 			browser.DocumentText = this.clq;
 		}
 	}
@@ -85,7 +85,7 @@ public sealed class HtmlReport : HtmlReportBase, IComparer
 		// sortMetric must be set before Sort, because Compare reads it.
 		sortMetric = metric;
 		sortedGroups.Sort(this);
-		html.Append(String.Format(HtmlTemplates.bmh(Resources2.ResolveString(475922615)), String.Format(options.clo() + Resources2.ResolveString(475936830), account.dio(), from, to)));
+		html.Append(String.Format(HtmlTemplates.bmh(Resources2.ResolveString(475922615)), String.Format(options.GetTitle() + Resources2.ResolveString(475936830), account.Name(), from, to)));
 		html.Append(String.Format(HtmlTemplates.bmh(Resources2.ResolveString(475936984)), metric.GetDisplayName() + Resources2.ResolveString(475938787) + metric.GetTrait().GetDisplayName() + Resources2.ResolveString(475926759), Resources2.ResolveString(475938069)));
 		foreach (GroupTotals group in sortedGroups)
 		{
@@ -237,4 +237,28 @@ public class ReportFormatter
 		}
 		return label;
 	}
+}
+
+/// <summary>
+/// What a nutrient ranking report shows: its title, its date range and the nutrient it ranks by.
+/// </summary>
+public sealed class Options
+{
+	private string title;
+	private System.DateTime startDate;
+	private System.DateTime endDate;
+	private Metric2 metric;
+
+	public Options(string title, System.DateTime startDate, System.DateTime endDate, Metric2 metric)
+	{
+		this.title = title;
+		this.startDate = startDate;
+		this.endDate = endDate;
+		this.metric = metric;
+	}
+
+	public string GetTitle() { return title; }
+	public System.DateTime GetStartDate() { return startDate; }
+	public System.DateTime GetEndDate() { return endDate; }
+	public Metric2 GetMetric() { return metric; }
 }

@@ -76,7 +76,7 @@ public sealed class RelocateCommand:CommandBase
 
     // The account is removed before its data is replaced and added back afterwards when the name
     // changes, so the collection handles it under its new name.
-    if (original.GetName ()!=changes.GetName ())
+    if (original.Name ()!=changes.Name ())
       document.GetAccounts ().Remove (target);
 
     target.CopyFrom (changes);

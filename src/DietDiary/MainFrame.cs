@@ -410,14 +410,14 @@ namespace DietDiary
 
 		public void UserUpdateHandler(Account user) 
 		{ 
-            HeaderPanel.GetSubHeaderLabel().Text = DiaryDocumentManager.GetActiveDocument().GetCurrentAccount().GetName();
+            HeaderPanel.GetSubHeaderLabel().Text = DiaryDocumentManager.GetActiveDocument().GetCurrentAccount().Name();
 		}
 		public void MeasurementChangeHandler(Account user, DayRecord entry, Definition measurement) { }
 		public void CurrentUserChangedHandler() 
 		{ 
 			if (_lastActiveControl != null)
 				_lastActiveControl.RefreshView();
-            HeaderPanel.GetSubHeaderLabel().Text = DiaryDocumentManager.GetActiveDocument().GetCurrentAccount().GetName();
+            HeaderPanel.GetSubHeaderLabel().Text = DiaryDocumentManager.GetActiveDocument().GetCurrentAccount().Name();
 		}
 		public void DatabaseLoadedHandler() 
 		{ 
@@ -558,7 +558,7 @@ namespace DietDiary
 			foreach (Account account in DiaryDocumentManager.GetActiveDocument().GetAccounts())
 			{
 				userItem = new ActionMenuItem(ActionId.SELECT_USER, this, account);
-				userItem.Text = account.GetName();
+				userItem.Text = account.Name();
 				popup.MenuItems.Add(userItem);
 			}
 			return popup;
@@ -572,7 +572,7 @@ namespace DietDiary
 			{
 				account = (Account)o;
 				userMenuItem = new ActionMenuItem(cmd, this, account);
-				userMenuItem.Text = account.GetName();
+				userMenuItem.Text = account.Name();
 				m.MenuItems.Add(userMenuItem);
 			}
 		}
@@ -935,7 +935,7 @@ namespace DietDiary
 			{
 				CenterPanel.Show();
 				ShowView(((DiaryView)DiaryDocumentManager.GetMainFrame().Views[1]));
-				HeaderPanel.GetSubHeaderLabel().Text = DiaryDocumentManager.GetActiveDocument().GetCurrentAccount().GetName(); 
+				HeaderPanel.GetSubHeaderLabel().Text = DiaryDocumentManager.GetActiveDocument().GetCurrentAccount().Name(); 
 				DoAction(this, ActionId.EDIT_USER, DiaryDocumentManager.GetActiveDocument().GetCurrentAccount());
 			}
 		}
@@ -985,7 +985,7 @@ namespace DietDiary
 			bool opened = DiaryDocumentManager.OpenDocument(name);
 			if (opened)
 			{
-                HeaderPanel.GetSubHeaderLabel().Text = DiaryDocumentManager.GetActiveDocument().GetCurrentAccount().GetName();
+                HeaderPanel.GetSubHeaderLabel().Text = DiaryDocumentManager.GetActiveDocument().GetCurrentAccount().Name();
 				CenterPanel.Show();
 				
 				ShowView(((DiaryView)_views[DiaryDocumentManager.GetActiveDocument().GetCurrentViewIndex()]));
