@@ -81,7 +81,7 @@ public sealed class RelocateCommand:CommandBase
 
     target.CopyFrom (changes);
 
-    if (original.GetName ()!=changes.GetName ())
+    if (original.Name ()!=changes.Name ())
       document.GetAccounts ().Add (target);
 
     DiaryDocumentManager.RaiseSectionChanged (target);
