@@ -42,7 +42,7 @@ public sealed class DiaryReportRenderer : HtmlReportBase
         // Metric2 throws.
         for (int col = 3; col < NutritiensList.Count; col++)
         {
-            Metric2 nutritions = (Metric2)Metric2.Metrics.Find(NutritiensList.GetId(col));
+            Metric2 nutritions = (Metric2)Metric2.Metrics.FindByKey(NutritiensList.GetId(col));
             ReportNutritiens.Add(nutritions);
         }
 
@@ -108,7 +108,7 @@ public sealed class DiaryReportRenderer : HtmlReportBase
             {
                 ConfigColumnList columns;
 
-                if (isShowMeals && (Day.GetTransactions().GetCount() > 0 || isIncludeEmptyDays))
+                if (isShowMeals && (Day.GetTransactions().Count() > 0 || isIncludeEmptyDays))
                 {
                     isDayNotEmpty = true;
                     columns = DiaryDocumentManager.GetProfile().GetColumnList(ChangeKind.NutrientColumns);
@@ -122,7 +122,7 @@ public sealed class DiaryReportRenderer : HtmlReportBase
                     oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475938756)), 15, Resources2.ResolveString(475923646)));
                     for (int col = 3; col < columns.Count; col++)
                     {
-                        Metric2 metric = (Metric2)Metric2.Metrics.Find(columns.GetId(col));
+                        Metric2 metric = (Metric2)Metric2.Metrics.FindByKey(columns.GetId(col));
                         oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475938756)), 10,
                             string.Concat(metric.GetDisplayName(), Resources2.ResolveString(475938787), metric.GetTrait().GetDisplayName(), Resources2.ResolveString(475926759))));
                     }
@@ -147,7 +147,7 @@ public sealed class DiaryReportRenderer : HtmlReportBase
                                     FormatValue(entry.GetAmount(), Amount.FromName(entry.GetUnit()))));
                                 for (int col = 3; col < columns.Count; col++)
                                 {
-                                    Metric2 metric = (Metric2)Metric2.Metrics.Find(columns.GetId(col));
+                                    Metric2 metric = (Metric2)Metric2.Metrics.FindByKey(columns.GetId(col));
                                     oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475938411)),
                                         FormatValue(entry.GetDetails().GetValue(metric), valueFormat)));
                                 }
@@ -158,7 +158,7 @@ public sealed class DiaryReportRenderer : HtmlReportBase
                         oneDayBuilder.Append(HtmlTemplates.Get(Resources2.ResolveString(475938362)));
                         for (int col = 3; col < columns.Count; col++)
                         {
-                            Metric2 metric = (Metric2)Metric2.Metrics.Find(columns.GetId(col));
+                            Metric2 metric = (Metric2)Metric2.Metrics.FindByKey(columns.GetId(col));
                             oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475938515)),
                                 FormatValue(Day.GetTotals().GetForCategory(category).GetValue(metric), valueFormat)));
                         }
@@ -169,7 +169,7 @@ public sealed class DiaryReportRenderer : HtmlReportBase
                     oneDayBuilder.Append(HtmlTemplates.Get(Resources2.ResolveString(475938558)));
                     for (int col = 3; col < columns.Count; col++)
                     {
-                        Metric2 metric = (Metric2)Metric2.Metrics.Find(columns.GetId(col));
+                        Metric2 metric = (Metric2)Metric2.Metrics.FindByKey(columns.GetId(col));
                         oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475938449)),
                             FormatValue(Day.GetTotals().GetOverall().GetValue(metric), valueFormat)));
                     }
@@ -177,7 +177,7 @@ public sealed class DiaryReportRenderer : HtmlReportBase
                     oneDayBuilder.Append(HtmlTemplates.Get(Resources2.ResolveString(475938493)));
                 }
 
-                if (isShowEnergy && (Day.GetTransactions().GetCount() > 0 || isIncludeEmptyDays))
+                if (isShowEnergy && (Day.GetTransactions().Count() > 0 || isIncludeEmptyDays))
                 {
                     isDayNotEmpty = true;
 
@@ -229,7 +229,7 @@ public sealed class DiaryReportRenderer : HtmlReportBase
                     oneDayBuilder.Append(HtmlTemplates.Get(Resources2.ResolveString(475938077)));
                 }
 
-                if (isShowNutrients && (Day.GetTransactions().GetCount() > 0 || isIncludeEmptyDays))
+                if (isShowNutrients && (Day.GetTransactions().Count() > 0 || isIncludeEmptyDays))
                 {
                     isDayNotEmpty = true;
                     oneDayBuilder.Append(HtmlTemplates.Get(Resources2.ResolveString(475938099)));
@@ -293,7 +293,7 @@ public sealed class DiaryReportRenderer : HtmlReportBase
                     // id is cast to FoodCategory, so a column id that does not resolve throws.
                     for (int col = 2; col < columns.Count; col++)
                     {
-                        FoodCategory category = (FoodCategory)FoodCategory.Registry.Find(columns.GetId(col));
+                        FoodCategory category = (FoodCategory)FoodCategory.Registry.FindByKey(columns.GetId(col));
                         oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475937888)), 10, category.GetDisplayName()));
                     }
                     oneDayBuilder.Append(HtmlTemplates.Get(Resources2.ResolveString(475937795)));
@@ -305,7 +305,7 @@ public sealed class DiaryReportRenderer : HtmlReportBase
                         oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475938036)), FormatValue(cell.GetAmount())));
                         for (int col = 2; col < columns.Count; col++)
                         {
-                            FoodCategory category = (FoodCategory)FoodCategory.Registry.Find(columns.GetId(col));
+                            FoodCategory category = (FoodCategory)FoodCategory.Registry.FindByKey(columns.GetId(col));
                             // Each known category selects which amount of the record fills the
                             // cell; a category not matched here writes no cell, which would leave
                             // that row shorter than the header.
@@ -334,7 +334,7 @@ public sealed class DiaryReportRenderer : HtmlReportBase
                         FormatValue(Day.GetAccruedExpense(), valueFormat)));
                     for (int col = 2; col < columns.Count; col++)
                     {
-                        FoodCategory category = (FoodCategory)FoodCategory.Registry.Find(columns.GetId(col));
+                        FoodCategory category = (FoodCategory)FoodCategory.Registry.FindByKey(columns.GetId(col));
                         // In the totals row only the Standard column carries a value; every other
                         // column gets an empty cell so the row keeps the header's width.
                         if (category == FoodCategory.Standard)

@@ -180,7 +180,7 @@ public sealed class ItemTreeView : ItemListControl, IActionSource
         bool exactMatch = false;
         int extraCount = 0;
         // An exact name match suppresses both "new" entries, so the first real match is selected.
-        if (DiaryDocumentManager.GetActiveDocument().GetExercises().FindByName(text) != null)
+        if (DiaryDocumentManager.GetActiveDocument().GetExercises().GetItemByName(text) != null)
         {
             exactMatch = true;
         }
@@ -466,7 +466,7 @@ public sealed class ItemTreeView : ItemListControl, IActionSource
                 items.Add(new ItemListControl.ListItem(Serving.Unspecified, 1));
             if (text != null)
             {
-                match = DiaryDocumentManager.GetActiveDocument().GetExercises().FindByName(text);
+                match = DiaryDocumentManager.GetActiveDocument().GetExercises().GetItemByName(text);
                 if (match == null)
                 {
                     if (_ShowNewProductItem)
@@ -560,7 +560,7 @@ public sealed class ItemTreeView : ItemListControl, IActionSource
                 items.Add(new ItemListControl.ListItem(Serving.Unspecified, 1));
             if (text != null)
             {
-                match = DiaryDocumentManager.GetActiveDocument().GetExercises().FindByName(text);
+                match = DiaryDocumentManager.GetActiveDocument().GetExercises().GetItemByName(text);
                 if (match == null)
                 {
                     if (_ShowNewProductItem)

@@ -443,7 +443,7 @@ public partial class ExerciseGrid : TimelineGrid, IActionHandler
         // categories.
         for( int index = 2; index < columns.Count; ++index )
         {
-            FoodCategory category = (FoodCategory) FoodCategory.Registry.Lookup(columns.GetId(index));
+            FoodCategory category = (FoodCategory) FoodCategory.Registry.FindByKey(columns.GetId(index));
             categories.Add(category);
         }
         return line.BuildDisplayText(Resources2.ResolveString(475924696), categories);

@@ -109,7 +109,7 @@ public sealed class ItemsEditor : ColumnPanelBase
     // leading columns below.
     int ndx = 3;
     while( ndx < cfl.Count ) {
-      Metric2 cc = (Metric2)Metric2.Metrics.GetById( cfl.GetId( ndx ) );
+      Metric2 cc = (Metric2)Metric2.Metrics.FindByKey( cfl.GetId( ndx ) );
       cl.Add( cc );
       ndx++;
     }

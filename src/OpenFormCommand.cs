@@ -22,7 +22,8 @@ public sealed class OpenFormCommand : CommandBase
 		// The selection flag set in the constructor is replaced by the document's flag.
 		serving.Selected = document.GetServingSelected();
 
-		document.GetExercises().Add(serving);
+		serving.Quantity = document.GetNewExerciseId();
+		document.GetExercises().AddItem(serving);
 		DiaryDocumentManager.RaisePageAdded(serving);
 	}
 }

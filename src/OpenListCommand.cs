@@ -22,7 +22,8 @@ public sealed class OpenListCommand : CommandBase
 		// The document's food-selected flag overrides the flag set in the constructor.
 		food.SetSelected(document.GetFoodSelected());
 
-		document.GetFoodItems().Add(food);
+		food.SetId(document.GetNewFoodId());
+		document.GetFoodItems().AddItem(food);
 		DiaryDocumentManager.RaiseEntryAdded(food);
 	}
 }

@@ -725,27 +725,27 @@ public sealed class ReplaceDialog : Form
         // With no current account, a backward search starts past the end so the first step lands
         // on the last account.
         if (index == -1 && direction == -1)
-            index = document.GetAccounts().GetCount();
+            index = document.GetAccounts().Count();
 
         // Accounts with no entries are skipped; running off either end means there is nothing left
         // to search.
         do
         {
             index += direction;
-            if (index < 0 || index >= document.GetAccounts().GetCount())
+            if (index < 0 || index >= document.GetAccounts().Count())
                 return false;
-            findAccount = document.GetAccounts().GetAt(index);
+            findAccount = document.GetAccounts().ItemAt(index);
         }
-        while (findAccount.Entries.GetCount() == 0);
+        while (findAccount.Entries().Count() == 0);
 
         if (direction == 1)
         {
-            findDay = findAccount.Entries.GetAt(0).GetDate();
+            findDay = findAccount.Entries().ItemAt(0).GetDate();
             findIndex = 0;
         }
         else
         {
-            DayRecord last = findAccount.Entries.GetAt(findAccount.Entries.GetCount() - 1);
+            DayRecord last = findAccount.Entries().ItemAt(findAccount.Entries().Count() - 1);
             findDay = last.GetDate();
             // For the note page ItemCount is the note length, so a backward start sits on the last
             // character.
@@ -758,20 +758,20 @@ public sealed class ReplaceDialog : Form
     private bool NextDay(int direction)
     {
         DayRecord day = null;
-        int index = findAccount.Entries.IndexOf(findDay);
+        int index = findAccount.Entries().IndexOf(findDay);
 
         do
         {
             index += direction;
-            if (index < 0 || index >= findAccount.Entries.GetCount())
+            if (index < 0 || index >= findAccount.Entries().Count())
             {
                 if (!NextAccount(direction))
                     return false;
                 // NextAccount has already moved findDay to the first or last day of the new
                 // account, so the day index is taken from there.
-                index = findAccount.Entries.IndexOf(findDay);
+                index = findAccount.Entries().IndexOf(findDay);
             }
-            day = findAccount.Entries.GetAt(index);
+            day = findAccount.Entries().ItemAt(index);
         }
         while (ItemCount(day) == 0);
 
@@ -788,7 +788,7 @@ public sealed class ReplaceDialog : Form
     {
         // findIndex may be one outside the day here, as after the start-over step; a step out of
         // range moves on to the next day in the same direction.
-        DayRecord day = findAccount.Entries.GetAt(findDay);
+        DayRecord day = findAccount.Entries().Find(findDay);
         findIndex += direction;
 
         if (findIndex < 0 || findIndex >= ItemCount(day))
@@ -889,7 +889,7 @@ public sealed class ReplaceDialog : Form
     {
         if (findAccount != null)
         {
-            DayRecord day = findAccount.Entries.GetAt(findDay);
+            DayRecord day = findAccount.Entries().Find(findDay);
             // Replace only acts on a valid current position; otherwise it simply finds the next
             // match.
             if (findIndex >= 0 && findIndex < ItemCount(day))
@@ -902,7 +902,7 @@ public sealed class ReplaceDialog : Form
     private int ItemCount(DayRecord day)
     {
         if (findReplaceTabCtrl.SelectedTab == foodPg)
-            return day.GetTransactions().GetCount();
+            return day.GetTransactions().Count();
         if (findReplaceTabCtrl.SelectedTab == exercisePg)
             return day.GetTransfers().GetCount();
         if (findReplaceTabCtrl.SelectedTab == textPg)
@@ -912,11 +912,11 @@ public sealed class ReplaceDialog : Form
 
     private bool IsMatch()
     {
-        DayRecord day = findAccount.Entries.GetAt(findDay);
+        DayRecord day = findAccount.Entries().Find(findDay);
 
         if (findReplaceTabCtrl.SelectedTab == foodPg)
         {
-            ActivityEntry entry = day.GetTransactions().GetAt(findIndex);
+            ActivityEntry entry = day.GetTransactions().GetItem(findIndex);
             FoodItem food = findFoodCtrl.GetState();
             // A chosen food matches by id; when no food is picked, the typed text is compared with
             // the entry notes, ignoring case.
@@ -954,7 +954,7 @@ public sealed class ReplaceDialog : Form
 
         if (findReplaceTabCtrl.SelectedTab == foodPg)
         {
-            DiaryDocumentManager.GetMainFrame().DoReplaceFood(findAccount, day, day.GetTransactions().GetAt(findIndex), replaceFoodCtrl.GetState(), replaceFoodCtrl.GetInputBox().Text);
+            DiaryDocumentManager.GetMainFrame().DoReplaceFood(findAccount, day, day.GetTransactions().GetItem(findIndex), replaceFoodCtrl.GetState(), replaceFoodCtrl.GetInputBox().Text);
             totalReplaced++;
         }
         else if (findReplaceTabCtrl.SelectedTab == exercisePg)
