@@ -39,8 +39,8 @@ public sealed class DiaryColumnPage : ColumnPanelBase
 	/// </summary>
 	public override void ProcessTabKey(Keys key, bool shift, bool control)
 	{
-		if(GetCurrentItem() != null && GetCurrentItem().GetIndex() == GetItemAccessor().GetCount() - 1
-			&& GetActiveSubItem() != null && GetActiveSubItem().GetColumnIndex() == GetSubItemCount(GetCurrentItem().GetKind()) - 1 && key == Keys.Tab && !shift)
+		if(GetCurrentItem() != null && GetCurrentItem().GetIndex() == GetItemAccessor().Count() - 1
+			&& GetActiveSubItem() != null && GetActiveSubItem().GetIndex() == GetSubItemCount(GetCurrentItem().GetGroup()) - 1 && key == Keys.Tab && !shift)
 		{
 			// Any open drop-down is handled before focus leaves the grid, so it does not stay open
 			// over another control.
@@ -54,7 +54,7 @@ public sealed class DiaryColumnPage : ColumnPanelBase
 		else
 		{
 			if(GetCurrentItem() != null && GetCurrentItem().GetIndex() == 0
-				&& GetActiveSubItem() != null && GetActiveSubItem().GetColumnIndex() == 0 && key == Keys.Tab && shift)
+				&& GetActiveSubItem() != null && GetActiveSubItem().GetIndex() == 0 && key == Keys.Tab && shift)
 			{
 				if(dropped && IsDropDownOpen())
 				{
@@ -198,12 +198,12 @@ public sealed class DiaryColumnPage : ColumnPanelBase
 
 		// The width left for the columns is the scroller width minus its vertical inset and one
 		// more pixel.
-		int itemWidth = scroller.Width - ((BorderedControl)scroller).RefreshLayout().VerticalInset() - 1;
+		int itemWidth = scroller.Width - ((BorderedControl)scroller).GetPadding().VerticalInset() - 1;
 
 		timeScale.GetColumns().AddColumn(new ColumnModel.ColumnSpec(string.Empty, 18, false));
 
 		ChartTitle title = new ChartTitle(Resources2.ResolveString(475923633));
-		title.TextAlignment = Alignment.Left;
+		title.HorizontalAlign = Alignment.Near;
 
 		// The name column takes whatever the 18-pixel lead column and the 80-pixel amount column
 		// leave. With 400 pixels available it is 400 - 18 - 80 = 302.

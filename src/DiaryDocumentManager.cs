@@ -593,7 +593,7 @@ public sealed partial class DiaryDocumentManager
 			GetActiveDocument().SetFilePath(fileName);
 			GetMainFrame().Text = "DietFacade - " + Path.GetFileName(activeDocument.GetFilePath());
 			OpenFile(fileName);
-			GetProfile().ars(ChangeKind.aph, fileName);
+			GetProfile().ars(ChangeKind.RecentFile, fileName);
 			Utils.AddToRecentDocs(fileName);
 			fileHistory.AddRecentFile(fileName);
 			SaveProfileXml();
