@@ -58,6 +58,11 @@ public sealed class Amount : NamedItem
 		return unit;
 	}
 
+	public static bool IsValidUnit(string name)
+	{
+		return FromName(name) != null;
+	}
+
 	/// <summary>
 	/// Gives the display name of the unit written as name, or name itself for an unknown unit.
 	/// </summary>

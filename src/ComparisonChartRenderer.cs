@@ -66,7 +66,7 @@ public sealed class ComparisonChartRenderer : ReportFormatter, DayVisitor
         foreach (Metric iem in cmpRanges)
         {
             // 查找这个范围是否已经登记过
-            ChartModel field = (ChartModel)rangeStyle[iem.GetUnit().GetLabel()];
+            ChartModel field = (ChartModel)rangeStyle[iem.GetUnit().GetDisplayName()];
             // Ranges that share a unit label share one value axis.
             if (field == null)
             {
@@ -80,11 +80,11 @@ public sealed class ComparisonChartRenderer : ReportFormatter, DayVisitor
                     axisPosition = AxisPosition.Left;
                 axis.SetTickSpacing(1);
                 axis.SetGridVisible(false);
-                axis.SetTitle(iem.GetUnit().GetLabel());
+                axis.SetTitle(iem.GetUnit().GetDisplayName());
                 axis.SetUnitText("");
                 field = new ChartModel(axis, new DetailedHandler());
                 // 筹办成功，注册它
-                rangeStyle.Add(iem.GetUnit().GetLabel(), field);
+                rangeStyle.Add(iem.GetUnit().GetDisplayName(), field);
                 addedRanges.Add(field);
             }
 
@@ -148,7 +148,7 @@ public sealed class ComparisonChartRenderer : ReportFormatter, DayVisitor
         Account ledger = DiaryDocumentManager.GetActiveDocument().GetCurrentAccount();
         foreach (Metric iterater in cmpRanges)
         {
-            ChartModel field = (ChartModel)rangeStyle[iterater.GetUnit().GetLabel()];
+            ChartModel field = (ChartModel)rangeStyle[iterater.GetUnit().GetDisplayName()];
             bool draw = true;
             float eig = iterater.ComputeValue(ledger, cycledDocuments);
             // A result of -1 means no value. It is not plotted, not counted, and does not stretch

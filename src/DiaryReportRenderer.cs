@@ -133,7 +133,7 @@ public sealed class DiaryReportRenderer : HtmlReportBase
                         // A category heading spans columns.Count - 1 cells, and every category is
                         // listed even when it holds no entries for this day; its subtotal row is
                         // still written.
-                        oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475938695)), columns.Count - 1, category.GetTitle()));
+                        oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475938695)), columns.Count - 1, category.GetDisplayName()));
                         foreach (ActivityEntry entry in Day.GetTransactions())
                         {
                             // Entries are matched to categories by reference, so an entry whose
@@ -160,7 +160,7 @@ public sealed class DiaryReportRenderer : HtmlReportBase
                         {
                             Metric2 metric = (Metric2)Metric2.Metrics.FindByKey(columns.GetId(col));
                             oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475938515)),
-                                FormatValue(Day.GetTotals().GetForCategory(category).GetValue(metric), valueFormat)));
+                                FormatValue(Day.GetTotals().GetCategoryTotal(category).GetValue(metric), valueFormat)));
                         }
                         oneDayBuilder.Append(HtmlTemplates.Get(Resources2.ResolveString(475938501)));
                     }
@@ -171,7 +171,7 @@ public sealed class DiaryReportRenderer : HtmlReportBase
                     {
                         Metric2 metric = (Metric2)Metric2.Metrics.FindByKey(columns.GetId(col));
                         oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475938449)),
-                            FormatValue(Day.GetTotals().GetOverall().GetValue(metric), valueFormat)));
+                            FormatValue(Day.GetTotals().GetTotal().GetValue(metric), valueFormat)));
                     }
                     oneDayBuilder.Append(HtmlTemplates.Get(Resources2.ResolveString(475938436)));
                     oneDayBuilder.Append(HtmlTemplates.Get(Resources2.ResolveString(475938493)));
@@ -189,8 +189,8 @@ public sealed class DiaryReportRenderer : HtmlReportBase
                     // from ScaleFactor, which marks a value as absent; otherwise it stays 0. For
                     // example main 2000, activity 300, eat -1800 and Metric208 total 150 give a
                     // total of 2000 + 300 - 1800 - 150 = 350.
-                    if (Day.GetTotals().GetOverall().GetValue(Metric2.Metric208) != DiaryDocumentManager.ScaleFactor)
-                        ptFactor = -(int)System.Math.Round(Day.GetTotals().GetOverall().GetValue(Metric2.Metric208));
+                    if (Day.GetTotals().GetTotal().GetValue(Metric2.Metric208) != DiaryDocumentManager.ScaleFactor)
+                        ptFactor = -(int)System.Math.Round(Day.GetTotals().GetTotal().GetValue(Metric2.Metric208));
                     Int32 ptTotal = ptMain + ptActivity + ptEat + ptFactor;
                     // Последний столбец
                     string sF = string.Empty;
@@ -209,7 +209,7 @@ public sealed class DiaryReportRenderer : HtmlReportBase
                         sSF = ptTotal.ToString();
                     }
 
-                    Aggregator overall = Day.GetTotals().GetOverall();
+                    Aggregator overall = Day.GetTotals().GetTotal();
                     NutrientSummary summary = overall.GetSummary();
 
                     oneDayBuilder.Append(HtmlTemplates.Get(Resources2.ResolveString(475938131)));
@@ -233,7 +233,7 @@ public sealed class DiaryReportRenderer : HtmlReportBase
                 {
                     isDayNotEmpty = true;
                     oneDayBuilder.Append(HtmlTemplates.Get(Resources2.ResolveString(475938099)));
-                    Aggregator dayTotals = Day.GetTotals().GetOverall();
+                    Aggregator dayTotals = Day.GetTotals().GetTotal();
                     foreach (Metric2 metric in Metric2.Metrics)
                     {
                         float value = dayTotals.GetValue(metric);

@@ -179,9 +179,9 @@ public sealed class ItemsEditor : ColumnPanelBase
 
 
   protected override void OnItemsInserted( ActivityItem asp ) {
-    for( int ndx = asp.GetCount() - 1; ndx >= 0; ndx-- ) {
-			SelectedRow op = asp.GetRow( ndx );
-      _Main.GetElements().InsertItem( op.GetIndex(), op.GetEntry() );
+    for( int ndx = asp.GetSelectedCount() - 1; ndx >= 0; ndx-- ) {
+			SelectedRow op = asp.GetSelectedRow( ndx );
+      _Main.GetIngredients().InsertItem( op.GetIndex(), op.GetEntry() );
     }
     _Main.Apply( DiaryDocumentManager.GetActiveDocument() );
     NotifyItemsChanged( asp );
@@ -190,9 +190,9 @@ public sealed class ItemsEditor : ColumnPanelBase
 
   protected override void OnItemsRemoved( ActivityItem asp ) {
     // Removing from the highest index down keeps the lower indices valid.
-    for( int ndx = asp.GetCount() - 1; ndx >= 0; ndx-- ) {
-			SelectedRow op = asp.GetRow( ndx );
-      _Main.GetElements().RemoveItemAt( op.GetIndex() );
+    for( int ndx = asp.GetSelectedCount() - 1; ndx >= 0; ndx-- ) {
+			SelectedRow op = asp.GetSelectedRow( ndx );
+      _Main.GetIngredients().RemoveItemAt( op.GetIndex() );
     }
     _Main.Apply( DiaryDocumentManager.GetActiveDocument() );
     NotifyItemsRemoved( asp );
@@ -201,9 +201,9 @@ public sealed class ItemsEditor : ColumnPanelBase
 
 	protected override void OnItemChecked( ActivityItem asp, bool val ) {
 		if( val )
-      _Main.GetElements().CompactBranches( asp );
+      _Main.GetIngredients().CompactBranches( asp );
     else
-      _Main.GetElements().CompactBranchesReversed( asp );
+      _Main.GetIngredients().CompactBranchesReversed( asp );
     NotifyItemsChanged( asp, val );
 	}
 
@@ -218,9 +218,9 @@ public sealed class ItemsEditor : ColumnPanelBase
 	public override void ReloadItems() {
     // Requires AttachModel to have set _Main first.
     ArrayList data = new ArrayList();
-    if( _Main.GetElements() == null )
+    if( _Main.GetIngredients() == null )
       _Main.Apply( new ElementList() );
-		ElementList elements = _Main.GetElements();
+		ElementList elements = _Main.GetIngredients();
 		// An empty model gets one blank entry, so the grid always has at least one row to edit and
 		// to tab through.
 		if( elements.Count() == 0 )

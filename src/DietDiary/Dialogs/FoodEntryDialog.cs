@@ -232,7 +232,7 @@ namespace DietDiary.Dialogs
 		private bool _verifyFoodEntryData()
 		{
 			string amountUnit = cbFoodLineAmountUnit.Text;
-            bool match = Amount.IsUnit(amountUnit);
+            bool match = Amount.IsValidUnit(amountUnit);
             if (!match)
             {
                 _showMessage("\"" + cbFoodLineAmountUnit.Text + "\" is not an amount unit.  Please enter an amount unit or use the ‘+’ button to add the unit.");
@@ -302,7 +302,7 @@ namespace DietDiary.Dialogs
             {
                 FoodItem newFood = this._createFoodItem();
                 this.fmvFoodPlan.GetHost().ToggleDropDown();
-                ((NutritionEditor)this.fmvFoodPlan.GetHost()).SaveValues(newFood.GetNutrition());
+                ((NutritionEditor)this.fmvFoodPlan.GetHost()).SaveValues(newFood.GetNutrients());
                 formulaEditor = new FormulaEditorForm();
                 Utils.CenterOnScreen(formulaEditor);
                 formulaEditor.LoadFormula(newFood, true);
@@ -341,7 +341,7 @@ namespace DietDiary.Dialogs
             food.SetName(textBox1.Text);
             food.SetBaseAmount(Utils.ParseFloatOrZero(numFoodLineAmount.Text));
             food.SetBaseUnit(cbFoodLineAmountUnit.Text);
-            ((NutritionEditor)this.fmvFoodPlan.GetHost()).SaveValues(food.GetNutrition());
+            ((NutritionEditor)this.fmvFoodPlan.GetHost()).SaveValues(food.GetNutrients());
             return food;
         }
 
