@@ -108,6 +108,34 @@ public sealed class FoodItem : ICloneable
 		}
 	}
 
+	/// <summary>
+	/// Id, name, group, serving size and unit, then one column per nutrient, as BuildHeader.
+	/// </summary>
+	public string ToSeparatedString(string separator)
+	{
+		StringBuilder text = new StringBuilder();
+		if (id != DiaryDocumentManager.MinimumWidth)
+			text.Append(id.ToString());
+		text.Append(separator);
+		text.Append("\"" + name + "\"");
+		text.Append(separator);
+		text.Append("\"" + category.GetDisplayName() + "\"");
+		text.Append(separator);
+		text.Append(servingSize.ToString());
+		text.Append(separator);
+		text.Append("\"" + servingUnit + "\"");
+		text.Append(nutrients.BuildRowText(separator, Metric2.Metrics));
+		return text.ToString();
+	}
+
+	public static string BuildHeader(string separator)
+	{
+		StringBuilder text = new StringBuilder();
+		text.Append("\"Id\"" + separator + "\"name\"" + separator + "\"category\"" + separator + "\"size\"" + separator + "\"unit\"");
+		text.Append(Aggregator.BuildHeaderText(separator, Metric2.Metrics));
+		return text.ToString();
+	}
+
 	public void WriteXml(DiaryDocument document, XmlWriter writer)
 	{
 		writer.WriteStartElement("Food");
