@@ -39,7 +39,7 @@ public sealed class ComparisonChartRenderer : ReportFormatter, DayVisitor
         rangeStyle = new Hashtable();
         addedRanges = new ArrayList();
         // 开启账簿
-        Account ledger = DiaryDocumentManager.GetActiveDocument().GetAccount();
+        Account ledger = DiaryDocumentManager.GetActiveDocument().GetCurrentAccount();
         // 自动在第一个线条的左端设置图标
         AxisPosition axisPosition = AxisPosition.Left;
         // 各区间集合
@@ -66,7 +66,7 @@ public sealed class ComparisonChartRenderer : ReportFormatter, DayVisitor
         foreach (Metric iem in cmpRanges)
         {
             // 查找这个范围是否已经登记过
-            ChartModel field = (ChartModel)rangeStyle[iem.GetUnit().GetLabel()];
+            ChartModel field = (ChartModel)rangeStyle[iem.GetUnit().GetDisplayName()];
             // Ranges that share a unit label share one value axis.
             if (field == null)
             {
@@ -80,11 +80,11 @@ public sealed class ComparisonChartRenderer : ReportFormatter, DayVisitor
                     axisPosition = AxisPosition.Left;
                 axis.SetTickSpacing(1);
                 axis.SetGridVisible(false);
-                axis.SetTitle(iem.GetUnit().GetLabel());
+                axis.SetTitle(iem.GetUnit().GetDisplayName());
                 axis.SetUnitText("");
                 field = new ChartModel(axis, new DetailedHandler());
                 // 筹办成功，注册它
-                rangeStyle.Add(iem.GetUnit().GetLabel(), field);
+                rangeStyle.Add(iem.GetUnit().GetDisplayName(), field);
                 addedRanges.Add(field);
             }
 
@@ -94,7 +94,7 @@ public sealed class ComparisonChartRenderer : ReportFormatter, DayVisitor
             pieStyle[temp].SetColor(DiaryDocumentManager.GetProfile().GetColors()[pieNo % (DiaryDocumentManager.GetProfile().GetColors().Length)]);
             ++pieNo;
             // 类型，柱还是线
-            if (iem.GetKind() == DataSource.Measurement)
+            if (iem.GetKind() == DataSource.FieldKindFour)
                 pieStyle[temp].SetAsLine(true);
             field.AddSeries(pieStyle[temp]);
             ++temp;
@@ -145,10 +145,10 @@ public sealed class ComparisonChartRenderer : ReportFormatter, DayVisitor
     public void AccumulateValues(DateTime atDate, DayRecord cycledDocuments)
     {
         int i = 0;
-        Account ledger = DiaryDocumentManager.GetActiveDocument().GetAccount();
+        Account ledger = DiaryDocumentManager.GetActiveDocument().GetCurrentAccount();
         foreach (Metric iterater in cmpRanges)
         {
-            ChartModel field = (ChartModel)rangeStyle[iterater.GetUnit().GetLabel()];
+            ChartModel field = (ChartModel)rangeStyle[iterater.GetUnit().GetDisplayName()];
             bool draw = true;
             float eig = iterater.ComputeValue(ledger, cycledDocuments);
             // A result of -1 means no value. It is not plotted, not counted, and does not stretch

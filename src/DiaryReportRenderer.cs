@@ -42,11 +42,11 @@ public sealed class DiaryReportRenderer : HtmlReportBase
         // Metric2 throws.
         for (int col = 3; col < NutritiensList.Count; col++)
         {
-            Metric2 nutritions = (Metric2)Metric2.Metrics.Find(NutritiensList.GetId(col));
+            Metric2 nutritions = (Metric2)Metric2.Metrics.FindByKey(NutritiensList.GetId(col));
             ReportNutritiens.Add(nutritions);
         }
 
-        Account account = DiaryDocumentManager.GetActiveDocument().GetAccount();
+        Account account = DiaryDocumentManager.GetActiveDocument().GetCurrentAccount();
 
         // The final argument is false, so days without entries in a section do not get that
         // section forced; empty-day headings still depend on the stored options.
@@ -108,7 +108,7 @@ public sealed class DiaryReportRenderer : HtmlReportBase
             {
                 ConfigColumnList columns;
 
-                if (isShowMeals && (Day.GetTransactions().GetCount() > 0 || isIncludeEmptyDays))
+                if (isShowMeals && (Day.GetTransactions().Count() > 0 || isIncludeEmptyDays))
                 {
                     isDayNotEmpty = true;
                     columns = DiaryDocumentManager.GetProfile().GetColumnList(ChangeKind.NutrientColumns);
@@ -122,7 +122,7 @@ public sealed class DiaryReportRenderer : HtmlReportBase
                     oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475938756)), 15, Resources2.ResolveString(475923646)));
                     for (int col = 3; col < columns.Count; col++)
                     {
-                        Metric2 metric = (Metric2)Metric2.Metrics.Find(columns.GetId(col));
+                        Metric2 metric = (Metric2)Metric2.Metrics.FindByKey(columns.GetId(col));
                         oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475938756)), 10,
                             string.Concat(metric.GetDisplayName(), Resources2.ResolveString(475938787), metric.GetTrait().GetDisplayName(), Resources2.ResolveString(475926759))));
                     }
@@ -133,7 +133,7 @@ public sealed class DiaryReportRenderer : HtmlReportBase
                         // A category heading spans columns.Count - 1 cells, and every category is
                         // listed even when it holds no entries for this day; its subtotal row is
                         // still written.
-                        oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475938695)), columns.Count - 1, category.GetTitle()));
+                        oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475938695)), columns.Count - 1, category.GetDisplayName()));
                         foreach (ActivityEntry entry in Day.GetTransactions())
                         {
                             // Entries are matched to categories by reference, so an entry whose
@@ -147,7 +147,7 @@ public sealed class DiaryReportRenderer : HtmlReportBase
                                     FormatValue(entry.GetAmount(), Amount.FromName(entry.GetUnit()))));
                                 for (int col = 3; col < columns.Count; col++)
                                 {
-                                    Metric2 metric = (Metric2)Metric2.Metrics.Find(columns.GetId(col));
+                                    Metric2 metric = (Metric2)Metric2.Metrics.FindByKey(columns.GetId(col));
                                     oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475938411)),
                                         FormatValue(entry.GetDetails().GetValue(metric), valueFormat)));
                                 }
@@ -158,9 +158,9 @@ public sealed class DiaryReportRenderer : HtmlReportBase
                         oneDayBuilder.Append(HtmlTemplates.Get(Resources2.ResolveString(475938362)));
                         for (int col = 3; col < columns.Count; col++)
                         {
-                            Metric2 metric = (Metric2)Metric2.Metrics.Find(columns.GetId(col));
+                            Metric2 metric = (Metric2)Metric2.Metrics.FindByKey(columns.GetId(col));
                             oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475938515)),
-                                FormatValue(Day.GetTotals().GetForCategory(category).GetValue(metric), valueFormat)));
+                                FormatValue(Day.GetTotals().GetCategoryTotal(category).GetValue(metric), valueFormat)));
                         }
                         oneDayBuilder.Append(HtmlTemplates.Get(Resources2.ResolveString(475938501)));
                     }
@@ -169,15 +169,15 @@ public sealed class DiaryReportRenderer : HtmlReportBase
                     oneDayBuilder.Append(HtmlTemplates.Get(Resources2.ResolveString(475938558)));
                     for (int col = 3; col < columns.Count; col++)
                     {
-                        Metric2 metric = (Metric2)Metric2.Metrics.Find(columns.GetId(col));
+                        Metric2 metric = (Metric2)Metric2.Metrics.FindByKey(columns.GetId(col));
                         oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475938449)),
-                            FormatValue(Day.GetTotals().GetOverall().GetValue(metric), valueFormat)));
+                            FormatValue(Day.GetTotals().GetTotal().GetValue(metric), valueFormat)));
                     }
                     oneDayBuilder.Append(HtmlTemplates.Get(Resources2.ResolveString(475938436)));
                     oneDayBuilder.Append(HtmlTemplates.Get(Resources2.ResolveString(475938493)));
                 }
 
-                if (isShowEnergy && (Day.GetTransactions().GetCount() > 0 || isIncludeEmptyDays))
+                if (isShowEnergy && (Day.GetTransactions().Count() > 0 || isIncludeEmptyDays))
                 {
                     isDayNotEmpty = true;
 
@@ -189,8 +189,8 @@ public sealed class DiaryReportRenderer : HtmlReportBase
                     // from ScaleFactor, which marks a value as absent; otherwise it stays 0. For
                     // example main 2000, activity 300, eat -1800 and Metric208 total 150 give a
                     // total of 2000 + 300 - 1800 - 150 = 350.
-                    if (Day.GetTotals().GetOverall().GetValue(Metric2.Metric208) != DiaryDocumentManager.ScaleFactor)
-                        ptFactor = -(int)System.Math.Round(Day.GetTotals().GetOverall().GetValue(Metric2.Metric208));
+                    if (Day.GetTotals().GetTotal().GetValue(Metric2.Metric208) != DiaryDocumentManager.ScaleFactor)
+                        ptFactor = -(int)System.Math.Round(Day.GetTotals().GetTotal().GetValue(Metric2.Metric208));
                     Int32 ptTotal = ptMain + ptActivity + ptEat + ptFactor;
                     // Последний столбец
                     string sF = string.Empty;
@@ -209,7 +209,7 @@ public sealed class DiaryReportRenderer : HtmlReportBase
                         sSF = ptTotal.ToString();
                     }
 
-                    Aggregator overall = Day.GetTotals().GetOverall();
+                    Aggregator overall = Day.GetTotals().GetTotal();
                     NutrientSummary summary = overall.GetSummary();
 
                     oneDayBuilder.Append(HtmlTemplates.Get(Resources2.ResolveString(475938131)));
@@ -229,11 +229,11 @@ public sealed class DiaryReportRenderer : HtmlReportBase
                     oneDayBuilder.Append(HtmlTemplates.Get(Resources2.ResolveString(475938077)));
                 }
 
-                if (isShowNutrients && (Day.GetTransactions().GetCount() > 0 || isIncludeEmptyDays))
+                if (isShowNutrients && (Day.GetTransactions().Count() > 0 || isIncludeEmptyDays))
                 {
                     isDayNotEmpty = true;
                     oneDayBuilder.Append(HtmlTemplates.Get(Resources2.ResolveString(475938099)));
-                    Aggregator dayTotals = Day.GetTotals().GetOverall();
+                    Aggregator dayTotals = Day.GetTotals().GetTotal();
                     foreach (Metric2 metric in Metric2.Metrics)
                     {
                         float value = dayTotals.GetValue(metric);
@@ -293,7 +293,7 @@ public sealed class DiaryReportRenderer : HtmlReportBase
                     // id is cast to FoodCategory, so a column id that does not resolve throws.
                     for (int col = 2; col < columns.Count; col++)
                     {
-                        FoodCategory category = (FoodCategory)FoodCategory.Registry.Find(columns.GetId(col));
+                        FoodCategory category = (FoodCategory)FoodCategory.Registry.FindByKey(columns.GetId(col));
                         oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475937888)), 10, category.GetDisplayName()));
                     }
                     oneDayBuilder.Append(HtmlTemplates.Get(Resources2.ResolveString(475937795)));
@@ -305,7 +305,7 @@ public sealed class DiaryReportRenderer : HtmlReportBase
                         oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475938036)), FormatValue(cell.GetAmount())));
                         for (int col = 2; col < columns.Count; col++)
                         {
-                            FoodCategory category = (FoodCategory)FoodCategory.Registry.Find(columns.GetId(col));
+                            FoodCategory category = (FoodCategory)FoodCategory.Registry.FindByKey(columns.GetId(col));
                             // Each known category selects which amount of the record fills the
                             // cell; a category not matched here writes no cell, which would leave
                             // that row shorter than the header.
@@ -334,7 +334,7 @@ public sealed class DiaryReportRenderer : HtmlReportBase
                         FormatValue(Day.GetAccruedExpense(), valueFormat)));
                     for (int col = 2; col < columns.Count; col++)
                     {
-                        FoodCategory category = (FoodCategory)FoodCategory.Registry.Find(columns.GetId(col));
+                        FoodCategory category = (FoodCategory)FoodCategory.Registry.FindByKey(columns.GetId(col));
                         // In the totals row only the Standard column carries a value; every other
                         // column gets an empty cell so the row keeps the header's width.
                         if (category == FoodCategory.Standard)
@@ -355,7 +355,7 @@ public sealed class DiaryReportRenderer : HtmlReportBase
                     // it; a missing value stays ScaleFactor with no unit.
                     foreach (Definition definition in Definition.Registry)
                     {
-                        Allocation current = Day.GetBalances().Find(definition);
+                        Allocation current = Day.GetBalances().GetAllocation(definition);
                         float currentValue = DiaryDocumentManager.ScaleFactor;
                         Amount currentUnit = Amount.None;
                         float previousValue = DiaryDocumentManager.ScaleFactor;
@@ -384,7 +384,7 @@ public sealed class DiaryReportRenderer : HtmlReportBase
                                 // current unit. For example 70000 in a unit of factor 1 against a
                                 // current unit of factor 1000 becomes 70, and a current 69.5 gives
                                 // -0.5.
-                                previousValue = previousValue * previousUnit.GetFactor() / currentUnit.GetFactor();
+                                previousValue = previousValue * previousUnit.ToBaseFactor() / currentUnit.ToBaseFactor();
                                 previousUnit = currentUnit;
                                 difference = currentValue - previousValue;
                                 hasDifference = true;

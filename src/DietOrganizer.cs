@@ -91,7 +91,7 @@ public sealed class ItemTreeView : ItemListControl, IActionSource
     private string MatchItem(object item, object pattern)
     {
         Serving serving = (Serving)item;
-        string label = serving.Label();
+        string label = serving.Label;
         string query = (string)pattern;
         query = query.ToLower();
         label = label.ToLower();
@@ -134,7 +134,7 @@ public sealed class ItemTreeView : ItemListControl, IActionSource
             {
                 // More usage gives a smaller rank: 25 uses gives 9975. Rank, word position and
                 // label together form the sort key for the match list.
-                int rank = 10000 - DiaryDocumentManager.GetActiveDocument().GetExerciseUsage().GetUsageCount(serving.Quantity());
+                int rank = 10000 - DiaryDocumentManager.GetActiveDocument().GetExerciseUsage().GetUsageCount(serving.Quantity);
                 string key = string.Format(Resources2.ResolveString(475924606), rank, bestPosition, label);
                 return key;
             }
@@ -180,7 +180,7 @@ public sealed class ItemTreeView : ItemListControl, IActionSource
         bool exactMatch = false;
         int extraCount = 0;
         // An exact name match suppresses both "new" entries, so the first real match is selected.
-        if (DiaryDocumentManager.GetActiveDocument().GetExercises().FindByName(text) != null)
+        if (DiaryDocumentManager.GetActiveDocument().GetExercises().GetItemByName(text) != null)
         {
             exactMatch = true;
         }
@@ -252,7 +252,7 @@ public sealed class ItemTreeView : ItemListControl, IActionSource
                 if (item.GetData() is Serving)
                 {
                     serving = (Serving)item.GetData();
-                    text = serving.Label();
+                    text = serving.Label;
                 }
                 else
                 {
@@ -260,9 +260,9 @@ public sealed class ItemTreeView : ItemListControl, IActionSource
                     serving = line.GetStyleDefinition();
                     text = line.GetPrefix();
                 }
-                if (serving.Selected())
+                if (serving.Selected)
                     text += Resources2.ResolveString(475924497);
-                if (serving.Locked())
+                if (serving.Locked)
                     text += Resources2.ResolveString(475924504);
                 graphics.DrawString(text, Font, brush, bounds, format);
                 break;
@@ -300,7 +300,7 @@ public sealed class ItemTreeView : ItemListControl, IActionSource
         if (GetCurrentItem() != null && GetCurrentItem().GetGroup() == 1)
         {
             Serving serving = (Serving)GetCurrentItem().GetData();
-            if (serving.Quantity() != DiaryDocumentManager.MinimumWidth)
+            if (serving.Quantity != DiaryDocumentManager.MinimumWidth)
             {
                 ReplaceDialog dialog = DiaryDocumentManager.GetMainFrame().FindDialog;
                 dialog.SetExerciseChoice(serving);
@@ -327,7 +327,7 @@ public sealed class ItemTreeView : ItemListControl, IActionSource
         if (serving == Serving.Default)
         {
             Serving created = new Serving();
-            created.Label(name);
+            created.Label = name;
             EntryEditorForm editor = DiaryDocumentManager.GetMainFrame().ExerciseDialog;
             editor.LoadItem(created, true);
             editor.ShowDialog(this);
@@ -340,8 +340,8 @@ public sealed class ItemTreeView : ItemListControl, IActionSource
                 if (answer == DialogResult.Yes)
                 {
                     CellFormat line = new CellFormat();
-                    line.SetStyleId(created.Quantity());
-                    line.SetPrefix(created.Label());
+                    line.SetStyleId(created.Quantity);
+                    line.SetPrefix(created.Label);
                     if (askQuantity)
                     {
                         result = AskQuantity(line);
@@ -358,7 +358,7 @@ public sealed class ItemTreeView : ItemListControl, IActionSource
         else
         {
             CellFormat line = new CellFormat();
-            line.SetStyleId(serving.Quantity());
+            line.SetStyleId(serving.Quantity);
             // For an existing exercise the typed text, not the exercise label, becomes the line
             // prefix.
             line.SetPrefix(text);
@@ -389,7 +389,7 @@ public sealed class ItemTreeView : ItemListControl, IActionSource
             {
                 Serving serving = (Serving)item.GetData();
                 CellFormat line = new CellFormat();
-                line.SetStyleId(serving.Quantity());
+                line.SetStyleId(serving.Quantity);
                 if (!(askQuantity && !AskQuantity(line)))
                     lines.Add(line);
             }
@@ -416,7 +416,7 @@ public sealed class ItemTreeView : ItemListControl, IActionSource
         ReportForm dialog = DiaryDocumentManager.GetMainFrame().ExerciseQtyDialog;
         float amount = 0f;
         bool found = false;
-        Account account = DiaryDocumentManager.GetActiveDocument().GetAccount();
+        Account account = DiaryDocumentManager.GetActiveDocument().GetCurrentAccount();
         // Days are scanned from the last index down, so the prefill is the amount of the most
         // recent line with the same style id. Lines whose amount equals ScaleFactor are skipped.
         for (int index = account.Entries().Count() - 1; index >= 0; index--)
@@ -438,7 +438,7 @@ public sealed class ItemTreeView : ItemListControl, IActionSource
         // The line is updated even when the dialog is cancelled, and callers use the return value
         // to discard it.
         line.SetAmount(dialog.GetQuantity());
-        line.UpdateAmount(DiaryDocumentManager.GetActiveDocument().GetAccount(), DiaryDocumentManager.GetActiveDocument().GetCurrentDate());
+        line.UpdateAmount(DiaryDocumentManager.GetActiveDocument().GetCurrentAccount(), DiaryDocumentManager.GetActiveDocument().GetCurrentDate());
         return dialog.DialogResult == DialogResult.OK;
     }
 
@@ -451,7 +451,7 @@ public sealed class ItemTreeView : ItemListControl, IActionSource
         // match.
         if (selected != null && selected != Serving.Empty)
         {
-            if (selected.Label() == text)
+            if (selected.Label == text)
             {
                 items.Add(new ItemListControl.ListItem(selected, 1));
             }
@@ -466,7 +466,7 @@ public sealed class ItemTreeView : ItemListControl, IActionSource
                 items.Add(new ItemListControl.ListItem(Serving.Unspecified, 1));
             if (text != null)
             {
-                match = DiaryDocumentManager.GetActiveDocument().GetExercises().FindByName(text);
+                match = DiaryDocumentManager.GetActiveDocument().GetExercises().GetItemByName(text);
                 if (match == null)
                 {
                     if (_ShowNewProductItem)
@@ -526,7 +526,7 @@ public sealed class ItemTreeView : ItemListControl, IActionSource
         foreach (Serving serving in usage)
         {
             if (serving != null)
-                byUsage.Add(usage.GetUsageCount(serving.Quantity()) * 1000000 + serving.Quantity(), serving);
+                byUsage.Add(usage.GetUsageCount(serving.Quantity) * 1000000 + serving.Quantity, serving);
         }
         SortedList byLabel = new SortedList();
         int taken = 0;
@@ -535,7 +535,7 @@ public sealed class ItemTreeView : ItemListControl, IActionSource
         for (int index = byUsage.Count - 1; index >= 0; index--)
         {
             Serving serving = (Serving)byUsage.GetByIndex(index);
-            byLabel.Add(serving.Label(), serving);
+            byLabel.Add(serving.Label, serving);
             taken++;
             if (taken == 50)
                 break;
@@ -545,7 +545,7 @@ public sealed class ItemTreeView : ItemListControl, IActionSource
         int selectedIndex = 0;
         if (selected != null && selected != Serving.Empty)
         {
-            if (selected.Label() == text)
+            if (selected.Label == text)
             {
                 items.Add(new ItemListControl.ListItem(selected, 1));
             }
@@ -560,7 +560,7 @@ public sealed class ItemTreeView : ItemListControl, IActionSource
                 items.Add(new ItemListControl.ListItem(Serving.Unspecified, 1));
             if (text != null)
             {
-                match = DiaryDocumentManager.GetActiveDocument().GetExercises().FindByName(text);
+                match = DiaryDocumentManager.GetActiveDocument().GetExercises().GetItemByName(text);
                 if (match == null)
                 {
                     if (_ShowNewProductItem)

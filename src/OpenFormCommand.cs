@@ -22,6 +22,7 @@ public sealed class OpenFormCommand : CommandBase
 		// The selection flag set in the constructor is replaced by the document's flag.
 		serving.Selected = document.GetServingSelected();
 
+		serving.Quantity = document.GetNewExerciseId();
 		document.GetExercises().AddItem(serving);
 		DiaryDocumentManager.RaisePageAdded(serving);
 	}

@@ -22,6 +22,7 @@ public sealed class OpenListCommand : CommandBase
 		// The document's food-selected flag overrides the flag set in the constructor.
 		food.SetSelected(document.GetFoodSelected());
 
+		food.SetId(document.GetNewFoodId());
 		document.GetFoodItems().AddItem(food);
 		DiaryDocumentManager.RaiseEntryAdded(food);
 	}

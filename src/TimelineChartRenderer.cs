@@ -20,7 +20,7 @@ public sealed class TimelineChartRenderer : ReportFormatter {
     if (DiaryDocumentManager.GetActiveDocument() == null) {
       return;
     }
-    Account account = DiaryDocumentManager.GetActiveDocument().GetAccount();
+    Account account = DiaryDocumentManager.GetActiveDocument().GetCurrentAccount();
     DateTime start = profile.StartDate().Date;
     DateTime end = profile.EndDate().Date;
     unit = Amount.FromName(profile.Note());
@@ -71,7 +71,7 @@ public sealed class TimelineChartRenderer : ReportFormatter {
     for (DateTime date = start; date.Date <= end; date = date.AddDays(1d)) {
       DayRecord record = account.Entries().FindByDate(date);
       if (record != null) {
-        Allocation allocation = record.GetBalances().Find(Definition.Preset01);
+        Allocation allocation = record.GetBalances().GetAllocation(Definition.Preset01);
         if (allocation != null) {
           float value = ConvertToUnit(allocation.GetValue(), Amount.FromName(allocation.GetUnitName()));
           min = Math.Min(value, min);
@@ -127,7 +127,7 @@ public sealed class TimelineChartRenderer : ReportFormatter {
   private float ConvertToUnit(float value, Amount valueUnit) {
     // Scales through a common base; for example, a factor of 1000 converted to a unit of factor 1
     // multiplies the value by 1000.
-    return value * valueUnit.GetFactor() / unit.GetFactor();
+    return value * valueUnit.ToBaseFactor() / unit.ToBaseFactor();
   }
 
   private string FormatDate(ValueAxis axis, double value) {

@@ -76,12 +76,12 @@ public sealed class RelocateCommand:CommandBase
 
     // The account is removed before its data is replaced and added back afterwards when the name
     // changes, so the collection handles it under its new name.
-    if (original.GetName ()!=changes.GetName ())
+    if (original.Name ()!=changes.Name ())
       document.GetAccounts ().Remove (target);
 
     target.CopyFrom (changes);
 
-    if (original.GetName ()!=changes.GetName ())
+    if (original.Name ()!=changes.Name ())
       document.GetAccounts ().Add (target);
 
     DiaryDocumentManager.RaiseSectionChanged (target);

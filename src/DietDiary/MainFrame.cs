@@ -410,14 +410,14 @@ namespace DietDiary
 
 		public void UserUpdateHandler(Account user) 
 		{ 
-            HeaderPanel.GetSubHeaderLabel().Text = DiaryDocumentManager.GetActiveDocument().GetCurrentAccount().GetName();
+            HeaderPanel.GetSubHeaderLabel().Text = DiaryDocumentManager.GetActiveDocument().GetCurrentAccount().Name();
 		}
 		public void MeasurementChangeHandler(Account user, DayRecord entry, Definition measurement) { }
 		public void CurrentUserChangedHandler() 
 		{ 
 			if (_lastActiveControl != null)
 				_lastActiveControl.RefreshView();
-            HeaderPanel.GetSubHeaderLabel().Text = DiaryDocumentManager.GetActiveDocument().GetCurrentAccount().GetName();
+            HeaderPanel.GetSubHeaderLabel().Text = DiaryDocumentManager.GetActiveDocument().GetCurrentAccount().Name();
 		}
 		public void DatabaseLoadedHandler() 
 		{ 
@@ -558,7 +558,7 @@ namespace DietDiary
 			foreach (Account account in DiaryDocumentManager.GetActiveDocument().GetAccounts())
 			{
 				userItem = new ActionMenuItem(ActionId.SELECT_USER, this, account);
-				userItem.Text = account.GetName();
+				userItem.Text = account.Name();
 				popup.MenuItems.Add(userItem);
 			}
 			return popup;
@@ -572,7 +572,7 @@ namespace DietDiary
 			{
 				account = (Account)o;
 				userMenuItem = new ActionMenuItem(cmd, this, account);
-				userMenuItem.Text = account.GetName();
+				userMenuItem.Text = account.Name();
 				m.MenuItems.Add(userMenuItem);
 			}
 		}
@@ -935,7 +935,7 @@ namespace DietDiary
 			{
 				CenterPanel.Show();
 				ShowView(((DiaryView)DiaryDocumentManager.GetMainFrame().Views[1]));
-				HeaderPanel.GetSubHeaderLabel().Text = DiaryDocumentManager.GetActiveDocument().GetCurrentAccount().GetName(); 
+				HeaderPanel.GetSubHeaderLabel().Text = DiaryDocumentManager.GetActiveDocument().GetCurrentAccount().Name(); 
 				DoAction(this, ActionId.EDIT_USER, DiaryDocumentManager.GetActiveDocument().GetCurrentAccount());
 			}
 		}
@@ -985,7 +985,7 @@ namespace DietDiary
 			bool opened = DiaryDocumentManager.OpenDocument(name);
 			if (opened)
 			{
-                HeaderPanel.GetSubHeaderLabel().Text = DiaryDocumentManager.GetActiveDocument().GetCurrentAccount().GetName();
+                HeaderPanel.GetSubHeaderLabel().Text = DiaryDocumentManager.GetActiveDocument().GetCurrentAccount().Name();
 				CenterPanel.Show();
 				
 				ShowView(((DiaryView)_views[DiaryDocumentManager.GetActiveDocument().GetCurrentViewIndex()]));
@@ -1201,18 +1201,18 @@ namespace DietDiary
 					else if (item is Serving)
 					{
 						Serving serving = (Serving)item;
-						if (serving.Description() != null)
-							_statusBarPanel.Text = serving.Label() + " (" + serving.Description() + ")";
+						if (serving.Description != null)
+							_statusBarPanel.Text = serving.Label + " (" + serving.Description + ")";
 						else
-							_statusBarPanel.Text = serving.Label();
+							_statusBarPanel.Text = serving.Label;
 					}
 					else if (item is CellFormat)
 					{
 						CellFormat format = (CellFormat)item;
 						string text = "";
 						Serving serving = format.GetStyleDefinition();
-						if (serving != Serving.Empty && serving.Description() != null)
-							text = format.GetPrefix() + " (" + serving.Description() + ")";
+						if (serving != Serving.Empty && serving.Description != null)
+							text = format.GetPrefix() + " (" + serving.Description + ")";
 						else
 							text = format.GetPrefix();
 						// Here the amount alone is appended, with no unit, whenever it differs
@@ -1313,23 +1313,23 @@ namespace DietDiary
 						nutrTypesToExlude.Add (Metric2.Metric204);
 						nutrTypesToExlude.Add (Metric2.Metric205);
 						nutrTypesToExlude.Add (Metric2.Metric203);
-						html = report.BuildReportHtml(DiaryDocumentManager.GetActiveDocument().GetCurrentAccount(), DiaryDocumentManager.GetActiveDocument().GetDate (), DiaryDocumentManager.GetActiveDocument().GetDate (), 
+						html = report.BuildReportHtml(DiaryDocumentManager.GetActiveDocument().GetCurrentAccount(), DiaryDocumentManager.GetActiveDocument().GetCurrentDate (), DiaryDocumentManager.GetActiveDocument().GetCurrentDate (), 
 							true, nutrTypesToExlude, true, true, false, false, false, true);
 					}
 					else if (CurrentView == _exerciseView)
 					{
-						html = report.BuildReportHtml(DiaryDocumentManager.GetActiveDocument().GetCurrentAccount(), DiaryDocumentManager.GetActiveDocument().GetDate (), 
-							DiaryDocumentManager.GetActiveDocument().GetDate (), false, null, false, false, true, false, false, true);
+						html = report.BuildReportHtml(DiaryDocumentManager.GetActiveDocument().GetCurrentAccount(), DiaryDocumentManager.GetActiveDocument().GetCurrentDate (), 
+							DiaryDocumentManager.GetActiveDocument().GetCurrentDate (), false, null, false, false, true, false, false, true);
 					}
 					else if (CurrentView == _profileView)
 					{
-						html = report.BuildReportHtml(DiaryDocumentManager.GetActiveDocument().GetCurrentAccount(), DiaryDocumentManager.GetActiveDocument().GetDate (), 
-							DiaryDocumentManager.GetActiveDocument().GetDate (), false, null, false, false, false, true, false, true);
+						html = report.BuildReportHtml(DiaryDocumentManager.GetActiveDocument().GetCurrentAccount(), DiaryDocumentManager.GetActiveDocument().GetCurrentDate (), 
+							DiaryDocumentManager.GetActiveDocument().GetCurrentDate (), false, null, false, false, false, true, false, true);
 					}
 					else if (CurrentView == _textView)
 					{
-						html = report.BuildReportHtml(DiaryDocumentManager.GetActiveDocument().GetCurrentAccount(), DiaryDocumentManager.GetActiveDocument().GetDate (), 
-							DiaryDocumentManager.GetActiveDocument().GetDate (), false, null, false, false, false, false, true, true);
+						html = report.BuildReportHtml(DiaryDocumentManager.GetActiveDocument().GetCurrentAccount(), DiaryDocumentManager.GetActiveDocument().GetCurrentDate (), 
+							DiaryDocumentManager.GetActiveDocument().GetCurrentDate (), false, null, false, false, false, false, true, true);
 					}
 					if (id == ActionId.Print)
 					{
