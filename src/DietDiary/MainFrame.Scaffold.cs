@@ -1,0 +1,11 @@
+// Temporary scaffold: stands for the main window of src/DietDiary/MainFrame.cs while that file
+// is still left out of the build (issue 10), so that the document manager and the parts that
+// reach the window through it can come into the build. It holds only the members those parts
+// call, and is deleted when MainFrame.cs comes in.
+namespace DietDiary
+{
+	public class MainFrame : System.Windows.Forms.Form
+	{
+		public DiaryView CurrentView;
+	}
+}
