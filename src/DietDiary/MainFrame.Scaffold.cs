@@ -7,5 +7,7 @@ namespace DietDiary
 	public class MainFrame : System.Windows.Forms.Form
 	{
 		public DiaryView CurrentView;
+		public void DoAction(object sender, ActionId id, object tag) { }
+		public void SetPanels(System.Windows.Forms.MainMenu mergeMenu, System.Windows.Forms.ToolBar mergeToolbar, System.Windows.Forms.Control header) { }
 	}
 }
