@@ -49,5 +49,23 @@ namespace DietOrganizer
 		public const string divZero = "Cannot divide by zero";
 		/// <summary>Put before a value that was carried over from before.</summary>
 		public const string previous = "Previous: ";
+		/// <summary>The about box: its control names and texts. The program's name is the one its
+		/// windows carry; the author, notes, copyright and web address are not known, so they stay
+		/// empty.</summary>
+		public const string AboutForm = "AboutForm";
+		public const string OKButton = "OK";
+		public const string lbl1 = "lbl1";
+		public const string lbl2 = "lbl2";
+		public const string website = "website";
+		public const string notes = "notes";
+		public const string other = "other";
+		public const string copyRight = "copyright";
+		public const string app = "Diet Organizer";
+		public const string aboutApp = "About Diet Organizer";
+		public const string by = "";
+		public const string blessedWithAnxiety = "";
+		public const string enjoyIt = "";
+		public const string legal = "";
+		public const string siteURL = "";
 	}
 }
