@@ -63,7 +63,7 @@ public sealed class DiaryDocument
 
 	public AccountList GetAccounts() { return accounts; }
 	public Account GetCurrentAccount() { return currentAccount; }
-	public void SetCurrentAccount(Account value) { currentAccount = value; }
+	public void SetCurrentAccount(Account value) { currentAccount = value; DiaryDocumentManager.RaiseOpened(); }
 	public DateTime GetCurrentDate() { return currentDate; }
 	public void SetDate(DateTime value) { currentDate = value; }
 	public NamedItemCollection GetFoodItems() { return foods; }
