@@ -201,7 +201,7 @@ namespace DietDiary
 			this.Name = "MainFrame";
 			this._helpProvider.SetShowHelp(this, true);
 			this.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
-			this.Closing += new System.ComponentModel.CancelEventHandler(this.MainFrame_Closing);
+			this.FormClosing += new FormClosingEventHandler(this.MainFrame_Closing);
 			this.Load += new System.EventHandler(this.MainFrame_Load);
 			((System.ComponentModel.ISupportInitialize)(this._statusBarPanel)).EndInit();
 			this.pnl_MainPanel.ResumeLayout(false);
@@ -1637,8 +1637,9 @@ namespace DietDiary
 		/// Handles the shutdown of the application. If the current document has not
 		/// been saved, the user is presented a last chance to do so.
 		/// </summary>
-		private void MainFrame_Closing(object sender, System.ComponentModel.CancelEventArgs e)
+		private void MainFrame_Closing(object sender, FormClosingEventArgs e)
 		{
+			if (e.CloseReason == CloseReason.ApplicationExitCall) return;
 
 			// Closing is cancelled when the user backs out of the save prompt.
 			if (DiaryDocumentManager.ConfirmSaveChanges())
