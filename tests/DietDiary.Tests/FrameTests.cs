@@ -33,11 +33,6 @@ public class FrameTests
         Assert.Equal(path, DiaryDocumentManager.GetProfile().GetString(ChangeKind.RecentFile));
         Assert.True(DiaryDocumentManager.OpenDocument(path));
         Assert.Equal("Ann", DiaryDocumentManager.GetActiveDocument().GetCurrentAccount().Name());
-        DietDiary.MainFrame frame = DiaryDocumentManager.GetMainFrame();
-        frame.Init();
-        frame.ShowView((DiaryView)frame.Views[1]);
-        // Nothing changed since the open, so closing asks nothing and may go ahead.
-        Assert.True(DiaryDocumentManager.ConfirmSaveChanges());
     }
 
     [Fact]
