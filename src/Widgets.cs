@@ -372,6 +372,7 @@ public sealed class ComboBoxEditor : DropDownHost, IKeyInvoker, IActionSource {
 		this.SelectNextItemStartingWith( e.KeyChar );
 	}
 	private void SelectNextItemStartingWith( char c ) {
+		if( this.listControl.GetItemAccessor().Count() == 0 ) return;
 		int j = this.searchIndex;
 		// searchIndex can be out of range after items are cleared or after the last item matched,
 		// so it is brought back to the first item before the loop starts.
@@ -525,7 +526,7 @@ public sealed class AutoSizeLabel : ImageLabel {
 			if( this.pressed ) aRect.Offset( 1, 1 );
 
 			ChartTitle title = new ChartTitle( this.Text, this.image );
-			DrawingHelper.DrawTitle( g, aRect, Font, brush, title );
+			DrawingHelper.DrawContent( g, aRect, Font, brush, title );
 
 			// The 7x4 arrow sits 2 pixels in from the right and bottom edges, inside the reserved
 			// strip. It is drawn only when the label is enabled.
@@ -552,6 +553,7 @@ public sealed class ActionContextMenu : ContextMenu {
 			if( aUiCommand is ActionMenuItem ) {
 				ActionMenuItem instance = (ActionMenuItem)aUiCommand;
 				instance.Enabled = instance.GetHandler().IsActionEnabled( instance, instance.GetAction(), instance.GetArgument() );
+				instance.Checked = instance.GetHandler().IsActionChecked( instance, instance.GetAction(), instance.GetArgument() );
 			}
 		}
 	}
@@ -683,7 +685,7 @@ public sealed class DropDownButton : ImageLabel {
 			if( this.Text != string.Empty ) {
 				bounds.Width -= Height / 2 + 4;
 				ChartTitle title = new ChartTitle( this.Text, this.image );
-				DrawingHelper.DrawTitle( g, textBounds, Font, brush, title );
+				DrawingHelper.DrawContent( g, textBounds, Font, brush, title );
 
 				bounds.Width = Height / 2 + 2;
 				bounds.X = (right - bounds.Width);

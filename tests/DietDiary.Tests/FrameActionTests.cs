@@ -44,4 +44,38 @@ public class FrameActionTests
         plain.Close();
         handled.Close();
     }
+
+    [Fact]
+    public void TheUnitComboSelectsByTheTypedLetterAndTakesDigitsAsTheAmount()
+    {
+        ComboBoxEditor units = new ComboBoxEditor();
+        units.TypeCharacter('k');
+        units.AddItem("kg", "kg");
+        units.AddItem("lb", "lb");
+
+        units.TypeCharacter('L');
+        units.TypeCharacter('7');
+
+        Assert.Equal("lb", units.GetSelectedValue());
+        Assert.Equal("7", units.Text);
+    }
+
+    [Fact]
+    public void AContextMenuMarksTheCheckedAction()
+    {
+        ActionContextMenu menu = new ActionContextMenu();
+        ActionMenuItem views = new ActionMenuItem(ActionId.VIEWS, new CheckedViews(), "food");
+        menu.MenuItems.Add(views);
+
+        typeof(ContextMenu).GetMethod("OnPopup", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(menu, new object[] { System.EventArgs.Empty });
+
+        Assert.True(views.Checked);
+    }
+
+    class CheckedViews : IActionHandler
+    {
+        public void DoAction(object sender, ActionId action, object argument) { }
+        public bool IsActionEnabled(object sender, ActionId action, object argument) { return true; }
+        public bool IsActionChecked(object sender, ActionId action, object argument) { return (string)argument == "food"; }
+    }
 }
