@@ -16,7 +16,7 @@ public sealed class DailyEntryView : TimelineGrid
 
 	public DailyEntryView()
 	{
-		Font = DiaryDocumentManager.GetProfile().dyg(ChangeKind.MainFont);
+		Font = DiaryDocumentManager.GetProfile().GetFont(ChangeKind.MainFont);
 		_comboBox = new ComboBoxEditor();
 		_amountBox = new AmountBox();
 		_amountBox.eie().bxp(true);
@@ -212,7 +212,7 @@ public sealed class DailyEntryView : TimelineGrid
 		}
 
 		BuildColumns();
-		Font = DiaryDocumentManager.GetProfile().dyg(ChangeKind.MainFont);
+		Font = DiaryDocumentManager.GetProfile().GetFont(ChangeKind.MainFont);
 		if (_account != null && _day != null)
 			LoadDay(_account, _day);
 		Invalidate();
@@ -223,7 +223,7 @@ public sealed class DailyEntryView : TimelineGrid
 		timeScale.GetColumns().Clear();
 		// Column widths come from the profile; EntryPanelHost.Refresh writes them back in the same
 		// order.
-		ConfigColumnList columns = DiaryDocumentManager.GetProfile().dyh(ChangeKind.MeasurementColumns);
+		ConfigColumnList columns = DiaryDocumentManager.GetProfile().GetColumnList(ChangeKind.MeasurementColumns);
 
 		ChartTitle title = new ChartTitle(Resources2.ResolveString(475922767));
 		title.HorizontalAlign = Alignment.Near;

@@ -181,7 +181,7 @@ public sealed class DiaryColumnPage : ColumnPanelBase
 	/// </summary>
 	public void BuildColumnGrid()
 	{
-		ConfigColumnList columns = DiaryDocumentManager.GetProfile().GetConfigColumns(ChangeKind.Plan);
+		ConfigColumnList columns = DiaryDocumentManager.GetProfile().GetColumnList(ChangeKind.Plan);
 
 		ArrayList affectedColumnsList = new ArrayList();
 

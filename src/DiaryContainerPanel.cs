@@ -142,8 +142,8 @@ public sealed class DiaryContainerPanel : System.Windows.Forms.UserControl, IAct
 		_chart.SetContainer(this);
 		// Chart height and visibility are restored from the profile before the change handlers are
 		// attached, so restoring them is not saved back.
-		_chartPanel.Height = DiaryDocumentManager.GetProfile().dya(ChangeKind.MeasurementChartHeight);
-		SetChartVisible(DiaryDocumentManager.GetProfile().dyc(ChangeKind.MeasurementChartVisible));
+		_chartPanel.Height = DiaryDocumentManager.GetProfile().GetInt(ChangeKind.MeasurementChartHeight);
+		SetChartVisible(DiaryDocumentManager.GetProfile().GetBool(ChangeKind.MeasurementChartVisible));
 		_chartPanel.SizeChanged += new EventHandler(ChartPanel_SizeChanged);
 		_chartPanel.VisibleChanged += new EventHandler(ChartPanel_VisibleChanged);
 	}
@@ -219,11 +219,11 @@ public sealed class DiaryContainerPanel : System.Windows.Forms.UserControl, IAct
 
 	void ChartPanel_SizeChanged(object obj, EventArgs e)
 	{
-		DiaryDocumentManager.GetProfile().ars(ChangeKind.MeasurementChartHeight, _chartPanel.Height);
+		DiaryDocumentManager.GetProfile().SetValue(ChangeKind.MeasurementChartHeight, _chartPanel.Height);
 	}
 
 	void ChartPanel_VisibleChanged(object obj, EventArgs e)
 	{
-		DiaryDocumentManager.GetProfile().ars(ChangeKind.MeasurementChartVisible, _chartPanel.Visible);
+		DiaryDocumentManager.GetProfile().SetValue(ChangeKind.MeasurementChartVisible, _chartPanel.Visible);
 	}
 }

@@ -69,7 +69,7 @@ public sealed class DiaryReportRenderer : HtmlReportBase
         // composite format string, both with FormatValue and directly with string.Format for the
         // measurement difference.
         string valueFormat = string.Concat(Resources2.ResolveString(475924672),
-            DiaryDocumentManager.GetProfile().GetFormat(ChangeKind.NumberFormat), Resources2.ResolveString(475924685));
+            DiaryDocumentManager.GetProfile().GetString(ChangeKind.NumberFormat), Resources2.ResolveString(475924685));
         SetCaption(Resources2.ResolveString(475938638));
         string styleTemplate = HtmlTemplates.Get(Resources2.ResolveString(475938663));
 

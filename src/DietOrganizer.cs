@@ -860,6 +860,6 @@ public sealed class ActivityPanelHost : HostPanel
         {
             columns.SetWidth(column.GetId(), column.Width);
         }
-        DiaryDocumentManager.GetProfile().SetColumnList(ChangeKind.ExerciseColumns, columns);
+        DiaryDocumentManager.GetProfile().SetValue(ChangeKind.ExerciseColumns, columns);
     }
 }

@@ -20,7 +20,7 @@ public sealed class EditTextBox : TextBox, IActionHandler {
     private bool editing;
     
     public EditTextBox() {
-        this.Font = DiaryDocumentManager.GetProfile().dyg(ChangeKind.Notes);
+        this.Font = DiaryDocumentManager.GetProfile().GetFont(ChangeKind.Notes);
         this.ContextMenu = this.CreateContextMenu();
         DiaryDocumentManager.AddDayChangedHandler(new DayChangedHandler(this.OnRecordChanged));
         DiaryDocumentManager.AddResetHandler(new ActionHandler(this.RefreshFont));
@@ -40,7 +40,7 @@ public sealed class EditTextBox : TextBox, IActionHandler {
     }
     
     private void RefreshFont() {
-        this.Font = DiaryDocumentManager.GetProfile().dyg(ChangeKind.Notes);
+        this.Font = DiaryDocumentManager.GetProfile().GetFont(ChangeKind.Notes);
         this.Invalidate();
     }
     

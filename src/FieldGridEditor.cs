@@ -181,11 +181,11 @@ public sealed class FieldGridEditor : TimelineGrid
 		GetRows().Clear();
 
 		TimelineGrid.Row row = new TimelineGrid.Row(0, 20);
-		row.AddCell(1, DiaryDocumentManager.GetProfile().GetStyle(ChangeKind.FieldStyle), new DropDownListControl.SubItem(0));
-		row.AddCell(1, DiaryDocumentManager.GetProfile().GetStyle(ChangeKind.FieldStyle), new DropDownListControl.SubItem(1));
-		row.AddCell(1, DiaryDocumentManager.GetProfile().GetStyle(ChangeKind.SeparatorStyle), (DropDownListControl.SubItem) null);
-		row.AddCell(1, DiaryDocumentManager.GetProfile().GetStyle(ChangeKind.FieldStyle), new DropDownListControl.SubItem(2));
-		row.AddCell(1, DiaryDocumentManager.GetProfile().GetStyle(ChangeKind.FieldStyle), new DropDownListControl.SubItem(3));
+		row.AddCell(1, ChangeKind.FieldStyle, new DropDownListControl.SubItem(0));
+		row.AddCell(1, ChangeKind.FieldStyle, new DropDownListControl.SubItem(1));
+		row.AddCell(1, ChangeKind.SeparatorStyle, (DropDownListControl.SubItem) null);
+		row.AddCell(1, ChangeKind.FieldStyle, new DropDownListControl.SubItem(2));
+		row.AddCell(1, ChangeKind.FieldStyle, new DropDownListControl.SubItem(3));
 		GetRows().Add(row);
 
 		RefreshLayout();

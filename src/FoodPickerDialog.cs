@@ -188,8 +188,8 @@ public sealed class FoodPickerDialog : CalculatorForm {
   /// </summary>
   public void BindItems( string headline, FoodItem initDir, float width, string selectedItem, bool browsePermitted ) {
     _FileNames = initDir.GetDbNames();
-    string defaultName = DiaryDocumentManager.GetProfile().GetSetting( ChangeKind.DefaultName );
-    string dummyName = DiaryDocumentManager.GetProfile().GetSetting( ChangeKind.FallbackName );
+    string defaultName = DiaryDocumentManager.GetProfile().GetString( ChangeKind.DefaultName );
+    string dummyName = DiaryDocumentManager.GetProfile().GetString( ChangeKind.FallbackName );
     if( selectedItem == null && _FileNames.Count > 0 ) {
       selectedItem = (string)_FileNames[0];
       if( _FileNames.Contains( defaultName ) ) {

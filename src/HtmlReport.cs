@@ -41,10 +41,10 @@ public sealed class HtmlReport : HtmlReportBase, IComparer
 		StringBuilder html = new StringBuilder();
 		// The number format is assembled from the profile around a fixed prefix and suffix, then
 		// applied to each food's total below.
-		string valueFormat = Resources2.ResolveString(475924672) + DiaryDocumentManager.GetProfile().dya(ChangeKind.NumberFormat) + Resources2.ResolveString(475924685);
+		string valueFormat = Resources2.ResolveString(475924672) + DiaryDocumentManager.GetProfile().GetString(ChangeKind.NumberFormat) + Resources2.ResolveString(475924685);
 		clr(Resources2.ResolveString(475936769));
 		string template = HtmlTemplates.bmh(Resources2.ResolveString(475938663));
-		string style = String.Format(template, new object[]{clr(DiaryDocumentManager.GetProfile().dyf(ChangeKind.Caption)),clr(DiaryDocumentManager.GetProfile().dyf(ChangeKind.ValueCell)),clr(DiaryDocumentManager.GetProfile().dyf(ChangeKind.Plain)),clr(DiaryDocumentManager.GetProfile().dyf(ChangeKind.apq)),clr(DiaryDocumentManager.GetProfile().dyf(ChangeKind.apt)),DiaryDocumentManager.GetProfile().dyg(ChangeKind.MainFont).SizeInPoints,DiaryDocumentManager.GetProfile().dyg(ChangeKind.MainFont).Name});
+		string style = String.Format(template, new object[]{clr(DiaryDocumentManager.GetProfile().GetColor(ChangeKind.Caption)),clr(DiaryDocumentManager.GetProfile().GetColor(ChangeKind.ValueCell)),clr(DiaryDocumentManager.GetProfile().GetColor(ChangeKind.Plain)),clr(DiaryDocumentManager.GetProfile().GetColor(ChangeKind.apq)),clr(DiaryDocumentManager.GetProfile().GetColor(ChangeKind.apt)),DiaryDocumentManager.GetProfile().GetFont(ChangeKind.MainFont).SizeInPoints,DiaryDocumentManager.GetProfile().GetFont(ChangeKind.MainFont).Name});
 		style = style.Replace(Resources2.ResolveString(475938579), Resources2.ResolveString(475938587));
 		style = style.Replace(Resources2.ResolveString(475926759), Resources2.ResolveString(475924685));
 		System.Collections.Hashtable groups = new System.Collections.Hashtable();

@@ -46,13 +46,13 @@ public sealed class MainDiaryView :
 
 		// Stored sizes are applied before the change handlers are attached below, so restoring
 		// them does not write them straight back to the profile.
-		m_nav_panel.Width = DiaryDocumentManager.GetProfile().GetValueInt(ChangeKind.UI_NAV_PANEL);
-		SetLeftPanelVisible(DiaryDocumentManager.GetProfile().GetValueBool(ChangeKind.UI_NAV_PANEL_VISIBLE));
+		m_nav_panel.Width = DiaryDocumentManager.GetProfile().GetInt(ChangeKind.UI_NAV_PANEL);
+		SetLeftPanelVisible(DiaryDocumentManager.GetProfile().GetBool(ChangeKind.UI_NAV_PANEL_VISIBLE));
 		// A stored legend height of -1 means none is saved, and the designer height of 120 is
 		// kept.
-		if(DiaryDocumentManager.GetProfile().GetValueInt(ChangeKind.UI_LEGEND_PANEL) != -1)
-			m_foodview_legend_panel.Height = DiaryDocumentManager.GetProfile().GetValueInt(ChangeKind.UI_LEGEND_PANEL);
-		SetBottomPanelVisible(DiaryDocumentManager.GetProfile().GetValueBool(ChangeKind.UI_LEGEND_PANEL_VISIBLE));
+		if(DiaryDocumentManager.GetProfile().GetInt(ChangeKind.UI_LEGEND_PANEL) != -1)
+			m_foodview_legend_panel.Height = DiaryDocumentManager.GetProfile().GetInt(ChangeKind.UI_LEGEND_PANEL);
+		SetBottomPanelVisible(DiaryDocumentManager.GetProfile().GetBool(ChangeKind.UI_LEGEND_PANEL_VISIBLE));
 
 		m_nav_panel.SizeChanged += new EventHandler(this.writeNavigatorCache);
 		m_nav_panel.VisibleChanged += new EventHandler(this.writeNavigatorVisibleCache);

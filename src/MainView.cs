@@ -61,7 +61,7 @@ public sealed class MainView : DiaryView {
 			diaryView.GetDiaryModel().bkn(planie, info);
 			// The selection is reset to the first item every time the view is refreshed.
 			diaryView.GetDiaryModel().SetCurrentItem(diaryView.GetDiaryModel().GetItemAccessor().GetAt(0), true);
-			infoPanel.Text = string.Format(DiaryDocumentManager.GetProfile().dyb(ChangeKind.HeaderDateFormat), date);
+			infoPanel.Text = string.Format(DiaryDocumentManager.GetProfile().GetString(ChangeKind.HeaderDateFormat), date);
 			infoPanel.RefreshLayout();
 			diaryView.RefreshView();
 		}

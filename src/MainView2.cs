@@ -69,7 +69,7 @@ public sealed class MainView2 : DiaryView
 			_collectionPanel.GetController().cbt(ct, cs);
 			_collectionPanel.GetController().aas(_collectionPanel.GetController().bnv().GetAt(0), true);
 			// The profile string is a format pattern whose placeholder receives the date.
-			_mainTableInfo.Text = string.Format(DiaryDocumentManager.GetProfile().dyb(ChangeKind.HeaderDateFormat), d);
+			_mainTableInfo.Text = string.Format(DiaryDocumentManager.GetProfile().GetString(ChangeKind.HeaderDateFormat), d);
 			_mainTableInfo.RefreshLayout();
 			_collectionPanel.RefreshContent();
 		}

@@ -139,11 +139,11 @@ public sealed class WorkspaceControl : UserControl, IActionHandler, IActionSourc
 
 		_collectionView.BackColor = Color.White;
 		
-		_leftSidePanel.Width = DiaryDocumentManager.GetProfile().dya(ChangeKind.FoodLeftPanelWidth);
-		SetLeftVisible(DiaryDocumentManager.GetProfile().dyc(ChangeKind.FoodLeftPanelVisible));
+		_leftSidePanel.Width = DiaryDocumentManager.GetProfile().GetInt(ChangeKind.FoodLeftPanelWidth);
+		SetLeftVisible(DiaryDocumentManager.GetProfile().GetBool(ChangeKind.FoodLeftPanelVisible));
 		// -1 in the profile means no stored height, so the designer height of 125 is kept.
-		if (DiaryDocumentManager.GetProfile().dya(ChangeKind.FoodBottomPanelHeight) != -1) _mealDescPanel.Height = DiaryDocumentManager.GetProfile().dya(ChangeKind.FoodBottomPanelHeight);
-		SetBottomVisible(DiaryDocumentManager.GetProfile().dyc(ChangeKind.FoodBottomPanelVisible));
+		if (DiaryDocumentManager.GetProfile().GetInt(ChangeKind.FoodBottomPanelHeight) != -1) _mealDescPanel.Height = DiaryDocumentManager.GetProfile().GetInt(ChangeKind.FoodBottomPanelHeight);
+		SetBottomVisible(DiaryDocumentManager.GetProfile().GetBool(ChangeKind.FoodBottomPanelVisible));
 
 		// Handlers are attached after the stored values are applied, so restoring them does not
 		// write them straight back to the profile.
@@ -249,21 +249,21 @@ public sealed class WorkspaceControl : UserControl, IActionHandler, IActionSourc
 	
 	private void _leftSidePanel_SizeChanged(object sender, EventArgs e)
 	{
-		DiaryDocumentManager.GetProfile().ars(ChangeKind.FoodLeftPanelWidth, _leftSidePanel.Width);
+		DiaryDocumentManager.GetProfile().SetValue(ChangeKind.FoodLeftPanelWidth, _leftSidePanel.Width);
 	}
 
 	private void _leftSidePanel_VisibleChanged(object sender, EventArgs e)
 	{
-		DiaryDocumentManager.GetProfile().ars(ChangeKind.FoodLeftPanelVisible, _leftSidePanel.Visible);
+		DiaryDocumentManager.GetProfile().SetValue(ChangeKind.FoodLeftPanelVisible, _leftSidePanel.Visible);
 	}
 	
 	private void _mealDescPanel_SizeChanged(object sender, EventArgs e)
 	{
-		DiaryDocumentManager.GetProfile().ars(ChangeKind.FoodBottomPanelHeight, _mealDescPanel.Height);
+		DiaryDocumentManager.GetProfile().SetValue(ChangeKind.FoodBottomPanelHeight, _mealDescPanel.Height);
 	}
 	
 	private void _mealDescPanel_VisibleChanged(object sender, EventArgs e)
 	{
-		DiaryDocumentManager.GetProfile().ars(ChangeKind.FoodBottomPanelVisible, _mealDescPanel.Visible);
+		DiaryDocumentManager.GetProfile().SetValue(ChangeKind.FoodBottomPanelVisible, _mealDescPanel.Visible);
 	}
 }

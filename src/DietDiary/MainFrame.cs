@@ -1696,17 +1696,17 @@ namespace DietDiary
 			// The header label is hidden while the shortcut bar is visible, and shown when it is
 			// hidden.
 			hpnl_HeaderPanel.GetHeaderLabel().Visible = !spnl_ShortcutPanel.Visible;
-			DiaryDocumentManager.GetProfile().SetBool(ChangeKind.IsShortcutbarVisible, spnl_ShortcutPanel.Visible);
+			DiaryDocumentManager.GetProfile().SetValue(ChangeKind.IsShortcutbarVisible, spnl_ShortcutPanel.Visible);
 		}
 
 		private void Panel_StatusBar_VisibleChanged(object sender, EventArgs e)
 		{
-			DiaryDocumentManager.GetProfile().SetBool(ChangeKind.IsStatusbarVisible, sbr_StatusBar.Visible);
+			DiaryDocumentManager.GetProfile().SetValue(ChangeKind.IsStatusbarVisible, sbr_StatusBar.Visible);
 		}
 
 		private void Panel_ToolBar_VisibleChanged(object sender, EventArgs e)
 		{
-			DiaryDocumentManager.GetProfile().SetBool(ChangeKind.IsToolbarVisible, panel2.Visible);
+			DiaryDocumentManager.GetProfile().SetValue(ChangeKind.IsToolbarVisible, panel2.Visible);
 		}
 
 		private void MainFrame_SizeChanged(object sender, EventArgs e)
@@ -1714,8 +1714,8 @@ namespace DietDiary
 			// Bounds are saved only in the Normal state, so maximizing or minimizing does not
 			// overwrite the restore rectangle.
 			if (this.WindowState == FormWindowState.Normal)
-				DiaryDocumentManager.GetProfile().SetRectangle(ChangeKind.FramePosition, this.Bounds);
-			DiaryDocumentManager.GetProfile().SetBool(ChangeKind.IsWindowMaximized, (this.WindowState == FormWindowState.Maximized));
+				DiaryDocumentManager.GetProfile().SetValue(ChangeKind.FramePosition, this.Bounds);
+			DiaryDocumentManager.GetProfile().SetValue(ChangeKind.IsWindowMaximized, (this.WindowState == FormWindowState.Maximized));
 		}
 
 		/// <summary>
