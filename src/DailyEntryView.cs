@@ -19,10 +19,10 @@ public sealed class DailyEntryView : TimelineGrid
 		Font = DiaryDocumentManager.GetProfile().GetFont(ChangeKind.MainFont);
 		_comboBox = new ComboBoxEditor();
 		_amountBox = new AmountBox();
-		_amountBox.eie().bxp(true);
-		_amountBox.eie().bxp(DiaryDocumentManager.GetCurrentFileName());
+		_amountBox.GetTextBox().SetRestrictInput(true);
+		_amountBox.GetTextBox().SetAllowedChars(DiaryDocumentManager.GetCurrentFileName());
 		_comboBox.AddKeyInvoked(new ChangeHandler3(OnKeyCommand));
-		_amountBox.cka(new ChangeHandler3(OnKeyCommand));
+		_amountBox.AddKeyInvoked(new ChangeHandler3(OnKeyCommand));
 		DiaryDocumentManager.AddFoodLoggedHandler(new FoodLoggedHandler(OnRecordChanged));
 		DiaryDocumentManager.AddResetHandler(new ActionHandler(OnReset));
 		DiaryDocumentManager.AddChangedHandler(new ChangedHandler(OnSessionChanged));
@@ -80,11 +80,11 @@ public sealed class DailyEntryView : TimelineGrid
 		case EntryTypeKind.Number:
 			ShowEditor(_amountBox);
 			if (allocation != null)
-				_amountBox.eie().Text = allocation.GetValue().ToString();
+				_amountBox.GetTextBox().Text = allocation.GetValue().ToString();
 			else
-				_amountBox.eie().Text = string.Empty;
-			_amountBox.eif().Text = units[0].GetDisplayName();
-			_amountBox.eie().SelectAll();
+				_amountBox.GetTextBox().Text = string.Empty;
+			_amountBox.GetEditControl().Text = units[0].GetDisplayName();
+			_amountBox.GetTextBox().SelectAll();
 			break;
 		case EntryTypeKind.Choice:
 			_comboBox.ClearItems();
@@ -138,8 +138,8 @@ public sealed class DailyEntryView : TimelineGrid
 		case EntryTypeKind.Number:
 			try
 			{
-				if (_amountBox.eie().Text.Trim() != string.Empty)
-					float.Parse(_amountBox.eie().Text);
+				if (_amountBox.GetTextBox().Text.Trim() != string.Empty)
+					float.Parse(_amountBox.GetTextBox().Text);
 			}
 			catch (Exception)
 			{
@@ -175,8 +175,8 @@ public sealed class DailyEntryView : TimelineGrid
 		case EntryTypeKind.Number:
 			// Blank text sends a null value through the command.
 			value = null;
-			if (_amountBox.eie().Text.Trim() != string.Empty)
-				value = float.Parse(_amountBox.eie().Text);
+			if (_amountBox.GetTextBox().Text.Trim() != string.Empty)
+				value = float.Parse(_amountBox.GetTextBox().Text);
 			info = new DropDownListControl.LayoutInfo();
 			info.Capture(this);
 			string unit = units[0].GetDisplayName();

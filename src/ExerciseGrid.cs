@@ -37,8 +37,8 @@ public partial class ExerciseGrid : TimelineGrid, IActionHandler
         NoteEditor.BackColor = Color.White;
 
         QuantityEditor = new AmountBox();
-        QuantityEditor.GetInputBox().SetRestrictInput(true);
-        QuantityEditor.GetInputBox().SetAllowedChars(DiaryDocumentManager.GetCurrentFileName());
+        QuantityEditor.GetTextBox().SetRestrictInput(true);
+        QuantityEditor.GetTextBox().SetAllowedChars(DiaryDocumentManager.GetCurrentFileName());
         QuantityEditor.BackColor = Color.White;
 
         CommentEditor = new BorderlessTextBox();
@@ -532,8 +532,8 @@ public partial class ExerciseGrid : TimelineGrid, IActionHandler
                         text = eLine.GetComputedAmount().ToString();
                     }
                     ShowEditor(QuantityEditor);
-                    QuantityEditor.GetInputBox().Text = text;
-                    QuantityEditor.GetInputBox().SelectAll();
+                    QuantityEditor.GetTextBox().Text = text;
+                    QuantityEditor.GetTextBox().SelectAll();
                 }
                 else if( category == FoodCategory.Metric )
                 {
@@ -572,8 +572,8 @@ public partial class ExerciseGrid : TimelineGrid, IActionHandler
                         text = eLine.GetMinimumAmount().ToString();
                     }
                     ShowEditor(QuantityEditor);
-                    QuantityEditor.GetInputBox().Text = text;
-                    QuantityEditor.GetInputBox().SelectAll();
+                    QuantityEditor.GetTextBox().Text = text;
+                    QuantityEditor.GetTextBox().SelectAll();
                 }
                 else if( category == FoodCategory.Other )
                 {
@@ -582,8 +582,8 @@ public partial class ExerciseGrid : TimelineGrid, IActionHandler
                         text = eLine.GetMaximumAmount().ToString();
                     }
                     ShowEditor(QuantityEditor);
-                    QuantityEditor.GetInputBox().Text = text;
-                    QuantityEditor.GetInputBox().SelectAll();
+                    QuantityEditor.GetTextBox().Text = text;
+                    QuantityEditor.GetTextBox().SelectAll();
                 }
                 else if( category == FoodCategory.Unknown )
                 {
