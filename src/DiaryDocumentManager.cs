@@ -648,7 +648,7 @@ public sealed partial class DiaryDocumentManager
 				if (!flag)
 				{
 					SaveFileDialog saveFileDialog = new SaveFileDialog();
-					saveFileDialog.Filter = "Datafiles|*.xml";
+					saveFileDialog.Filter = "Diet Documents (*.dbx)|*.dbx|All Files (*.*)|*.*";
 					saveFileDialog.CheckPathExists = true;
 					saveFileDialog.FileName = GetActiveDocument().GetFilePath();
 					flag = !(saveFileDialog.ShowDialog() == DialogResult.OK);
