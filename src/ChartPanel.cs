@@ -9,7 +9,7 @@ using System.Windows.Forms;
 /// </summary>
 public sealed class ChartPanel : UserControl {
 
-	private		LegendChart				legendChart;
+	private		CalendarControl				legendChart;
 	private		PrintableGridControl	chartGrid;
 	private		Panel					spacerPanel;
 	private		ChartSeries				incomeSeries;
@@ -38,7 +38,7 @@ public sealed class ChartPanel : UserControl {
 	private void InitializeComponent() {
 
 		chartGrid = new PrintableGridControl();
-		legendChart = new LegendChart();
+		legendChart = new CalendarControl();
 		spacerPanel = new Panel();
 		SuspendLayout();
 
@@ -80,13 +80,13 @@ public sealed class ChartPanel : UserControl {
 	/// </summary>
 	public void OnSeriesChanged(Account plan, DayRecord information) {
 
-		if ((plan == DiaryDocumentManager.GetActiveDocument().dzg()) && (Utils.CompareDates(information.GetDate(), DiaryDocumentManager.GetActiveDocument().dzh()) == 0) )
+		if ((plan == DiaryDocumentManager.GetActiveDocument().GetCurrentAccount()) && (Utils.CompareDates(information.GetDate(), DiaryDocumentManager.GetActiveDocument().GetCurrentDate()) == 0) )
 			RefreshData();
 	}
 
 	public void OnSeriesSelected(Account plan) {
 
-		if (plan == DiaryDocumentManager.GetActiveDocument().dzg())
+		if (plan == DiaryDocumentManager.GetActiveDocument().GetCurrentAccount())
 			RefreshData();
 	}
 
@@ -153,7 +153,7 @@ public sealed class ChartPanel : UserControl {
 
 		// Uses the same offset as FormatAxisLabel and RefreshData: index 0 maps to the active date
 		// minus 13 days.
-		DateTime dT = DiaryDocumentManager.GetActiveDocument().dzh().AddDays(-13);
+		DateTime dT = DiaryDocumentManager.GetActiveDocument().GetCurrentDate().AddDays(-13);
 		dT = dT.AddDays(index);
 		return string.Format(Resources2.ResolveString(475924256), group.GetName(), group.GetSegment(index).GetValue(), dT);
 	}
@@ -163,21 +163,21 @@ public sealed class ChartPanel : UserControl {
 		// Truncating the tick value gives the bar index. For example, 5.0 becomes the active date
 		// minus 8 days.
 		int k = (int)value;
-		DateTime dT = DiaryDocumentManager.GetActiveDocument().dzh().AddDays(-13);
+		DateTime dT = DiaryDocumentManager.GetActiveDocument().GetCurrentDate().AddDays(-13);
 		dT = dT.AddDays(k);
 		return string.Format(Resources2.ResolveString(475928016), dT);
 	}
 
 	public void RefreshData() {
 
-		Account thisPlan = DiaryDocumentManager.GetActiveDocument().dzg();
-		DateTime ds = DiaryDocumentManager.GetActiveDocument().dzh();
+		Account thisPlan = DiaryDocumentManager.GetActiveDocument().GetCurrentAccount();
+		DateTime ds = DiaryDocumentManager.GetActiveDocument().GetCurrentDate();
 		legendChart.Invalidate();
 		ds = ds.AddDays(-13);
 		// Days without a record are shown as zero bars. Values are rounded to whole numbers before
 		// they are stored.
 		for (int i=0; i<14; i++) {
-			DayRecord info = thisPlan.Entries().cli(ds);
+			DayRecord info = thisPlan.Entries().Find(ds);
 			if (info != null) {
 				incomeSeries.SetValue(i, (int)Math.Round(info.GetAccruedIncome()));
 				expenseSeries.SetValue(i, (int)Math.Round(info.GetAccruedExpense()));
@@ -194,6 +194,6 @@ public sealed class ChartPanel : UserControl {
 	}
 
 	public int GetLabelHeight() {
-		return legendChart.clg().Height;
+		return legendChart.GetPreferredSize().Height;
 	}
 }

@@ -11,7 +11,7 @@ public sealed class ChartView : UserControl
     //- دریچهٔ نمایش تراز
     private TrendChart trendChart;
 
-    private LegendChart legendChart;
+    private CalendarControl legendChart;
 
     //- بخش فاصله‌گذاری بین نمایشگر تاریخ و دیگر دریچه‌ها
     private Panel spacerPanel;
@@ -63,7 +63,7 @@ public sealed class ChartView : UserControl
     #region Windows Form Designer generated code
     private void InitializeComponent()
     {
-        this.legendChart = new LegendChart();
+        this.legendChart = new CalendarControl();
         this.spacerPanel = new System.Windows.Forms.Panel();
         this.chartPanel = new System.Windows.Forms.Panel();
         this.nutrientGrid = new PrintableGridControl();
@@ -156,7 +156,7 @@ public sealed class ChartView : UserControl
     /// </summary>
     public void HandleDayChanged(Account account, DayRecord day)
     {
-        if (account == DiaryDocumentManager.GetActiveDocument().dzg() && Utils.CompareDates(day.GetDate(), DiaryDocumentManager.GetActiveDocument().dzh()) == 0) RefreshCharts();
+        if (account == DiaryDocumentManager.GetActiveDocument().GetCurrentAccount() && Utils.CompareDates(day.GetDate(), DiaryDocumentManager.GetActiveDocument().GetCurrentDate()) == 0) RefreshCharts();
     }
 
     /// <summary>
@@ -165,7 +165,7 @@ public sealed class ChartView : UserControl
     /// </summary>
     public void HandleDayChanged(Account account)
     {
-        if (account == DiaryDocumentManager.GetActiveDocument().dzg()) RefreshCharts();
+        if (account == DiaryDocumentManager.GetActiveDocument().GetCurrentAccount()) RefreshCharts();
     }
 
     /// <summary>
@@ -287,15 +287,15 @@ public sealed class ChartView : UserControl
             // avoids recomputing on every idle tick.
             if (id != lastSelection)
             {
-                NutrientSummary im = id.efc().eju();
+                NutrientSummary im = id.GetNutrients().GetSummary();
 
-                series1.SetValue(2, im.csb());
+                series1.SetValue(2, im.GetPrimaryShare());
 
-                series2.SetValue(2, im.csc());
+                series2.SetValue(2, im.GetSecondaryShare());
 
-                series3.SetValue(2, im.csd());
+                series3.SetValue(2, im.GetTertiaryShare());
 
-                series4.SetValue(2, im.cse());
+                series4.SetValue(2, im.GetOtherShare());
             }
         }
         else if (selection is ActivityEntry)
@@ -305,15 +305,15 @@ public sealed class ChartView : UserControl
 
             if (id != lastSelection)
             {
-                NutrientSummary im = id.GetDetails().eju();
+                NutrientSummary im = id.GetDetails().GetSummary();
 
-                series1.SetValue(2, im.csb());
+                series1.SetValue(2, im.GetPrimaryShare());
 
-                series2.SetValue(2, im.csc());
+                series2.SetValue(2, im.GetSecondaryShare());
 
-                series3.SetValue(2, im.csd());
+                series3.SetValue(2, im.GetTertiaryShare());
 
-                series4.SetValue(2, im.cse());
+                series4.SetValue(2, im.GetOtherShare());
             }
         }
 
@@ -361,18 +361,18 @@ public sealed class ChartView : UserControl
     /// </summary>
     public void RefreshCharts()
     {
-        Account iNutritionalFacts = DiaryDocumentManager.GetActiveDocument().dzg();
-        DateTime iBalanceOfNutrients = DiaryDocumentManager.GetActiveDocument().dzh();
+        Account iNutritionalFacts = DiaryDocumentManager.GetActiveDocument().GetCurrentAccount();
+        DateTime iBalanceOfNutrients = DiaryDocumentManager.GetActiveDocument().GetCurrentDate();
         // A missing day is created and stored here. Opening an empty date therefore adds a
         // DayRecord to the account.
-        DayRecord iMenu = iNutritionalFacts.Entries().cli(iBalanceOfNutrients);
+        DayRecord iMenu = iNutritionalFacts.Entries().Find(iBalanceOfNutrients);
 
         //- اطمینان از وجود مربع تراز
         if (iMenu == null)
         {
             iMenu = new DayRecord();
             iMenu.SetDate(iBalanceOfNutrients);
-            iNutritionalFacts.Entries().cli(iMenu);
+            iNutritionalFacts.Entries().Add(iMenu);
         }
 
         //- روزآمدسازی نمایش‌ها
@@ -380,11 +380,11 @@ public sealed class ChartView : UserControl
         trendChart.Invalidate();
 
         //- روزآمدسازی نمودارها
-        NutrientSummary iTotalNutritionalFacts = iMenu.GetTotals().ekt().eju();
-        series1.SetValue(1, iTotalNutritionalFacts.csb());
-        series2.SetValue(1, iTotalNutritionalFacts.csc());
-        series3.SetValue(1, iTotalNutritionalFacts.csd());
-        series4.SetValue(1, iTotalNutritionalFacts.cse());
+        NutrientSummary iTotalNutritionalFacts = iMenu.GetTotals().GetTotal().GetSummary();
+        series1.SetValue(1, iTotalNutritionalFacts.GetPrimaryShare());
+        series2.SetValue(1, iTotalNutritionalFacts.GetSecondaryShare());
+        series3.SetValue(1, iTotalNutritionalFacts.GetTertiaryShare());
+        series4.SetValue(1, iTotalNutritionalFacts.GetOtherShare());
 
         // The targets are used only when at least one of ThirdRate, QuarterRate or HalfRate is
         // nonzero. WeeklyRate alone does not enable them. Otherwise the target bars are zeroed.
@@ -411,7 +411,7 @@ public sealed class ChartView : UserControl
     /// </summary>
     public int GetLegendHeight()
     {
-        return legendChart.clg().Height;
+        return legendChart.GetPreferredSize().Height;
     }
 
     /// <summary>

@@ -169,14 +169,14 @@ public sealed class PrintableGridControl : BorderedControl, IActionHandler
 				width = DiaryDocumentManager.GetProfile().GetInt(ChangeKind.PrintWidth);
 				height = DiaryDocumentManager.GetProfile().GetInt(ChangeKind.PrintHeight);
 				html = Table().ToHtml(width, height);
-				page = string.Format(DiaryDocumentManager.GetHelpManager().GetString(Resources2.ResolveString(475928739)), Resources2.ResolveString(475928962), html);
+				page = string.Format(DiaryDocumentManager.GetHelpManager().GetTemplate(Resources2.ResolveString(475928739)), Resources2.ResolveString(475928962), html);
 				DiaryDocumentManager.GetMainFrame().printInBrowser(page);
 				break;
 			case ActionId.PrintPreview:
 				width = DiaryDocumentManager.GetProfile().GetInt(ChangeKind.PrintWidth);
 				height = DiaryDocumentManager.GetProfile().GetInt(ChangeKind.PrintHeight);
 				html = Table().ToHtml(width, height);
-				page = string.Format(DiaryDocumentManager.GetHelpManager().GetString(Resources2.ResolveString(475928739)), Resources2.ResolveString(475928962), html);
+				page = string.Format(DiaryDocumentManager.GetHelpManager().GetTemplate(Resources2.ResolveString(475928739)), Resources2.ResolveString(475928962), html);
 				DiaryDocumentManager.GetMainFrame().printPreviewInBrowser(page);
 				break;
 			case ActionId.SendByMail:

@@ -29,7 +29,7 @@ public sealed class TrendChart : TimelineGrid
         timeScale.GetColumns().Clear();
 
         ChartTitle iTitleField = new ChartTitle(Resources2.ResolveString(475923448));
-        iTitleField.HorizontalAlign = Alignment.bwk;
+        iTitleField.HorizontalAlign = Alignment.Near;
         timeScale.GetColumns().AddColumn(new ColumnModel.ColumnSpec(iTitleField, 80, true));
 
         timeScale.GetColumns().AddColumn(new ColumnModel.ColumnSpec(Resources2.ResolveString(475924725), 50, true));

@@ -60,14 +60,14 @@ public sealed class TrendChartControl : System.Windows.Forms.UserControl
 	{
 		// Redraws only when the change is for the active account and falls on the current date;
 		// other days' edits are ignored.
-		if (account == DiaryDocumentManager.GetActiveDocument().dzg() &&
-			Utils.CompareDates(day.GetDate(), DiaryDocumentManager.GetActiveDocument().dzh()) == 0)
+		if (account == DiaryDocumentManager.GetActiveDocument().GetCurrentAccount() &&
+			Utils.CompareDates(day.GetDate(), DiaryDocumentManager.GetActiveDocument().GetCurrentDate()) == 0)
 			RefreshChart();
 	}
 
 	public void OnLedgerChanged(Account account)
 	{
-		if (account == DiaryDocumentManager.GetActiveDocument().dzg())
+		if (account == DiaryDocumentManager.GetActiveDocument().GetCurrentAccount())
 			RefreshChart();
 	}
 
@@ -118,7 +118,7 @@ public sealed class TrendChartControl : System.Windows.Forms.UserControl
 	{
 		// Index 0 is the day 59 days before the current date, so index 59 is the current date
 		// itself.
-		System.DateTime date = DiaryDocumentManager.GetActiveDocument().dzh().AddDays(-59d);
+		System.DateTime date = DiaryDocumentManager.GetActiveDocument().GetCurrentDate().AddDays(-59d);
 		date = date.AddDays((int) group.GetSegment(index).GetCategory());
 		return string.Format(Resources2.ResolveString(475924256), group.GetName(), group.GetSegment(index).GetValue(), date);
 	}
@@ -126,7 +126,7 @@ public sealed class TrendChartControl : System.Windows.Forms.UserControl
 	string GetAxisText(ValueAxis axis, double value)
 	{
 		int index = (int) value;
-		System.DateTime date = DiaryDocumentManager.GetActiveDocument().dzh().AddDays(-59d);
+		System.DateTime date = DiaryDocumentManager.GetActiveDocument().GetCurrentDate().AddDays(-59d);
 		date = date.AddDays(index);
 		return string.Format(Resources2.ResolveString(475928016), date);
 	}
@@ -140,15 +140,15 @@ public sealed class TrendChartControl : System.Windows.Forms.UserControl
 		DailyEntryView.DayEntryRow row = (DailyEntryView.DayEntryRow) _container.GetEntryView().GetCurrentItem().GetData();
 		_definition = row.Entry;
 
-		Account account = DiaryDocumentManager.GetActiveDocument().dzg();
-		System.DateTime date = DiaryDocumentManager.GetActiveDocument().dzh();
+		Account account = DiaryDocumentManager.GetActiveDocument().GetCurrentAccount();
+		System.DateTime date = DiaryDocumentManager.GetActiveDocument().GetCurrentDate();
 
 		// The first tag is the default unit; a value stored for the current date overrides it so
 		// the axis matches what the user entered today.
 		Amount unit = _definition.GetTags()[0];
 		Allocation allocation = account.FindValue(_definition, date);
 		if (allocation != null)
-			unit = Amount.dak(allocation.eiw());
+			unit = Amount.FromName(allocation.GetUnitName());
 
 		_yaxis.SetTitle(unit.GetDisplayName());
 		_series.SetName(_definition.GetDisplayName());
@@ -164,7 +164,7 @@ public sealed class TrendChartControl : System.Windows.Forms.UserControl
 				// Each stored value is converted into the display unit by the ratio of unit
 				// factors, e.g. 2 in a unit with factor 1000 shown in a unit with factor 1 plots
 				// as 2000.
-				double value = allocation.eiv() * Amount.dak(allocation.eiw()).elb() / unit.elb();
+				double value = allocation.GetValue() * Amount.FromName(allocation.GetUnitName()).ToBaseFactor() / unit.ToBaseFactor();
 				// Records outside the window give day offsets below 0 or above 59; the series
 				// receives them as they are.
 				TimeSpan span = record.GetDate().Date - date.Date;

@@ -7,5 +7,7 @@ namespace DietDiary
 	public class MainFrame : System.Windows.Forms.Form
 	{
 		public DiaryView CurrentView;
+		public void printInBrowser(string html) { }
+		public void printPreviewInBrowser(string html) { }
 	}
 }
