@@ -149,6 +149,8 @@ public sealed class PrintableGridControl : BorderedControl, IActionHandler
 	{
 		ContextMenu menu = new ActionContextMenu();
 		menu.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.PrintChart, this));
+		menu.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.PrintPreview, this));
+		menu.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.SendByMail, this));
 		menu.Show(this, new Point(x, y));
 	}
 
