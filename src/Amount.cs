@@ -38,6 +38,7 @@ public sealed class Amount : NamedItem
 	public static Amount Minutes = new Amount("min", "min", 1f);
 	public static Amount Percent = new Amount("%", "%", 1f);
 	public static Amount MillimetersOfMercury = new Amount("mmHg", "mmHg", 1f);
+	public static Amount None = new Amount("", "", 1f);
 
 	/// <summary>
 	/// The factor that turns a quantity in this unit into the base unit of its kind.

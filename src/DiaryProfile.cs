@@ -94,7 +94,7 @@ public sealed class DiaryProfile
 		ConfigColumnList columns = new ConfigColumnList();
 		columns.SetWidth("Name", 160);
 		columns.SetWidth("Amount", 60);
-		if (kind == ChangeKind.Exercise || kind == ChangeKind.ExerciseColumns || kind == ChangeKind.aqz)
+		if (kind == ChangeKind.Exercise || kind == ChangeKind.ExerciseColumns || kind == ChangeKind.aqz || kind == ChangeKind.WaterColumns)
 		{
 			foreach (NamedItem category in FoodCategory.Registry)
 				columns.SetWidth(category.GetKey(), 60);

@@ -26,15 +26,14 @@ public sealed class DiaryReportRenderer : HtmlReportBase
     /// <summary>
     /// Заполнить браузер данными
     /// </summary>
-    public override void Render(WebBrowser browser)
+    public override void RenderToBrowser(WebBrowser browser)
     {
         // Nothing is written to the browser when no document is open, so it keeps whatever it
         // showed before.
         if (DiaryDocumentManager.GetActiveDocument() == null)
             return;
 
-        // The nutrient list built here is passed to BuildReportHtml as columnList, but the meal
-        // table below reads the profile columns again instead of this list.
+        // columnList names the nutrients the meal table leaves out: none here.
         ArrayList ReportNutritiens = new ArrayList();
         ConfigColumnList NutritiensList = DiaryDocumentManager.GetProfile().GetColumnList(ChangeKind.NutrientColumns);
         // Profile columns 0 to 2 are skipped; only columns from index 3 onward are looked up as
@@ -50,7 +49,7 @@ public sealed class DiaryReportRenderer : HtmlReportBase
 
         // The final argument is false, so days without entries in a section do not get that
         // section forced; empty-day headings still depend on the stored options.
-        ReportHtml = this.BuildReportHtml(account, _ReportParams.GetStartDate(), _ReportParams.GetEndDate(), _ReportParams.GetShowMeals(), ReportNutritiens, _ReportParams.GetShowEnergy(),
+        ReportHtml = this.BuildReportHtml(account, _ReportParams.GetStartDate(), _ReportParams.GetEndDate(), _ReportParams.GetShowMeals(), null, _ReportParams.GetShowEnergy(),
             _ReportParams.GetShowNutrients(), _ReportParams.GetShowWater(), _ReportParams.GetShowMeasurements(), _ReportParams.GetShowNote(),
             false);
         browser.DocumentText = ReportHtml;
@@ -69,16 +68,16 @@ public sealed class DiaryReportRenderer : HtmlReportBase
         // composite format string, both with FormatValue and directly with string.Format for the
         // measurement difference.
         string valueFormat = string.Concat(Resources2.ResolveString(475924672),
-            DiaryDocumentManager.GetProfile().GetFormat(ChangeKind.NumberFormat), Resources2.ResolveString(475924685));
-        SetCaption(Resources2.ResolveString(475938638));
-        string styleTemplate = HtmlTemplates.Get(Resources2.ResolveString(475938663));
+            DiaryDocumentManager.GetProfile().GetString(ChangeKind.NumberFormat), Resources2.ResolveString(475924685));
+        SetReportTitle(Resources2.ResolveString(475938638));
+        string styleTemplate = HtmlTemplates.GetTemplate(Resources2.ResolveString(475938663));
 
         object[] styleArgs = new object[7];
-        styleArgs[0] = ToWebColor(DiaryDocumentManager.GetProfile().GetColor(ChangeKind.BorderColor));
-        styleArgs[1] = ToWebColor(DiaryDocumentManager.GetProfile().GetColor(ChangeKind.BackgroundColor));
-        styleArgs[2] = ToWebColor(DiaryDocumentManager.GetProfile().GetColor(ChangeKind.AlternateBackgroundColor));
-        styleArgs[3] = ToWebColor(DiaryDocumentManager.GetProfile().GetColor(ChangeKind.HeaderColor));
-        styleArgs[4] = ToWebColor(DiaryDocumentManager.GetProfile().GetColor(ChangeKind.FontColor));
+        styleArgs[0] = ColorToHtml(DiaryDocumentManager.GetProfile().GetColor(ChangeKind.BorderColor));
+        styleArgs[1] = ColorToHtml(DiaryDocumentManager.GetProfile().GetColor(ChangeKind.BackgroundColor));
+        styleArgs[2] = ColorToHtml(DiaryDocumentManager.GetProfile().GetColor(ChangeKind.AlternateBackgroundColor));
+        styleArgs[3] = ColorToHtml(DiaryDocumentManager.GetProfile().GetColor(ChangeKind.HeaderColor));
+        styleArgs[4] = ColorToHtml(DiaryDocumentManager.GetProfile().GetColor(ChangeKind.FontColor));
         styleArgs[5] = DiaryDocumentManager.GetProfile().GetFont(ChangeKind.MainFont).SizeInPoints;
         styleArgs[6] = DiaryDocumentManager.GetProfile().GetFont(ChangeKind.MainFont).Name;
         // The style template takes seven placeholders in this order: border, background, alternate
@@ -99,7 +98,7 @@ public sealed class DiaryReportRenderer : HtmlReportBase
             StringBuilder oneDayBuilder = new StringBuilder();
             bool isDayNotEmpty = false;
 
-            DayRecord Day = account.Entries().FindDay(day);
+            DayRecord Day = account.Entries().Find(day);
 
             // A day is rendered only when a record exists and either it reports no data or the
             // caller asked for empty days; the same isIncludeEmptyDays flag also forces every
@@ -113,27 +112,28 @@ public sealed class DiaryReportRenderer : HtmlReportBase
                     isDayNotEmpty = true;
                     columns = DiaryDocumentManager.GetProfile().GetColumnList(ChangeKind.NutrientColumns);
 
-                    oneDayBuilder.Append(HtmlTemplates.Get(Resources2.ResolveString(475938563)));
-                    oneDayBuilder.Append(HtmlTemplates.Get(Resources2.ResolveString(475938615)));
+                    oneDayBuilder.Append(HtmlTemplates.GetTemplate(Resources2.ResolveString(475938563)));
+                    oneDayBuilder.Append(HtmlTemplates.GetTemplate(Resources2.ResolveString(475938615)));
                     // The header row uses width 15 for the first named column and width 10 for
                     // each nutrient column, each nutrient heading being its name followed by its
                     // unit.
-                    oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475938605)), Resources2.ResolveString(475923633)));
-                    oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475938756)), 15, Resources2.ResolveString(475923646)));
+                    oneDayBuilder.Append(string.Format(HtmlTemplates.GetTemplate(Resources2.ResolveString(475938605)), Resources2.ResolveString(475923633)));
+                    oneDayBuilder.Append(string.Format(HtmlTemplates.GetTemplate(Resources2.ResolveString(475938756)), 15, Resources2.ResolveString(475923646)));
                     for (int col = 3; col < columns.Count; col++)
                     {
                         Metric2 metric = (Metric2)Metric2.Metrics.FindByKey(columns.GetId(col));
-                        oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475938756)), 10,
+                        if (columnList != null && columnList.Contains(metric)) continue;
+                        oneDayBuilder.Append(string.Format(HtmlTemplates.GetTemplate(Resources2.ResolveString(475938756)), 10,
                             string.Concat(metric.GetDisplayName(), Resources2.ResolveString(475938787), metric.GetTrait().GetDisplayName(), Resources2.ResolveString(475926759))));
                     }
-                    oneDayBuilder.Append(HtmlTemplates.Get(Resources2.ResolveString(475938799)));
+                    oneDayBuilder.Append(HtmlTemplates.GetTemplate(Resources2.ResolveString(475938799)));
 
                     foreach (EntryCategory category in DiaryDocumentManager.GetActiveDocument().GetCategories())
                     {
                         // A category heading spans columns.Count - 1 cells, and every category is
                         // listed even when it holds no entries for this day; its subtotal row is
                         // still written.
-                        oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475938695)), columns.Count - 1, category.GetDisplayName()));
+                        oneDayBuilder.Append(string.Format(HtmlTemplates.GetTemplate(Resources2.ResolveString(475938695)), columns.Count - 1, category.GetDisplayName()));
                         foreach (ActivityEntry entry in Day.GetTransactions())
                         {
                             // Entries are matched to categories by reference, so an entry whose
@@ -141,40 +141,43 @@ public sealed class DiaryReportRenderer : HtmlReportBase
                             // table.
                             if (entry.GetCategory() == category)
                             {
-                                oneDayBuilder.Append(HtmlTemplates.Get(Resources2.ResolveString(475938751)));
-                                oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475938389)), EncodeText(entry.GetNotes())));
-                                oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475938380)),
+                                oneDayBuilder.Append(HtmlTemplates.GetTemplate(Resources2.ResolveString(475938751)));
+                                oneDayBuilder.Append(string.Format(HtmlTemplates.GetTemplate(Resources2.ResolveString(475938389)), EncodeText(entry.GetNotes())));
+                                oneDayBuilder.Append(string.Format(HtmlTemplates.GetTemplate(Resources2.ResolveString(475938380)),
                                     FormatValue(entry.GetAmount(), Amount.FromName(entry.GetUnit()))));
                                 for (int col = 3; col < columns.Count; col++)
                                 {
                                     Metric2 metric = (Metric2)Metric2.Metrics.FindByKey(columns.GetId(col));
-                                    oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475938411)),
+                                    if (columnList != null && columnList.Contains(metric)) continue;
+                                    oneDayBuilder.Append(string.Format(HtmlTemplates.GetTemplate(Resources2.ResolveString(475938411)),
                                         FormatValue(entry.GetDetails().GetValue(metric), valueFormat)));
                                 }
-                                oneDayBuilder.Append(HtmlTemplates.Get(Resources2.ResolveString(475938306)));
+                                oneDayBuilder.Append(HtmlTemplates.GetTemplate(Resources2.ResolveString(475938306)));
                             }
                         }
 
-                        oneDayBuilder.Append(HtmlTemplates.Get(Resources2.ResolveString(475938362)));
+                        oneDayBuilder.Append(HtmlTemplates.GetTemplate(Resources2.ResolveString(475938362)));
                         for (int col = 3; col < columns.Count; col++)
                         {
                             Metric2 metric = (Metric2)Metric2.Metrics.FindByKey(columns.GetId(col));
-                            oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475938515)),
+                            if (columnList != null && columnList.Contains(metric)) continue;
+                            oneDayBuilder.Append(string.Format(HtmlTemplates.GetTemplate(Resources2.ResolveString(475938515)),
                                 FormatValue(Day.GetTotals().GetCategoryTotal(category).GetValue(metric), valueFormat)));
                         }
-                        oneDayBuilder.Append(HtmlTemplates.Get(Resources2.ResolveString(475938501)));
+                        oneDayBuilder.Append(HtmlTemplates.GetTemplate(Resources2.ResolveString(475938501)));
                     }
 
                     // Итоги
-                    oneDayBuilder.Append(HtmlTemplates.Get(Resources2.ResolveString(475938558)));
+                    oneDayBuilder.Append(HtmlTemplates.GetTemplate(Resources2.ResolveString(475938558)));
                     for (int col = 3; col < columns.Count; col++)
                     {
                         Metric2 metric = (Metric2)Metric2.Metrics.FindByKey(columns.GetId(col));
-                        oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475938449)),
+                        if (columnList != null && columnList.Contains(metric)) continue;
+                        oneDayBuilder.Append(string.Format(HtmlTemplates.GetTemplate(Resources2.ResolveString(475938449)),
                             FormatValue(Day.GetTotals().GetTotal().GetValue(metric), valueFormat)));
                     }
-                    oneDayBuilder.Append(HtmlTemplates.Get(Resources2.ResolveString(475938436)));
-                    oneDayBuilder.Append(HtmlTemplates.Get(Resources2.ResolveString(475938493)));
+                    oneDayBuilder.Append(HtmlTemplates.GetTemplate(Resources2.ResolveString(475938436)));
+                    oneDayBuilder.Append(HtmlTemplates.GetTemplate(Resources2.ResolveString(475938493)));
                 }
 
                 if (isShowEnergy && (Day.GetTransactions().Count() > 0 || isIncludeEmptyDays))
@@ -212,12 +215,12 @@ public sealed class DiaryReportRenderer : HtmlReportBase
                     Aggregator overall = Day.GetTotals().GetTotal();
                     NutrientSummary summary = overall.GetSummary();
 
-                    oneDayBuilder.Append(HtmlTemplates.Get(Resources2.ResolveString(475938131)));
-                    oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475938119)),
+                    oneDayBuilder.Append(HtmlTemplates.GetTemplate(Resources2.ResolveString(475938131)));
+                    oneDayBuilder.Append(string.Format(HtmlTemplates.GetTemplate(Resources2.ResolveString(475938119)),
                         sF, ptActivity, ptEat, ptFactor, sSF));
                     // The four nutrient shares are rounded to whole numbers before the suffix is
                     // added; the four account rates are shown as returned.
-                    oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475938170)),
+                    oneDayBuilder.Append(string.Format(HtmlTemplates.GetTemplate(Resources2.ResolveString(475938170)),
                         System.Math.Round(summary.GetSecondaryShare()) + Resources2.ResolveString(475938069),
                         System.Math.Round(summary.GetTertiaryShare()) + Resources2.ResolveString(475938069),
                         System.Math.Round(summary.GetPrimaryShare()) + Resources2.ResolveString(475938069),
@@ -226,13 +229,13 @@ public sealed class DiaryReportRenderer : HtmlReportBase
                         account.HalfRate() + Resources2.ResolveString(475938069),
                         account.ThirdRate() + Resources2.ResolveString(475938069),
                         account.WeeklyRate() + Resources2.ResolveString(475938069)));
-                    oneDayBuilder.Append(HtmlTemplates.Get(Resources2.ResolveString(475938077)));
+                    oneDayBuilder.Append(HtmlTemplates.GetTemplate(Resources2.ResolveString(475938077)));
                 }
 
                 if (isShowNutrients && (Day.GetTransactions().Count() > 0 || isIncludeEmptyDays))
                 {
                     isDayNotEmpty = true;
-                    oneDayBuilder.Append(HtmlTemplates.Get(Resources2.ResolveString(475938099)));
+                    oneDayBuilder.Append(HtmlTemplates.GetTemplate(Resources2.ResolveString(475938099)));
                     Aggregator dayTotals = Day.GetTotals().GetTotal();
                     foreach (Metric2 metric in Metric2.Metrics)
                     {
@@ -273,11 +276,11 @@ public sealed class DiaryReportRenderer : HtmlReportBase
                                     cssClass = Resources2.ResolveString(475938248);
                             }
                         }
-                        oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475938302)),
+                        oneDayBuilder.Append(string.Format(HtmlTemplates.GetTemplate(Resources2.ResolveString(475938302)),
                             metric.GetDisplayName(), FormatValue(value, valueFormat), metric.GetTrait().GetDisplayName(),
                             normText, cssClass, normPercentText, targetText, targetPercentText));
                     }
-                    oneDayBuilder.Append(HtmlTemplates.Get(Resources2.ResolveString(475938196)));
+                    oneDayBuilder.Append(HtmlTemplates.GetTemplate(Resources2.ResolveString(475938196)));
                 }
 
                 if (isShowWater && (Day.GetTransfers().GetCount() > 0 || isIncludeEmptyDays))
@@ -285,24 +288,24 @@ public sealed class DiaryReportRenderer : HtmlReportBase
                     isDayNotEmpty = true;
                     columns = DiaryDocumentManager.GetProfile().GetColumnList(ChangeKind.WaterColumns);
 
-                    oneDayBuilder.Append(HtmlTemplates.Get(Resources2.ResolveString(475938227)));
-                    oneDayBuilder.Append(HtmlTemplates.Get(Resources2.ResolveString(475938219)));
-                    oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475937861)), Resources2.ResolveString(475927922)));
-                    oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475937888)), 15, Resources2.ResolveString(475924705)));
+                    oneDayBuilder.Append(HtmlTemplates.GetTemplate(Resources2.ResolveString(475938227)));
+                    oneDayBuilder.Append(HtmlTemplates.GetTemplate(Resources2.ResolveString(475938219)));
+                    oneDayBuilder.Append(string.Format(HtmlTemplates.GetTemplate(Resources2.ResolveString(475937861)), Resources2.ResolveString(475927922)));
+                    oneDayBuilder.Append(string.Format(HtmlTemplates.GetTemplate(Resources2.ResolveString(475937888)), 15, Resources2.ResolveString(475924705)));
                     // Water columns start at index 2, unlike the nutrient columns at 3, and each
                     // id is cast to FoodCategory, so a column id that does not resolve throws.
                     for (int col = 2; col < columns.Count; col++)
                     {
                         FoodCategory category = (FoodCategory)FoodCategory.Registry.FindByKey(columns.GetId(col));
-                        oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475937888)), 10, category.GetDisplayName()));
+                        oneDayBuilder.Append(string.Format(HtmlTemplates.GetTemplate(Resources2.ResolveString(475937888)), 10, category.GetDisplayName()));
                     }
-                    oneDayBuilder.Append(HtmlTemplates.Get(Resources2.ResolveString(475937795)));
+                    oneDayBuilder.Append(HtmlTemplates.GetTemplate(Resources2.ResolveString(475937795)));
 
                     foreach (CellFormat cell in Day.GetTransfers())
                     {
-                        oneDayBuilder.Append(HtmlTemplates.Get(Resources2.ResolveString(475937855)));
-                        oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475938009)), EncodeText(cell.GetPrefix())));
-                        oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475938036)), FormatValue(cell.GetAmount())));
+                        oneDayBuilder.Append(HtmlTemplates.GetTemplate(Resources2.ResolveString(475937855)));
+                        oneDayBuilder.Append(string.Format(HtmlTemplates.GetTemplate(Resources2.ResolveString(475938009)), EncodeText(cell.GetPrefix())));
+                        oneDayBuilder.Append(string.Format(HtmlTemplates.GetTemplate(Resources2.ResolveString(475938036)), FormatValue(cell.GetAmount())));
                         for (int col = 2; col < columns.Count; col++)
                         {
                             FoodCategory category = (FoodCategory)FoodCategory.Registry.FindByKey(columns.GetId(col));
@@ -310,27 +313,27 @@ public sealed class DiaryReportRenderer : HtmlReportBase
                             // cell; a category not matched here writes no cell, which would leave
                             // that row shorter than the header.
                             if (category == FoodCategory.Standard)
-                                oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475937943)),
+                                oneDayBuilder.Append(string.Format(HtmlTemplates.GetTemplate(Resources2.ResolveString(475937943)),
                                     FormatValue(cell.GetComputedAmount(), valueFormat)));
                             else if (category == FoodCategory.Metric)
-                                oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475937943)),
+                                oneDayBuilder.Append(string.Format(HtmlTemplates.GetTemplate(Resources2.ResolveString(475937943)),
                                     FormatValue(cell.GetSecondaryAmount(), valueFormat, Amount.FromName(cell.GetSecondaryUnit()))));
                             else if (category == FoodCategory.Unknown)
-                                oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475937970)), cell.GetSuffix()));
+                                oneDayBuilder.Append(string.Format(HtmlTemplates.GetTemplate(Resources2.ResolveString(475937970)), cell.GetSuffix()));
                             else if (category == FoodCategory.Default)
-                                oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475937943)),
+                                oneDayBuilder.Append(string.Format(HtmlTemplates.GetTemplate(Resources2.ResolveString(475937943)),
                                     FormatValue(cell.GetMinimumAmount(), valueFormat)));
                             else if (category == FoodCategory.Other)
-                                oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475937943)),
+                                oneDayBuilder.Append(string.Format(HtmlTemplates.GetTemplate(Resources2.ResolveString(475937943)),
                                     FormatValue(cell.GetMaximumAmount(), valueFormat)));
                             else if (category == FoodCategory.Custom)
-                                oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475937943)),
+                                oneDayBuilder.Append(string.Format(HtmlTemplates.GetTemplate(Resources2.ResolveString(475937943)),
                                     FormatValue(cell.GetTertiaryAmount(), valueFormat, Amount.FromName(cell.GetTertiaryUnit()))));
                         }
-                        oneDayBuilder.Append(HtmlTemplates.Get(Resources2.ResolveString(475937965)));
+                        oneDayBuilder.Append(HtmlTemplates.GetTemplate(Resources2.ResolveString(475937965)));
                     }
 
-                    oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475937609)),
+                    oneDayBuilder.Append(string.Format(HtmlTemplates.GetTemplate(Resources2.ResolveString(475937609)),
                         FormatValue(Day.GetAccruedExpense(), valueFormat)));
                     for (int col = 2; col < columns.Count; col++)
                     {
@@ -338,19 +341,19 @@ public sealed class DiaryReportRenderer : HtmlReportBase
                         // In the totals row only the Standard column carries a value; every other
                         // column gets an empty cell so the row keeps the header's width.
                         if (category == FoodCategory.Standard)
-                            oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475937632)),
+                            oneDayBuilder.Append(string.Format(HtmlTemplates.GetTemplate(Resources2.ResolveString(475937632)),
                                 FormatValue(Day.GetAccruedIncome(), valueFormat)));
                         else
-                            oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475937567))));
+                            oneDayBuilder.Append(string.Format(HtmlTemplates.GetTemplate(Resources2.ResolveString(475937567))));
                     }
-                    oneDayBuilder.Append(HtmlTemplates.Get(Resources2.ResolveString(475937590)));
-                    oneDayBuilder.Append(HtmlTemplates.Get(Resources2.ResolveString(475937747)));
+                    oneDayBuilder.Append(HtmlTemplates.GetTemplate(Resources2.ResolveString(475937590)));
+                    oneDayBuilder.Append(HtmlTemplates.GetTemplate(Resources2.ResolveString(475937747)));
                 }
 
                 if (isShowMeasurements && (Day.GetBalances().GetCount() > 0 || isIncludeEmptyDays))
                 {
                     isDayNotEmpty = true;
-                    oneDayBuilder.Append(HtmlTemplates.Get(Resources2.ResolveString(475937733)));
+                    oneDayBuilder.Append(HtmlTemplates.GetTemplate(Resources2.ResolveString(475937733)));
                     // Every registered definition gets a row even when this day has no reading for
                     // it; a missing value stays ScaleFactor with no unit.
                     foreach (Definition definition in Definition.Registry)
@@ -397,24 +400,24 @@ public sealed class DiaryReportRenderer : HtmlReportBase
                         if (previousDay != null)
                         {
                             if (hasDifference)
-                                oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475937790)),
+                                oneDayBuilder.Append(string.Format(HtmlTemplates.GetTemplate(Resources2.ResolveString(475937790)),
                                     definition.GetDisplayName(), FormatValue(currentValue, currentUnit), FormatValue(previousValue, previousUnit),
                                     string.Format(Resources2.ResolveString(475928016), previousDay.GetDate()),
                                     string.Format(valueFormat, difference) + Resources2.ResolveString(475928527) + currentUnit.GetDisplayName()));
                             else
-                                oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475937790)),
+                                oneDayBuilder.Append(string.Format(HtmlTemplates.GetTemplate(Resources2.ResolveString(475937790)),
                                     definition.GetDisplayName(), FormatValue(currentValue, currentUnit), FormatValue(previousValue, previousUnit),
                                     string.Format(Resources2.ResolveString(475928016), previousDay.GetDate()),
                                     Resources2.ResolveString(475938627)));
                         }
                         else
                         {
-                            oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475937790)),
+                            oneDayBuilder.Append(string.Format(HtmlTemplates.GetTemplate(Resources2.ResolveString(475937790)),
                                 definition.GetDisplayName(), FormatValue(currentValue, currentUnit), FormatValue(previousValue, previousUnit),
                                 Resources2.ResolveString(475938627), Resources2.ResolveString(475938627)));
                         }
                     }
-                    oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475937680)), Day.GetAccruedIncome()));
+                    oneDayBuilder.Append(string.Format(HtmlTemplates.GetTemplate(Resources2.ResolveString(475937680)), Day.GetAccruedIncome()));
                 }
 
                 // A note made only of whitespace counts as empty.
@@ -433,7 +436,7 @@ public sealed class DiaryReportRenderer : HtmlReportBase
                         noteText = noteText.Replace(Resources2.ResolveString(475937718), Resources2.ResolveString(475937725));
                         noteText = noteText.Replace(Resources2.ResolveString(475924696), Resources2.ResolveString(475937362));
                     }
-                    oneDayBuilder.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475937387)), noteText));
+                    oneDayBuilder.Append(string.Format(HtmlTemplates.GetTemplate(Resources2.ResolveString(475937387)), noteText));
                 }
             }
 
@@ -442,7 +445,7 @@ public sealed class DiaryReportRenderer : HtmlReportBase
             {
                 // Each day block starts with a heading carrying the account name, the report title
                 // and the formatted date.
-                MainDairies.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475937301)), account.Name(), _ReportParams.GetTitle(),
+                MainDairies.Append(string.Format(HtmlTemplates.GetTemplate(Resources2.ResolveString(475937301)), account.Name(), _ReportParams.GetTitle(),
                     string.Format(Resources2.ResolveString(475928016), day)));
                 MainDairies.Append(oneDayBuilder.ToString());
                 IsAnyBodyAdd = true;
@@ -456,9 +459,9 @@ public sealed class DiaryReportRenderer : HtmlReportBase
                 // passes false.
                 if (_ReportParams.GetIncludeEmptyDays())
                 {
-                    MainDairies.Append(string.Format(HtmlTemplates.Get(Resources2.ResolveString(475937301)), account.Name(), _ReportParams.GetTitle(),
+                    MainDairies.Append(string.Format(HtmlTemplates.GetTemplate(Resources2.ResolveString(475937301)), account.Name(), _ReportParams.GetTitle(),
                         string.Format(Resources2.ResolveString(475928016), day)));
-                    MainDairies.Append(HtmlTemplates.Get(Resources2.ResolveString(475937285)));
+                    MainDairies.Append(HtmlTemplates.GetTemplate(Resources2.ResolveString(475937285)));
                     IsAnyBodyAdd = true;
                 }
             }
@@ -469,7 +472,7 @@ public sealed class DiaryReportRenderer : HtmlReportBase
 
         // Пустой вывод
         if (!IsAnyBodyAdd)
-            MainDairies.Append(HtmlTemplates.Get(Resources2.ResolveString(475937329)));
+            MainDairies.Append(HtmlTemplates.GetTemplate(Resources2.ResolveString(475937329)));
 
         // The final page fills the help template with a fixed value, the styled header and the
         // collected day blocks, in that order.

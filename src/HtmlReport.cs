@@ -18,16 +18,16 @@ public sealed class HtmlReport : HtmlReportBase, IComparer
 	}
 	
 	/// <summary>
-	/// Does nothing when no document is open. The generated HTML is kept in clq as well as shown in
+	/// Does nothing when no document is open. The generated HTML is kept in ReportHtml as well as shown in
 	/// the browser.
 	/// </summary>
-	public override void cls(WebBrowser browser)
+	public override void RenderToBrowser(WebBrowser browser)
 	{
 		if (DiaryDocumentManager.GetActiveDocument() != null)
 		{
 			Account account = DiaryDocumentManager.GetActiveDocument().GetCurrentAccount();
-			this.clq = BuildHtml(account, options.GetStartDate(), options.GetEndDate(), options.GetMetric());
-			browser.DocumentText = this.clq;
+			this.ReportHtml = BuildHtml(account, options.GetStartDate(), options.GetEndDate(), options.GetMetric());
+			browser.DocumentText = this.ReportHtml;
 		}
 	}
 	
@@ -41,10 +41,10 @@ public sealed class HtmlReport : HtmlReportBase, IComparer
 		StringBuilder html = new StringBuilder();
 		// The number format is assembled from the profile around a fixed prefix and suffix, then
 		// applied to each food's total below.
-		string valueFormat = Resources2.ResolveString(475924672) + DiaryDocumentManager.GetProfile().dya(ChangeKind.NumberFormat) + Resources2.ResolveString(475924685);
-		clr(Resources2.ResolveString(475936769));
-		string template = HtmlTemplates.bmh(Resources2.ResolveString(475938663));
-		string style = String.Format(template, new object[]{clr(DiaryDocumentManager.GetProfile().dyf(ChangeKind.Caption)),clr(DiaryDocumentManager.GetProfile().dyf(ChangeKind.ValueCell)),clr(DiaryDocumentManager.GetProfile().dyf(ChangeKind.Plain)),clr(DiaryDocumentManager.GetProfile().dyf(ChangeKind.apq)),clr(DiaryDocumentManager.GetProfile().dyf(ChangeKind.apt)),DiaryDocumentManager.GetProfile().dyg(ChangeKind.MainFont).SizeInPoints,DiaryDocumentManager.GetProfile().dyg(ChangeKind.MainFont).Name});
+		string valueFormat = Resources2.ResolveString(475924672) + DiaryDocumentManager.GetProfile().GetString(ChangeKind.NumberFormat) + Resources2.ResolveString(475924685);
+		SetReportTitle(Resources2.ResolveString(475936769));
+		string template = HtmlTemplates.GetTemplate(Resources2.ResolveString(475938663));
+		string style = String.Format(template, new object[]{ColorToHtml(DiaryDocumentManager.GetProfile().GetColor(ChangeKind.Caption)),ColorToHtml(DiaryDocumentManager.GetProfile().GetColor(ChangeKind.ValueCell)),ColorToHtml(DiaryDocumentManager.GetProfile().GetColor(ChangeKind.Plain)),ColorToHtml(DiaryDocumentManager.GetProfile().GetColor(ChangeKind.apq)),ColorToHtml(DiaryDocumentManager.GetProfile().GetColor(ChangeKind.apt)),DiaryDocumentManager.GetProfile().GetFont(ChangeKind.MainFont).SizeInPoints,DiaryDocumentManager.GetProfile().GetFont(ChangeKind.MainFont).Name});
 		style = style.Replace(Resources2.ResolveString(475938579), Resources2.ResolveString(475938587));
 		style = style.Replace(Resources2.ResolveString(475926759), Resources2.ResolveString(475924685));
 		System.Collections.Hashtable groups = new System.Collections.Hashtable();
@@ -85,8 +85,8 @@ public sealed class HtmlReport : HtmlReportBase, IComparer
 		// sortMetric must be set before Sort, because Compare reads it.
 		sortMetric = metric;
 		sortedGroups.Sort(this);
-		html.Append(String.Format(HtmlTemplates.bmh(Resources2.ResolveString(475922615)), String.Format(options.GetTitle() + Resources2.ResolveString(475936830), account.Name(), from, to)));
-		html.Append(String.Format(HtmlTemplates.bmh(Resources2.ResolveString(475936984)), metric.GetDisplayName() + Resources2.ResolveString(475938787) + metric.GetTrait().GetDisplayName() + Resources2.ResolveString(475926759), Resources2.ResolveString(475938069)));
+		html.Append(String.Format(HtmlTemplates.GetTemplate(Resources2.ResolveString(475922615)), String.Format(options.GetTitle() + Resources2.ResolveString(475936830), account.Name(), from, to)));
+		html.Append(String.Format(HtmlTemplates.GetTemplate(Resources2.ResolveString(475936984)), metric.GetDisplayName() + Resources2.ResolveString(475938787) + metric.GetTrait().GetDisplayName() + Resources2.ResolveString(475926759), Resources2.ResolveString(475938069)));
 		foreach (GroupTotals group in sortedGroups)
 		{
 			// Groups whose food id cannot be resolved in the active document are left out of the
@@ -98,12 +98,12 @@ public sealed class HtmlReport : HtmlReportBase, IComparer
 				// A total equal to ScaleFactor is shown with the placeholder text in both columns
 				// instead of a number and a share.
 				if (group.Totals.GetValue(metric) == DiaryDocumentManager.ScaleFactor)
-					html.Append(String.Format(HtmlTemplates.bmh(Resources2.ResolveString(475936975)), food.GetName(), Resources2.ResolveString(475938627), Resources2.ResolveString(475938627)));
+					html.Append(String.Format(HtmlTemplates.GetTemplate(Resources2.ResolveString(475936975)), food.GetName(), Resources2.ResolveString(475938627), Resources2.ResolveString(475938627)));
 				else
-					html.Append(String.Format(HtmlTemplates.bmh(Resources2.ResolveString(475936975)), food.GetName(), String.Format(valueFormat, group.Totals.GetValue(metric)), String.Format(Resources2.ResolveString(475937018), group.Totals.GetValue(metric) * 100.0f / totals.GetValue(metric))));
+					html.Append(String.Format(HtmlTemplates.GetTemplate(Resources2.ResolveString(475936975)), food.GetName(), String.Format(valueFormat, group.Totals.GetValue(metric)), String.Format(Resources2.ResolveString(475937018), group.Totals.GetValue(metric) * 100.0f / totals.GetValue(metric))));
 			}
 		}
-		html.Append(HtmlTemplates.bmh(Resources2.ResolveString(475936997)));
+		html.Append(HtmlTemplates.GetTemplate(Resources2.ResolveString(475936997)));
 		string result = String.Format(DiaryDocumentManager.GetHelpManager().GetTemplate(Resources2.ResolveString(475937314)), Resources2.ResolveString(475928962), style, html.ToString());
 		return result;
 	}

@@ -28,8 +28,8 @@ public sealed class ScheduleHtmlRenderer : HtmlReportBase, DayVisitor
             Account c = DiaryDocumentManager.GetActiveDocument().GetCurrentAccount();
             // The relatedStatistics passed here is ignored. BuildReportHtml rebuilds that list
             // from pkg before it reads it.
-            this.graphHtmlDoc = this.BuildReportHtml(c, pkg.StartDate(), pkg.EndDate(), pkg.Period(), (IList)relatedStatistics);
-            viewer.DocumentText = graphHtmlDoc;
+            this.ReportHtml = this.BuildReportHtml(c, pkg.StartDate(), pkg.EndDate(), pkg.Period(), (IList)relatedStatistics);
+            viewer.DocumentText = ReportHtml;
         }
     }
 

@@ -23,8 +23,8 @@ public sealed class TableHtmlRenderer : HtmlReportBase
             Account account = DiaryDocumentManager.GetActiveDocument().GetCurrentAccount();
             // The metrics field passed here is ignored, because BuildTableHtml rebuilds it from
             // the profile.
-            this.graphHtmlDoc = this.BuildTableHtml(account, metrics);
-            viewer.DocumentText = graphHtmlDoc;
+            this.ReportHtml = this.BuildTableHtml(account, metrics);
+            viewer.DocumentText = ReportHtml;
         }
     }
 
