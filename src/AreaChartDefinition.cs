@@ -11,7 +11,7 @@ public sealed class AreaChartDefinition : ProfileData
     public AreaChartDefinition()
     {
         // 显示名称
-        Name = "Income and Outlay Piechart";
+        Name("Income and Outlay Piechart");
         // 设置支持的申报期间
         SetRange(LookupItem.Snack);
         SetDisplayMode(DisplayMode.Compact);

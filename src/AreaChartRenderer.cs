@@ -38,7 +38,7 @@ public sealed class AreaChartRenderer : ReportFormatter, DayVisitor
         // 开启账簿
         Account ledger = DiaryDocumentManager.GetActiveDocument().GetCurrentAccount();
         // 绘制方式，在绘制图时供参考
-        BarRendererBase currency = graphParam.GetDisplayMode().Handler;
+        BarRendererBase currency = graphParam.GetDisplayMode().Handler();
 
         // 纵坐标，即百分比
         AxisOptions valueAxis = new AxisOptions(AxisPosition.Left);
@@ -48,7 +48,7 @@ public sealed class AreaChartRenderer : ReportFormatter, DayVisitor
         valueAxis.SetTickSpacing(10);
         valueAxis.SetGridVisible(true);
         valueAxis.SetTitle("Label");
-        valueAxis.SetUnitText("");
+        valueAxis.SetSampleText("");
         ChartModel valueField = new ChartModel(valueAxis, currency);
 
         // 设置每一栏的颜色及目标
@@ -59,9 +59,9 @@ public sealed class AreaChartRenderer : ReportFormatter, DayVisitor
         ioTotalAmount = 0.0f;
         foreach (EntryCategory iem in DiaryDocumentManager.GetActiveDocument().GetCategories())
         {
-            series[iem.GetIndex()] = new ChartSeries(iem.GetName());
+            series[iem.GetIndex()] = new ChartSeries(iem.GetDisplayName());
             // Colors repeat when there are more categories than palette entries.
-            series[iem.GetIndex()].SetColor(DiaryDocumentManager.GetProfile().GetColors()[iem.GetIndex() % DiaryDocumentManager.GetProfile().GetColors().Length]);
+            series[iem.GetIndex()].SetStyle(DiaryDocumentManager.GetProfile().GetColors()[iem.GetIndex() % DiaryDocumentManager.GetProfile().GetColors().Length]);
             valueField.AddSeries(series[iem.GetIndex()]);
             totalAmount[iem.GetIndex()] = 0.0f;
         }
@@ -83,16 +83,16 @@ public sealed class AreaChartRenderer : ReportFormatter, DayVisitor
         indexAxis.Maximum = (double)(stopDrawingDay - 1) + 0.5;
         indexAxis.SetTickSpacing(1);
         indexAxis.SetTitle("Date");
-        indexAxis.SetFormatter(new AxisFormatter(FormatTick));
-        indexAxis.SetUnitText(DateTime.Now + " Label");
+        indexAxis.SetLabelFormatter(new AxisFormatter(FormatTick));
+        indexAxis.SetSampleText(DateTime.Now + " Label");
         indexAxis.SetGridVisible(true);
 
         graphObject.Clear();
         graphObject.SetIndexAxis(indexAxis);
         graphObject.AddModel(valueField);
         graphObject.SetMargins(new Insets(10, 10, 10, 10));
-        graphObject.SetTitle(string.Format("REM Multi Range Piechart Comparator: {0} from {1} between {2} and {3} at {4}", graphParam.Name, ledger.Name, startTime, stopTime, graphParam.GetPeriod().GetLabel()));
-        graphObject.SetReady(true);
+        graphObject.SetTitle(string.Format("REM Multi Range Piechart Comparator: {0} from {1} between {2} and {3} at {4}", graphParam.Name(), ledger.Name(), startTime, stopTime, graphParam.GetPeriod().GetDisplayName()));
+        graphObject.SetLegendVisible(true);
     }
 
     // <<IDrawDocumentCirculator>>
@@ -119,14 +119,14 @@ public sealed class AreaChartRenderer : ReportFormatter, DayVisitor
     /// 做完一次周期性的统计后，整理本次结果
     /// </summary>
     /// <param name="atDate">经历的日期</param>
-    /// <param name="dataAdded">在本次周期性中是否有数据被更改</param>
-    public void ApplyPercentages(DateTime atDate, bool dataAdded)
+    /// <param name="isEmpty">本期间没有日记帐</param>
+    public void ApplyPercentages(DateTime atDate, bool isEmpty)
     {
         foreach (EntryCategory iem in DiaryDocumentManager.GetActiveDocument().GetCategories())
         {
             // Every period appends exactly one point to each series, which keeps them aligned with
             // the axis indices.
-            if (dataAdded == false)
+            if (isEmpty)
                 // 这个日期没有有效的数据，柱子应该消失
                 series[iem.GetIndex()].AddEmpty();
             else if (ioTotalAmount == 0.0f)
@@ -149,7 +149,7 @@ public sealed class AreaChartRenderer : ReportFormatter, DayVisitor
     public override string GetRowText(BarGroup graphObject, int time)
     {
         string timeDesc = FormatPeriodRange(time, startTime, stopTime, graphParam.GetPeriod());
-        return string.Format("{0}\n{1:f0}%\n{2}", graphObject.GetName(), graphObject.GetItem(time).GetValue(), timeDesc);
+        return string.Format("{0}\n{1:f0}%\n{2}", graphObject.GetName(), graphObject.GetSegment(time).GetValue(), timeDesc);
     }
 
     /// <summary>

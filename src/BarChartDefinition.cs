@@ -11,7 +11,7 @@ public sealed class BarChartDefinition : ProfileData
     public BarChartDefinition()
     {
         // 显示名称
-        Name = "Multiple-Range Piechart Comparator";
+        Name("Multiple-Range Piechart Comparator");
         // 设置支持的申报期间
         SetRange(LookupItem.Snack);
         SetDisplayMode(DisplayMode.Compact);

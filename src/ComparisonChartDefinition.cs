@@ -31,11 +31,9 @@ public sealed class ComparisonChartDefinition : RecordBase
     }
 
     // << iml >>
-    public string Name
-    {
-        get { return graphName; }
-        set { graphName = value; }
-    }
+    public override string Name() { return graphName; }
+
+    public void Name(string value) { graphName = value; }
 
     public bool CanRename
     {
@@ -125,15 +123,15 @@ public sealed class ComparisonChartDefinition : RecordBase
         }
     }
 
-    public void WriteXml(System.Xml.XmlWriter writer)
+    public override void WriteXml(System.Xml.XmlWriter writer)
     {
         writer.WriteStartElement("CompareRanges");
         writer.WriteElementString("Label", graphName);
-        writer.WriteElementString("Period", reportRange.GetCode());
+        writer.WriteElementString("Period", reportRange.GetKey());
         // Only the date part is written, so the time of day is lost on save.
         writer.WriteElementString("StartDate", string.Format("{0:yyyy-MM-dd}", piechartStartDate));
         writer.WriteElementString("StopDate", string.Format("{0:yyyy-MM-dd}", piechartStopDate));
-        writer.WriteElementString("Span", horizontalTickSpan.GetCode());
+        writer.WriteElementString("Span", horizontalTickSpan.GetKey());
         string accounts = string.Empty;
         for (int i = 0; i < accountList.Count; ++i)
         {
@@ -153,7 +151,7 @@ public sealed class ComparisonChartDefinition : RecordBase
         return graphName;
     }
 
-    public Control CreateView(ProfileHost mainWindow)
+    public Control CreateEditor(ProfileHost mainWindow)
     {
         mainWnd = mainWindow;
         EventEditorControl pieChart = new EventEditorControl(mainWindow, this);

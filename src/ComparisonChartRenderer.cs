@@ -61,7 +61,7 @@ public sealed class ComparisonChartRenderer : ReportFormatter, DayVisitor
         totalCount = new float[cmpRanges.Count];
         totalCount2 = new int[cmpRanges.Count];
         int temp = 0;
-        // temp follows the order of cmpRanges. AccumulateValues and ApplyAverages walk the same
+        // temp follows the order of cmpRanges. AccumulateValues and ApplyPercentages walk the same
         // list to index pieStyle and the totals.
         foreach (Metric iem in cmpRanges)
         {
@@ -81,7 +81,7 @@ public sealed class ComparisonChartRenderer : ReportFormatter, DayVisitor
                 axis.SetTickSpacing(1);
                 axis.SetGridVisible(false);
                 axis.SetTitle(iem.GetUnit().GetDisplayName());
-                axis.SetUnitText("");
+                axis.SetSampleText("");
                 field = new ChartModel(axis, new DetailedHandler());
                 // 筹办成功，注册它
                 rangeStyle.Add(iem.GetUnit().GetDisplayName(), field);
@@ -91,7 +91,7 @@ public sealed class ComparisonChartRenderer : ReportFormatter, DayVisitor
             // 设置饼状图的目标值，就是将多少成员添加到这个饼状图里
             pieStyle[temp] = new ChartSeries(iem.ToString());
             // 设置颜色
-            pieStyle[temp].SetColor(DiaryDocumentManager.GetProfile().GetColors()[pieNo % (DiaryDocumentManager.GetProfile().GetColors().Length)]);
+            pieStyle[temp].SetStyle(DiaryDocumentManager.GetProfile().GetColors()[pieNo % (DiaryDocumentManager.GetProfile().GetColors().Length)]);
             ++pieNo;
             // 类型，柱还是线
             if (iem.GetKind() == DataSource.FieldKindFour)
@@ -114,8 +114,8 @@ public sealed class ComparisonChartRenderer : ReportFormatter, DayVisitor
         timeIndexAxis.Maximum = (double)(stopDrawingDay - 1) + 0.5;
         timeIndexAxis.SetTickSpacing(1);
         timeIndexAxis.SetTitle("Date");
-        timeIndexAxis.SetFormatter(new AxisFormatter(FormatTick));
-        timeIndexAxis.SetUnitText(DateTime.Now + " Label");
+        timeIndexAxis.SetLabelFormatter(new AxisFormatter(FormatTick));
+        timeIndexAxis.SetSampleText(DateTime.Now + " Label");
         timeIndexAxis.SetGridVisible(true);
 
         graphObject.Clear();
@@ -132,8 +132,8 @@ public sealed class ComparisonChartRenderer : ReportFormatter, DayVisitor
             graphObject.AddModel(item);
         }
         graphObject.SetMargins(new Insets(10, 10, 10, 10));
-        graphObject.SetTitle(string.Format("REM Multi Range Piechart Comparator: {0} from {1} between {2} and {3} at {4}", graphParam.Name, ledger.Name, startTime, stopTime, graphParam.Period.GetLabel()));
-        graphObject.SetReady(true);
+        graphObject.SetTitle(string.Format("REM Multi Range Piechart Comparator: {0} from {1} between {2} and {3} at {4}", graphParam.Name(), ledger.Name(), startTime, stopTime, graphParam.Period.GetDisplayName()));
+        graphObject.SetLegendVisible(true);
     }
 
     // <<IDrawDocumentCirculator>>
@@ -173,15 +173,15 @@ public sealed class ComparisonChartRenderer : ReportFormatter, DayVisitor
     /// 做完一次周期性的统计后，整理本次结果
     /// </summary>
     /// <param name="atDate">经历的日期</param>
-    /// <param name="dataAdded">在本次周期性中是否有数据被更改</param>
-    public void ApplyAverages(DateTime atDate, bool dataAdded)
+    /// <param name="isEmpty">本期间没有日记帐</param>
+    public void ApplyPercentages(DateTime atDate, bool isEmpty)
     {
         int i = 0;
         foreach (Metric iterater in cmpRanges)
         {
             // Each range gets one point every period, so the series stay aligned with the axis
             // indices.
-            if (dataAdded == false)
+            if (isEmpty)
                 // 这个日期没有有效的数据，柱子应该消失
                 pieStyle[i].AddEmpty();
             else if ((totalCount2[i] == 0) || (totalCount[i] == 0))
@@ -209,20 +209,20 @@ public sealed class ComparisonChartRenderer : ReportFormatter, DayVisitor
     {
         string timeDesc = FormatPeriodRange(time, startTime, stopTime, graphParam.Period);
         // 右侧的刻度
-        double value = graphObject.GetItem(time).GetValue();
+        double value = graphObject.GetSegment(time).GetValue();
         if (value >= 10)
         {
             if (graphParam.Period.Equals(ItemType.Day))
-                return string.Format("{0}\n{1:f2}\n{2}\n10-10", graphObject.GetName(), graphObject.GetItem(time).GetValue(), timeDesc);
+                return string.Format("{0}\n{1:f2}\n{2}\n10-10", graphObject.GetName(), graphObject.GetSegment(time).GetValue(), timeDesc);
             else
-                return string.Format("{0}\n{1:f2}\n{2}\n15-30", graphObject.GetName(), graphObject.GetItem(time).GetValue(), timeDesc);
+                return string.Format("{0}\n{1:f2}\n{2}\n15-30", graphObject.GetName(), graphObject.GetSegment(time).GetValue(), timeDesc);
         }
         else
         {
             if (graphParam.Period.Equals(ItemType.Day))
-                return string.Format("{0}\n{1:f2}\n{2}\nyyyy-MM-dd", graphObject.GetName(), graphObject.GetItem(time).GetValue(), timeDesc);
+                return string.Format("{0}\n{1:f2}\n{2}\nyyyy-MM-dd", graphObject.GetName(), graphObject.GetSegment(time).GetValue(), timeDesc);
             else
-                return string.Format("{0}\n{1:f2}\n{2}\nyyyy-MM-dd", graphObject.GetName(), graphObject.GetItem(time).GetValue(), timeDesc);
+                return string.Format("{0}\n{1:f2}\n{2}\nyyyy-MM-dd", graphObject.GetName(), graphObject.GetSegment(time).GetValue(), timeDesc);
         }
     }
 

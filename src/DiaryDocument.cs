@@ -149,6 +149,10 @@ public sealed class DiaryDocument
 			foreach (MealPlan routine in routines)
 				routine.WriteXml(this, writer);
 			writer.WriteEndElement();
+			writer.WriteStartElement("Objectives");
+			foreach (RecordBase objective in objectives)
+				objective.WriteXml(writer);
+			writer.WriteEndElement();
 			foreach (Account account in accounts)
 				account.WriteXml(this, writer);
 			if (currentAccount != null)
@@ -177,6 +181,7 @@ public sealed class DiaryDocument
 	public void Load(string path)
 	{
 		accounts.Clear();
+		objectives.Clear();
 		currentAccount = null;
 		string current = null;
 		XmlTextReader reader = new XmlTextReader(path);
@@ -202,6 +207,11 @@ public sealed class DiaryDocument
 						Serving serving = new Serving();
 						serving.ReadXml(this, reader);
 						exercises.AddItem(serving);
+						break;
+					case "AccountsSearch":
+						ReportProfile table = new ReportProfile();
+						table.ReadXml(reader);
+						objectives.Add(table);
 						break;
 					case "Account":
 						Account account = new Account();

@@ -226,16 +226,16 @@ public sealed class EventEditorControl : System.Windows.Forms.UserControl, IProf
   public void LoadItem(RecordBase obj) {
     ComparisonChartDefinition objective = (ComparisonChartDefinition) obj;
     nameTextBox.Text = objective.Name();
-    statusComboBox.SelectedItem = objective.ChartKind();
+    statusComboBox.SelectedItem = objective.ChartKind;
     // The picker may adjust the stored range to fit the mode, so its result is written back to the
     // object straight away.
-    dateControl.ApplyModeWithRange(objective.ChartKind(), objective.StartDate(), objective.EndDate());
-    objective.StartDate(dateControl.GetRangeStart());
-    objective.EndDate(dateControl.GetRangeEnd());
-    typeComboBox.SelectedItem = objective.Period();
+    dateControl.ApplyModeWithRange(objective.ChartKind, objective.StartDate, objective.EndDate);
+    objective.StartDate = dateControl.GetRangeStart();
+    objective.EndDate = dateControl.GetRangeEnd();
+    typeComboBox.SelectedItem = objective.Period;
 
     ArrayList curFoodType = Metric.CreateAllMetrics();
-    ArrayList objFoodTypes = objective.Items();
+    ArrayList objFoodTypes = objective.Items;
 		
     foodTypes.Items.Clear();
     Hashtable selectedFTypes = new Hashtable();
@@ -266,16 +266,16 @@ public sealed class EventEditorControl : System.Windows.Forms.UserControl, IProf
     IList checkedFoodTypes = this.foodTypes.CheckedItems;
 		
 		objective.Name(this.nameTextBox.Text);
-		objective.ChartKind((LookupItem)this.statusComboBox.SelectedItem);
-		objective.StartDate(this.dateControl.GetRangeStart());
-		objective.EndDate(this.dateControl.GetRangeEnd());
-		objective.Period((ItemType)this.typeComboBox.SelectedItem);
+		objective.ChartKind = (LookupItem)this.statusComboBox.SelectedItem;
+		objective.StartDate = this.dateControl.GetRangeStart();
+		objective.EndDate = this.dateControl.GetRangeEnd();
+		objective.Period = (ItemType)this.typeComboBox.SelectedItem;
 
     // The item list is rebuilt from scratch, so the checked order in the list box becomes the
     // saved order.
-    objective.Items().Clear();
+    objective.Items.Clear();
 		foreach(Metric fType in checkedFoodTypes) {
-			objective.Items().Add(fType.GetSerializedKey());
+			objective.Items.Add(fType.GetSerializedKey());
     }
 	}
   #endregion

@@ -47,6 +47,14 @@ public sealed class FoodItem : ICloneable
 	public void SetName(string value) { name = value; }
 	public UnitCategory GetCategory() { return category; }
 	public void SetCategory(UnitCategory value) { category = value; }
+
+	/// <summary>
+	/// Adds value to the slot of this food's group in totals, which is indexed by UnitCategory.
+	/// </summary>
+	public void Distribute(ref float[] totals, float value)
+	{
+		totals[category.GetIndex()] += value;
+	}
 	public float GetServingSize() { return servingSize; }
 	public void SetServingSize(float value) { servingSize = value; }
 	public string GetServingUnit() { return servingUnit; }

@@ -12,7 +12,7 @@ public sealed class LineChartDefinition : ProfileData
     public LineChartDefinition()
     {
         // 显示名称
-        Name = "Single-Range Piechart";
+        Name("Single-Range Piechart");
         // 设置支持的申报期间
         SetRange(LookupItem.Snack);
         SetDisplayMode(DisplayMode.Compact);

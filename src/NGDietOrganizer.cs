@@ -67,7 +67,7 @@ public sealed class Profile : RecordBase
     /// <summary>
     /// Gets the name of the profile.
     /// </summary>
-    public string Name()
+    public override string Name()
     {
         return name;
     }
@@ -217,7 +217,7 @@ public sealed class Profile : RecordBase
     /// <summary>
     /// Saves the profile.
     /// </summary>
-    public void WriteXml(
+    public override void WriteXml(
         XmlWriter xmlWriter)
     {
         // Element names and formats here must match those read in ReadXml, or saved profiles will
@@ -253,7 +253,7 @@ public sealed class Profile : RecordBase
     /// <summary>
     /// Creates the formatter for this profile.
     /// </summary>
-    public ReportFormatter CreateFormatter()
+    public ReportFormatter CreateRenderer()
     {
         return new TimelineChartRenderer(this);
     }
@@ -544,37 +544,37 @@ public sealed class ProfileEditor : UserControl, IProfileEditor
     /// <summary>
     /// Fills the controls from the given data.
     /// </summary>
-    public void LoadFrom(
+    public void LoadItem(
         RecordBase item)
     {
         ProfileData data = (ProfileData)item;
 
         nameTextBox.Text          = data.Name();
         // Setting the kind first lets the range control switch mode before the dates are applied.
-        kindComboBox.SelectedItem = data.Kind();
+        kindComboBox.SelectedItem = data.GetRange();
         // The range control may adjust the stored dates to fit the kind, so the adjusted range is
         // written back into the data at once.
-        dateRangeControl.ApplyModeWithRange(data.Kind(), data.StartDate(), data.EndDate());
-        data.StartDate(dateRangeControl.GetRangeStart());
-        data.EndDate(dateRangeControl.GetRangeEnd());
-        typeComboBox.SelectedItem = data.SelectedType();
-        modeComboBox.SelectedItem = data.Mode();
+        dateRangeControl.ApplyModeWithRange(data.GetRange(), data.GetStartDate(), data.GetEndDate());
+        data.SetStartDate(dateRangeControl.GetRangeStart());
+        data.SetEndDate(dateRangeControl.GetRangeEnd());
+        typeComboBox.SelectedItem = data.GetPeriod();
+        modeComboBox.SelectedItem = data.GetDisplayMode();
     }
 
     /// <summary>
     /// Stores the control values into the given data.
     /// </summary>
-    public void SaveTo(
+    public void SaveItem(
         RecordBase item)
     {
         ProfileData data = (ProfileData)item;
 
         data.Name(nameTextBox.Text);
-        data.Kind((LookupItem)kindComboBox.SelectedItem);
-        data.StartDate(dateRangeControl.GetRangeStart());
-        data.EndDate(dateRangeControl.GetRangeEnd());
-        data.SelectedType((ItemType)typeComboBox.SelectedItem);
-        data.Mode((DisplayMode)modeComboBox.SelectedItem);
+        data.SetRange((LookupItem)kindComboBox.SelectedItem);
+        data.SetStartDate(dateRangeControl.GetRangeStart());
+        data.SetEndDate(dateRangeControl.GetRangeEnd());
+        data.SetPeriod((ItemType)typeComboBox.SelectedItem);
+        data.SetDisplayMode((DisplayMode)modeComboBox.SelectedItem);
     }
 
     /// <summary>
@@ -608,7 +608,7 @@ public sealed class ProfileEditor : UserControl, IProfileEditor
     /// </summary>
     private void KindChanged(object sender, EventArgs e)
     {
-        // Fires whenever the selection changes, including changes made by LoadFrom.
+        // Fires whenever the selection changes, including changes made by LoadItem.
         dateRangeControl.ApplyMode((LookupItem)kindComboBox.SelectedItem);
     }
 
@@ -665,7 +665,7 @@ public sealed class ProfileEditor : UserControl, IProfileEditor
         // clashes with itself.
         if (nameTextBox.Text != profileData.Name())
         {
-            if (DiaryDocumentManager.GetActiveDocument().GetObjectives().FindByName(nameTextBox.Text) != null)
+            if (DiaryDocumentManager.GetActiveDocument().GetObjectives().GetByKey(nameTextBox.Text) != null)
             {
                 MessageBox.Show(this, string.Concat(Resources2.ResolveString(475926581), nameTextBox.Text, Resources2.ResolveString(475926560)), Resources2.ResolveString(475928962), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 nameTextBox.Focus();
@@ -675,11 +675,11 @@ public sealed class ProfileEditor : UserControl, IProfileEditor
             }
         }
 
-        // The old name is taken before SaveTo overwrites it, so the host can still find the entry
+        // The old name is taken before SaveItem overwrites it, so the host can still find the entry
         // under its former name.
         string oldName = profileData.Name();
-        SaveTo(profileData);
-        host.UpdateProfile(oldName, profileData);
+        SaveItem(profileData);
+        host.UpdateObject(oldName, profileData);
     }
 }
 
@@ -884,13 +884,13 @@ public sealed class TextBlock : LayoutElement
     {
         StringFormat stringFormat = new StringFormat(StringFormat.GenericTypographic);
         SizeF size = graphics.MeasureString(Resources2.ResolveString(475935876), GetFont(), new PointF(0, 0), stringFormat);
-        // Top is set from the width of a fixed sample string and Left from the text width plus 10.
-        Top((int)size.Width);
+        // The least width is that of a fixed sample string, the wanted width the text's plus 10.
+        SetTotalWidth((int)size.Width);
         size = graphics.MeasureString(text, GetFont(), new PointF(0, 0), stringFormat);
-        Left((int)size.Width + 10);
+        SetTotalHeight((int)size.Width + 10);
     }
 
-    public override void MeasureWithWidth(Graphics graphics, int width)
+    public override void Arrange(Graphics graphics, int width)
     {
         StringFormat stringFormat = new StringFormat(StringFormat.GenericTypographic);
         SizeF size = graphics.MeasureString(text, GetFont(), width, stringFormat);
@@ -900,10 +900,10 @@ public sealed class TextBlock : LayoutElement
         SetWidth((int)size.Width + 1);
     }
 
-    public override void Draw(Graphics graphics, int x, int y)
+    public override void Paint(Graphics graphics, int x, int y)
     {
         StringFormat stringFormat = new StringFormat(StringFormat.GenericTypographic);
-        graphics.DrawString(text, GetFont(), GetBrush(), new RectangleF(Left() + x, Top() + y, GetWidth(), GetHeight()), stringFormat);
+        graphics.DrawString(text, GetFont(), GetBrush(), new RectangleF(GetX() + x, GetY() + y, GetWidth(), GetHeight()), stringFormat);
     }
 }
 

@@ -4,4 +4,6 @@
 public abstract class RecordBase
 {
 	public abstract string Name();
+
+	public abstract void WriteXml(System.Xml.XmlWriter writer);
 }

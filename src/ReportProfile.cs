@@ -4,7 +4,7 @@ using System.Collections;
 /// <summary>
 /// 账户搜索器
 /// </summary>
-public sealed class ReportProfile : IReportSettings
+public sealed class ReportProfile : RecordBase, IReportSettings
 {
     // 该图的属性
     private string graphLabel = "Property";
@@ -16,17 +16,15 @@ public sealed class ReportProfile : IReportSettings
     {
         // These default sources are used until ReadXml finds a non-empty Accounts element.
         relatedAccountList = new ArrayList();
-        relatedAccountList.Add(Metric2.Metric208.GetCode());
-        relatedAccountList.Add(Metric2.Metric205.GetCode());
-        relatedAccountList.Add(Metric2.Metric203.GetCode());
-        relatedAccountList.Add(Metric2.Metric204.GetCode());
+        relatedAccountList.Add(Metric2.Metric208.GetKey());
+        relatedAccountList.Add(Metric2.Metric205.GetKey());
+        relatedAccountList.Add(Metric2.Metric203.GetKey());
+        relatedAccountList.Add(Metric2.Metric204.GetKey());
     }
 
-    public string Name
-    {
-        get { return graphLabel; }
-        set { graphLabel = value; }
-    }
+    public override string Name() { return graphLabel; }
+
+    public void Name(string value) { graphLabel = value; }
 
     public ArrayList GetSourceList()
     {
@@ -72,7 +70,7 @@ public sealed class ReportProfile : IReportSettings
         }
     }
 
-    public void WriteXml(System.Xml.XmlWriter writer)
+    public override void WriteXml(System.Xml.XmlWriter writer)
     {
         writer.WriteStartElement("AccountsSearch");
         writer.WriteElementString("Label", graphLabel);
@@ -97,7 +95,7 @@ public sealed class ReportProfile : IReportSettings
         return graphLabel;
     }
 
-    public System.Windows.Forms.Control CreateView(ReportHost mainWindow)
+    public System.Windows.Forms.Control CreateEditor(ReportHost mainWindow)
     {
         this.mainWnd = mainWindow;
         SeriesEditor ctrl = new SeriesEditor(mainWindow, this);
@@ -105,7 +103,7 @@ public sealed class ReportProfile : IReportSettings
         return ctrl;
     }
 
-    public HtmlReportBase CreateDataModel()
+    public HtmlReportBase CreateRenderer()
     {
         // Each call builds a new renderer bound to this profile.
         return new TableHtmlRenderer(this);

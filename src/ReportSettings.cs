@@ -8,7 +8,7 @@ using System.Xml;
 /// Settings for one periodic report. Metrics are kept as serialized key strings, not Metric
 /// objects, so they can go straight to XML.
 /// </summary>
-public sealed class ReportSettings : IReportSettings
+public sealed class ReportSettings : RecordBase, IReportSettings
 {
     private string _name;
     private LookupItem _type;
@@ -39,6 +39,11 @@ public sealed class ReportSettings : IReportSettings
     {
         get { return _name; }
         set { _name = value; }
+    }
+
+    public override string Name()
+    {
+        return _name;
     }
 
     public LookupItem Group()
@@ -140,7 +145,7 @@ public sealed class ReportSettings : IReportSettings
         }
     }
 
-    public void WriteXml(XmlWriter writer)
+    public override void WriteXml(XmlWriter writer)
     {
         writer.WriteStartElement(Resources2.ResolveString(475936341));
         writer.WriteElementString("GRN", _name);

@@ -248,7 +248,7 @@ public sealed class ReportSettingsEditor : UserControl, ISettingsEditor
     public void RefreshData()
     {
         string oldPrefix;
-        if (_gp_gid.Text != _report.Title && DiaryDocumentManager.GetActiveDocument().getDataLibrary().getWrapper(_gp_gid.Text) != null)
+        if (_gp_gid.Text != _report.Title && DiaryDocumentManager.GetActiveDocument().GetObjectives().GetByKey(_gp_gid.Text) != null)
         {
             MessageBox.Show(
                 (IWin32Window)this, 

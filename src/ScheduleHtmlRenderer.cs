@@ -5,8 +5,8 @@ using System.Text;
 using System.Windows.Forms;
 
 /// <summary>
-/// Builds the periodic report as HTML. The day walk in Utils calls back into AccumulateMetrics for
-/// each day and RecordDayAverages at each period boundary, and that builds one row per period.
+/// Builds the periodic report as HTML. The day walk in Utils calls back into AccumulateValues for
+/// each day and ApplyPercentages at each period boundary, and that builds one row per period.
 /// </summary>
 public sealed class ScheduleHtmlRenderer : HtmlReportBase, DayVisitor
 {
@@ -83,7 +83,7 @@ public sealed class ScheduleHtmlRenderer : HtmlReportBase, DayVisitor
                 HtmlTemplates.GetTemplate(Resources2.ResolveString(475922615)),
                 string.Concat(
                     WebUtility.HtmlEncode(pkg.Title),
-                    string.Format(headerFormat, WebUtility.HtmlEncode(parentGraph.Name), date1, date2, period.GetDisplayName()))
+                    string.Format(headerFormat, WebUtility.HtmlEncode(parentGraph.Name()), date1, date2, period.GetDisplayName()))
             ));
 
             // There is one accumulator slot and one sample counter per column. Index i here must
@@ -101,7 +101,7 @@ public sealed class ScheduleHtmlRenderer : HtmlReportBase, DayVisitor
             }
 
             report.Append(HtmlTemplates.GetTemplate(Resources2.ResolveString(475936553)));
-            // This must be reset before the walk, because RecordDayAverages appends to it. Row r
+            // This must be reset before the walk, because ApplyPercentages appends to it. Row r
             // is labelled from date1 offset by r periods.
             this.statsData = new ArrayList();
             Utils.CountDaysWithRecords(parentGraph, date1, date2, period, this);
@@ -139,7 +139,7 @@ public sealed class ScheduleHtmlRenderer : HtmlReportBase, DayVisitor
     /// Called for each day of the current period. A value of -1 means the metric has no value for
     /// that day. It is skipped, so it neither adds to the sum nor counts as a sample.
     /// </summary>
-    public void AccumulateMetrics(DateTime actualDate, DayRecord statData)
+    public void AccumulateValues(DateTime actualDate, DayRecord statData)
     {
         int del = 0;
         Account k = DiaryDocumentManager.GetActiveDocument().GetCurrentAccount();
@@ -160,7 +160,7 @@ public sealed class ScheduleHtmlRenderer : HtmlReportBase, DayVisitor
     /// gives null. Both accumulators are then cleared for the next period, so the callback order
     /// must be days first, then this call.
     /// </summary>
-    public void RecordDayAverages(DateTime dtr, bool _setToNull)
+    public void ApplyPercentages(DateTime dtr, bool _setToNull)
     {
         int i = 0;
         object[] row = new object[this.relatedStatistics.Count];

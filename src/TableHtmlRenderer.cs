@@ -64,7 +64,7 @@ public sealed class TableHtmlRenderer : HtmlReportBase
             report.Append(HtmlTemplates.GetTemplate(Resources2.ResolveString(475937329)));
         else
         {
-            report.Append(string.Format(HtmlTemplates.GetTemplate(Resources2.ResolveString(475922615)), WebUtility.HtmlEncode(profile.Name)));
+            report.Append(string.Format(HtmlTemplates.GetTemplate(Resources2.ResolveString(475922615)), WebUtility.HtmlEncode(profile.Name())));
             report.Append(HtmlTemplates.GetTemplate(Resources2.ResolveString(475936984)));
             report.Append(HtmlTemplates.GetTemplate(Resources2.ResolveString(475936523)));
             foreach (Metric2 metric in this.metrics)
@@ -84,9 +84,9 @@ public sealed class TableHtmlRenderer : HtmlReportBase
                     report.Append(string.Format(
                         HtmlTemplates.GetTemplate(Resources2.ResolveString(475936729)),
                         WebUtility.HtmlEncode(food.GetName()),
-                        string.Concat(food.GetAmount(), Resources2.ResolveString(475928527), WebUtility.HtmlEncode(food.GetUnitName()))
+                        string.Concat(food.GetServingSize(), Resources2.ResolveString(475928527), WebUtility.HtmlEncode(food.GetServingUnit()))
                     ));
-                    Aggregator totals = food.GetTotals();
+                    Aggregator totals = food.GetNutrients();
                     foreach (Metric2 metric in this.metrics)
                     {
                         // A total equal to ScaleFactor is shown as the empty filler, not as a

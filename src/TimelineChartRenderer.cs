@@ -12,8 +12,8 @@ public sealed class TimelineChartRenderer : ReportFormatter {
   }
 
   public override string GetRowText(BarGroup group, int index) {
-    DateTime date = startDate.AddDays((int)group.GetPoint(index).GetX());
-    return string.Format("{0}: {1} ({2:d})", group.GetName(), group.GetPoint(index).GetY(), date);
+    DateTime date = startDate.AddDays((int)group.GetSegment(index).GetCategory());
+    return string.Format("{0}: {1} ({2:d})", group.GetName(), group.GetSegment(index).GetValue(), date);
   }
 
   public override void Render(ChartDataSet data) {
@@ -56,20 +56,20 @@ public sealed class TimelineChartRenderer : ReportFormatter {
     }
 
     AxisOptions valueAxis = new AxisOptions(AxisPosition.Left);
-    valueAxis.SetStep(1d);
+    valueAxis.SetTickSpacing(1d);
     valueAxis.SetGridVisible(true);
     valueAxis.SetTitle("Value (" + unit.GetDisplayName() + ")");
     valueAxis.SetSampleText("0000.0");
     ChartModel model = new ChartModel(valueAxis, new DetailedHandler());
 
     valueSeries = new ChartSeries("Value");
-    valueSeries.SetTag(ChangeKind.Actual);
+    valueSeries.SetStyle(ChangeKind.Actual);
     valueSeries.SetMarkersVisible(true);
     int day = 0;
     // X is a day index from start, counted even on days with no record; gaps give no point instead
     // of a zero.
     for (DateTime date = start; date.Date <= end; date = date.AddDays(1d)) {
-      DayRecord record = account.Entries().FindByDate(date);
+      DayRecord record = account.Entries().Find(date);
       if (record != null) {
         Allocation allocation = record.GetBalances().GetAllocation(Definition.Preset01);
         if (allocation != null) {
@@ -85,13 +85,13 @@ public sealed class TimelineChartRenderer : ReportFormatter {
     // to 80 give an axis from 69 to 81.
     max++;
     min = Math.Max(0f, min - 1f);
-    valueAxis.SetMinimum(min);
-    valueAxis.SetMaximum(max);
+    valueAxis.Minimum = min;
+    valueAxis.Maximum = max;
     model.AddSeries(valueSeries);
 
     if (profile.IsEnabled() && account.Duration() != 0f) {
       targetSeries = new ChartSeries("Target");
-      targetSeries.SetTag(ChangeKind.Planned);
+      targetSeries.SetStyle(ChangeKind.Planned);
       // The target runs from the base date to either the computed target at the end or the paid
       // amount at the due date.
       targetSeries.AddPoint((account.BaseDate().Date - start.Date).Days, ConvertToUnit(account.Total(), account.TotalUnit()));
@@ -105,17 +105,17 @@ public sealed class TimelineChartRenderer : ReportFormatter {
 
     AxisOptions dateAxis = new AxisOptions(AxisPosition.Bottom);
     // Half a day of padding puts the first and last day indices fully inside the plot.
-    dateAxis.SetMinimum(-0.5);
-    dateAxis.SetMaximum((end.Date - start.Date).Days + 0.5);
-    dateAxis.SetStep(1d);
+    dateAxis.Minimum = -0.5;
+    dateAxis.Maximum = (end.Date - start.Date).Days + 0.5;
+    dateAxis.SetTickSpacing(1d);
     dateAxis.SetTitle("Date");
     dateAxis.SetLabelFormatter(new AxisFormatter(FormatDate));
     dateAxis.SetSampleText(string.Format("{0:d}", DateTime.Now) + " ");
     dateAxis.SetGridVisible(true);
 
     data.Clear();
-    data.SetXAxis(dateAxis);
-    data.SetChart(model);
+    data.SetIndexAxis(dateAxis);
+    data.AddModel(model);
     data.SetMargins(new Insets(10, 10, 10, 10));
     data.SetTitle(string.Format("{0} - {1}: {2:d} - {3:d}", profile.Name(), account.Name(), start, end));
     data.SetLegendVisible(true);

@@ -1,5 +1,7 @@
 using System;
 using System.Collections;
+using System.IO;
+using System.Windows.Forms;
 using Xunit;
 
 public class ReportTests
@@ -68,5 +70,60 @@ public class ReportTests
         Assert.Contains(Key(475937733), measures);
         Assert.Contains(Key(475937387), note);
         Assert.DoesNotContain(Key(475937733), note);
+    }
+
+    [Fact]
+    public void FoodTableHasARowPerSelectedFoodAndACellPerNutrient()
+    {
+        DiaryDocument doc = new DiaryDocument();
+        Account person = BuildDay(doc);
+        for (int id = 1; id <= 3; id++)
+        {
+            FoodItem food = new FoodItem();
+            food.SetId(id);
+            food.SetName("Food " + id);
+            food.SetSelected(id != 2);
+            doc.GetFoodItems().AddItem(food);
+        }
+        ReportProfile profile = new ReportProfile();
+        string html = ((TableHtmlRenderer)profile.CreateRenderer()).BuildTableHtml(person, null);
+        Assert.Equal(2, Count(html, Key(475936729)));
+        Assert.Equal(2 * 4, Count(html, Key(475936719)));
+        Assert.Equal(4, Count(html, Key(475936569)));
+    }
+
+    static Control FindEditor(Form host)
+    {
+        foreach (Control control in host.Controls)
+            if (!(control is WebBrowser))
+                return control;
+        return null;
+    }
+
+    [Fact]
+    public void FoodTableEditedInItsHostIsSavedInTheDiaryAndReadBack()
+    {
+        DiaryDocument doc = new DiaryDocument();
+        BuildDay(doc);
+        ReportProfile profile = new ReportProfile();
+        doc.GetObjectives().Add(profile);
+        ReportHost host = new ReportHost(profile);
+        SeriesEditor editor = (SeriesEditor)FindEditor(host);
+        ((TextBox)editor.Controls[0]).Text = "Minerals";
+        CheckedListBox metrics = (CheckedListBox)editor.Controls[1];
+        metrics.SetItemChecked(0, false);
+        editor.RefreshData();
+        Assert.Equal("Minerals", host.Text);
+        Assert.Same(profile, doc.GetObjectives().GetByKey("Minerals"));
+        Assert.Null(doc.GetObjectives().GetByKey("Property"));
+
+        string path = Path.Combine(Path.GetTempPath(), "report-test-" + Guid.NewGuid().ToString("N") + ".dbx");
+        doc.Save(path, true);
+        DiaryDocument back = new DiaryDocument();
+        DiaryDocumentManager.SetActiveDocument(back);
+        back.Load(path);
+        File.Delete(path);
+        ReportProfile read = (ReportProfile)back.GetObjectives().GetByKey("Minerals");
+        Assert.Equal(new object[] { Metric2.Metric205.GetKey(), Metric2.Metric203.GetKey(), Metric2.Metric204.GetKey() }, read.GetSourceList().ToArray());
     }
 }

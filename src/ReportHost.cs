@@ -1,0 +1,56 @@
+using System.Windows.Forms;
+
+/// <summary>
+/// The window of a report definition: its editor at the top and the report it builds in a
+/// browser below. The editor calls updateContainerTabName after it saved the settings, and the
+/// report is built again.
+/// </summary>
+public sealed class ReportHost : Form
+{
+	private IReportSettings settings;
+	private WebBrowser browser;
+	private HtmlReportBase renderer;
+
+	public ReportHost(IReportSettings settings)
+	{
+		this.settings = settings;
+		browser = new WebBrowser();
+		browser.Dock = DockStyle.Fill;
+		Controls.Add(browser);
+		Control editor = settings.CreateEditor(this);
+		editor.Dock = DockStyle.Top;
+		Controls.Add(editor);
+		Width = 680;
+		Height = 480;
+		RefreshReport();
+	}
+
+	public HtmlReportBase GetRenderer()
+	{
+		return renderer;
+	}
+
+	/// <summary>
+	/// The settings were saved under a new or the same title: the window takes the title and
+	/// shows the report again.
+	/// </summary>
+	public void updateContainerTabName(string oldTitle, IReportSettings settings)
+	{
+		NamedItemCollection2 list = DiaryDocumentManager.GetActiveDocument().GetObjectives();
+		if (list.GetByKey(oldTitle) == settings)
+		{
+			list.RemoveByKey(oldTitle);
+			list.Add((RecordBase)settings);
+		}
+		DiaryDocumentManager.GetActiveDocument().SetModified(true);
+		this.settings = settings;
+		RefreshReport();
+	}
+
+	private void RefreshReport()
+	{
+		Text = settings.ToString();
+		renderer = settings.CreateRenderer();
+		renderer.RenderToBrowser(browser);
+	}
+}
