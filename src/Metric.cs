@@ -3,7 +3,7 @@ using System.Collections;
 
 /// <summary>
 /// A per-day value described by a source kind, an optional subject, a unit and a statistic kind. It
-/// is stored as four '/'-separated keys.
+/// is stored as four keys joined by one separator.
 /// </summary>
 public sealed class Metric {
 
@@ -24,12 +24,12 @@ public sealed class Metric {
 	}
 
 	/// <summary>
-	/// Expects "kind/subject/unit/stat", the format GetSerializedKey writes. Fewer than four parts
+	/// Expects kind, subject, unit and stat joined as GetSerializedKey writes them. Fewer than four parts
 	/// throw IndexOutOfRangeException. The subject is read only for the kinds that have one.
 	/// </summary>
 	public Metric(string strInger) {
 	
-	string[] strArr = strInger.Split('/');
+	string[] strArr = strInger.Split(new string[] { Resources2.ResolveString(475946129) }, StringSplitOptions.None);
 
 		valid = true;
 		dataKind = DataSource.FindByName(strArr[0]);
