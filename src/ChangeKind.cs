@@ -60,6 +60,12 @@ public sealed class ChangeKind
 	public static readonly ChangeKind PrintWidth = Int("PrintWidth", 600);
 	public static readonly ChangeKind PrintHeight = Int("PrintHeight", 400);
 
+	// export options
+	public static readonly ChangeKind ExportFolder = Text("ExportFolder", Environment.GetFolderPath(Environment.SpecialFolder.Personal));
+	public static readonly ChangeKind ExportFile = Text("ExportFile", string.Empty);
+	public static readonly ChangeKind ExportAll = Bool("ExportAll", true);
+	public static readonly ChangeKind ExportFromDate = Text("ExportFromDate", string.Empty);
+
 	// fonts
 	public static readonly ChangeKind MainFont = FontKey("MainFont");
 	public static readonly ChangeKind ExerciseFont = FontKey("ExerciseFont");

@@ -453,7 +453,7 @@ public sealed partial class ExportForm : HelpEnabledForm
         {
             // Only items that are selected or locked are exported. All others are skipped with no
             // row.
-            if ( vocabInfo.Selected() || vocabInfo.Locked() )
+            if ( vocabInfo.IsSelected() || vocabInfo.IsLocked() )
             {
                 StringBuilder tags = new StringBuilder();
                 tags.Append( vocabInfo.ToSeparatedString( separator ) );
@@ -464,9 +464,9 @@ public sealed partial class ExportForm : HelpEnabledForm
 
     private void WriteServings()
     {
-        foreach ( Serving ingredInfo in DiaryDocumentManager.GetActiveDocument().GetServings() )
+        foreach ( Serving ingredInfo in DiaryDocumentManager.GetActiveDocument().GetExercises() )
         {
-            if ( ingredInfo.Selected() || ingredInfo.Locked() )
+            if ( ingredInfo.Selected || ingredInfo.Locked )
             {
                 StringBuilder tags = new StringBuilder();
                 tags.Append( ingredInfo.ToSeparatedString( separator ) );
@@ -596,7 +596,7 @@ public sealed partial class ExportForm : HelpEnabledForm
         // gives three passes. A day with no record writes no rows to any file.
         while ( currentDay.Date <= endDate )
         {
-            DayRecord mealData = account.Entries().FindByDate( currentDay );
+            DayRecord mealData = account.Entries().Find( currentDay );
             if ( mealData != null )
             {
                 if ( summaryCheckBox.Checked )
@@ -630,7 +630,7 @@ public sealed partial class ExportForm : HelpEnabledForm
         AppendRowPrefix( tags , account , day );
         // The aggregator columns follow the prefix directly, matching the header built from the
         // same Metrics list.
-        tags.Append( day.GetTotals().GetAggregator().BuildRowText( separator , Metric2.Metrics ) );
+        tags.Append( day.GetTotals().GetTotal().BuildRowText( separator , Metric2.Metrics ) );
         tags.Append( separator );
         // When the value is zero, the field is left empty but the separator is still written. This
         // keeps the expense and income columns aligned with the header.
@@ -705,6 +705,42 @@ public sealed partial class ExportForm : HelpEnabledForm
 
     private void separatorComboBox_SelectedIndexChanged( object sender , EventArgs e )
     {
+        separator = (string) ( (NamedValue) separatorComboBox.SelectedItem ).GetValue();
+    }
 
+    /// <summary>
+    /// Exports every person of the diary over the chosen range into the checked files, then the
+    /// food and exercise lists; the writers are closed when the export ends, also on an error.
+    /// </summary>
+    private void okButton_Click( object sender , EventArgs e )
+    {
+        startDate = dateRangePicker.GetRangeStart().Date;
+        endDate = dateRangePicker.GetRangeEnd().Date;
+        accounts = new ArrayList();
+        foreach ( Account account in DiaryDocumentManager.GetActiveDocument().GetAccounts() )
+            accounts.Add( account );
+        try
+        {
+            OpenWriters();
+            foreach ( Account account in accounts )
+                ExportAccount( account );
+            if ( foodItemCheckBox.Checked )
+                WriteFoodItems();
+            if ( servingCheckBox.Checked )
+                WriteServings();
+        }
+        finally
+        {
+            CloseWriters();
+        }
+    }
+
+    private void CloseWriters()
+    {
+        foreach ( StreamWriter writer in new StreamWriter[] { summaryWriter , activityWriter , categoryWriter , allocationWriter , noteWriter , foodItemWriter , servingWriter } )
+        {
+            if ( writer != null )
+                writer.Close();
+        }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Windows.Forms;
 
 public sealed partial class ExportOptionsForm : HelpEnabledForm
@@ -46,5 +47,33 @@ public sealed partial class ExportOptionsForm : HelpEnabledForm
 			}
 		}
 		base.Dispose( disposing );
+	}
+
+	/// <summary>
+	/// Fills the controls from the options kept in the profile; a from-date not yet kept is today.
+	/// </summary>
+	private void InitializeValues()
+	{
+		DiaryProfile profile = DiaryDocumentManager.GetProfile();
+		folderTextBox.Text = profile.GetString( ChangeKind.ExportFolder );
+		fileTextBox.Text = profile.GetString( ChangeKind.ExportFile );
+		allRadioButton.Checked = profile.GetBool( ChangeKind.ExportAll );
+		fromDateRadioButton.Checked = !allRadioButton.Checked;
+		string fromDate = profile.GetString( ChangeKind.ExportFromDate );
+		selectedDate = fromDate.Length == 0 ? DateTime.Today : DateTime.Parse( fromDate, CultureInfo.InvariantCulture );
+		dateTimePicker.Value = selectedDate;
+	}
+
+	/// <summary>
+	/// Keeps the options in the profile; the base then closes the dialog with OK.
+	/// </summary>
+	private void okButton_Click( object sender, EventArgs e )
+	{
+		DiaryProfile profile = DiaryDocumentManager.GetProfile();
+		selectedDate = dateTimePicker.Value.Date;
+		profile.SetValue( ChangeKind.ExportFolder, folderTextBox.Text );
+		profile.SetValue( ChangeKind.ExportFile, fileTextBox.Text );
+		profile.SetValue( ChangeKind.ExportAll, allRadioButton.Checked );
+		profile.SetValue( ChangeKind.ExportFromDate, selectedDate.ToString( "yyyy-MM-dd", CultureInfo.InvariantCulture ) );
 	}
 }
