@@ -9,5 +9,7 @@ namespace DietDiary
 		public DiaryView CurrentView;
 		public void printInBrowser(string html) { }
 		public void printPreviewInBrowser(string html) { }
+		public void DoAction(object sender, ActionId id, object tag) { }
+		public void SetPanels(System.Windows.Forms.MainMenu mergeMenu, System.Windows.Forms.ToolBar mergeToolbar, System.Windows.Forms.Control header) { }
 	}
 }
