@@ -16,13 +16,13 @@ public sealed class DailyEntryView : TimelineGrid
 
 	public DailyEntryView()
 	{
-		Font = DiaryDocumentManager.GetProfile().dyg(ChangeKind.MainFont);
+		Font = DiaryDocumentManager.GetProfile().GetFont(ChangeKind.MainFont);
 		_comboBox = new ComboBoxEditor();
 		_amountBox = new AmountBox();
-		_amountBox.eie().bxp(true);
-		_amountBox.eie().bxp(DiaryDocumentManager.GetCurrentFileName());
+		_amountBox.GetTextBox().SetRestrictInput(true);
+		_amountBox.GetTextBox().SetAllowedChars(DiaryDocumentManager.GetCurrentFileName());
 		_comboBox.AddKeyInvoked(new ChangeHandler3(OnKeyCommand));
-		_amountBox.cka(new ChangeHandler3(OnKeyCommand));
+		_amountBox.AddKeyInvoked(new ChangeHandler3(OnKeyCommand));
 		DiaryDocumentManager.AddFoodLoggedHandler(new FoodLoggedHandler(OnRecordChanged));
 		DiaryDocumentManager.AddResetHandler(new ActionHandler(OnReset));
 		DiaryDocumentManager.AddChangedHandler(new ChangedHandler(OnSessionChanged));
@@ -64,7 +64,7 @@ public sealed class DailyEntryView : TimelineGrid
 		DayEntryRow row = (DayEntryRow) GetCurrentItem().GetData();
 		DropDownListControl.LayoutInfo info = new DropDownListControl.LayoutInfo();
 		info.Capture(this);
-		DiaryDocumentManager.GetReminders().ug(new dy(_account, _day, row.Entry, null, null, this, info));
+		DiaryDocumentManager.GetReminders().Execute(new dy(_account, _day, row.Entry, null, null, this, info));
 	}
 
 	public override void SetDropped(bool dropped)
@@ -77,16 +77,16 @@ public sealed class DailyEntryView : TimelineGrid
 		// the definition's tags.
 		switch (row.Entry.GetRank())
 		{
-		case EntryTypeKind.Number:
+		case EntryTypeKind.IsEqualTo:
 			ShowEditor(_amountBox);
 			if (allocation != null)
-				_amountBox.eie().Text = allocation.GetValue().ToString();
+				_amountBox.GetTextBox().Text = allocation.GetValue().ToString();
 			else
-				_amountBox.eie().Text = string.Empty;
-			_amountBox.eif().Text = units[0].GetDisplayName();
-			_amountBox.eie().SelectAll();
+				_amountBox.GetTextBox().Text = string.Empty;
+			_amountBox.GetEditControl().Text = units[0].GetDisplayName();
+			_amountBox.GetTextBox().SelectAll();
 			break;
-		case EntryTypeKind.Choice:
+		case EntryTypeKind.HasPropertyThatIsEqualTo:
 			_comboBox.ClearItems();
 			string selected;
 			// Unit preference: today's stored unit, then the previous day's unit, then the first
@@ -121,7 +121,7 @@ public sealed class DailyEntryView : TimelineGrid
 			else
 				_comboBox.GetEditor().Text = string.Empty;
 			_comboBox.GetEditor().SelectAll();
-			_comboBox.DropDown().byc(100);
+			_comboBox.DropDown().SetMinWidth(100);
 			_comboBox.ResizeDropDown();
 			break;
 		}
@@ -135,11 +135,11 @@ public sealed class DailyEntryView : TimelineGrid
 		// accepted and means no value.
 		switch (row.Entry.GetRank())
 		{
-		case EntryTypeKind.Number:
+		case EntryTypeKind.IsEqualTo:
 			try
 			{
-				if (_amountBox.eie().Text.Trim() != string.Empty)
-					float.Parse(_amountBox.eie().Text);
+				if (_amountBox.GetTextBox().Text.Trim() != string.Empty)
+					float.Parse(_amountBox.GetTextBox().Text);
 			}
 			catch (Exception)
 			{
@@ -147,7 +147,7 @@ public sealed class DailyEntryView : TimelineGrid
 				return false;
 			}
 			break;
-		case EntryTypeKind.Choice:
+		case EntryTypeKind.HasPropertyThatIsEqualTo:
 			try
 			{
 				if (_comboBox.GetEditor().Text.Trim() != string.Empty)
@@ -172,17 +172,17 @@ public sealed class DailyEntryView : TimelineGrid
 
 		switch (row.Entry.GetRank())
 		{
-		case EntryTypeKind.Number:
+		case EntryTypeKind.IsEqualTo:
 			// Blank text sends a null value through the command.
 			value = null;
-			if (_amountBox.eie().Text.Trim() != string.Empty)
-				value = float.Parse(_amountBox.eie().Text);
+			if (_amountBox.GetTextBox().Text.Trim() != string.Empty)
+				value = float.Parse(_amountBox.GetTextBox().Text);
 			info = new DropDownListControl.LayoutInfo();
 			info.Capture(this);
 			string unit = units[0].GetDisplayName();
-			DiaryDocumentManager.GetReminders().ug(new dy(_account, _day, row.Entry, value, unit, this, info));
+			DiaryDocumentManager.GetReminders().Execute(new dy(_account, _day, row.Entry, value, unit, this, info));
 			break;
-		case EntryTypeKind.Choice:
+		case EntryTypeKind.HasPropertyThatIsEqualTo:
 			value = null;
 			if (_comboBox.GetEditor().Text.Trim() != string.Empty)
 				value = float.Parse(_comboBox.GetEditor().Text);
@@ -192,7 +192,7 @@ public sealed class DailyEntryView : TimelineGrid
 			{
 				info = new DropDownListControl.LayoutInfo();
 				info.Capture(this);
-				DiaryDocumentManager.GetReminders().ug(new dy(_account, _day, row.Entry, value,
+				DiaryDocumentManager.GetReminders().Execute(new dy(_account, _day, row.Entry, value,
 					(string) _comboBox.GetSelectedValue(), this, info));
 			}
 			break;
@@ -212,7 +212,7 @@ public sealed class DailyEntryView : TimelineGrid
 		}
 
 		BuildColumns();
-		Font = DiaryDocumentManager.GetProfile().dyg(ChangeKind.MainFont);
+		Font = DiaryDocumentManager.GetProfile().GetFont(ChangeKind.MainFont);
 		if (_account != null && _day != null)
 			LoadDay(_account, _day);
 		Invalidate();
@@ -223,7 +223,7 @@ public sealed class DailyEntryView : TimelineGrid
 		timeScale.GetColumns().Clear();
 		// Column widths come from the profile; EntryPanelHost.Refresh writes them back in the same
 		// order.
-		ConfigColumnList columns = DiaryDocumentManager.GetProfile().dyh(ChangeKind.MeasurementColumns);
+		ConfigColumnList columns = DiaryDocumentManager.GetProfile().GetColumnList(ChangeKind.MeasurementColumns);
 
 		ChartTitle title = new ChartTitle(Resources2.ResolveString(475922767));
 		title.HorizontalAlign = Alignment.Near;

@@ -142,8 +142,8 @@ public sealed class DiaryContainerPanel : System.Windows.Forms.UserControl, IAct
 		_chart.SetContainer(this);
 		// Chart height and visibility are restored from the profile before the change handlers are
 		// attached, so restoring them is not saved back.
-		_chartPanel.Height = DiaryDocumentManager.GetProfile().dya(ChangeKind.MeasurementChartHeight);
-		SetChartVisible(DiaryDocumentManager.GetProfile().dyc(ChangeKind.MeasurementChartVisible));
+		_chartPanel.Height = DiaryDocumentManager.GetProfile().GetInt(ChangeKind.MeasurementChartHeight);
+		SetChartVisible(DiaryDocumentManager.GetProfile().GetBool(ChangeKind.MeasurementChartVisible));
 		_chartPanel.SizeChanged += new EventHandler(ChartPanel_SizeChanged);
 		_chartPanel.VisibleChanged += new EventHandler(ChartPanel_VisibleChanged);
 	}
@@ -201,7 +201,7 @@ public sealed class DiaryContainerPanel : System.Windows.Forms.UserControl, IAct
 		// A zero result is taken as cancel and nothing is recorded.
 		int value = account.PromptAmount(this, date, true);
 		if (value != 0)
-			DiaryDocumentManager.GetReminders().ug(new dy(account, day, Definition.Preset02, (float) value,
+			DiaryDocumentManager.GetReminders().Execute(new dy(account, day, Definition.Preset02, (float) value,
 				Amount.Kilocalories.GetDisplayName(), null, null));
 	}
 
@@ -213,17 +213,17 @@ public sealed class DiaryContainerPanel : System.Windows.Forms.UserControl, IAct
 		// Rounded to a whole number; a zero result is not recorded.
 		double value = Math.Round(account.ComputeBalance(date, true));
 		if (value != 0d)
-			DiaryDocumentManager.GetReminders().ug(new dy(account, day, Definition.Preset15, (float) value,
+			DiaryDocumentManager.GetReminders().Execute(new dy(account, day, Definition.Preset15, (float) value,
 				Amount.Percent.GetDisplayName(), null, null));
 	}
 
 	void ChartPanel_SizeChanged(object obj, EventArgs e)
 	{
-		DiaryDocumentManager.GetProfile().ars(ChangeKind.MeasurementChartHeight, _chartPanel.Height);
+		DiaryDocumentManager.GetProfile().SetValue(ChangeKind.MeasurementChartHeight, _chartPanel.Height);
 	}
 
 	void ChartPanel_VisibleChanged(object obj, EventArgs e)
 	{
-		DiaryDocumentManager.GetProfile().ars(ChangeKind.MeasurementChartVisible, _chartPanel.Visible);
+		DiaryDocumentManager.GetProfile().SetValue(ChangeKind.MeasurementChartVisible, _chartPanel.Visible);
 	}
 }

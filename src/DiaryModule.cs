@@ -50,7 +50,7 @@ public sealed class DiaryModule : DiaryView
 			// Selects the first row so the chart always has a measurement to plot.
 			_panel.GetEntryView().SetCurrentItem(_panel.GetEntryView().GetItemAccessor().GetAt(0), true);
 
-			_header.Text = string.Format(DiaryDocumentManager.GetProfile().dyb(ChangeKind.HeaderDateFormat), date);
+			_header.Text = string.Format(DiaryDocumentManager.GetProfile().GetString(ChangeKind.HeaderDateFormat), date);
 			((BorderedControl) _header).RefreshLayout();
 			// The chart is refreshed after the rows load, since it reads the selected row.
 			_panel.RefreshChart();

@@ -20,7 +20,7 @@ public sealed class EditTextBox : TextBox, IActionHandler {
     private bool editing;
     
     public EditTextBox() {
-        this.Font = DiaryDocumentManager.GetProfile().dyg(ChangeKind.Notes);
+        this.Font = DiaryDocumentManager.GetProfile().GetFont(ChangeKind.Notes);
         this.ContextMenu = this.CreateContextMenu();
         DiaryDocumentManager.AddDayChangedHandler(new DayChangedHandler(this.OnRecordChanged));
         DiaryDocumentManager.AddResetHandler(new ActionHandler(this.RefreshFont));
@@ -40,7 +40,7 @@ public sealed class EditTextBox : TextBox, IActionHandler {
     }
     
     private void RefreshFont() {
-        this.Font = DiaryDocumentManager.GetProfile().dyg(ChangeKind.Notes);
+        this.Font = DiaryDocumentManager.GetProfile().GetFont(ChangeKind.Notes);
         this.Invalidate();
     }
     
@@ -176,7 +176,7 @@ public sealed class EditTextBox : TextBox, IActionHandler {
     
     /// <summary>
     /// Delete is handled here so the text box never removes text itself. When the caret sits on
-    /// "\n", that character and the one after it are removed together as two characters.
+    /// a "\r\n" pair, both characters are removed together.
     /// </summary>
     protected override void OnKeyDown(KeyEventArgs e) {
         if ((e.KeyCode == Keys.Delete)) {
@@ -186,7 +186,7 @@ public sealed class EditTextBox : TextBox, IActionHandler {
             }
             else {
                 if ((this.SelectionStart < this.Text.Length)) {
-                    if ((this.Text.Substring(this.SelectionStart, 1) == "\n")) {
+                    if (this.Text.Substring(this.SelectionStart).StartsWith("\r\n")) {
                         this.ApplyEdit(this.SelectionStart, 2, string.Empty);
                     }
                     else {
@@ -216,10 +216,9 @@ public sealed class EditTextBox : TextBox, IActionHandler {
                     }
                     else {
                         // With nothing selected and the caret at 0 there is nothing to erase. When
-                        // the character before the caret is "\n", it and the one before it go
-                        // together.
+                        // the caret follows a "\r\n" pair, both characters go together.
                         if ((this.SelectionStart > 0)) {
-                            if ((this.Text.Substring((this.SelectionStart - 1), 1) == "\n")) {
+                            if (this.Text.Substring(0, this.SelectionStart).EndsWith("\r\n")) {
                                 this.ApplyEdit((this.SelectionStart - 2), 2, string.Empty);
                             }
                             else {
@@ -252,11 +251,11 @@ public sealed class EditTextBox : TextBox, IActionHandler {
         this.ScrollToCaret();
         this.editing = true;
         CommandBus model = DiaryDocumentManager.GetReminders();
-        if ((ReplaceTextCommand.yl(this.record, start, length, text) == this.Text)) {
-            model.ug(new ReplaceTextCommand(this.account, this.record, start, length, text, this, start, this.SelectionStart));
+        if ((ReplaceTextCommand.ReplaceRange(this.record, start, length, text) == this.Text)) {
+            model.Execute(new ReplaceTextCommand(this.account, this.record, start, length, text, this, start, this.SelectionStart));
         }
         else {
-            model.ug(new TextChangeCommand(this.account, this.record, this.Text, this, start, this.SelectionStart));
+            model.Execute(new TextChangeCommand(this.account, this.record, this.Text, this, start, this.SelectionStart));
         }
     }
 }

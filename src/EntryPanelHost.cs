@@ -18,10 +18,10 @@ public sealed class EntryPanelHost : HostPanel
 	{
 		((BorderedControl) Host).RefreshLayout();
 
-		ConfigColumnList columns = DiaryDocumentManager.GetProfile().dyh(ChangeKind.MeasurementColumns);
+		ConfigColumnList columns = DiaryDocumentManager.GetProfile().GetColumnList(ChangeKind.MeasurementColumns);
 		// Saves the current column widths back to the profile so BuildColumns restores them.
 		foreach (ColumnModel.ColumnSpec column in GetContentPanel().GetColumns())
-			columns.SetWidth(column.GetId(), column.Width);
-		DiaryDocumentManager.GetProfile().ars(ChangeKind.MeasurementColumns, columns);
+			columns.SetWidth(columns.GetId(column.GetId()), column.Width);
+		DiaryDocumentManager.GetProfile().SetValue(ChangeKind.MeasurementColumns, columns);
 	}
 }

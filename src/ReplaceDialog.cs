@@ -832,7 +832,7 @@ public sealed class ReplaceDialog : Form
         if (startOver)
         {
             findAccount = null;
-            NextAccount(direction);
+            if (!NextAccount(direction)) findAccount = null;
             if (direction == 1)
                 findIndex--;
             else
@@ -840,7 +840,7 @@ public sealed class ReplaceDialog : Form
         }
 
         startOver = false;
-        bool found = NextItem(direction);
+        bool found = findAccount != null && NextItem(direction);
 
         while (found)
         {
