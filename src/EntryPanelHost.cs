@@ -21,7 +21,7 @@ public sealed class EntryPanelHost : HostPanel
 		ConfigColumnList columns = DiaryDocumentManager.GetProfile().GetColumnList(ChangeKind.MeasurementColumns);
 		// Saves the current column widths back to the profile so BuildColumns restores them.
 		foreach (ColumnModel.ColumnSpec column in GetContentPanel().GetColumns())
-			columns.SetWidth(column.GetId(), column.Width);
+			columns.SetWidth(columns.GetId(column.GetId()), column.Width);
 		DiaryDocumentManager.GetProfile().SetValue(ChangeKind.MeasurementColumns, columns);
 	}
 }
