@@ -19,26 +19,26 @@ public sealed class CommandBus : IActionHandler
 		redoStack.Clear();
 	}
 
-	public void Undo()
+	private void Undo()
 	{
 		CommandBase command = (CommandBase)undoStack.Pop();
 		command.Refresh();
 		redoStack.Push(command);
 	}
 
-	public void Redo()
+	private void Redo()
 	{
 		CommandBase command = (CommandBase)redoStack.Pop();
 		command.Execute();
 		undoStack.Push(command);
 	}
 
-	public bool CanUndo()
+	private bool CanUndo()
 	{
 		return undoStack.Count > 0;
 	}
 
-	public bool CanRedo()
+	private bool CanRedo()
 	{
 		return redoStack.Count > 0;
 	}

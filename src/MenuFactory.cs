@@ -109,7 +109,7 @@ public sealed class MenuFactory
 		images[id] = image;
 	}
 
-	public static string GetLabel(ActionId id)
+	private static string GetLabel(ActionId id)
 	{
 		return labels.ContainsKey(id) ? (string)labels[id] : id.ToString();
 	}
@@ -117,7 +117,7 @@ public sealed class MenuFactory
 	/// <summary>
 	/// Returns -1 for an action that has no image.
 	/// </summary>
-	public static int GetImageIndex(ActionId id)
+	private static int GetImageIndex(ActionId id)
 	{
 		return images.ContainsKey(id) ? (int)images[id] : -1;
 	}
