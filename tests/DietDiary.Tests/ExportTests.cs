@@ -79,6 +79,55 @@ public class ExportTests
     }
 
     [Fact]
+    public void ExportWritesBothPersonsFoodsExercisesAndDaysOfTheRangeWithTheChosenSeparator()
+    {
+        DiaryDocument doc = new DiaryDocument();
+        DiaryDocumentManager.SetActiveDocument(doc);
+        doc.GetAccounts().Add(NewPerson(doc, "Ann"));
+        doc.GetAccounts().Add(NewPerson(doc, "Bob"));
+        foreach (string name in new string[] { "Apple", "Pear", "Plum" })
+        {
+            FoodItem food = new FoodItem();
+            food.SetId(doc.GetNewFoodId());
+            food.SetName(name);
+            food.SetSelected(name != "Plum");
+            doc.GetFoodItems().AddItem(food);
+        }
+        Serving run = new Serving();
+        run.Quantity = doc.GetNewExerciseId();
+        run.Label = "Running";
+        run.Selected = true;
+        doc.GetExercises().AddItem(run);
+        string folder = Path.Combine(Path.GetTempPath(), "export-" + Guid.NewGuid().ToString("N"));
+
+        ExportForm form = new ExportForm();
+        form.Show();
+        ((ComboBox)Find(form, 475954279)).SelectedItem = LookupItem.Sedentary;
+        ((DateRangePicker)Find(form, 475954268)).SetRange(Day1, Day1.AddDays(2));
+        ComboBox separators = (ComboBox)Find(form, 475954393);
+        separators.SelectedIndex = 1;
+        string separator = (string)((NamedValue)separators.SelectedItem).GetValue();
+        Find(form, 475954401).Text = folder;
+        ((Button)form.AcceptButton).PerformClick();
+        form.Close();
+
+        string[] foods = Rows(folder, 475954145), exercises = Rows(folder, 475954054);
+        string[] days = Rows(folder, 475954095), entries = Rows(folder, 475953669), lines = Rows(folder, 475953701);
+        foreach (int other in new int[] { 475953865, 475953900 })
+            Rows(folder, other);
+        Assert.Equal(1 + 2, foods.Length);
+        Assert.Equal(1 + 1, exercises.Length);
+        Assert.Equal(1 + 2 * 2, days.Length);
+        Assert.Equal(1 + 2 * 3, entries.Length);
+        Assert.Equal(1 + 2 * 1, lines.Length);
+        Assert.StartsWith("\"Ann\"", days[1].Replace(Hidden(475925632), "\""));
+        Assert.StartsWith("\"Bob\"", days[3].Replace(Hidden(475925632), "\""));
+        Assert.Contains(separator + "\"Pear\"" + separator, foods[2]);
+        foreach (string row in entries)
+            Assert.Equal(entries[0].Split(new string[] { separator }, StringSplitOptions.None).Length, row.Split(new string[] { separator }, StringSplitOptions.None).Length);
+    }
+
+    [Fact]
     public void ExportOptionsAreKeptForTheNextOpening()
     {
         ExportOptionsForm form = new ExportOptionsForm();
