@@ -147,8 +147,6 @@ public sealed class EventEditorControl : System.Windows.Forms.UserControl, IProf
     // 
     this.imageList.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imageList.ImageStream")));
     this.imageList.TransparentColor = System.Drawing.Color.Silver;
-    this.imageList.Images.SetKeyName(0, "");
-    this.imageList.Images.SetKeyName(1, "");
     // 
     // searchButton
     // 

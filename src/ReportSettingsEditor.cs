@@ -118,8 +118,6 @@ public sealed class ReportSettingsEditor : UserControl, ISettingsEditor
         _totalPeriodLbl.Text = "Total period";
         imgStates.ImageStream = (System.Windows.Forms.ImageListStreamer)resources.GetObject("imgStates.ImageStream");
         imgStates.TransparentColor = System.Drawing.Color.Silver;
-        imgStates.Images.SetKeyName(0, "");
-        imgStates.Images.SetKeyName(1, "");
         btnMoveDown.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right;
         btnMoveDown.Image = (System.Drawing.Image)resources.GetObject("_gChAll.Image");
         btnMoveDown.Location = new System.Drawing.Point(577, 59);

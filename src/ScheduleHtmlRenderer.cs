@@ -51,7 +51,7 @@ public sealed class ScheduleHtmlRenderer : HtmlReportBase, DayVisitor
         }
 
         StringBuilder report = new StringBuilder();
-        string format1 = string.Concat(Resources2.ResolveString(475924672), DiaryDocumentManager.GetProfile().GetString(ChangeKind.NumberFormat), "}");
+        string format1 = string.Concat(Resources2.ResolveString(475924672), DiaryDocumentManager.GetProfile().GetString(ChangeKind.NumberFormat), Resources2.ResolveString(475924685));
         this.SetReportTitle(Resources2.ResolveString(475936590));
         string styleTemplate = HtmlTemplates.GetTemplate(Resources2.ResolveString(475938663));
         object[] styleArgs = new object[7];

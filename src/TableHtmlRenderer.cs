@@ -43,7 +43,7 @@ public sealed class TableHtmlRenderer : HtmlReportBase
         }
 
         StringBuilder report = new StringBuilder();
-        string valueFormat = string.Concat(Resources2.ResolveString(475924672), DiaryDocumentManager.GetProfile().GetString(ChangeKind.NumberFormat), "}");
+        string valueFormat = string.Concat(Resources2.ResolveString(475924672), DiaryDocumentManager.GetProfile().GetString(ChangeKind.NumberFormat), Resources2.ResolveString(475924685));
         this.SetReportTitle(Resources2.ResolveString(475936329));
         string styleTemplate = HtmlTemplates.GetTemplate(Resources2.ResolveString(475938663));
         object[] styleArgs = new object[7];
