@@ -213,6 +213,18 @@ public sealed class DiaryDocument
 						table.ReadXml(reader);
 						objectives.Add(table);
 						break;
+					case "IOPieChart":
+					case "PieChart":
+					case "MulRangeCmp":
+						ProfileData chart = reader.Name == "IOPieChart" ? new AreaChartDefinition() : reader.Name == "PieChart" ? (ProfileData)new LineChartDefinition() : new BarChartDefinition();
+						chart.ReadXml(reader);
+						objectives.Add(chart);
+						break;
+					case "CompareRanges":
+						ComparisonChartDefinition comparison = new ComparisonChartDefinition();
+						comparison.ReadXml(reader);
+						objectives.Add(comparison);
+						break;
 					case "Account":
 						Account account = new Account();
 						account.ReadXml(this, reader);
@@ -224,6 +236,18 @@ public sealed class DiaryDocument
 							ItemGroup menu = new ItemGroup();
 							menu.ReadXml(this, reader);
 							menus.AddItem(menu);
+						}
+						else if (reader.Name == Resources2.ResolveString(475936341))
+						{
+							ReportSettings schedule = new ReportSettings();
+							schedule.ReadXml(reader);
+							objectives.Add(schedule);
+						}
+						else if (reader.Name == Resources2.ResolveString(475926397))
+						{
+							Profile timeline = new Profile();
+							timeline.ReadXml(reader);
+							objectives.Add(timeline);
 						}
 						else if (reader.Name == TextMessages.XmlFooterNf)
 						{

@@ -94,9 +94,14 @@ public class ReportTests
 
     static Control FindEditor(Form host)
     {
-        foreach (Control control in host.Controls)
-            if (!(control is WebBrowser))
-                return control;
+        return Child<UserControl>(host);
+    }
+
+    static T Child<T>(Control parent) where T : Control
+    {
+        foreach (Control control in parent.Controls)
+            if (control is T)
+                return (T)control;
         return null;
     }
 
@@ -125,5 +130,170 @@ public class ReportTests
         File.Delete(path);
         ReportProfile read = (ReportProfile)back.GetObjectives().GetByKey("Minerals");
         Assert.Equal(new object[] { Metric2.Metric205.GetKey(), Metric2.Metric203.GetKey(), Metric2.Metric204.GetKey() }, read.GetSourceList().ToArray());
+    }
+
+    static readonly DateTime Week1 = new DateTime(2026, 3, 1);
+
+    // Three weeks from Sunday 1 March: the first and the third have a day each of 100 g of apple
+    // (100 kcal, fruit) at the first meal and 100 g of beef (300 kcal, meat) at the second, and
+    // the weight; the second week is empty.
+    static DiaryDocument BuildWeeks()
+    {
+        DiaryDocument doc = new DiaryDocument();
+        DiaryDocumentManager.SetActiveDocument(doc);
+        doc.GetCurrentAccount().Name("Ann");
+        AddFood(doc, 1, "Apple", "Fruit", 100f);
+        AddFood(doc, 2, "Beef", "Meat", 300f);
+        for (int offset = 0; offset < 21; offset++)
+        {
+            if (offset >= 7 && offset < 14)
+                continue;
+            DayRecord day = doc.GetCurrentAccount().GetOrCreateEntry(Week1.AddDays(offset));
+            day.GetTransactions().AddItem(Eat(doc, 1, 0));
+            day.GetTransactions().AddItem(Eat(doc, 2, 1));
+            day.GetBalances().AddAllocation(new Allocation(Definition.Preset01, 70f + offset, "kg"));
+            day.Recalculate();
+        }
+        return doc;
+    }
+
+    static void AddFood(DiaryDocument doc, int id, string name, string group, float energy)
+    {
+        FoodItem food = new FoodItem();
+        food.SetId(id);
+        food.SetName(name);
+        food.SetCategory(UnitCategory.FromName(group));
+        food.GetNutrients().SetValue(Metric2.Metric208, energy);
+        doc.GetFoodItems().AddItem(food);
+    }
+
+    static ActivityEntry Eat(DiaryDocument doc, int food, int category)
+    {
+        ActivityEntry entry = new ActivityEntry();
+        entry.SetDayId(food);
+        entry.SetAmount(100f);
+        entry.SetUnit("g");
+        entry.SetCategory((EntryCategory)doc.GetCategories()[category]);
+        entry.Recalculate();
+        return entry;
+    }
+
+    // The values of a series, an empty period given as null.
+    static object[] Values(ChartDataSet chart, int label, int group)
+    {
+        BarGroup series = chart.GetLabel(label).GetGroup(group);
+        object[] values = new object[series.GetSegmentCount()];
+        for (int index = 0; index < values.Length; index++)
+            values[index] = series.GetSegment(index).IsEmpty() ? null : (object)Math.Round(series.GetSegment(index).GetValue(), 2);
+        return values;
+    }
+
+    static ChartDataSet Render(ReportFormatter renderer)
+    {
+        ChartDataSet chart = new ChartDataSet();
+        renderer.Render(chart);
+        return chart;
+    }
+
+    static T Weekly<T>(T definition) where T : ProfileData
+    {
+        definition.SetStartDate(Week1);
+        definition.SetEndDate(Week1.AddDays(20));
+        definition.SetPeriod(ItemType.WeekRange);
+        return definition;
+    }
+
+    [Fact]
+    public void ChartsShowTheValuesOfEachWeekAndLeaveTheEmptyWeekBlank()
+    {
+        BuildWeeks();
+        // Area: each meal's share of the energy.
+        ChartDataSet area = Render(Weekly(new AreaChartDefinition()).CreateRenderer());
+        Assert.Equal(new object[] { 25.0, null, 25.0 }, Values(area, 0, 0));
+        Assert.Equal(new object[] { 75.0, null, 75.0 }, Values(area, 0, 1));
+        // Line: each food group's share of the energy.
+        ChartDataSet line = Render(Weekly(new LineChartDefinition()).CreateRenderer());
+        Assert.Equal(new object[] { 25.0, null, 25.0 }, Values(line, 0, UnitCategory.FromName("Fruit").GetIndex()));
+        // Bar: each meal's energy over the week.
+        ChartDataSet bar = Render(Weekly(new BarChartDefinition()).CreateRenderer());
+        Assert.Equal(new object[] { 2100.0, null, 2100.0 }, Values(bar, 0, 1));
+    }
+
+    [Fact]
+    public void ComparisonAndTimelineChartsShowDailyAndMonthlyValues()
+    {
+        BuildWeeks();
+        ComparisonChartDefinition comparison = new ComparisonChartDefinition();
+        comparison.StartDate = Week1;
+        comparison.EndDate = Week1.AddDays(20);
+        comparison.Period = ItemType.MonthRange;
+        comparison.Items.Add(new Metric(DataSource.FieldKindOne, Metric2.Metric208, Metric2.Metric208.GetTrait(), StatKind.Default).GetSerializedKey());
+        // A month's average day: 400 kcal.
+        Assert.Equal(new object[] { 400.0 }, Values(Render(comparison.CreateRenderer()), 0, 0));
+        Profile weight = new Profile();
+        weight.StartDate(Week1);
+        weight.EndDate(Week1.AddDays(20));
+        weight.Note("kg");
+        weight.IsEnabled(false);
+        ChartDataSet timeline = Render(weight.CreateRenderer());
+        BarGroup values = timeline.GetLabel(0).GetGroup(0);
+        Assert.Equal(14, values.GetSegmentCount());
+        Assert.Equal(14.0, values.GetSegment(7).GetCategory());
+        Assert.Equal(84.0, values.GetSegment(7).GetValue(), 3);
+    }
+
+    [Fact]
+    public void ScheduleReportHasARowPerWeek()
+    {
+        DiaryDocument doc = BuildWeeks();
+        ReportSettings weekly = new ReportSettings();
+        string html = ((ScheduleHtmlRenderer)weekly.CreateRenderer()).BuildReportHtml(doc.GetCurrentAccount(), Week1, Week1.AddDays(20), ItemType.WeekRange, null);
+        Assert.Equal(3, Count(html, Key(475936729)));
+        Assert.Equal(3 * 4, Count(html, Key(475936719)));
+    }
+
+    [Fact]
+    public void DefinitionsEditedInTheirHostsAreSavedInTheDiaryAndReadBack()
+    {
+        DiaryDocument doc = BuildWeeks();
+        AreaChartDefinition area = new AreaChartDefinition();
+        doc.GetObjectives().Add(area);
+        ProfileHost areaHost = new ProfileHost(area);
+        ProfileEditor areaEditor = (ProfileEditor)FindEditor(areaHost);
+        Child<TextBox>(areaEditor).Text = "Meals by week";
+        Child<ComboBox>(areaEditor).SelectedItem = ItemType.WeekRange;
+        areaEditor.Save();
+        Assert.Equal("Meals by week", areaHost.Text);
+        Assert.Same(area, doc.GetObjectives().GetByKey("Meals by week"));
+
+        ComparisonChartDefinition comparison = new ComparisonChartDefinition();
+        comparison.Name("Energy");
+        doc.GetObjectives().Add(comparison);
+        EventEditorControl comparisonEditor = (EventEditorControl)FindEditor(new ProfileHost(comparison));
+        Child<CheckedListBox>(comparisonEditor).SetItemChecked(1, true);
+        comparisonEditor.ApplyChanges();
+
+        ReportSettings schedule = new ReportSettings();
+        doc.GetObjectives().Add(schedule);
+        ReportSettingsEditor scheduleEditor = (ReportSettingsEditor)FindEditor(new ReportHost(schedule));
+        Child<TextBox>(scheduleEditor).Text = "Weekly";
+        Child<ComboBox>(scheduleEditor).SelectedItem = ItemType.MonthRange;
+        scheduleEditor.RefreshData();
+
+        string path = Path.Combine(Path.GetTempPath(), "report-test-" + Guid.NewGuid().ToString("N") + ".dbx");
+        doc.Save(path, true);
+        DiaryDocument back = new DiaryDocument();
+        DiaryDocumentManager.SetActiveDocument(back);
+        back.Load(path);
+        File.Delete(path);
+        Assert.Equal(3, back.GetObjectives().Count());
+        AreaChartDefinition readArea = (AreaChartDefinition)back.GetObjectives().GetByKey("Meals by week");
+        Assert.Same(ItemType.WeekRange, readArea.GetPeriod());
+        Assert.Equal(area.GetStartDate().Date, readArea.GetStartDate());
+        ComparisonChartDefinition readComparison = (ComparisonChartDefinition)back.GetObjectives().GetByKey("Energy");
+        Assert.Equal(comparison.Items.ToArray(), readComparison.Items.ToArray());
+        ReportSettings readSchedule = (ReportSettings)back.GetObjectives().GetByKey("Weekly");
+        Assert.Same(ItemType.MonthRange, readSchedule.Period());
+        Assert.Equal(schedule.MetricNames().ToArray(), readSchedule.MetricNames().ToArray());
     }
 }
