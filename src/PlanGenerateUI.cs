@@ -157,11 +157,11 @@ public sealed class ChartDemoForm : Form
 		int count = 10;
 
 		valueAxis = new AxisOptions(AxisPosition.Left);
-		valueAxis.SetMinimum(-100d);
-		valueAxis.SetMaximum(300d);
-		valueAxis.SetMajorInterval(10d);
+		valueAxis.Minimum = -100d;
+		valueAxis.Maximum = 300d;
+		valueAxis.SetTickSpacing(10d);
 		valueAxis.SetTitle(Resources2.ResolveString(475927991));
-		valueAxis.SetCaption(Resources2.ResolveString(475927087));
+		valueAxis.SetSampleText(Resources2.ResolveString(475927087));
 
 		ChartModel firstModel = new ChartModel(valueAxis, new BarRenderer());
 		ChartSeries firstSeries = new ChartSeries(Resources2.ResolveString(475924294), System.Drawing.Color.Red);
@@ -173,11 +173,11 @@ public sealed class ChartDemoForm : Form
 		firstModel.AddSeries(firstSeries);
 
 		secondaryAxis = new AxisOptions(AxisPosition.Right);
-		secondaryAxis.SetMinimum(0d);
-		secondaryAxis.SetMaximum(170d);
-		secondaryAxis.SetMajorInterval(2d);
+		secondaryAxis.Minimum = 0d;
+		secondaryAxis.Maximum = 170d;
+		secondaryAxis.SetTickSpacing(2d);
 		secondaryAxis.SetTitle(Resources2.ResolveString(475924705));
-		secondaryAxis.SetCaption(Resources2.ResolveString(475927087));
+		secondaryAxis.SetSampleText(Resources2.ResolveString(475927087));
 		secondaryAxis.SetShowPoints(true);
 
 		ChartModel secondModel = new ChartModel(secondaryAxis, new ChartStyle());
@@ -191,23 +191,23 @@ public sealed class ChartDemoForm : Form
 
 		categoryAxis = new AxisOptions(AxisPosition.Bottom);
 		// Starting at -0.5 leaves half a category of space before the first value at index 0.
-		categoryAxis.SetMinimum(-0.5);
-		categoryAxis.SetMaximum(count);
-		categoryAxis.SetMajorInterval(1d);
+		categoryAxis.Minimum = -0.5;
+		categoryAxis.Maximum = count;
+		categoryAxis.SetTickSpacing(1d);
 		categoryAxis.SetTitle(Resources2.ResolveString(475927572));
-		categoryAxis.SetCaption(Resources2.ResolveString(475927087));
-		categoryAxis.SetFormatter(new AxisFormatter(OpenLink));
+		categoryAxis.SetSampleText(Resources2.ResolveString(475927087));
+		categoryAxis.SetLabelFormatter(new AxisFormatter(OpenLink));
 		// This caption replaces the one set a few lines above.
-		categoryAxis.SetCaption(string.Format(Resources2.ResolveString(475928016), DateTime.Now) + Resources2.ResolveString(475927552));
+		categoryAxis.SetSampleText(string.Format(Resources2.ResolveString(475928016), DateTime.Now) + Resources2.ResolveString(475927552));
 		categoryAxis.SetShowPoints(true);
 
 		ChartDataSet dataSet = chartGrid.Table();
-		dataSet.SetAxis(categoryAxis);
-		dataSet.AddLabel(firstModel);
-		dataSet.AddLabel(secondModel);
+		dataSet.SetIndexAxis(categoryAxis);
+		dataSet.AddModel(firstModel);
+		dataSet.AddModel(secondModel);
 		dataSet.SetMargins(new Insets(10, 10, 10, 10));
 		dataSet.SetTitle(Resources2.ResolveString(475947423));
-		dataSet.SetVisible(true);
+		dataSet.SetLegendVisible(true);
 	}
 
 	private void InitializeForm2()
@@ -215,9 +215,9 @@ public sealed class ChartDemoForm : Form
 		// This reuses the value and category axis fields, so after construction they hold the
 		// summary chart's axes, not the main chart's.
 		valueAxis = new AxisOptions(AxisPosition.Bottom);
-		valueAxis.SetMinimum(0d);
-		valueAxis.SetMaximum(50d);
-		valueAxis.SetMajorInterval(10d);
+		valueAxis.Minimum = 0d;
+		valueAxis.Maximum = 50d;
+		valueAxis.SetTickSpacing(10d);
 		valueAxis.SetLabelsVisible(false);
 
 		ChartModel barModel = new ChartModel(valueAxis, new ChartStyle());
@@ -248,18 +248,18 @@ public sealed class ChartDemoForm : Form
 
 		categoryAxis = new AxisOptions(AxisPosition.Left);
 		// The range -0.5 to 0.5 holds exactly one category, at 0.
-		categoryAxis.SetMinimum(-0.5);
-		categoryAxis.SetMaximum(0.5);
-		categoryAxis.SetMajorInterval(1d);
-		categoryAxis.SetCaption(Resources2.ResolveString(475947116));
+		categoryAxis.Minimum = -0.5;
+		categoryAxis.Maximum = 0.5;
+		categoryAxis.SetTickSpacing(1d);
+		categoryAxis.SetSampleText(Resources2.ResolveString(475947116));
 		categoryAxis.SetTitle(Resources2.ResolveString(475947116));
 		categoryAxis.SetShowPoints(false);
 
 		ChartDataSet dataSet = summaryGrid.Table();
-		dataSet.SetAxis(categoryAxis);
-		dataSet.AddLabel(barModel);
-		dataSet.AddLabel(detailModel);
-		dataSet.SetVisible(true);
+		dataSet.SetIndexAxis(categoryAxis);
+		dataSet.AddModel(barModel);
+		dataSet.AddModel(detailModel);
+		dataSet.SetLegendVisible(true);
 	}
 
 	/// <summary>
@@ -315,12 +315,12 @@ public sealed class ChartDemoForm : Form
 	}
 
 	/// <summary>
-	/// Wraps the chart's 600 by 400 XAML in the resource prefix and suffix and shows it in the
+	/// Wraps the chart's 600 by 400 image in the resource prefix and suffix and shows it in the
 	/// embedded browser.
 	/// </summary>
 	private void button1_Click(object sender, System.EventArgs e)
 	{
-		string xaml = chartGrid.Table().CreateXaml(600, 400);
+		string xaml = chartGrid.Table().ToHtml(600, 400);
 		string htmltext = Resources2.ResolveString(475947014) + xaml + Resources2.ResolveString(475947049);
 		WebBrowser1.DocumentText = htmltext;
 	}
@@ -333,7 +333,7 @@ public sealed class ChartDemoForm : Form
 	private void quitButton_Click(object sender, System.EventArgs strValue)
 	{
 		System.Windows.Forms.WebBrowser wb = new WebBrowser();
-		string xaml = chartGrid.Table().CreateXaml(600, 400);
+		string xaml = chartGrid.Table().ToHtml(600, 400);
 		string htmltext = Resources2.ResolveString(475947014) + xaml + Resources2.ResolveString(475947049);
 		WebBrowser1.DocumentText = htmltext;
 		wb.ShowPrintDialog();
@@ -522,7 +522,7 @@ public sealed class ItemEditDialog : HelpEnabledForm
 				// the dialog before anything is added or changed.
 				tags[0] = Amount.FromName(value);
 				// A new item uses the name as its display name, alternate name and key.
-				Definition definition = new Definition(name, name, name, tags, EntryTypeKind.Default, false);
+				Definition definition = new Definition(name, name, name, tags, EntryTypeKind.IsEqualTo, false);
 				theListBox.Items.Add(definition);
 			}
 			else
