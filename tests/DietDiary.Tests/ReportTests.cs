@@ -243,13 +243,15 @@ public class ReportTests
     }
 
     [Fact]
-    public void ScheduleReportHasARowPerWeek()
+    public void ScheduleReportHasARowPerWeekAndTheRankingOnePerFood()
     {
         DiaryDocument doc = BuildWeeks();
         ReportSettings weekly = new ReportSettings();
         string html = ((ScheduleHtmlRenderer)weekly.CreateRenderer()).BuildReportHtml(doc.GetCurrentAccount(), Week1, Week1.AddDays(20), ItemType.WeekRange, null);
         Assert.Equal(3, Count(html, Key(475936729)));
         Assert.Equal(3 * 4, Count(html, Key(475936719)));
+        HtmlReport ranking = new HtmlReport(new Options("Energy", Week1, Week1.AddDays(20), Metric2.Metric208));
+        Assert.Equal(2, Count(ranking.BuildHtml(doc.GetCurrentAccount(), Week1, Week1.AddDays(20), Metric2.Metric208), Key(475936975)));
     }
 
     [Fact]
