@@ -126,6 +126,20 @@ public partial class ChartViewTests
     }
 
     [Fact]
+    public void NutrientTargetsShowOnlyWithAFatCarbohydrateOrProteinTarget()
+    {
+        Account person = NewDiary().GetCurrentAccount();
+        person.WeeklyRate(20f);
+        ChartView view = new ChartView();
+        BarGroup alcohol = GridOf(view).Table().GetLabel(0).GetGroup(3);
+        view.RefreshCharts();
+        Assert.Equal(0d, alcohol.GetSegment(0).GetValue());
+        person.QuarterRate(50f);
+        view.RefreshCharts();
+        Assert.Equal(20d, alcohol.GetSegment(0).GetValue());
+    }
+
+    [Fact]
     public void ChartSentByMailCarriesTheChartImage()
     {
         DiaryDocument doc = NewDiary();
