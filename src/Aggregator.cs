@@ -56,6 +56,15 @@ public sealed class Aggregator : ICloneable
 		}
 	}
 
+	/// <summary>Whether both hold the same values for the same nutrients.</summary>
+	public bool IsEqualTo(Aggregator other)
+	{
+		if (values.Count != other.values.Count) return false;
+		foreach (DictionaryEntry entry in values)
+			if (!other.values.ContainsKey(entry.Key) || (float)other.values[entry.Key] != (float)entry.Value) return false;
+		return true;
+	}
+
 	public void CopyFrom(Aggregator other)
 	{
 		values = (Hashtable)other.values.Clone();

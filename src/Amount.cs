@@ -15,6 +15,12 @@ public sealed class Amount : NamedItem
 		Registry.Add(this);
 	}
 
+	/// <summary>The group of a food's unit conversion that is no known unit; it is not registered.</summary>
+	private Amount(string key) : base(key, key)
+	{
+		this.factor = 1f;
+	}
+
 	/// <summary>
 	/// Declared before the instances, whose constructors add themselves to it.
 	/// </summary>
@@ -73,4 +79,32 @@ public sealed class Amount : NamedItem
 			return name;
 		return unit.GetDisplayName();
 	}
+
+	public static Amount Other = new Amount("other");
+
+	/// <summary>The units of mass, which a food's unit conversions list as one family.</summary>
+	public static Amount[] GetVitamins()
+	{
+		return new Amount[] { Grams, Milligrams, Micrograms, Kilograms, Ounces, Pounds };
+	}
+
+	/// <summary>The units of volume, the other family.</summary>
+	public static Amount[] GetMinerals()
+	{
+		return new Amount[] { Milliliters, Cups };
+	}
+
+	/// <summary>The family of this unit: Vitamins for mass, Minerals for volume, None else.</summary>
+	public ListKind GetKind()
+	{
+		if (Array.IndexOf(GetVitamins(), this) >= 0) return ListKind.Vitamins;
+		if (Array.IndexOf(GetMinerals(), this) >= 0) return ListKind.Minerals;
+		return ListKind.None;
+	}
+}
+
+/// <summary>The families of units that a food's unit conversions go between.</summary>
+public enum ListKind
+{
+	None, Vitamins, Minerals
 }

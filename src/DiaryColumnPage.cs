@@ -24,7 +24,7 @@ public sealed class DiaryColumnPage : ColumnPanelBase
 
 	public DiaryColumnPage()
 	{
-		lookupBox.GetLookupList().SetEnabled(false);
+		lookupBox.GetLookupList().SetOtherItemShown(false);
 	}
 
 	#endregion
@@ -37,7 +37,7 @@ public sealed class DiaryColumnPage : ColumnPanelBase
 	/// goes to the base handling. Both outside controls must be set before such a key arrives, or
 	/// Focus is called on null.
 	/// </summary>
-	public override void ProcessTabKey(Keys key, bool shift, bool control)
+	public override void HandleNavigationKey(Keys key, bool shift, bool control)
 	{
 		if(GetCurrentItem() != null && GetCurrentItem().GetIndex() == GetItemAccessor().Count() - 1
 			&& GetActiveSubItem() != null && GetActiveSubItem().GetIndex() == GetSubItemCount(GetCurrentItem().GetGroup()) - 1 && key == Keys.Tab && !shift)
@@ -65,7 +65,7 @@ public sealed class DiaryColumnPage : ColumnPanelBase
 			}
 			else
 			{
-				base.ProcessTabKey(key, shift, control);
+				base.HandleNavigationKey(key, shift, control);
 			}
 		}
 	}
@@ -190,7 +190,7 @@ public sealed class DiaryColumnPage : ColumnPanelBase
 		//
 		for(int i = 3; i < columns.Count; i++)
 		{
-			Metric2 columnMetric = (Metric2)Metric2.Metrics.Find(columns.GetId(i));
+			Metric2 columnMetric = (Metric2)Metric2.Metrics.FindByKey(columns.GetId(i));
 			affectedColumnsList.Add(columnMetric);
 		}
 

@@ -217,7 +217,7 @@ public sealed class FieldGridEditor : TimelineGrid
 
 		// Builds the allowed groups from the current key: a whole vitamin or mineral list, or just
 		// the key itself. Other is always allowed.
-		Amount amount = Amount.Find(currentKey);
+		Amount amount = Amount.FromName(currentKey);
 
 		if (amount != null)
 		{
@@ -270,7 +270,7 @@ public sealed class FieldGridEditor : TimelineGrid
 					message = Resources2.ResolveString(475940750);
 				}
 
-				Amount found = Amount.Find(line.FieldName);
+				Amount found = Amount.FromName(line.FieldName);
 
 				if (found != null)
 				{
@@ -408,9 +408,9 @@ public sealed class FieldGridEditor : TimelineGrid
 				ShowEditor(nameBox);
 				nameBox.ClearItems();
 
-				if (Amount.Exists(currentKey))
+				if (Amount.IsValidUnit(currentKey))
 				{
-					amount = Amount.Lookup(currentKey);
+					amount = Amount.FromName(currentKey);
 
 					if (amount != null)
 					{
@@ -454,9 +454,9 @@ public sealed class FieldGridEditor : TimelineGrid
 				ShowEditor(groupBox);
 				groupBox.ClearItems();
 
-				if (Amount.Exists(currentKey))
+				if (Amount.IsValidUnit(currentKey))
 				{
-					amount = Amount.Find(currentKey);
+					amount = Amount.FromName(currentKey);
 
 					if (amount != null)
 					{
@@ -514,14 +514,14 @@ public sealed class FieldGridEditor : TimelineGrid
 
 				break;
 			case 1:
-				if (!Amount.Exists(nameBox.TextBoxControl().Text))
+				if (!Amount.IsValidUnit(nameBox.TextBoxControl().Text))
 				{
 					ShowMessage(Resources2.ResolveString(475940185));
 					return false;
 				}
 				break;
 			case 3:
-				if (!Amount.Exists(groupBox.TextBoxControl().Text) && groupBox.TextBoxControl().Text != Amount.Other.GetKey())
+				if (!Amount.IsValidUnit(groupBox.TextBoxControl().Text) && groupBox.TextBoxControl().Text != Amount.Other.GetKey())
 				{
 					ShowMessage(Resources2.ResolveString(475940185));
 					return false;

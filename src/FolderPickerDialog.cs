@@ -139,7 +139,7 @@ public sealed class FolderPickerDialog : HelpEnabledForm
 	private void InitializeForm()
 	{
 		dvdivX.SetBorder(new BorderRenderer(ButtonBorderStyle.Inset));
-		dvdivX.GetLookupList().SetEnabled(false);
+		dvdivX.GetLookupList().SetOtherItemShown(false);
 	}
 	
 	#endregion

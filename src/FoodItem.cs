@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Text;
 using System.Xml;
 
@@ -29,6 +30,7 @@ public sealed class FoodItem : ICloneable
 	private bool locked;
 	private Aggregator nutrients;
 	private ElementList ingredients;
+	private ArrayList fieldValues;
 
 	public FoodItem()
 	{
@@ -38,7 +40,9 @@ public sealed class FoodItem : ICloneable
 		servingSize = 100f;
 		servingUnit = Amount.Grams.GetDisplayName();
 		nutrients = new Aggregator();
-		ingredients = new ElementList();
+		// A food that is not a dish has no ingredient list at all.
+		ingredients = null;
+		fieldValues = new ArrayList();
 	}
 
 	public int GetId() { return id; }
@@ -63,6 +67,61 @@ public sealed class FoodItem : ICloneable
 	public ElementList GetIngredients() { return ingredients; }
 	public void SetIngredients(ElementList value) { ingredients = value; }
 
+	/// <summary>The food's own units: each FieldValue says how much of a known unit one of them is.</summary>
+	public IList GetFieldValues() { return fieldValues; }
+
+	/// <summary>A comment of "good" or "ok" rates the food; the lists show the rating after its name.</summary>
+	public bool IsCommentGood() { return comments != null && comments.Trim().ToLower() == "good"; }
+	public bool IsCommentOk() { return comments != null && comments.Trim().ToLower() == "ok"; }
+
+	/// <summary>
+	/// The units an amount of this food can be given in: servings, the serving unit and the known
+	/// units of its kind, then the food's own units.
+	/// </summary>
+	public ArrayList GetUnits()
+	{
+		ArrayList units = new ArrayList();
+		units.Add(Amount.Servings.GetDisplayName());
+		Amount serving = Amount.FromName(servingUnit);
+		if (serving == null) units.Add(servingUnit);
+		else
+		{
+			Amount[] family = serving.GetKind() == ListKind.Vitamins ? Amount.GetVitamins() : serving.GetKind() == ListKind.Minerals ? Amount.GetMinerals() : new Amount[0];
+			foreach (Amount unit in family)
+				if (!units.Contains(unit.GetDisplayName())) units.Add(unit.GetDisplayName());
+			if (!units.Contains(serving.GetDisplayName())) units.Add(serving.GetDisplayName());
+		}
+		foreach (FieldValue value in fieldValues)
+			if (!units.Contains(value.GetName())) units.Add(value.GetName());
+		return units;
+	}
+
+	/// <summary>Whether the two foods hold the same values, the id aside.</summary>
+	public bool ContentEquals(FoodItem other)
+	{
+		if (name != other.name || category != other.category || servingSize != other.servingSize || servingUnit != other.servingUnit
+			|| source != other.source || comments != other.comments || !nutrients.IsEqualTo(other.nutrients))
+			return false;
+		if ((ingredients == null) != (other.ingredients == null) || (ingredients != null && !ingredients.SameAs(other.ingredients)))
+			return false;
+		if (fieldValues.Count != other.fieldValues.Count) return false;
+		for (int i = 0; i < fieldValues.Count; i++)
+			if (!((FieldValue)fieldValues[i]).IsEqualTo((FieldValue)other.fieldValues[i])) return false;
+		return true;
+	}
+
+	/// <summary>A dish's nutrients per serving are the sum of its ingredients' nutrients.</summary>
+	public void Apply(DiaryDocument document)
+	{
+		if (ingredients == null) return;
+		nutrients.Clear();
+		foreach (ActivityEntry entry in ingredients)
+		{
+			entry.Recalculate();
+			nutrients.Add(entry.GetDetails());
+		}
+	}
+
 	public object Clone()
 	{
 		FoodItem copy = new FoodItem();
@@ -85,20 +144,36 @@ public sealed class FoodItem : ICloneable
 		selected = other.selected;
 		locked = other.locked;
 		nutrients.CopyFrom(other.nutrients);
-		ingredients = new ElementList();
-		foreach (ActivityEntry entry in other.ingredients)
-			ingredients.AddItem((ActivityEntry)entry.Clone());
+		ingredients = other.ingredients == null ? null : new ElementList();
+		if (other.ingredients != null)
+			foreach (ActivityEntry entry in other.ingredients)
+				ingredients.AddItem((ActivityEntry)entry.Clone());
+		fieldValues = new ArrayList();
+		foreach (FieldValue value in other.fieldValues)
+			fieldValues.Add(new FieldValue(value.GetAmount(), value.GetName(), value.GetTotal(), value.GetDescription()));
 	}
 
 	/// <summary>
 	/// Puts into result the nutrients of amount of this food in unit: a number of servings, or a
-	/// quantity that is turned into servings through the unit factors.
+	/// quantity that is turned into servings through the unit factors. A unit of another kind than
+	/// the serving unit (a volume for a food weighed in grams) goes through the food's FieldValue
+	/// for it; an unknown unit (null) counts as servings.
 	/// </summary>
 	public void CalculateNutrition(Amount unit, float amount, Aggregator result)
 	{
+		foreach (FieldValue value in fieldValues)
+		{
+			Amount other = Amount.FromName(value.GetDescription());
+			if (unit != null && Amount.FromName(value.GetName()) == unit && other != null && other != unit && value.GetAmount() != 0f)
+			{
+				CalculateNutrition(other, amount * value.GetTotal() / value.GetAmount(), result);
+				return;
+			}
+		}
+		Amount serving = Amount.FromName(servingUnit);
 		float servings = amount;
-		if (unit != Amount.Servings)
-			servings = amount * unit.ToBaseFactor() / (servingSize * Amount.FromName(servingUnit).ToBaseFactor());
+		if (unit != null && unit != Amount.Servings && serving != null)
+			servings = amount * unit.ToBaseFactor() / (servingSize * serving.ToBaseFactor());
 		result.Clear();
 		foreach (Metric2 metric in Metric2.Metrics)
 		{
@@ -149,10 +224,22 @@ public sealed class FoodItem : ICloneable
 		if (selected) writer.WriteElementString("selected", "1");
 		if (locked) writer.WriteElementString("locked", "1");
 		nutrients.WriteXml(document, writer);
-		writer.WriteStartElement("ingredients");
-		foreach (ActivityEntry entry in ingredients)
-			entry.WriteXml(document, writer, false);
-		writer.WriteEndElement();
+		if (ingredients != null)
+		{
+			writer.WriteStartElement("ingredients");
+			foreach (ActivityEntry entry in ingredients)
+				entry.WriteXml(document, writer, false);
+			writer.WriteEndElement();
+		}
+		foreach (FieldValue value in fieldValues)
+		{
+			writer.WriteStartElement("conversion");
+			writer.WriteAttributeString("amount", value.GetAmount().ToString());
+			writer.WriteAttributeString("name", value.GetName());
+			writer.WriteAttributeString("total", value.GetTotal().ToString());
+			writer.WriteAttributeString("unit", value.GetDescription());
+			writer.WriteEndElement();
+		}
 		writer.WriteEndElement();
 	}
 
@@ -164,7 +251,10 @@ public sealed class FoodItem : ICloneable
 		string elementName = reader.Name;
 		while (reader.Read())
 		{
-			if (reader.NodeType == XmlNodeType.Element && !reader.IsEmptyElement)
+			if (reader.NodeType == XmlNodeType.Element && reader.Name == "conversion")
+				fieldValues.Add(new FieldValue(float.Parse(reader.GetAttribute("amount")), reader.GetAttribute("name"),
+					float.Parse(reader.GetAttribute("total")), reader.GetAttribute("unit")));
+			else if (reader.NodeType == XmlNodeType.Element && !reader.IsEmptyElement)
 			{
 				switch (reader.Name)
 				{
@@ -192,6 +282,7 @@ public sealed class FoodItem : ICloneable
 	private void ReadIngredients(DiaryDocument document, XmlReader reader)
 	{
 		string elementName = reader.Name;
+		ingredients = new ElementList();
 		while (reader.Read())
 		{
 			if (reader.NodeType == XmlNodeType.Element && !reader.IsEmptyElement && reader.Name == Resources2.ResolveString(475944588))

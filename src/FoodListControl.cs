@@ -293,7 +293,7 @@ public sealed class FoodListControl : ItemListControl, IActionSource
                     aString = pOb.GetNotes();
                 }
 
-                if (fOb.GetMethod() != null)
+                if (fOb.GetSource() != null)
                 {
                     Image methodImage = DiaryDocumentManager.LoadImage(
                         DietOrganizerForm.GetMethodImage);
@@ -317,7 +317,7 @@ public sealed class FoodListControl : ItemListControl, IActionSource
                 if (!row.IsSelected())
                     g.FillRectangle(new SolidBrush(DiaryDocumentManager.
                         GetProfile().GetColor(ChangeKind.MenuBar)), rt);
-                g.DrawString(header.GetTitle(), this.Font, TextColor, rt, sf);
+                g.DrawString(header.GetDisplayName(), this.Font, TextColor, rt, sf);
                 break;
         }
     }
@@ -493,10 +493,10 @@ public sealed class FoodListControl : ItemListControl, IActionSource
         Account account = DiaryDocumentManager.GetActiveDocument().GetCurrentAccount();
 
         // traverse all days
-        for (int i = account.Entries().GetCount() - 1; i >= 0; i--)
+        for (int i = account.Entries().Count() - 1; i >= 0; i--)
         {
             System.Collections.IEnumerator mealEnum = 
-                account.Entries().GetDay(i).GetTransactions().GetEnumerator();
+                account.Entries().ItemAt(i).GetTransactions().GetEnumerator();
             while (mealEnum.MoveNext())
             {
                 ActivityEntry productEntry = (ActivityEntry)mealEnum.Current;
@@ -514,12 +514,12 @@ public sealed class FoodListControl : ItemListControl, IActionSource
         }
 
         // trigger dialog
-        fqd.Prepare(p.GetNotes(), p.GetDay(), defaultQty, defaultMetric, foundOne);
+        fqd.BindItems(p.GetNotes(), p.GetDay(), defaultQty, defaultMetric, foundOne);
         fqd.ShowDialog();
 
         // ok
-        p.SetAmount(fqd.GetAmount());
-        p.SetUnit(fqd.GetUnit());
+        p.SetAmount(fqd.GetAccumulator());
+        p.SetUnit(fqd.GetSelectedEntry());
         p.Recalculate();
         return fqd.DialogResult == DialogResult.OK;
     }
@@ -527,7 +527,7 @@ public sealed class FoodListControl : ItemListControl, IActionSource
     // refresh and redraw 
     public void ShowDayEntries(Account d, System.DateTime dayAt)
     {
-        DayRecord day = d.Entries().GetDay(dayAt);
+        DayRecord day = d.Entries().Find(dayAt);
         if (day == null) this.GetItemAccessor().Clear();
         else
         {

@@ -130,8 +130,8 @@ public sealed class FoodPickerDialog : CalculatorForm {
     // 
     // _InfoLabel
     // 
-    this._InfoLabel.Location = new System.Drawing.Point(22, 8);
-    this._InfoLabel.Visible = true;
+    this.HeaderLabel.Location = new System.Drawing.Point(22, 8);
+    this.HeaderLabel.Visible = true;
     // 
     // _ListBox
     // 
@@ -170,11 +170,11 @@ public sealed class FoodPickerDialog : CalculatorForm {
                                                                 this.ButtonRow1Col2,
                                                                 this.ButtonRow1Col1,
                                                                 this._ListBox});
-    HelpProvider2.SetHelpKeyword(this, "Create_File.htm");
-    HelpProvider2.SetHelpNavigator(this, System.Windows.Forms.HelpNavigator.Topic);
+    helpProvider.SetHelpKeyword(this, "Create_File.htm");
+    helpProvider.SetHelpNavigator(this, System.Windows.Forms.HelpNavigator.Topic);
     this.Location = new System.Drawing.Point(200, 200);
     this.Name = "OpenFileDialog";
-    HelpProvider2.SetShowHelp(this, true);
+    helpProvider.SetShowHelp(this, true);
     this.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.OnKeyPress);
     this.ResumeLayout(false);
 
@@ -187,7 +187,7 @@ public sealed class FoodPickerDialog : CalculatorForm {
   /// selected too. With an empty list nothing is selected.
   /// </summary>
   public void BindItems( string headline, FoodItem initDir, float width, string selectedItem, bool browsePermitted ) {
-    _FileNames = initDir.GetDbNames();
+    _FileNames = initDir.GetUnits();
     string defaultName = DiaryDocumentManager.GetProfile().GetString( ChangeKind.DefaultName );
     string dummyName = DiaryDocumentManager.GetProfile().GetString( ChangeKind.FallbackName );
     if( selectedItem == null && _FileNames.Count > 0 ) {
@@ -229,7 +229,8 @@ public sealed class FoodPickerDialog : CalculatorForm {
 
   private void OnKeyPress( object sender, System.Windows.Forms.KeyPressEventArgs e ) {
     // get the item whose label String is the same as the key press String
-    _ListBox.FindString( e.KeyChar.ToString() );
+    int index = _ListBox.FindString( e.KeyChar.ToString() );
+    if( index != ListBox.NoMatches ) _ListBox.SelectedIndex = index;
   }
 
   protected override void UpdateDisplay( string type ) {

@@ -387,8 +387,8 @@ public sealed class FormulaEditorForm: HelpEnabledForm
 		fieldEditor.SetPreviousControl(this.okButton);
 		fieldEditor.SetNextControl(this.m_TabControl);
 
-		this.m_IngredientListView.GetListControl().SetPreviousControl(this.okButton);
-		this.m_IngredientListView.GetListControl().SetNextControl(this.m_ServingSizeUnits);
+		this.m_IngredientListView.GetListControl().SetFirstControl(this.okButton);
+		this.m_IngredientListView.GetListControl().SetLastControl(this.m_ServingSizeUnits);
   
 		this.m_ServingSizeUnits.Items.Clear();
 		ArrayList a = new ArrayList();
@@ -411,7 +411,7 @@ public sealed class FormulaEditorForm: HelpEnabledForm
 		this.m_MassUnits.Items.AddRange(a.ToArray());
 
 		this.m_IngredientListView.GetListControl().EnableAllowDecimal(false);
-		this.m_IngredientListView.GetListControl().AddChangeHandler(new ChangeHandler(this.OnIngredientsChanged));
+		this.m_IngredientListView.GetListControl().AddStatusChanged(new ChangeHandler(this.OnIngredientsChanged));
 
 		AddOkClickedHandler(new System.EventHandler(this.DialogClosing));
 		AddDeleteClickedHandler(new System.EventHandler(this.DeleteClick));
@@ -471,7 +471,7 @@ public sealed class FormulaEditorForm: HelpEnabledForm
 			m_item = (FoodItem)m_defaultValues.Clone();
 			this.Text = "Edit Food";
 			GetDeleteButton().Visible = true;
-			GetDeleteButton().Enabled = m_item.IsDeletable();
+			GetDeleteButton().Enabled = !m_item.IsLocked();
 		}
 		DialogActivate();
 	}
@@ -510,8 +510,8 @@ public sealed class FormulaEditorForm: HelpEnabledForm
 			this.m_MetricPanel.GetHost().Enabled = false;
 		}
 
-		this.m_IngredientListView.GetListControl().ResetItems();
-		this.m_IngredientListView.GetListControl().SetFood(m_item);
+		this.m_IngredientListView.GetListControl().BuildColumnHeaders();
+		this.m_IngredientListView.GetListControl().AttachModel(m_item);
 		this.m_IngredientListView.GetListControl().SetCurrentItem(this.m_IngredientListView.GetListControl().GetItemAccessor().GetAt(0), true);
 
 		((FieldGridEditor)this.m_NutrientPanel.GetHost()).SetCurrentKey(m_item.GetServingUnit());
@@ -613,12 +613,12 @@ public sealed class FormulaEditorForm: HelpEnabledForm
 		// Energy check: fat (Metric204) at 9, Metric205 and Metric203 at 4, Metric221 at 7 per
 		// unit. Example: 10 fat, 20 and 30 of the 4-factor metrics, 0 of Metric221 gives 90 + 80 +
 		// 120 = 290.
-		float calories = composition.Get(Metric2.Metric204) * 9f
-			+ composition.Get(Metric2.Metric205) * 4f
-			+ composition.Get(Metric2.Metric203) * 4f
-			+ composition.Get(Metric2.Metric221) * 7f;
+		float calories = composition.GetValue(Metric2.Metric204) * 9f
+			+ composition.GetValue(Metric2.Metric205) * 4f
+			+ composition.GetValue(Metric2.Metric203) * 4f
+			+ composition.GetValue(Metric2.Metric221) * 7f;
 			
-		float calories1 = composition.Get(Metric2.Metric208);
+		float calories1 = composition.GetValue(Metric2.Metric208);
 		// The stated total (Metric208) must fall within 80% to 120% of the computed sum, e.g. 232
 		// to 348 for 290. A zero on either side skips the check, so foods with no macronutrient
 		// data pass.
@@ -912,8 +912,8 @@ public sealed class FormulaEditorForm: HelpEnabledForm
 				m_item.SetId(-1);
 				m_item.SetSource(null);
 				m_item.SetComments(null);
-				m_item.SetAvailable(false);
-				m_item.SetZeroQuantified(false);
+				m_item.SetSelected(false);
+				m_item.SetLocked(false);
 				DialogActivate();
 			}
 		}

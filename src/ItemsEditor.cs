@@ -21,7 +21,7 @@ public sealed class ItemsEditor : ColumnPanelBase
 
 	public ItemsEditor() : base()
 	{
-    LayerSettings.GetInstance().SetDefaultLayers( false );
+    lookupBox.GetLookupList().SetOtherItemShown( false );
   }
 
   /// <summary>
@@ -54,7 +54,7 @@ public sealed class ItemsEditor : ColumnPanelBase
   }
 
   // focus jump between header and tabular area
-	public override void ProcessTabKey( Keys key, bool shift, bool ctrl ) { 
+	public override void HandleNavigationKey( Keys key, bool shift, bool ctrl ) { 
 		// Tab on the last cell of the last row leaves the grid forward. Shift+Tab on the first
 		// cell of the first row leaves it backward. Both targets must be set before either key
 		// reaches these cells.
@@ -74,7 +74,7 @@ public sealed class ItemsEditor : ColumnPanelBase
 					OpenDropDown();
 				_BackwardCtrl.Focus();
 			}	else {
-        base.ProcessTabKey( key, shift, ctrl );
+        base.HandleNavigationKey( key, shift, ctrl );
 			}
 		}
 	}
@@ -130,7 +130,7 @@ public sealed class ItemsEditor : ColumnPanelBase
 
     foreach( Metric2 cc in cl ) {
       ColumnModel.ColumnSpec cm = new ColumnModel.ColumnSpec( 
-        cc.GetName(), 80, true );
+        cc.GetDisplayName(), 80, true );
       cm.SetTag( cc );
       timeScale.GetColumns().AddColumn( cm );
     }
@@ -174,52 +174,52 @@ public sealed class ItemsEditor : ColumnPanelBase
 
 	public void AttachModel( FoodItem val ) {
     _Main = val;
-		ReloadItems();
+		RebuildRows();
 	}
 
 
-  protected override void OnItemsInserted( ActivityItem asp ) {
+  protected override void InsertItems( ActivityItem asp ) {
     for( int ndx = asp.GetSelectedCount() - 1; ndx >= 0; ndx-- ) {
 			SelectedRow op = asp.GetSelectedRow( ndx );
       _Main.GetIngredients().InsertItem( op.GetIndex(), op.GetEntry() );
     }
     _Main.Apply( DiaryDocumentManager.GetActiveDocument() );
-    NotifyItemsChanged( asp );
+    NotifyChanged( asp );
     RaiseStatusChanged();
   }
 
-  protected override void OnItemsRemoved( ActivityItem asp ) {
+  protected override void RemoveItems( ActivityItem asp ) {
     // Removing from the highest index down keeps the lower indices valid.
     for( int ndx = asp.GetSelectedCount() - 1; ndx >= 0; ndx-- ) {
 			SelectedRow op = asp.GetSelectedRow( ndx );
       _Main.GetIngredients().RemoveItemAt( op.GetIndex() );
     }
     _Main.Apply( DiaryDocumentManager.GetActiveDocument() );
-    NotifyItemsRemoved( asp );
+    NotifyRemoved( asp );
     RaiseStatusChanged();
   }
 
-	protected override void OnItemChecked( ActivityItem asp, bool val ) {
+	protected override void ApplyItemState( ActivityItem asp, bool val ) {
 		if( val )
       _Main.GetIngredients().CompactBranches( asp );
     else
       _Main.GetIngredients().CompactBranchesReversed( asp );
-    NotifyItemsChanged( asp, val );
+    NotifyChanged( asp, val );
 	}
 
-  public override void OnItemReplaced( ActivityEntry val, ActivityEntry op ) {
+  public override void ReplaceItem( ActivityEntry val, ActivityEntry op ) {
     val.CopyFrom( op );
     _Main.Apply( DiaryDocumentManager.GetActiveDocument() );
-    NotifyItemsChanged( val );
+    NotifyChanged( val );
     RaiseStatusChanged();
   }
 
   // load the model's entries into the list
-	public override void ReloadItems() {
+	public override void RebuildRows() {
     // Requires AttachModel to have set _Main first.
     ArrayList data = new ArrayList();
     if( _Main.GetIngredients() == null )
-      _Main.Apply( new ElementList() );
+      _Main.SetIngredients( new ElementList() );
 		ElementList elements = _Main.GetIngredients();
 		// An empty model gets one blank entry, so the grid always has at least one row to edit and
 		// to tab through.
@@ -229,7 +229,7 @@ public sealed class ItemsEditor : ColumnPanelBase
     while( bg.MoveNext() ) {
       ActivityEntry vk = (ActivityEntry)bg.Current;
       ItemListControl.ListItem pci = new ItemListControl.ListItem (
-        new ColumnPanelBase.RowAdapter( vk,
+        new ColumnPanelBase.EntryRow( vk,
         vk.GetCategory(), null, vk ), 1);
       data.Add( pci );
     }

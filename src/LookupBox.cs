@@ -51,7 +51,7 @@ public sealed class LookupBox : DropDownHost, IKeyInvoker, IActionSource
 		inputBox.Enter += new EventHandler(HandleInputEnter);
 		inputBox.Leave += new EventHandler(OnItemsChanged);
 
-		state = FoodItem.cax;
+		state = FoodItem.Empty;
 		SetInputText(string.Empty);
 	}
 
@@ -126,8 +126,8 @@ public sealed class LookupBox : DropDownHost, IKeyInvoker, IActionSource
 	/// </summary>
 	private void HandleInputResearch()
 	{
-		if (state != FoodItem.cay && state != FoodItem.caz)
-			SetInputText(state.eey());
+		if (state != FoodItem.NewItem && state != FoodItem.Other)
+			SetInputText(state.GetName());
 	}
 
 	/// <summary>
@@ -138,7 +138,7 @@ public sealed class LookupBox : DropDownHost, IKeyInvoker, IActionSource
 	{
 		bool noItem = lookupList.GetCurrentItem() == null;
 		if (noItem)
-			ModifyStyle(FoodItem.cax);
+			ModifyStyle(FoodItem.Empty);
 		else
 		{
 			noItem = lookupList.GetCurrentItem().GetGroup() != 1;
@@ -203,8 +203,8 @@ public sealed class LookupBox : DropDownHost, IKeyInvoker, IActionSource
 	public void SetState(FoodItem value)
 	{
 		ModifyStyle(value);
-		if (state != FoodItem.caz)
-			SetInputText(state.eey());
+		if (state != FoodItem.Other)
+			SetInputText(state.GetName());
 	}
 
 	/// <summary>
@@ -267,7 +267,7 @@ public sealed class LookupBox : DropDownHost, IKeyInvoker, IActionSource
 		{
 			lookupList.ShowFoods(inputBox.Text, state);
 			ResizeDropdown();
-			ModifyStyle(FoodItem.cax);
+			ModifyStyle(FoodItem.Empty);
 		}
 	}
 

@@ -24,7 +24,7 @@ public sealed class MainView2 : DiaryView
 		_mainTableInfo = new dh();
 		// The controller is prepared before the closing handler is registered, so a callback never
 		// reaches an uninitialised controller.
-		_collectionPanel.GetController().cbv();
+		_collectionPanel.GetController().BuildColumns();
 		// Registered with the document manager, so each time it fires the view reloads the day
 		// from the active document.
 		DiaryDocumentManager.AddClosingHandler(new ActionHandler(HandleDateChanged));
@@ -51,7 +51,7 @@ public sealed class MainView2 : DiaryView
 	/// </summary>
 	public override void Deactivate()
 	{
-		_collectionPanel.GetController().bok();
+		_collectionPanel.GetController().HideDropDown();
 	}
 
 	/// <summary>
@@ -66,8 +66,8 @@ public sealed class MainView2 : DiaryView
 			// The day record is created if it is missing, so showing an empty day adds it to the
 			// account.
 			DayRecord cs = ct.GetOrCreateEntry(d);
-			_collectionPanel.GetController().cbt(ct, cs);
-			_collectionPanel.GetController().aas(_collectionPanel.GetController().bnv().GetAt(0), true);
+			_collectionPanel.GetController().LoadDay(ct, cs);
+			_collectionPanel.GetController().SetCurrentItem(_collectionPanel.GetController().GetItemAccessor().GetAt(0), true);
 			// The profile string is a format pattern whose placeholder receives the date.
 			_mainTableInfo.Text = string.Format(DiaryDocumentManager.GetProfile().GetString(ChangeKind.HeaderDateFormat), d);
 			_mainTableInfo.RefreshLayout();
@@ -219,12 +219,12 @@ public sealed class MainView2 : DiaryView
     
 	public void RunCommand(int i)
 	{
-		_collectionPanel.GetController().caj(i);
+		_collectionPanel.GetController().SelectEntry(i);
 	}
 	
 	public void RunCommand(Account food, DayRecord amount, ActivityEntry mealPlan, FoodItem meal, string unit)
 	{
-		_collectionPanel.GetController().caj(food, amount, mealPlan, meal, unit);
+		_collectionPanel.GetController().ReplaceFood(food, amount, mealPlan, meal, unit);
 	}
 	
 	public void RunRefreshAction()

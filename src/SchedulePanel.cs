@@ -153,7 +153,7 @@ public sealed class SchedulePanel : System.Windows.Forms.UserControl, IActionHan
 		{
 			// The date keeps being overwritten, so the last matching record in enumeration order
 			// wins.
-			if (Utils.CompareDates(record.GetDate(), lastSaved) == -1 && record.GetTransactions().GetCount() > 0)
+			if (Utils.CompareDates(record.GetDate(), lastSaved) == -1 && record.GetTransactions().Count() > 0)
 			{
 				date = record.GetDate();
 			}

@@ -106,7 +106,7 @@ using System.Collections;
           {
             FoodItem food = (FoodItem)item.GetData();
             // Edit and Find are offered only for foods outside this category.
-            if (food.GetCategory() != DiaryDocumentManager.MinimumWidth)
+            if (food.GetId() != DiaryDocumentManager.MinimumWidth)
             {
               menu.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.Edit, this, null));
               menu.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.Find, this, null));

@@ -134,7 +134,7 @@ public sealed class WorkspaceControl : UserControl, IActionHandler, IActionSourc
 		_vSplitter.MinSize = _mealDescView.GetLegendHeight() + _bottomButtons.Height;
 		_vSplitter.SplitPosition = _vSplitter.MinSize;
 		
-		_foodSearchPanel.SetFilter(_collectionView.caw());
+		_foodSearchPanel.SetFilter(_collectionView.GetGrid());
 		DiaryDocumentManager.GetPlugins().Add(this);
 
 		_collectionView.BackColor = Color.White;
@@ -191,7 +191,7 @@ public sealed class WorkspaceControl : UserControl, IActionHandler, IActionSourc
 
 	public BatchSink GetController()
 	{
-		return _collectionView.caw();
+		return _collectionView.GetGrid();
 	}
 
 	public void DoAction(object sender, ActionId cmd, object arg)
@@ -238,10 +238,10 @@ public sealed class WorkspaceControl : UserControl, IActionHandler, IActionSourc
 	public object GetSelectedItem()
 	{
 		object selectedFile = null;
-		if (_collectionView.ContainsFocus && _collectionView.caw().ebd() != null && !_collectionView.caw().ebl() && _collectionView.caw().ebd().GetGroup() == 1)
+		if (_collectionView.ContainsFocus && _collectionView.GetGrid().GetCurrentItem() != null && !_collectionView.GetGrid().HasMultipleSelection() && _collectionView.GetGrid().GetCurrentItem().GetGroup() == 1)
 		{
-			ColumnPanelBase.jk fileListEntry = (ColumnPanelBase.jk)_collectionView.caw().ebd().GetData();
-			selectedFile = fileListEntry.cdn;
+			ColumnPanelBase.EntryRow fileListEntry = (ColumnPanelBase.EntryRow)_collectionView.GetGrid().GetCurrentItem().GetData();
+			selectedFile = fileListEntry.GetEntry();
 		}
 		
 		return selectedFile;

@@ -206,8 +206,8 @@ namespace DietDiary.Dialogs
 		{
 			NutritionEditor nutritionEditor = new NutritionEditor();
 			this.fmvFoodPlan.Attach(nutritionEditor);
-			nutritionEditor.SetDefaultButton(this.okButton);
-			nutritionEditor.SetPreviousControl(this.cbFoodLineAmountUnit);
+			nutritionEditor.SetPreviousControl(this.okButton);
+			nutritionEditor.SetNextControl(this.cbFoodLineAmountUnit);
             this.AddOkClickedHandler(new System.EventHandler(this._doneClicked));
         }
 
@@ -250,7 +250,6 @@ namespace DietDiary.Dialogs
                 }
             }
             _foodLine.SetNotes(this.textBox1.Text);
-            _foodLine.SetCategory(_foodInfoItem.GetCategory());
             _foodLine.SetAmount(Utils.ParseFloatOrDefault(numFoodLineAmount.Text));
             _foodLine.SetUnit(cbFoodLineAmountUnit.Text);
             ((NutritionEditor)this.fmvFoodPlan.GetHost()).SaveValues(_foodLine.GetDetails());
@@ -339,8 +338,8 @@ namespace DietDiary.Dialogs
         {
             FoodItem food = new FoodItem();
             food.SetName(textBox1.Text);
-            food.SetBaseAmount(Utils.ParseFloatOrZero(numFoodLineAmount.Text));
-            food.SetBaseUnit(cbFoodLineAmountUnit.Text);
+            food.SetServingSize(Utils.ParseFloatOrZero(numFoodLineAmount.Text));
+            food.SetServingUnit(cbFoodLineAmountUnit.Text);
             ((NutritionEditor)this.fmvFoodPlan.GetHost()).SaveValues(food.GetNutrients());
             return food;
         }
@@ -364,13 +363,13 @@ namespace DietDiary.Dialogs
         private void _nutritionCalculatorClicked(object sender, EventArgs e)
         {
             FoodPickerDialog calc = new FoodPickerDialog();
-            calc.SetFromDialog(textBox1.Text, _foodInfoItem, Utils.ParseFloatOrDefault(numFoodLineAmount.Text),
+            calc.BindItems(textBox1.Text, _foodInfoItem, Utils.ParseFloatOrDefault(numFoodLineAmount.Text),
                 cbFoodLineAmountUnit.Text, false);
             calc.ShowDialog();
             if (calc.DialogResult == DialogResult.OK)
             {
-                numFoodLineAmount.Text = Utils.FormatFloat(calc.GetAnswerAmount());
-                cbFoodLineAmountUnit.Text = calc.GetAnswerUnit();
+                numFoodLineAmount.Text = Utils.FormatFloat(calc.GetAccumulator());
+                cbFoodLineAmountUnit.Text = calc.GetSelectedEntry();
                 _amountUnitChanged();
             }
         }

@@ -121,9 +121,9 @@ namespace DietDiary.Dialogs
 
         private void InitializeDialog()
         {
-            foodMapView2.GetDiaryPage().SetDefaultButton(this.okButton);
-            foodMapView2.GetDiaryPage().SetPreviousControl(this.textBox1);
-            foodMapView2.GetDiaryPage().SetEditable(false);
+            foodMapView2.GetDiaryPage().SetFirstFocusControl(this.okButton);
+            foodMapView2.GetDiaryPage().SetLastFocusControl(this.textBox1);
+            foodMapView2.GetDiaryPage().EnableAllowDecimal(false);
             this.AddOkClickedHandler(new EventHandler(this._doneClicked));
             this.AddDeleteClickedHandler(new EventHandler(this._deleteClicked));
         }
@@ -152,9 +152,9 @@ namespace DietDiary.Dialogs
         {
             foodMapView2.GetDiaryPage().HideDropDown();
             textBox1.Text = _menu.GetLabel();
-            foodMapView2.GetDiaryPage().ClearItems();
-            foodMapView2.GetDiaryPage().LoadGroup(_menu);
-            foodMapView2.GetDiaryPage().SetCurrentItem(foodMapView2.GetDiaryPage().GetItemAccessor().GetItem(0), true);
+            foodMapView2.GetDiaryPage().BuildColumnGrid();
+            foodMapView2.GetDiaryPage().BindSource(_menu);
+            foodMapView2.GetDiaryPage().SetCurrentItem(foodMapView2.GetDiaryPage().GetItemAccessor().GetAt(0), true);
             this.firstActivated = true;
         }
 
