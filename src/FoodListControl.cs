@@ -146,8 +146,8 @@ public sealed class FoodListControl : ItemListControl, IActionSource
             int dataDump = 10000 - DiaryDocumentManager.GetActiveDocument().GetUsageCounter().GetCount(nextItem.GetId());
             // The result is the sort key: usage, earliest matched word, word count, name length,
             // then the name. With usage 3, minLen 0, two words and "brown rice" it reads "H
-            // 999700L10 brown rice". The fields are not padded, so ordering is textual.
-            string data = String.Format("H {0}{1}{2}L{3} {4}",
+            // 0999702L10 brown rice". Usage is padded to five digits, so the textual order is its order.
+            string data = String.Format("H {0:D5}{1}{2}L{3} {4}",
                 dataDump, minLen, StringWords.Count, nextString.Length, nextString);
             return data;
         }

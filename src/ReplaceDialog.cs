@@ -665,13 +665,13 @@ public sealed class ReplaceDialog : Form
         findDurationCtrl.SetBorder(new BorderRenderer(ButtonBorderStyle.Inset));
         replaceDurationCtrl.SetBorder(new BorderRenderer(ButtonBorderStyle.Inset));
 
-        findFoodCtrl.GetLookupList().SetAllowFind(false);
-        replaceFoodCtrl.GetLookupList().SetAllowFind(false);
+        findFoodCtrl.GetLookupList().SetOtherItemShown(false);
+        replaceFoodCtrl.GetLookupList().SetOtherItemShown(false);
         findDurationCtrl.GetLookupList().SetAllowFind(false);
         replaceDurationCtrl.GetLookupList().SetAllowFind(false);
 
-        findFoodCtrl.GetLookupList().SetShowFind(true);
-        replaceFoodCtrl.GetLookupList().SetShowFind(true);
+        findFoodCtrl.GetLookupList().SetNewItemShown(true);
+        replaceFoodCtrl.GetLookupList().SetNewItemShown(true);
         findDurationCtrl.GetLookupList().SetShowFind(true);
         replaceDurationCtrl.GetLookupList().SetShowFind(true);
     }
