@@ -201,7 +201,7 @@ public sealed class DiaryContainerPanel : System.Windows.Forms.UserControl, IAct
 		// A zero result is taken as cancel and nothing is recorded.
 		int value = account.PromptAmount(this, date, true);
 		if (value != 0)
-			DiaryDocumentManager.GetReminders().ug(new dy(account, day, Definition.Preset02, (float) value,
+			DiaryDocumentManager.GetReminders().Execute(new dy(account, day, Definition.Preset02, (float) value,
 				Amount.Kilocalories.GetDisplayName(), null, null));
 	}
 
@@ -213,7 +213,7 @@ public sealed class DiaryContainerPanel : System.Windows.Forms.UserControl, IAct
 		// Rounded to a whole number; a zero result is not recorded.
 		double value = Math.Round(account.ComputeBalance(date, true));
 		if (value != 0d)
-			DiaryDocumentManager.GetReminders().ug(new dy(account, day, Definition.Preset15, (float) value,
+			DiaryDocumentManager.GetReminders().Execute(new dy(account, day, Definition.Preset15, (float) value,
 				Amount.Percent.GetDisplayName(), null, null));
 	}
 

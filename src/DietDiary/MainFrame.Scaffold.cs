@@ -7,5 +7,9 @@ namespace DietDiary
 	public class MainFrame : System.Windows.Forms.Form
 	{
 		public DiaryView CurrentView;
+		public void printInBrowser(string html) { }
+		public void printPreviewInBrowser(string html) { }
+		public void DoAction(object sender, ActionId id, object tag) { }
+		public void SetPanels(System.Windows.Forms.MainMenu mergeMenu, System.Windows.Forms.ToolBar mergeToolbar, System.Windows.Forms.Control header) { }
 	}
 }

@@ -1177,18 +1177,18 @@ namespace DietDiary
 					else if (item is FoodItem)
 					{
 						FoodItem food = (FoodItem)item;
-						if (food.GetDescription() != null)
-							_statusBarPanel.Text = food.GetLabel() + " (" + food.GetDescription() + ")";
+						if (food.GetComments() != null)
+							_statusBarPanel.Text = food.GetName() + " (" + food.GetComments() + ")";
 						else
-							_statusBarPanel.Text = food.GetLabel();
+							_statusBarPanel.Text = food.GetName();
 					}
 					else if (item is ActivityEntry)
 					{
 						ActivityEntry entry = (ActivityEntry)item;
 						string text = "";
 						FoodItem food = entry.GetDay();
-						if (food != FoodItem.Empty && food.GetDescription() != null)
-							text = entry.GetNotes() + " (" + food.GetDescription() + ")";
+						if (food != FoodItem.Empty && food.GetComments() != null)
+							text = entry.GetNotes() + " (" + food.GetComments() + ")";
 						else
 							text = entry.GetNotes();
 						// The amount suffix is added only when it differs from the scale factor
