@@ -100,6 +100,7 @@ public sealed class ReplaceEntryCommand : CommandBase
 	private ActivityEntry entry;
 	private ActivityEntry oldValues;
 	private ActivityEntry newValues;
+	private int oldIndex;
 
 	public ReplaceEntryCommand(Account account, DayRecord day, ActivityEntry entry, ActivityEntry newValues)
 	{
@@ -115,33 +116,38 @@ public sealed class ReplaceEntryCommand : CommandBase
 		get { return Resources2.ResolveString(475932241); }
 	}
 
-	public override void Execute()
-	{
-		Apply(newValues);
-	}
-
-	public override void Refresh()
-	{
-		Apply(oldValues);
-	}
-
 	/// <summary>
 	/// An entry that changes category moves after the last entry of its new category, so the log
 	/// stays in category order.
 	/// </summary>
-	private void Apply(ActivityEntry values)
+	public override void Execute()
 	{
-		bool moved = entry.GetCategory() != values.GetCategory();
-		entry.CopyFrom(values);
-		if (moved)
+		ElementList list = day.GetTransactions();
+		oldIndex = list.IndexOfItem(entry);
+		int index = oldIndex;
+		if (entry.GetCategory() != newValues.GetCategory())
 		{
-			ElementList list = day.GetTransactions();
-			list.RemoveItemAt(list.IndexOfItem(entry));
-			int index = 0;
+			list.RemoveItemAt(oldIndex);
+			index = 0;
 			for (int i = 0; i < list.Count(); i++)
-				if (list.GetItem(i).GetCategory().GetIndex() <= entry.GetCategory().GetIndex()) index = i + 1;
+				if (list.GetItem(i).GetCategory().GetIndex() <= newValues.GetCategory().GetIndex()) index = i + 1;
 			list.InsertItem(index, entry);
 		}
+		Apply(newValues);
+	}
+
+	/// <summary>The entry gets its old values back, at its old place.</summary>
+	public override void Refresh()
+	{
+		ElementList list = day.GetTransactions();
+		list.RemoveItemAt(list.IndexOfItem(entry));
+		list.InsertItem(oldIndex, entry);
+		Apply(oldValues);
+	}
+
+	private void Apply(ActivityEntry values)
+	{
+		entry.CopyFrom(values);
 		day.Recalculate();
 		DiaryDocumentManager.RaiseGoalAdded(account, day, entry);
 	}
