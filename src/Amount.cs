@@ -36,6 +36,7 @@ public sealed class Amount : NamedItem
 	public static Amount Cups = new Amount("cup", "cup", 236.5882f);
 	public static Amount Servings = new Amount("serving", "serving", 1f);
 	public static Amount Minutes = new Amount("min", "min", 1f);
+	public static Amount Time = new Amount("h", "h", 60f);
 	public static Amount Percent = new Amount("%", "%", 1f);
 	public static Amount MillimetersOfMercury = new Amount("mmHg", "mmHg", 1f);
 	public static Amount None = new Amount("", "", 1f);

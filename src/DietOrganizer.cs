@@ -421,7 +421,7 @@ public sealed class ItemTreeView : ItemListControl, IActionSource
         // recent line with the same style id. Lines whose amount equals ScaleFactor are skipped.
         for (int index = account.Entries().Count() - 1; index >= 0; index--)
         {
-            foreach (CellFormat transfer in account.Entries().GetAt(index).GetTransfers())
+            foreach (CellFormat transfer in account.Entries().ItemAt(index).GetTransfers())
             {
                 if (line.GetStyleId() != DiaryDocumentManager.MinimumWidth && transfer.GetStyleId() == line.GetStyleId() && transfer.GetAmount() != DiaryDocumentManager.ScaleFactor)
                 {
@@ -433,11 +433,11 @@ public sealed class ItemTreeView : ItemListControl, IActionSource
             if (found)
                 break;
         }
-        dialog.Prepare(line.GetPrefix(), amount, found);
+        dialog.ShowResult(line.GetPrefix(), amount, found);
         dialog.ShowDialog();
         // The line is updated even when the dialog is cancelled, and callers use the return value
         // to discard it.
-        line.SetAmount(dialog.GetQuantity());
+        line.SetAmount(dialog.GetAccumulator());
         line.UpdateAmount(DiaryDocumentManager.GetActiveDocument().GetCurrentAccount(), DiaryDocumentManager.GetActiveDocument().GetCurrentDate());
         return dialog.DialogResult == DialogResult.OK;
     }
@@ -503,7 +503,7 @@ public sealed class ItemTreeView : ItemListControl, IActionSource
     /// </summary>
     public void ShowDay(Account account, DateTime date)
     {
-        DayRecord day = account.Entries().FindByDate(date);
+        DayRecord day = account.Entries().Find(date);
         if (day == null)
             GetItemAccessor().Clear();
         else
@@ -634,7 +634,7 @@ public sealed class Routine
     }
 }
 
-public sealed class FolderItem : ExerciseGrid
+public class FolderItem : ExerciseGrid
 {
     private Account account;
     private DayRecord day;
@@ -843,7 +843,7 @@ public sealed class ActivityPanelHost : HostPanel
         Host.SetMultiSelect(true);
     }
 
-    public FolderItem GetPanel()
+    public FolderItem GetFolder()
     {
         return (FolderItem)Host;
     }
@@ -858,7 +858,7 @@ public sealed class ActivityPanelHost : HostPanel
         DietDiary.Data.ConfigColumnList columns = DiaryDocumentManager.GetProfile().GetColumnList(ChangeKind.ExerciseColumns);
         foreach (ColumnModel.ColumnSpec column in GetContentPanel().GetColumns())
         {
-            columns.SetWidth(column.GetId(), column.Width);
+            columns.SetWidth(columns.GetId(column.GetId()), column.Width);
         }
         DiaryDocumentManager.GetProfile().SetValue(ChangeKind.ExerciseColumns, columns);
     }

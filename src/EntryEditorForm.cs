@@ -463,11 +463,11 @@ Note that some vendors may not give you an offical exchange rate.  If they don't
     private void OnOkClick(object sender, EventArgs e) {
         if (this.ValidateInput()) {
             if (this.isNew) {
-                DiaryDocumentManager.GetReminders().ug(new OpenFormCommand(this.editedItem));
+                DiaryDocumentManager.GetReminders().Execute(new OpenFormCommand(this.editedItem));
             }
             else {
                 if (!this.originalItem.IsEqualTo(this.editedItem)) {
-                    DiaryDocumentManager.GetReminders().ug(new UpdateItemCommand(this.originalItem, this.editedItem));
+                    DiaryDocumentManager.GetReminders().Execute(new UpdateItemCommand(this.originalItem, this.editedItem));
                 }
             }
             this.DialogResult = DialogResult.OK;
@@ -532,7 +532,7 @@ Note that some vendors may not give you an offical exchange rate.  If they don't
             else {
                 // The delete is pushed as a command and OK closes the dialog. Nothing is removed
                 // directly here.
-                DiaryDocumentManager.GetReminders().ug(new DeleteItemCommand(this.originalItem));
+                DiaryDocumentManager.GetReminders().Execute(new DeleteItemCommand(this.originalItem));
                 this.DialogResult = DialogResult.OK;
             }
         }

@@ -21,7 +21,7 @@ public partial class ExerciseGrid : TimelineGrid, IActionHandler
         // editor.
         GridState = new GridState2(this);
         NameEditor = new AutoCompleteBox();
-        NameEditor.GetList().SetShowAll(true);
+        NameEditor.GetList().IncludeTopItem(true);
 
         // Duration textbox
         DurationEditor = new BorderlessTextBox();
@@ -432,7 +432,7 @@ public partial class ExerciseGrid : TimelineGrid, IActionHandler
         eLine.SetStyleId(serving.Quantity);
         eLine.SetPrefix(prefix);
         eLine.UpdateAmount(account, day.GetDate());
-        DiaryDocumentManager.GetReminders().Execute(new LineChangeCommand(account, day, line, eLine, this, layout));
+        DiaryDocumentManager.GetReminders().Execute(new ReplaceLineCommand(account, day, line, eLine, this, layout));
     }
 
     public string BuildClipboardText(CellFormat line)
@@ -493,9 +493,9 @@ public partial class ExerciseGrid : TimelineGrid, IActionHandler
                 // With noPopup the editor opens without its suggestion list.
                 if( !noPopup )
                 {
-                    NameEditor.GetList().Filter(eLine.GetPrefix(), serving);
+                    NameEditor.GetList().PopulateList(eLine.GetPrefix(), serving);
                     NameEditor.SelectAllText();
-                    NameEditor.DropDown().ShowFor((Form) TopLevelControl, NameEditor);
+                    NameEditor.DropDown().ShowAt((Form) TopLevelControl, NameEditor);
                 }
                 else
                 {
@@ -545,8 +545,8 @@ public partial class ExerciseGrid : TimelineGrid, IActionHandler
                     // The unit list is rebuilt each time, because this one editor serves both the
                     // Metric and the Custom column.
                     NoteEditor.ClearItems();
-                    NoteEditor.AddItem(Amount.SecondaryUnit1.GetDisplayName(), Amount.SecondaryUnit1.GetDisplayName());
-                    NoteEditor.AddItem(Amount.SecondaryUnit2.GetDisplayName(), Amount.SecondaryUnit2.GetDisplayName());
+                    NoteEditor.AddItem(Amount.Miles.GetDisplayName(), Amount.Miles.GetDisplayName());
+                    NoteEditor.AddItem(Amount.Kilometers.GetDisplayName(), Amount.Kilometers.GetDisplayName());
                     NoteEditor.Text = text;
                     NoteEditor.GetEditor().SelectAll();
                     NoteEditor.SelectItemByValue(eLine.GetSecondaryUnit());
@@ -559,8 +559,8 @@ public partial class ExerciseGrid : TimelineGrid, IActionHandler
                     }
                     ShowEditor(NoteEditor);
                     NoteEditor.ClearItems();
-                    NoteEditor.AddItem(Amount.TertiaryUnit1.GetDisplayName(), Amount.TertiaryUnit1.GetDisplayName());
-                    NoteEditor.AddItem(Amount.TertiaryUnit2.GetDisplayName(), Amount.TertiaryUnit2.GetDisplayName());
+                    NoteEditor.AddItem(Amount.Kilograms.GetDisplayName(), Amount.Kilograms.GetDisplayName());
+                    NoteEditor.AddItem(Amount.Pounds.GetDisplayName(), Amount.Pounds.GetDisplayName());
                     NoteEditor.Text = text;
                     NoteEditor.GetEditor().SelectAll();
                     NoteEditor.SelectItemByValue(eLine.GetTertiaryUnit());

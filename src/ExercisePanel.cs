@@ -198,7 +198,7 @@ using DietDiary.Dialogs;
 
     MealPlan plan = (MealPlan)item.GetData();
     if (plan != null) {
-      selection.AddRoutine(plan);
+      selection.InsertRoutine(plan);
     }
   }
 

@@ -153,7 +153,7 @@ using System.Windows.Forms;
 
 		DateTime date = dateNavigator.GetDate();
 		Account account = DiaryDocumentManager.GetActiveDocument().GetCurrentAccount();
-		foodTree.LoadItems(account, date);
+		foodTree.ShowDay(account, date);
 
 		if(foodTree.GetItemAccessor().Count() > 0){
 			importBtn.Enabled = true;
@@ -268,7 +268,7 @@ using System.Windows.Forms;
     }
 
     foreach (CellFormat format in formats) {
-      bool added = foodTree.AddItem(format.GetPrefix(), format.GetStyleDefinition(), selection, addToMealCheckBox.Checked, string.Empty);
+      bool added = foodTree.PromptNewItem(format.GetPrefix(), format.GetStyleDefinition(), selection, addToMealCheckBox.Checked, string.Empty);
       // Stops at the first format that fails to add; formats already added stay added.
       if (!added) {
         break;
@@ -294,10 +294,10 @@ using System.Windows.Forms;
         importBtn_Click(this, EventArgs.Empty);
         break;
       case ActionId.Edit:
-        foodTree.EditSelected();
+        foodTree.EditSelectedItem();
         break;
       case ActionId.Delete:
-        foodTree.RemoveSelected();
+        foodTree.FindSelectedItem();
         break;
     }
   }

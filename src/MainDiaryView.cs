@@ -15,7 +15,7 @@ public sealed class MainDiaryView :
 	private System.Windows.Forms.Panel m_nav_panel;
 	private ConfigHost m_navigator;
 	private TitleBar m_navigator_label;
-	private DiaryGridPanel m_unregfoodlistview;
+	private ActivityPanelHost m_unregfoodlistview;
 	private System.Windows.Forms.Panel m_foodview_panel;
 	private TitleBar m_legend_label;
 	private System.Windows.Forms.Splitter m_tile_splitter;
@@ -71,7 +71,7 @@ public sealed class MainDiaryView :
 	void UpdateTargetLabel() {
 		Allocation allocation = DiaryDocumentManager.GetActiveDocument().GetCurrentAccount().FindValue(Definition.Preset01, DiaryDocumentManager.GetActiveDocument().GetCurrentDate());
 		if(allocation != null) {
-			m_unregfoodlistview_label.Text = string.Concat("Target: ", allocation.GetValue(), ".{N}", allocation.GetUnitName());
+			m_unregfoodlistview_label.Text = string.Concat("Target: ", allocation.GetValue(), " ", allocation.GetUnitName());
 		}
 		else
 			m_unregfoodlistview_label.Text = "Target: none, " + Amount.Pounds.GetDisplayName();
@@ -100,7 +100,7 @@ public sealed class MainDiaryView :
 		this.m_navigator = new ConfigHost();
 		this.m_navigator_label = new TitleBar();
 		this.m_foodview_panel = new System.Windows.Forms.Panel();
-		this.m_unregfoodlistview = new DiaryGridPanel();
+		this.m_unregfoodlistview = new ActivityPanelHost();
 		this.m_unregfoodlistview_label = new System.Windows.Forms.Label();
 		this.m_unregfoodlistview_splitter = new System.Windows.Forms.Splitter();
 		this.m_foodview_legend_panel = new System.Windows.Forms.Panel();
@@ -132,7 +132,7 @@ public sealed class MainDiaryView :
 		// m_navigator
 		// 
 		this.m_navigator.Dock = System.Windows.Forms.DockStyle.Fill;
-		this.m_navigator.SetFullRowSelect(true);
+		this.m_navigator.SetAddToExistingMeal(true);
 		this.m_navigator.Location = new System.Drawing.Point(0, 21);
 		this.m_navigator.Name = "m_navigator";
 		this.m_navigator.Size = new System.Drawing.Size(216, 363);

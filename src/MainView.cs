@@ -22,7 +22,7 @@ public sealed class MainView : DiaryView {
 
 		infoPanel = new dh();
 
-		diaryView.GetDiaryModel().bkp();
+		diaryView.GetDiaryModel().BuildColumns();
 
 		DiaryDocumentManager.AddClosingHandler(new ActionHandler(OnDataRefreshed));
 	}
@@ -58,7 +58,7 @@ public sealed class MainView : DiaryView {
 			// record to the account.
 			DayRecord info = planie.GetOrCreateEntry(date);
 
-			diaryView.GetDiaryModel().bkn(planie, info);
+			diaryView.GetDiaryModel().SetSession(planie, info);
 			// The selection is reset to the first item every time the view is refreshed.
 			diaryView.GetDiaryModel().SetCurrentItem(diaryView.GetDiaryModel().GetItemAccessor().GetAt(0), true);
 			infoPanel.Text = string.Format(DiaryDocumentManager.GetProfile().GetString(ChangeKind.HeaderDateFormat), date);
@@ -109,15 +109,15 @@ public sealed class MainView : DiaryView {
 		entrySeparator.MergeOrder = 150;
 		menuItem.MenuItems.Add(entrySeparator);
 
-		menuItem.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.AddFood, model, 151));
-		menuItem.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.AddRecipe, model, 152));
-		menuItem.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.AddActivity, model, 153));
-		menuItem.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.AddNote, model, 154));
+		menuItem.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.InsertRow, model, 151));
+		menuItem.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.InsertRoutine, model, 152));
+		menuItem.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.EditEntry, model, 153));
+		menuItem.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.EditExercise, model, 154));
 
 		// These later items have no merge order, so their position comes only from the order in
 		// which they are added.
 		menuItem.MenuItems.Add(Resources2.ResolveString(475928203));
-		menuItem.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.Delete, model));
+		menuItem.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.DeleteRows, model));
 		menuItem.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.MoveUp, model));
 		menuItem.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.MoveDown, model));
 		menuItem.MenuItems.Add(new MenuItem(Resources2.ResolveString(475928203)));
@@ -132,8 +132,8 @@ public sealed class MainView : DiaryView {
 		viewSeparator.MergeOrder = 99;
 		menuItem.MenuItems.Add(viewSeparator);
 
-		menuItem.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.PreviousDay, diaryView));
-		menuItem.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.NextDay, diaryView));
+		menuItem.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.ViewNavigateLeft, diaryView));
+		menuItem.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.ViewNavigateBottom, diaryView));
 		menuItem.MenuItems.Add(Resources2.ResolveString(475928203));
 		menuItem.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.ZoomReset, infoPanel));
 		menuItem.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.ZoomIn, infoPanel));
@@ -162,15 +162,15 @@ public sealed class MainView : DiaryView {
 		toolBar.Buttons.Add(MenuFactory.CreateSeparator());
 		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.Options, DiaryDocumentManager.GetMainFrame()));
 		toolBar.Buttons.Add(MenuFactory.CreateSeparator());
-		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.PreviousDay, diaryView));
-		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.NextDay, diaryView));
+		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.ViewNavigateLeft, diaryView));
+		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.ViewNavigateBottom, diaryView));
 		toolBar.Buttons.Add(MenuFactory.CreateSeparator());
-		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.AddFood, model));
-		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.AddRecipe, model));
-		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.AddActivity, model));
-		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.AddNote, model));
+		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.InsertRow, model));
+		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.InsertRoutine, model));
+		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.EditEntry, model));
+		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.EditExercise, model));
 		toolBar.Buttons.Add(MenuFactory.CreateSeparator());
-		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.Delete, model));
+		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.DeleteRows, model));
 		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.MoveUp, model));
 		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.MoveDown, model));
 
@@ -178,15 +178,15 @@ public sealed class MainView : DiaryView {
 	}
 
 	public void SelectRow(int i) {
-		diaryView.GetDiaryModel().bjn(i);
+		diaryView.GetDiaryModel().FocusMatchingLine(i);
 	}
 
 	public void ShowSeries(Account a, DayRecord b, CellFormat c, Serving d, string e) {
-		diaryView.GetDiaryModel().bjn(a, b, c, d, e);
+		diaryView.GetDiaryModel().PostUndoableEdit(a, b, c, d, e);
 	}
 
 	public void RunDefaultAction() {
-		diaryView.GetDiaryModel().DoAction(this, ActionId.Properties, null);
+		diaryView.GetDiaryModel().DoAction(this, ActionId.Find, null);
 	}
 
 }

@@ -138,12 +138,12 @@ public sealed class SearchPanel : UserControl, IActionHandler, IActionSource
         productTree.TabStop = false;
         productsPanel.SetContent(productTree,null,null);
         productTree.SetScroller(productsPanel);
-        productTree.SetFilterable(true);
+        productTree.IncludeTopItem(true);
         productTree.BackColor = System.Drawing.Color.White;
 
 		OutlineDecorator produktDietyObszarSortNazwa = new OutlineDecorator();
 		productsPanel.SetBorder(produktDietyObszarSortNazwa);
-        productTree.AddSelectionHandler(new EventHandler(OnTreeSelectionChanged));
+        productTree.AddSelectionChanged2(new EventHandler(OnTreeSelectionChanged));
 		productTree.DoubleClick += new EventHandler(OnTreeDoubleClick);
 		productTree.MouseUp += new MouseEventHandler(OnTreeMouseUp);
 		searchTextBox.KeyDown += new KeyEventHandler(OnSearchKeyDown);
@@ -159,7 +159,7 @@ public sealed class SearchPanel : UserControl, IActionHandler, IActionSource
 	/// </summary>
 	private void ResetFilter()
 	{
-        productTree.SetFilter( null, null );
+        productTree.PopulateFrequent( null, null );
         if (productTree.GetItemAccessor().Count() > 0)
             addButton.Enabled = true;
         else 
@@ -249,12 +249,12 @@ public sealed class SearchPanel : UserControl, IActionHandler, IActionSource
         // Empty text removes the filter instead of filtering on an empty string.
         if (searchTextBox.Text.Length > 0)
         {
-            productTree.ApplyTextFilter(searchTextBox.Text, this);
+            productTree.FindAndSelect(searchTextBox.Text, this);
             filterLabel.Text = "Zawierający wyrazy „" + searchTextBox.Text + "”";
         }
         else
         {
-            productTree.SetFilter(null, null);
+            productTree.PopulateFrequent(null, null);
             filterLabel.Text = "Wszystkie";
         }
     }
@@ -302,7 +302,7 @@ public sealed class SearchPanel : UserControl, IActionHandler, IActionSource
 				a = searchTextBox.Text;
 			// The checkbox state and the raw search text go with every call, so each added serving
 			// is handled under the same options.
-			bool b = productTree.AddServing( a, at, currentFolder, skipNonMatchingCheckBox.Checked, searchTextBox.Text );
+			bool b = productTree.PromptNewItem( a, at, currentFolder, skipNonMatchingCheckBox.Checked, searchTextBox.Text );
             if( !b )
                 break;
         }
@@ -317,7 +317,7 @@ public sealed class SearchPanel : UserControl, IActionHandler, IActionSource
     {
         // The checkbox state is written to config on every change, including changes made through
         // SetIncludeChecked.
-        config.SetSkipNonMatching( skipNonMatchingCheckBox.Checked );
+        config.SetAddToExistingMeal( skipNonMatchingCheckBox.Checked );
     }
 
 	public void DoAction( object s, ActionId a, object b )
@@ -328,10 +328,10 @@ public sealed class SearchPanel : UserControl, IActionHandler, IActionSource
 				OnAddClick( this, EventArgs.Empty );
 				break;
 			case ActionId.Edit:
-				productTree.EditSelected();
+				productTree.EditSelectedItem();
 				break;
 			case ActionId.Delete:
-				productTree.RemoveSelected();
+				productTree.FindSelectedItem();
 				break;
 		}
 	}

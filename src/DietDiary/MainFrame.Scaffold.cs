@@ -4,12 +4,19 @@
 // call, and is deleted when MainFrame.cs comes in.
 namespace DietDiary
 {
-	public class MainFrame : System.Windows.Forms.Form
+	public partial class MainFrame : System.Windows.Forms.Form, IActionHandler
 	{
 		public DiaryView CurrentView;
 		public void printInBrowser(string html) { }
 		public void printPreviewInBrowser(string html) { }
 		public void DoAction(object sender, ActionId id, object tag) { }
 		public void SetPanels(System.Windows.Forms.MainMenu mergeMenu, System.Windows.Forms.ToolBar mergeToolbar, System.Windows.Forms.Control header) { }
+		public bool IsActionEnabled(object sender, ActionId id, object tag) { return true; }
+		public bool IsActionChecked(object sender, ActionId id, object tag) { return false; }
+		private EntryEditorForm _exerciseDialog;
+		public EntryEditorForm ExerciseDialog
+		{
+			get { if (_exerciseDialog == null) _exerciseDialog = new EntryEditorForm(); return _exerciseDialog; }
+		}
 	}
 }

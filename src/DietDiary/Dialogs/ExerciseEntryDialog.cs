@@ -375,6 +375,10 @@ namespace DietDiary.Dialogs
 			this.amountUnits.Items.Add(Amount.Time.GetDisplayName());
 			this.durationUnits.Items.Add(Amount.Miles.GetDisplayName());
 			this.durationUnits.Items.Add(Amount.Kilometers.GetDisplayName());
+			// The buttons' art is missing (the .resx has no image stream): blank placeholders stand
+			// for the two images, which Mono needs to paint the buttons.
+			this.imageList1.Images.Add(new System.Drawing.Bitmap(16, 16));
+			this.imageList1.Images.Add(new System.Drawing.Bitmap(16, 16));
 
 			base.AddOkClickedHandler(new EventHandler(this.OnExerciseEntryDialogLoad));
 		}
@@ -524,7 +528,7 @@ namespace DietDiary.Dialogs
 			Allocation category = DiaryDocumentManager.GetActiveDocument().GetCurrentAccount().FindValue(Definition.Preset01, DateTime.Now);
 			if (category != null)
 				{
-				ed.Description = category.GetName();
+				ed.Factor = category.GetValue();
 				ed.UnitName = category.GetUnitName();
 				}
 			return ed;

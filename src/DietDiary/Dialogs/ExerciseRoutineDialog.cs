@@ -92,7 +92,7 @@ namespace DietDiary.Dialogs
                         | System.Windows.Forms.AnchorStyles.Left)
                         | System.Windows.Forms.AnchorStyles.Right)));
             this.exListView.BackColor = System.Drawing.Color.White;
-            this.exListView.SetBorderRenderer(null);
+            this.exListView.SetBorder(null);
             this.exListView.Font = new System.Drawing.Font("Tahoma", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
             this.exListView.Location = new System.Drawing.Point(8, 40);
             this.exListView.Name = "exListView";
@@ -168,7 +168,7 @@ namespace DietDiary.Dialogs
 			this.nameEntry.Text = this.workingRoutine.Name();
 			this.exListView.GetContainingForm().ClearDirty();
 			this.exListView.GetContainingForm().LoadInListView(this.workingRoutine);
-			this.exListView.GetContainingForm().SelectRow(this.exListView.GetContainingForm().GetRows().GetAt(0), true);
+			this.exListView.GetContainingForm().SetCurrentItem(this.exListView.GetContainingForm().GetItemAccessor().GetAt(0), true);
 
 			this.beenActivated = true;
 		}

@@ -129,7 +129,7 @@ namespace DietDiary.Dialogs
             }
         }
 
-        private void exrAdd_Click(object sender, EventArgs e)
+        private void exrEdit_Click(object sender, EventArgs e)
         {
             this._runExerciseRoutine();
         }
@@ -151,7 +151,7 @@ namespace DietDiary.Dialogs
             }
         }
 
-        private void exrEdit_Click(object sender, System.EventArgs e)
+        private void exrAdd_Click(object sender, System.EventArgs e)
         {
             ExerciseRoutineDialog erDialog = new ExerciseRoutineDialog();
             MealPlan newRoutine = new MealPlan();

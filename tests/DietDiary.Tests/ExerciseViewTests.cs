@@ -1,0 +1,376 @@
+using System;
+using System.Collections;
+using System.Windows.Forms;
+using DietDiary.Dialogs;
+using Xunit;
+
+public class ExerciseViewTests
+{
+    // A diary with two exercises (600 and 480 kcal per 60 min at 150 lb) and a person who weighed
+    // 75 kg yesterday and ran 30 minutes then, made the active document.
+    static DiaryDocument NewDiary()
+    {
+        DiaryDocument doc = new DiaryDocument();
+        DiaryDocumentManager.SetActiveDocument(doc);
+        Serving running = AddExercise(doc, "Running", 600f);
+        AddExercise(doc, "Rowing", 480f);
+        DayRecord yesterday = doc.GetCurrentAccount().GetOrCreateEntry(doc.GetCurrentDate().AddDays(-1));
+        yesterday.GetBalances().AddAllocation(new Allocation(Definition.Preset01, 75f, "kg"));
+        yesterday.GetTransfers().Add(NewLine(doc, running, 30f));
+        return doc;
+    }
+
+    static Serving AddExercise(DiaryDocument doc, string name, float energy)
+    {
+        Serving exercise = new Serving();
+        exercise.Quantity = doc.GetNewExerciseId();
+        exercise.Label = name;
+        exercise.Weight = energy;
+        exercise.BaseWeight = 60f;
+        exercise.Factor = 150f;
+        doc.GetExercises().AddItem(exercise);
+        return exercise;
+    }
+
+    static CellFormat NewLine(DiaryDocument doc, Serving exercise, float minutes)
+    {
+        CellFormat line = new CellFormat();
+        line.SetStyleId(exercise.Quantity);
+        line.SetPrefix(exercise.Label);
+        line.SetAmount(minutes);
+        line.UpdateAmount(doc.GetCurrentAccount(), doc.GetCurrentDate());
+        return line;
+    }
+
+    static ConditionList Today(DiaryDocument doc)
+    {
+        return doc.GetCurrentAccount().GetOrCreateEntry(doc.GetCurrentDate()).GetTransfers();
+    }
+
+    // The exercise view as the main window shows it: MainView's control in a window, activated.
+    static MainView ShowView(out Form window)
+    {
+        MainView view = new MainView();
+        window = new Form();
+        window.Size = new System.Drawing.Size(900, 600);
+        view.GetControl().Dock = DockStyle.Fill;
+        window.Controls.Add(view.GetControl());
+        window.Show();
+        view.Activate();
+        Application.DoEvents();
+        return view;
+    }
+
+    static FolderItem Grid(MainView view)
+    {
+        return ((MainDiaryView)view.GetControl()).GetDiaryModel();
+    }
+
+    static T Find<T>(Control parent, string name) where T : Control
+    {
+        return (T)parent.Controls.Find(name, true)[0];
+    }
+
+    static T FindOfType<T>(Control parent) where T : Control
+    {
+        foreach (Control child in parent.Controls)
+        {
+            if (child is T) return (T)child;
+            T found = FindOfType<T>(child);
+            if (found != null) return found;
+        }
+        return null;
+    }
+
+    // Answers the next window of type T that the job opens, as the user would.
+    static void WhenShown<T>(Action<T> answer) where T : Form
+    {
+        Timer timer = new Timer();
+        timer.Interval = 50;
+        timer.Tick += delegate
+        {
+            foreach (Form form in Application.OpenForms)
+            {
+                if (form is T && form.Visible)
+                {
+                    timer.Stop();
+                    answer((T)form);
+                    return;
+                }
+            }
+        };
+        timer.Start();
+    }
+
+    // Brings the side panel's tab to the front, as the user does before using it.
+    static T ShowTab<T>(Form window) where T : Control
+    {
+        T panel = FindOfType<T>(window);
+        FindOfType<TabControl>(window).SelectedTab = (TabPage)panel.Parent;
+        return panel;
+    }
+
+    static void ClickOk(Form dialog)
+    {
+        ((Button)dialog.AcceptButton).PerformClick();
+    }
+
+    static void SelectLines(FolderItem grid, params int[] lines)
+    {
+        grid.ClearSelection();
+        foreach (int line in lines) grid.GetItemAccessor().GetAt(line).SetSelected(true);
+        grid.SetCurrentItem(grid.GetItemAccessor().GetAt(lines[0]), false);
+    }
+
+    [Fact]
+    public void TheViewShowsTheDayAndThePersonsWeightAsTarget()
+    {
+        DiaryDocument doc = NewDiary();
+        Today(doc).Add(NewLine(doc, doc.GetExercises().GetItemByName("Rowing"), 15f));
+        Form window;
+        MainView view = ShowView(out window);
+
+        Assert.Equal(2, Grid(view).GetItemAccessor().Count());
+        Assert.Equal("Target: 75 kg", Find<Label>(window, "m_unregfoodlistview_label").Text);
+        window.Close();
+    }
+
+    [Fact]
+    public void TheExerciseEditorCreatesAnExerciseAndEditsItUndoably()
+    {
+        DiaryDocument doc = NewDiary();
+        EntryEditorForm editor = new EntryEditorForm();
+        Serving created = new Serving();
+        editor.LoadItem(created, true);
+        editor.Show();
+        Find<TextBox>(editor, "nameTextBox").Text = "Cycling";
+        Find<TextBox>(editor, "unitsTextBox").Text = "500";
+        Find<TextBox>(editor, "moneyTextBox").Text = "60";
+        Find<TextBox>(editor, "centsTextBox").Text = "150";
+        ClickOk(editor);
+        Assert.Same(created, doc.GetExercises().GetItemByName("Cycling"));
+
+        editor.LoadItem(created, false);
+        Find<TextBox>(editor, "nameTextBox").Text = "Cycling uphill";
+        ClickOk(editor);
+        Assert.Same(created, doc.GetExercises().GetItemByName("Cycling uphill"));
+        Assert.Null(doc.GetExercises().GetItemByName("Cycling"));
+
+        DiaryDocumentManager.GetReminders().Undo();
+        Assert.Equal("Cycling", created.Label);
+        Assert.Same(created, doc.GetExercises().GetItemByName("Cycling"));
+        editor.Close();
+    }
+
+    [Fact]
+    public void FindingAnExerciseAndAddingItGivesALineWithTheEnergyForThePersonsWeight()
+    {
+        DiaryDocument doc = NewDiary();
+        Form window;
+        MainView view = ShowView(out window);
+        SearchPanel search = FindOfType<SearchPanel>(window);
+        ItemTreeView matches = FindOfType<ItemTreeView>(search);
+
+        Find<TextBox>(search, "bit").Text = "run";
+        for (int i = 0; i < 100 && matches.GetItemAccessor().Count() < 3; i++) { Application.DoEvents(); System.Threading.Thread.Sleep(20); }
+        // The quantity dialog offers the minutes of the last time this exercise was done.
+        WhenShown<ReportForm>(ClickOk);
+        Find<Button>(search, "bix").PerformClick();
+
+        Assert.Equal(1, Today(doc).GetCount());
+        Assert.Equal("Running", Today(doc).GetAt(0).GetPrefix());
+        Assert.Equal(30f, Today(doc).GetAt(0).GetAmount());
+        Assert.Equal(331f, Today(doc).GetAt(0).GetComputedAmount());
+        Assert.Equal(2, Grid(view).GetItemAccessor().Count());
+        window.Close();
+    }
+
+    [Fact]
+    public void ALineIsEditedInPlaceAndInTheLineDialog()
+    {
+        DiaryDocument doc = NewDiary();
+        Today(doc).Add(NewLine(doc, doc.GetExercises().GetItemByName("Running"), 30f));
+        Form window;
+        FolderItem grid = Grid(ShowView(out window));
+        CellFormat line = Today(doc).GetAt(0);
+
+        grid.SetCurrentItem(grid.GetItemAccessor().GetAt(0), true);
+        grid.HandleNavigationKey(Keys.Right, false, false);
+        grid.SetDropped(false);
+        FindOfType<BorderlessTextBox>(grid).GetTextBox().Text = "45";
+        grid.HandleNavigationKey(Keys.Return, false, false);
+        Assert.Equal(45f, line.GetAmount());
+        Assert.Equal(496f, line.GetComputedAmount());
+
+        WhenShown<ExerciseEntryDialog>(delegate(ExerciseEntryDialog dialog)
+        {
+            Find<TextBox>(dialog, "numberEntry").Text = "20";
+            Find<TextBox>(dialog, "notesEntry").Text = "easy";
+            ClickOk(dialog);
+        });
+        grid.DoAction(this, ActionId.EditEntry, null);
+        Assert.Same(line, Today(doc).GetAt(0));
+        Assert.Equal(20f, line.GetAmount());
+        Assert.Equal(220f, line.GetComputedAmount());
+        Assert.Equal("easy", line.GetSuffix());
+
+        DiaryDocumentManager.GetReminders().Undo();
+        Assert.Equal(45f, line.GetAmount());
+        window.Close();
+    }
+
+    [Fact]
+    public void LinesAreCutPastedMovedAndDeletedUndoably()
+    {
+        DiaryDocument doc = NewDiary();
+        Serving running = doc.GetExercises().GetItemByName("Running");
+        Serving rowing = doc.GetExercises().GetItemByName("Rowing");
+        Today(doc).Add(NewLine(doc, running, 10f));
+        Today(doc).Add(NewLine(doc, rowing, 20f));
+        Today(doc).Add(NewLine(doc, running, 30f));
+        Form window;
+        FolderItem grid = Grid(ShowView(out window));
+
+        SelectLines(grid, 0);
+        grid.DoAction(this, ActionId.Cut, null);
+        Assert.Equal(new float[] { 20f, 30f }, Amounts(doc));
+        SelectLines(grid, 2);
+        grid.DoAction(this, ActionId.Paste, null);
+        Assert.Equal(new float[] { 20f, 30f, 10f }, Amounts(doc));
+        SelectLines(grid, 2);
+        grid.DoAction(this, ActionId.MoveUp, null);
+        Assert.Equal(new float[] { 20f, 10f, 30f }, Amounts(doc));
+        SelectLines(grid, 0);
+        grid.DoAction(this, ActionId.MoveDown, null);
+        Assert.Equal(new float[] { 10f, 20f, 30f }, Amounts(doc));
+        SelectLines(grid, 0, 2);
+        grid.DoAction(this, ActionId.DeleteRows, null);
+        Assert.Equal(new float[] { 20f }, Amounts(doc));
+
+        DiaryDocumentManager.GetReminders().Undo();
+        Assert.Equal(new float[] { 10f, 20f, 30f }, Amounts(doc));
+        DiaryDocumentManager.GetReminders().Undo();
+        Assert.Equal(new float[] { 20f, 10f, 30f }, Amounts(doc));
+        Assert.Equal(4, grid.GetItemAccessor().Count());
+        window.Close();
+    }
+
+    static float[] Amounts(DiaryDocument doc)
+    {
+        ArrayList amounts = new ArrayList();
+        foreach (CellFormat line in Today(doc)) amounts.Add(line.GetAmount());
+        return (float[])amounts.ToArray(typeof(float));
+    }
+
+    [Fact]
+    public void SelectedLinesAreSavedAsARoutineThatTheSidePanelPutsIntoAnotherDay()
+    {
+        DiaryDocument doc = NewDiary();
+        Today(doc).Add(NewLine(doc, doc.GetExercises().GetItemByName("Running"), 10f));
+        Today(doc).Add(NewLine(doc, doc.GetExercises().GetItemByName("Rowing"), 20f));
+        Form window;
+        MainView view = ShowView(out window);
+        FolderItem grid = Grid(view);
+
+        SelectLines(grid, 0, 1);
+        WhenShown<ExerciseRoutineDialog>(delegate(ExerciseRoutineDialog dialog)
+        {
+            Find<TextBox>(dialog, "nameEntry").Text = "Warm-up";
+            ClickOk(dialog);
+        });
+        grid.DoAction(this, ActionId.SaveRoutine, null);
+        MealPlan routine = doc.GetRoutines().GetByName("Warm-up");
+        Assert.Equal(2, routine.Portions().GetCount());
+
+        doc.SetDate(doc.GetCurrentDate().AddDays(1));
+        view.RefreshView();
+        Find<Button>(ShowTab<ExercisePanel>(window), "importBtn").PerformClick();
+        Assert.Equal(new float[] { 10f, 20f }, Amounts(doc));
+        Assert.NotSame(routine.Portions().GetAt(0), Today(doc).GetAt(0));
+        window.Close();
+    }
+
+    [Fact]
+    public void TheRoutineListAddsANewRoutineAndEditsTheSelectedOne()
+    {
+        DiaryDocument doc = NewDiary();
+        MealPlan morning = new MealPlan();
+        morning.SetName("Morning");
+        doc.GetRoutines().Add(morning);
+        ExerciseRoutineMaintenance maintenance = new ExerciseRoutineMaintenance();
+        maintenance.Show();
+        ListBox routines = Find<ListBox>(maintenance, "exrRoutines");
+        routines.SelectedIndex = 0;
+
+        string title = null;
+        WhenShown<ExerciseRoutineDialog>(delegate(ExerciseRoutineDialog dialog)
+        {
+            title = dialog.Text;
+            Find<TextBox>(dialog, "nameEntry").Text = "Evening";
+            ClickOk(dialog);
+        });
+        Find<Button>(maintenance, "exrAdd").PerformClick();
+        Assert.Equal("Add Exercise Routine", title);
+        Assert.NotNull(doc.GetRoutines().GetByName("Evening"));
+        Assert.NotNull(doc.GetRoutines().GetByName("Morning"));
+
+        routines.SelectedItem = "Morning";
+        WhenShown<ExerciseRoutineDialog>(delegate(ExerciseRoutineDialog dialog)
+        {
+            title = dialog.Text;
+            Find<TextBox>(dialog, "nameEntry").Text = "Early";
+            ClickOk(dialog);
+        });
+        Find<Button>(maintenance, "exrEdit").PerformClick();
+        Assert.Equal("Edit Exercise Routine", title);
+        Assert.Null(doc.GetRoutines().GetByName("Morning"));
+        Assert.NotNull(doc.GetRoutines().GetByName("Early"));
+        maintenance.Close();
+    }
+
+    [Fact]
+    public void LinesAreCopiedFromAPastDay()
+    {
+        DiaryDocument doc = NewDiary();
+        Form window;
+        MainView view = ShowView(out window);
+        FoodPanel pastDays = ShowTab<FoodPanel>(window);
+        // Unticking the option on one panel unticks it on the search panel too.
+        Find<CheckBox>(pastDays, "addToMealCheckBox").Checked = false;
+        Assert.False(Find<CheckBox>(FindOfType<SearchPanel>(window), "biy").Checked);
+
+        FindOfType<DateBar>(pastDays).SetDate(doc.GetCurrentDate().AddDays(-1));
+        view.RefreshView();
+        ItemTreeView lines = FindOfType<ItemTreeView>(pastDays);
+        lines.GetItemAccessor().GetAt(0).SetSelected(true);
+        Find<Button>(pastDays, "importBtn").PerformClick();
+
+        Assert.Equal(1, Today(doc).GetCount());
+        Assert.Equal("Running", Today(doc).GetAt(0).GetPrefix());
+        window.Close();
+    }
+
+    [Fact]
+    public void ANewExerciseMadeInTheLineDialogGivesBackTheEnergyTypedForThePersonsWeight()
+    {
+        DiaryDocument doc = NewDiary();
+        ExerciseEntryDialog dialog = new ExerciseEntryDialog();
+        dialog.LoadExerciseLine(new CellFormat());
+        string calories = null;
+        WhenShown<ExerciseEntryDialog>(delegate(ExerciseEntryDialog shown)
+        {
+            Find<TextBox>(shown, "exerciseNameSearchTextBox").Text = "Hiking";
+            Find<TextBox>(shown, "numberEntry").Text = "60";
+            Find<TextBox>(shown, "caloriesEntry").Text = "300";
+            WhenShown<EntryEditorForm>(ClickOk);
+            Find<Button>(shown, "descriptorHelpButton").PerformClick();
+            Find<TextBox>(shown, "numberEntry").Text = "30";
+            calories = Find<TextBox>(shown, "caloriesEntry").Text;
+            ClickOk(shown);
+        });
+        dialog.ShowDialog();
+
+        Assert.Equal(75f, doc.GetExercises().GetItemByName("Hiking").Factor);
+        Assert.Equal("150", calories);
+    }
+}
