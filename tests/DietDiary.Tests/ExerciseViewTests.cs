@@ -110,6 +110,27 @@ public class ExerciseViewTests
         return panel;
     }
 
+    // Answers the next message boxes in turn.
+    static void AnswerMessages(params DialogResult[] answers)
+    {
+        Queue queue = new Queue(answers);
+        Timer timer = new Timer();
+        timer.Interval = 50;
+        timer.Tick += delegate
+        {
+            foreach (Form form in Application.OpenForms)
+            {
+                if (form.GetType().Name == "MessageBoxForm" && form.Visible && form.DialogResult == DialogResult.None)
+                {
+                    form.DialogResult = (DialogResult)queue.Dequeue();
+                    if (queue.Count == 0) timer.Stop();
+                    return;
+                }
+            }
+        };
+        timer.Start();
+    }
+
     static void ClickOk(Form dialog)
     {
         ((Button)dialog.AcceptButton).PerformClick();
@@ -159,6 +180,15 @@ public class ExerciseViewTests
         DiaryDocumentManager.GetReminders().Undo();
         Assert.Equal("Cycling", created.Label);
         Assert.Same(created, doc.GetExercises().GetItemByName("Cycling"));
+
+        // Asked to delete it while a line of today uses it, the editor refuses.
+        Today(doc).Add(NewLine(doc, created, 20f));
+        editor.LoadItem(created, false);
+        editor.DialogResult = DialogResult.None;
+        AnswerMessages(DialogResult.Yes, DialogResult.OK);
+        editor.GetDeleteButton().PerformClick();
+        Assert.Same(created, doc.GetExercises().GetItemByName("Cycling"));
+        Assert.NotEqual(DialogResult.OK, editor.DialogResult);
         editor.Close();
     }
 
@@ -287,6 +317,11 @@ public class ExerciseViewTests
         Find<Button>(ShowTab<ExercisePanel>(window), "importBtn").PerformClick();
         Assert.Equal(new float[] { 10f, 20f }, Amounts(doc));
         Assert.NotSame(routine.Portions().GetAt(0), Today(doc).GetAt(0));
+
+        // The grid's Insert Routine picks it in the routine chooser.
+        WhenShown<ExerciseRoutineChooser>(ClickOk);
+        grid.DoAction(this, ActionId.InsertRoutine, null);
+        Assert.Equal(4, Today(doc).GetCount());
         window.Close();
     }
 
