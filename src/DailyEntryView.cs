@@ -64,7 +64,7 @@ public sealed class DailyEntryView : TimelineGrid
 		DayEntryRow row = (DayEntryRow) GetCurrentItem().GetData();
 		DropDownListControl.LayoutInfo info = new DropDownListControl.LayoutInfo();
 		info.Capture(this);
-		DiaryDocumentManager.GetReminders().ug(new dy(_account, _day, row.Entry, null, null, this, info));
+		DiaryDocumentManager.GetReminders().Execute(new dy(_account, _day, row.Entry, null, null, this, info));
 	}
 
 	public override void SetDropped(bool dropped)
@@ -77,7 +77,7 @@ public sealed class DailyEntryView : TimelineGrid
 		// the definition's tags.
 		switch (row.Entry.GetRank())
 		{
-		case EntryTypeKind.Number:
+		case EntryTypeKind.IsEqualTo:
 			ShowEditor(_amountBox);
 			if (allocation != null)
 				_amountBox.GetTextBox().Text = allocation.GetValue().ToString();
@@ -86,7 +86,7 @@ public sealed class DailyEntryView : TimelineGrid
 			_amountBox.GetEditControl().Text = units[0].GetDisplayName();
 			_amountBox.GetTextBox().SelectAll();
 			break;
-		case EntryTypeKind.Choice:
+		case EntryTypeKind.HasPropertyThatIsEqualTo:
 			_comboBox.ClearItems();
 			string selected;
 			// Unit preference: today's stored unit, then the previous day's unit, then the first
@@ -121,7 +121,7 @@ public sealed class DailyEntryView : TimelineGrid
 			else
 				_comboBox.GetEditor().Text = string.Empty;
 			_comboBox.GetEditor().SelectAll();
-			_comboBox.DropDown().byc(100);
+			_comboBox.DropDown().SetMinWidth(100);
 			_comboBox.ResizeDropDown();
 			break;
 		}
@@ -135,7 +135,7 @@ public sealed class DailyEntryView : TimelineGrid
 		// accepted and means no value.
 		switch (row.Entry.GetRank())
 		{
-		case EntryTypeKind.Number:
+		case EntryTypeKind.IsEqualTo:
 			try
 			{
 				if (_amountBox.GetTextBox().Text.Trim() != string.Empty)
@@ -147,7 +147,7 @@ public sealed class DailyEntryView : TimelineGrid
 				return false;
 			}
 			break;
-		case EntryTypeKind.Choice:
+		case EntryTypeKind.HasPropertyThatIsEqualTo:
 			try
 			{
 				if (_comboBox.GetEditor().Text.Trim() != string.Empty)
@@ -172,7 +172,7 @@ public sealed class DailyEntryView : TimelineGrid
 
 		switch (row.Entry.GetRank())
 		{
-		case EntryTypeKind.Number:
+		case EntryTypeKind.IsEqualTo:
 			// Blank text sends a null value through the command.
 			value = null;
 			if (_amountBox.GetTextBox().Text.Trim() != string.Empty)
@@ -180,9 +180,9 @@ public sealed class DailyEntryView : TimelineGrid
 			info = new DropDownListControl.LayoutInfo();
 			info.Capture(this);
 			string unit = units[0].GetDisplayName();
-			DiaryDocumentManager.GetReminders().ug(new dy(_account, _day, row.Entry, value, unit, this, info));
+			DiaryDocumentManager.GetReminders().Execute(new dy(_account, _day, row.Entry, value, unit, this, info));
 			break;
-		case EntryTypeKind.Choice:
+		case EntryTypeKind.HasPropertyThatIsEqualTo:
 			value = null;
 			if (_comboBox.GetEditor().Text.Trim() != string.Empty)
 				value = float.Parse(_comboBox.GetEditor().Text);
@@ -192,7 +192,7 @@ public sealed class DailyEntryView : TimelineGrid
 			{
 				info = new DropDownListControl.LayoutInfo();
 				info.Capture(this);
-				DiaryDocumentManager.GetReminders().ug(new dy(_account, _day, row.Entry, value,
+				DiaryDocumentManager.GetReminders().Execute(new dy(_account, _day, row.Entry, value,
 					(string) _comboBox.GetSelectedValue(), this, info));
 			}
 			break;
