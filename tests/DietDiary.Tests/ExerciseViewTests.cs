@@ -177,7 +177,7 @@ public class ExerciseViewTests
         Assert.Same(created, doc.GetExercises().GetItemByName("Cycling uphill"));
         Assert.Null(doc.GetExercises().GetItemByName("Cycling"));
 
-        DiaryDocumentManager.GetReminders().Undo();
+        DiaryDocumentManager.GetReminders().DoAction(this, ActionId.Undo, null);
         Assert.Equal("Cycling", created.Label);
         Assert.Same(created, doc.GetExercises().GetItemByName("Cycling"));
 
@@ -244,7 +244,7 @@ public class ExerciseViewTests
         Assert.Equal(220f, line.GetComputedAmount());
         Assert.Equal("easy", line.GetSuffix());
 
-        DiaryDocumentManager.GetReminders().Undo();
+        DiaryDocumentManager.GetReminders().DoAction(this, ActionId.Undo, null);
         Assert.Equal(45f, line.GetAmount());
         window.Close();
     }
@@ -277,9 +277,9 @@ public class ExerciseViewTests
         grid.DoAction(this, ActionId.DeleteRows, null);
         Assert.Equal(new float[] { 20f }, Amounts(doc));
 
-        DiaryDocumentManager.GetReminders().Undo();
+        DiaryDocumentManager.GetReminders().DoAction(this, ActionId.Undo, null);
         Assert.Equal(new float[] { 10f, 20f, 30f }, Amounts(doc));
-        DiaryDocumentManager.GetReminders().Undo();
+        DiaryDocumentManager.GetReminders().DoAction(this, ActionId.Undo, null);
         Assert.Equal(new float[] { 20f, 10f, 30f }, Amounts(doc));
         Assert.Equal(4, grid.GetItemAccessor().Count());
         window.Close();
