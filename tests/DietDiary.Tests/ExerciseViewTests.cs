@@ -232,6 +232,17 @@ public class ExerciseViewTests
         Assert.Equal(45f, line.GetAmount());
         Assert.Equal(496f, line.GetComputedAmount());
 
+        // The name cell looks the typed words up among the exercises.
+        grid.SetCurrentItem(grid.GetItemAccessor().GetAt(0), true);
+        grid.HandleNavigationKey(Keys.Left, false, false);
+        grid.SetDropped(true);
+        AutoCompleteBox name = FindOfType<AutoCompleteBox>(grid);
+        name.GetTextBox().Text = "row";
+        for (int i = 0; i < 100 && name.GetSelectedServing() != doc.GetExercises().GetItemByName("Rowing"); i++) { Application.DoEvents(); System.Threading.Thread.Sleep(20); }
+        grid.HandleNavigationKey(Keys.Return, false, false);
+        Assert.Equal("Rowing", line.GetPrefix());
+        Assert.Equal(397f, line.GetComputedAmount());
+
         WhenShown<ExerciseEntryDialog>(delegate(ExerciseEntryDialog dialog)
         {
             Find<TextBox>(dialog, "numberEntry").Text = "20";
@@ -241,7 +252,7 @@ public class ExerciseViewTests
         grid.DoAction(this, ActionId.EditEntry, null);
         Assert.Same(line, Today(doc).GetAt(0));
         Assert.Equal(20f, line.GetAmount());
-        Assert.Equal(220f, line.GetComputedAmount());
+        Assert.Equal(176f, line.GetComputedAmount());
         Assert.Equal("easy", line.GetSuffix());
 
         DiaryDocumentManager.GetReminders().DoAction(this, ActionId.Undo, null);
