@@ -11,6 +11,11 @@ namespace DietDiary
 		public void printPreviewInBrowser(string html) { }
 		public void DoAction(object sender, ActionId id, object tag) { }
 		public void SetPanels(System.Windows.Forms.MainMenu mergeMenu, System.Windows.Forms.ToolBar mergeToolbar, System.Windows.Forms.Control header) { }
+		private FoodPickerDialog _foodQtyDialog;
+		public FoodPickerDialog FoodQtyDialog
+		{
+			get { if (_foodQtyDialog == null) _foodQtyDialog = new FoodPickerDialog(); return _foodQtyDialog; }
+		}
 		public bool IsActionEnabled(object sender, ActionId id, object tag) { return true; }
 		public bool IsActionChecked(object sender, ActionId id, object tag) { return false; }
 		private EntryEditorForm _exerciseDialog;
