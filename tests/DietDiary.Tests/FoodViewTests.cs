@@ -282,7 +282,7 @@ public class FoodViewTests
         grid.DoAction(grid, ActionId.Delete, null);
         Assert.Equal(1, log.Count());
         Assert.Same(first, log.GetItem(0));
-        DiaryDocumentManager.GetReminders().Undo();
+        DiaryDocumentManager.GetReminders().DoAction(this, ActionId.Undo, null);
         Assert.Same(second, log.GetItem(1));
 
         grid.ClearSelection();
@@ -292,7 +292,7 @@ public class FoodViewTests
         Assert.Equal(1, first.GetCategory().GetIndex());
         Assert.Same(first, log.GetItem(1));
         Assert.Contains(grid.GetItemAccessor().Cast<ItemListControl.ListItem>(), row => row.GetGroup() == 0 && ((ColumnPanelBase.EntryRow)row.GetData()).GetCategory() == first.GetCategory());
-        DiaryDocumentManager.GetReminders().Undo();
+        DiaryDocumentManager.GetReminders().DoAction(this, ActionId.Undo, null);
         Assert.Equal(0, first.GetCategory().GetIndex());
         Assert.Same(first, log.GetItem(0));
         window.Close();
