@@ -240,6 +240,7 @@ public sealed class BatchSink : ColumnPanelBase
 
 	public override void DoAction(object sender, ActionId action, object arg)
 	{
+		if (day == null) return;
 		switch (action)
 		{
 			case ActionId.MoveToPreviousCategory:
