@@ -297,4 +297,38 @@ public class FoodViewTests
         Assert.Same(first, log.GetItem(0));
         window.Close();
     }
+    [Fact]
+    public void FoundEntryIsShownOnItsDayAndItsFoodReplaced()
+    {
+        DiaryDocument diary = NewDiary();
+        FoodItem milk = AddFood(diary, "Milk", "ml", 64f);
+        FoodItem kefir = AddFood(diary, "Kefir", "ml", 50f);
+        DayRecord yesterday = diary.GetCurrentAccount().GetOrCreateEntry(DateTime.Today.AddDays(-1));
+        foreach (string name in new string[] { "Milk", "Warm milk" })
+        {
+            ActivityEntry glass = new ActivityEntry();
+            glass.SetDayId(milk.GetId());
+            glass.SetNotes(name);
+            glass.SetAmount(100f);
+            glass.SetUnit("ml");
+            glass.SetCategory((EntryCategory)diary.GetCategories()[0]);
+            yesterday.GetTransactions().AddItem(glass);
+        }
+        Form window;
+        MainView2 view = ShowFoodView(out window);
+        BatchSink grid = ((WorkspaceControl)view.GetControl()).GetController();
+
+        diary.SetDate(DateTime.Today.AddDays(-1));
+        view.RunCommand(1);
+        Assert.Same(yesterday, grid.GetDay());
+        ActivityEntry found = yesterday.GetTransactions().GetItem(1);
+        Assert.Same(found, ((ColumnPanelBase.EntryRow)grid.GetCurrentItem().GetData()).GetEntry());
+
+        view.RunCommand(diary.GetCurrentAccount(), yesterday, found, kefir, "Kefir");
+        Assert.Equal(kefir.GetId(), found.GetDayId());
+        Assert.Equal(50f, found.GetDetails().GetValue(Metric2.Metric208), 3);
+        DiaryDocumentManager.GetReminders().DoAction(this, ActionId.Undo, null);
+        Assert.Equal("Warm milk", found.GetNotes());
+        window.Close();
+    }
 }
