@@ -4,11 +4,16 @@ using System.Resources;
 /// <summary>
 /// Looks up the HTML page templates of the reports and printouts by key. A template takes
 /// {0} the title, {1} the style and {2} the body. The templates come from the resource named by
-/// LoadTemplates; a key that the resource lacks gets the plain page template below.
+/// LoadTemplates; a key that the resource lacks gets the plain page template below (the chart printout's
+/// page takes only a title and a body).
 /// </summary>
 public sealed class HelpManager
 {
 	public const string PageTemplate = "<html>\r\n<head>\r\n<title>{0}</title>\r\n<style type=\"text/css\">{1}</style>\r\n</head>\r\n<body>\r\n{2}\r\n</body>\r\n</html>";
+	/// <summary>
+	/// The chart printout's page (PrintableGridControl): {0} the title and {1} the chart.
+	/// </summary>
+	public const string ChartPageTemplate = "<html>\r\n<head>\r\n<title>{0}</title>\r\n</head>\r\n<body>\r\n{1}\r\n</body>\r\n</html>";
 
 	private ResourceManager resources;
 
@@ -26,6 +31,7 @@ public sealed class HelpManager
 	{
 		string template = null;
 		if (resources != null) template = resources.GetString(key);
-		return template != null ? template : PageTemplate;
+		if (template != null) return template;
+		return key == Resources2.ResolveString(475928739) ? ChartPageTemplate : PageTemplate;
 	}
 }
