@@ -667,13 +667,13 @@ public sealed class ReplaceDialog : Form
 
         findFoodCtrl.GetLookupList().SetOtherItemShown(false);
         replaceFoodCtrl.GetLookupList().SetOtherItemShown(false);
-        findDurationCtrl.GetLookupList().SetAllowFind(false);
-        replaceDurationCtrl.GetLookupList().SetAllowFind(false);
+        findDurationCtrl.GetLookupList().IncludeBottomItem(false);
+        replaceDurationCtrl.GetLookupList().IncludeBottomItem(false);
 
         findFoodCtrl.GetLookupList().SetNewItemShown(true);
         replaceFoodCtrl.GetLookupList().SetNewItemShown(true);
-        findDurationCtrl.GetLookupList().SetShowFind(true);
-        replaceDurationCtrl.GetLookupList().SetShowFind(true);
+        findDurationCtrl.GetLookupList().IncludeTopItem(true);
+        replaceDurationCtrl.GetLookupList().IncludeTopItem(true);
     }
 
     /// <summary> Displays the dialog on the given page, optionally
