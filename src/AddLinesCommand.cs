@@ -2,7 +2,7 @@
 /// The undoable changes of a day's exercise lines that the exercise grid (FolderItem) makes. Each
 /// keeps the grid and the layout captured before the change, and hands them back through the
 /// changed notification, so the grid puts its current row and selection back after a change or
-/// its undo.
+/// its undo. The day's totals are recalculated before the change is announced.
 /// </summary>
 public abstract class LineCommandBase : CommandBase
 {
@@ -71,6 +71,7 @@ public sealed class AddLinesCommand : LineCommandBase
 	public override void Execute()
 	{
 		InsertLines(lines);
+		day.Recalculate();
 		DiaryDocumentManager.RaiseNoteAdded(account, day, lines);
 		RestoreLayout();
 	}
@@ -78,6 +79,7 @@ public sealed class AddLinesCommand : LineCommandBase
 	public override void Refresh()
 	{
 		RemoveLines(lines);
+		day.Recalculate();
 		DiaryDocumentManager.RaiseNoteRemoved(account, day, lines);
 		RestoreLayout();
 	}
@@ -99,6 +101,7 @@ public sealed class RemoveLinesCommand : LineCommandBase
 	public override void Execute()
 	{
 		RemoveLines(lines);
+		day.Recalculate();
 		DiaryDocumentManager.RaiseNoteRemoved(account, day, lines);
 		RestoreLayout();
 	}
@@ -112,6 +115,7 @@ public sealed class RemoveLinesCommand : LineCommandBase
 		ConditionList transfers = day.GetTransfers();
 		foreach (IndexedItem item in lines)
 			transfers.InsertAt(System.Math.Min(item.GetIndex(), transfers.GetCount()), item.GetFormat());
+		day.Recalculate();
 		DiaryDocumentManager.RaiseNoteAdded(account, day, lines);
 		RestoreLayout();
 	}
@@ -149,6 +153,7 @@ public sealed class FlagLinesCommand : LineCommandBase
 			day.GetTransfers().RemoveDuplicates(lines);
 		else
 			day.GetTransfers().RemoveDuplicatesBackward(lines);
+		day.Recalculate();
 		DiaryDocumentManager.RaiseNoteChanged(account, day, lines, up);
 		RestoreLayout();
 	}
@@ -175,6 +180,7 @@ public sealed class ReplaceLineCommand : LineCommandBase
 	public override void Execute()
 	{
 		line.CopyFrom(edited);
+		day.Recalculate();
 		DiaryDocumentManager.RaiseMealAdded(account, day, line);
 		RestoreLayout();
 	}
@@ -182,6 +188,7 @@ public sealed class ReplaceLineCommand : LineCommandBase
 	public override void Refresh()
 	{
 		line.CopyFrom(previous);
+		day.Recalculate();
 		DiaryDocumentManager.RaiseMealAdded(account, day, line);
 		RestoreLayout();
 	}

@@ -212,6 +212,9 @@ public class ExerciseViewTests
         Assert.Equal(30f, Today(doc).GetAt(0).GetAmount());
         Assert.Equal(331f, Today(doc).GetAt(0).GetComputedAmount());
         Assert.Equal(2, Grid(view).GetItemAccessor().Count());
+        // The 14-day chart's last bar is today's energy.
+        ChartLabel energy = FindOfType<PrintableGridControl>(window).Table().GetLabel(0);
+        Assert.Equal(331.0, energy.GetGroup(0).GetSegment(13).GetValue());
         window.Close();
     }
 
