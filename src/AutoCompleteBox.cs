@@ -8,12 +8,15 @@ using System.Windows.Forms;
 /// </summary>
 public sealed class AutoCompleteBox : DropDownHost, IKeyInvoker, IActionSource
 {
+	private EventHandler valueChanged;
 	private ChangeHandler3 keyInvoked;
 	private DropDownForm dropDownForm;
 	private ScrollablePanel scrollPanel;
 	private ItemTreeView list;
 	private FilteredTextBox textBox;
 	private Serving selected;
+
+	protected bool singleLine;
 
 	public AutoCompleteBox()
 	{
@@ -45,7 +48,15 @@ public sealed class AutoCompleteBox : DropDownHost, IKeyInvoker, IActionSource
 		textBox.KeyDown += new KeyEventHandler(OnTextKeyDown);
 		textBox.Leave += new EventHandler(OnTextLeave);
 		selected = Serving.Empty;
-		SetSearchText(string.Empty);
+		SetInputText(string.Empty);
+	}
+
+	/// <summary>
+	/// Raised when the chosen exercise changes.
+	/// </summary>
+	public void AddValueChanged(EventHandler handler)
+	{
+		valueChanged = (EventHandler)Delegate.Combine(valueChanged, handler);
 	}
 
 	public void AddKeyInvoked(ChangeHandler3 handler)
@@ -58,17 +69,17 @@ public sealed class AutoCompleteBox : DropDownHost, IKeyInvoker, IActionSource
 		keyInvoked = (ChangeHandler3)Delegate.Remove(keyInvoked, handler);
 	}
 
-	public ItemTreeView GetList()
+	public ItemTreeView GetLookupList()
 	{
 		return list;
 	}
 
-	public FilteredTextBox GetTextBox()
+	public FilteredTextBox GetInputBox()
 	{
 		return textBox;
 	}
 
-	public Serving GetSelectedServing()
+	public Serving GetState()
 	{
 		return selected;
 	}
@@ -76,17 +87,43 @@ public sealed class AutoCompleteBox : DropDownHost, IKeyInvoker, IActionSource
 	/// <summary>
 	/// Serving.Unspecified keeps the typed text (a free-text line); any other serving shows its name.
 	/// </summary>
-	public void SetSelectedServing(Serving value)
+	public void SetState(Serving value)
 	{
-		selected = value;
+		Select(value);
 		if (selected != Serving.Unspecified)
-			SetSearchText(selected.Label);
+			SetInputText(selected.Label);
+	}
+
+	private void Select(Serving value)
+	{
+		bool changed = value != selected;
+		selected = value;
+		if (changed && valueChanged != null)
+			valueChanged(this, EventArgs.Empty);
+	}
+
+	public bool GetSingleLine()
+	{
+		return singleLine;
+	}
+
+	public void SetSingleLine(bool value)
+	{
+		singleLine = value;
+		RefreshLayout();
+	}
+
+	public override void RefreshLayout()
+	{
+		if (singleLine)
+			Height = Font.Height + GetPadding().HorizontalInset() + 4;
+		base.RefreshLayout();
 	}
 
 	/// <summary>
 	/// Sets the text without searching for it.
 	/// </summary>
-	public void SetSearchText(string text)
+	public void SetInputText(string text)
 	{
 		textBox.TextChanged -= new EventHandler(OnTextChanged);
 		textBox.Text = text;
@@ -119,7 +156,7 @@ public sealed class AutoCompleteBox : DropDownHost, IKeyInvoker, IActionSource
 	/// </summary>
 	private void OnTextChanged(object sender, EventArgs e)
 	{
-		selected = Serving.Unspecified;
+		Select(Serving.Unspecified);
 		if (textBox.Text.Length > 0)
 			list.FindAndSelect(textBox.Text, this);
 		else
@@ -137,7 +174,7 @@ public sealed class AutoCompleteBox : DropDownHost, IKeyInvoker, IActionSource
 	private void OnItemActivated(object sender, EventArgs e)
 	{
 		if (list.GetCurrentItem() != null && list.GetCurrentItem().GetGroup() == 1)
-			selected = (Serving)list.GetCurrentItem().GetData();
+			Select((Serving)list.GetCurrentItem().GetData());
 	}
 
 	private void OnListClick(object sender, EventArgs e)

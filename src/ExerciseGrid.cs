@@ -21,7 +21,7 @@ public partial class ExerciseGrid : TimelineGrid, IActionHandler
         // editor.
         GridState = new GridState2(this);
         NameEditor = new AutoCompleteBox();
-        NameEditor.GetList().IncludeTopItem(true);
+        NameEditor.GetLookupList().IncludeTopItem(true);
 
         // Duration textbox
         DurationEditor = new BorderlessTextBox();
@@ -483,17 +483,17 @@ public partial class ExerciseGrid : TimelineGrid, IActionHandler
                 // A line with no serving still shows the name typed earlier, as search text.
                 if( serving == Serving.Empty )
                 {
-                    NameEditor.SetSelectedServing(Serving.Unspecified);
-                    NameEditor.SetSearchText(eLine.GetPrefix());
+                    NameEditor.SetState(Serving.Unspecified);
+                    NameEditor.SetInputText(eLine.GetPrefix());
                 }
                 else
                 {
-                    NameEditor.SetSelectedServing(serving);
+                    NameEditor.SetState(serving);
                 }
                 // With noPopup the editor opens without its suggestion list.
                 if( !noPopup )
                 {
-                    NameEditor.GetList().PopulateList(eLine.GetPrefix(), serving);
+                    NameEditor.GetLookupList().PopulateList(eLine.GetPrefix(), serving);
                     NameEditor.SelectAllText();
                     NameEditor.DropDown().ShowAt((Form) TopLevelControl, NameEditor);
                 }
@@ -617,13 +617,13 @@ public partial class ExerciseGrid : TimelineGrid, IActionHandler
             // Exercise Name
             case 0:
             {
-                Serving serving = NameEditor.GetSelectedServing();
+                Serving serving = NameEditor.GetState();
                 // Serving.Default means the typed name matched no exercise; a new one is built and
                 // the user is asked to confirm it.
                 if( serving == Serving.Default )
                 {
                     Serving created = new Serving();
-                    created.Label = NameEditor.GetTextBox().Text;
+                    created.Label = NameEditor.GetInputBox().Text;
                     // Amounts still holding the ScaleFactor value are not copied into the new
                     // serving.
                     if( eLine.GetAmount() != DiaryDocumentManager.ScaleFactor )
@@ -659,7 +659,7 @@ public partial class ExerciseGrid : TimelineGrid, IActionHandler
                 {
                     eLine2 = (CellFormat) eLine.Clone();
                     eLine2.SetStyleId(Serving.Empty.Quantity);
-                    eLine2.SetPrefix(NameEditor.GetTextBox().Text);
+                    eLine2.SetPrefix(NameEditor.GetInputBox().Text);
                     OnLineReplaced(eLine, eLine2);
                     changed = true;
                 }

@@ -54,6 +54,6 @@ public sealed class ExerciseSelectDialog : HelpEnabledForm
 	/// </summary>
 	public Serving GetSelectedServing()
 	{
-		return exerciseBox.GetSelectedServing();
+		return exerciseBox.GetState();
 	}
 }

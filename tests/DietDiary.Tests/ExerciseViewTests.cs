@@ -240,8 +240,8 @@ public class ExerciseViewTests
         grid.HandleNavigationKey(Keys.Left, false, false);
         grid.SetDropped(true);
         AutoCompleteBox name = FindOfType<AutoCompleteBox>(grid);
-        name.GetTextBox().Text = "row";
-        for (int i = 0; i < 100 && name.GetSelectedServing() != doc.GetExercises().GetItemByName("Rowing"); i++) { Application.DoEvents(); System.Threading.Thread.Sleep(20); }
+        name.GetInputBox().Text = "row";
+        for (int i = 0; i < 100 && name.GetState() != doc.GetExercises().GetItemByName("Rowing"); i++) { Application.DoEvents(); System.Threading.Thread.Sleep(20); }
         grid.HandleNavigationKey(Keys.Return, false, false);
         Assert.Equal("Rowing", line.GetPrefix());
         Assert.Equal(397f, line.GetComputedAmount());
