@@ -19,6 +19,11 @@ namespace DietDiary
 		public bool IsActionEnabled(object sender, ActionId id, object tag) { return true; }
 		public bool IsActionChecked(object sender, ActionId id, object tag) { return false; }
 		private EntryEditorForm _exerciseDialog;
+		private ReportForm _exerciseQtyDialog;
+		public ReportForm ExerciseQtyDialog
+		{
+			get { if (_exerciseQtyDialog == null) _exerciseQtyDialog = new ReportForm(); return _exerciseQtyDialog; }
+		}
 		public EntryEditorForm ExerciseDialog
 		{
 			get { if (_exerciseDialog == null) _exerciseDialog = new EntryEditorForm(); return _exerciseDialog; }
