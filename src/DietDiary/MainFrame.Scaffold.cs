@@ -28,5 +28,51 @@ namespace DietDiary
 		{
 			get { if (_exerciseDialog == null) _exerciseDialog = new EntryEditorForm(); return _exerciseDialog; }
 		}
+		private ReplaceDialog _findDialog;
+
+		public ReplaceDialog FindDialog
+		{
+			get
+			{
+				if (_findDialog == null)
+					_findDialog = new ReplaceDialog();
+				return _findDialog;
+			}
+		}
+
+		public void DoGotoFood(Account user, System.DateTime date, int pos)
+		{
+			DiaryDocumentManager.GetActiveDocument().SetCurrentAccount(user);
+			DiaryDocumentManager.GetActiveDocument().SetDate(date);
+		}
+
+		public void DoReplaceFood(Account user, DayRecord entry, ActivityEntry fl, FoodItem food, string name)
+		{
+		}
+
+		public void DoGotoExercise(Account user, System.DateTime date, int pos)
+		{
+			DiaryDocumentManager.GetActiveDocument().SetCurrentAccount(user);
+			DiaryDocumentManager.GetActiveDocument().SetDate(date);
+		}
+
+		public void DoReplaceExercise(Account user, DayRecord entry, CellFormat fl, Serving exercise, string name)
+		{
+		}
+
+		public void DoGotoText(Account user, System.DateTime date, int pos, int len)
+		{
+			DiaryDocumentManager.GetActiveDocument().SetCurrentAccount(user);
+			DiaryDocumentManager.GetActiveDocument().SetDate(date);
+		}
+
+		public void DoReplaceText(Account user, DayRecord entry, int pos, int len, string s)
+		{
+		}
+		private FormulaEditorForm _foodDialog;
+		public FormulaEditorForm FoodDialog
+		{
+			get { if (_foodDialog == null) _foodDialog = new FormulaEditorForm(); return _foodDialog; }
+		}
 	}
 }

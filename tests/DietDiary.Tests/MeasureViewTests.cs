@@ -42,6 +42,13 @@ public class MeasureViewTests
         view.HandleNavigationKey(Keys.Return, false, false);
     }
 
+    static void Type(Control box, string keys)
+    {
+        MethodInfo press = box.GetType().GetMethod("OnKeyPress", BindingFlags.Instance | BindingFlags.NonPublic);
+        foreach (char c in keys)
+            press.Invoke(box, new object[] { new KeyPressEventArgs(c) });
+    }
+
     static void Press(Control control, Keys key)
     {
         MethodInfo down = control.GetType().GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic);
@@ -52,9 +59,10 @@ public class MeasureViewTests
     public void MeasurementsAreEnteredChangedAndCleared()
     {
         Account ann = NewDiary();
-        DailyEntryView view = new EntryPanelHost().GetEntryView();
-        DayRecord day = ann.GetOrCreateEntry(Day1);
-        view.LoadDay(ann, day);
+        DiaryModule module = new DiaryModule();
+        module.RefreshView();
+        DailyEntryView view = ((DiaryContainerPanel)module.GetControl()).GetEntryView();
+        DayRecord day = ann.Entries().Find(Day1);
         string kg = Amount.Kilograms.GetDisplayName(), cm = Amount.Centimeters.GetDisplayName(), inch = Amount.Inches.GetDisplayName();
 
         EnterValue(view, Definition.Preset01, "62.5", kg);
@@ -69,5 +77,144 @@ public class MeasureViewTests
         Assert.Null(day.GetBalances().GetAllocation(Definition.Preset05));
         DiaryDocumentManager.GetReminders().DoAction(this, ActionId.Undo, null);
         Assert.Equal(31.5f, day.GetBalances().GetAllocation(Definition.Preset05).GetValue());
+    }
+
+    // The button panel's Enter (tab 0) and Calculate (tab 1) buttons.
+    static Button ButtonAt(Control parent, int tabIndex)
+    {
+        foreach (Control child in parent.Controls)
+        {
+            if (child is Button && child.TabIndex == tabIndex) return (Button)child;
+            Button found = ButtonAt(child, tabIndex);
+            if (found != null) return found;
+        }
+        return null;
+    }
+
+    [Fact]
+    public void EnergyNeedAndBodyFatAreComputedAndStored()
+    {
+        Account ann = NewDiary();
+        DayRecord day = ann.GetOrCreateEntry(Day1);
+        day.GetBalances().AddAllocation(new Allocation(Definition.Preset05, 80f, "cm"));
+        DiaryContainerPanel panel = new DiaryContainerPanel();
+        Form form = new Form();
+        form.Controls.Add(panel);
+        form.Show();
+        Timer ok = new Timer();
+        ok.Interval = 50;
+        ok.Tick += delegate
+        {
+            foreach (Form open in Application.OpenForms)
+                if (open is PaymentDialog) { open.DialogResult = DialogResult.OK; break; }
+        };
+        ok.Start();
+        ButtonAt(panel, 0).PerformClick();
+        ok.Stop();
+        ButtonAt(panel, 1).PerformClick();
+        form.Dispose();
+
+        Assert.Equal(Math.Round((655 + 9.6 * 60 + 1.8 * 165 - 4.7 * 30) * 1.22), day.GetBalances().GetAllocation(Definition.Preset02).GetValue());
+        double pounds = 60000 / 453.59237, inches = 80 / 2.54;
+        Assert.Equal(Math.Round((-76.76 + 4.15 * inches - 0.082 * pounds) * 100 / pounds), day.GetBalances().GetAllocation(Definition.Preset15).GetValue());
+        Assert.Equal(Amount.Percent.GetDisplayName(), day.GetBalances().GetAllocation(Definition.Preset15).GetUnitName());
+    }
+
+    [Fact]
+    public void NoteIsTypedUndoneAndRedone()
+    {
+        Account ann = NewDiary();
+        TextView view = new TextView();
+        view.RefreshView();
+        Control box = view.GetControl();
+        Type(box, "ok\rfine");
+        DayRecord day = ann.Entries().Find(Day1);
+        Assert.Equal("ok\nfine", day.GetNote());
+        Assert.Equal(day.GetNote(), box.Text);
+
+        // Backspace after Enter takes the lone "\n" only.
+        ((TextBox)box).Select(3, 0);
+        Type(box, "\b");
+        Assert.Equal("okfine", day.GetNote());
+
+        CommandBus bus = DiaryDocumentManager.GetReminders();
+        bus.DoAction(this, ActionId.Undo, null);
+        Assert.Equal("ok\nfine", day.GetNote());
+        Assert.Equal("ok\nfine", box.Text);
+        Assert.Equal(2, ((TextBox)box).SelectionStart);
+        bus.DoAction(this, ActionId.Redo, null);
+        Assert.Equal("okfine", box.Text);
+
+        view.ReplaceText(ann, day, 2, 4, "good");
+        Assert.Equal("okgood", day.GetNote());
+        bus.DoAction(this, ActionId.Undo, null);
+        Assert.Equal("okfine", day.GetNote());
+    }
+
+    [Fact]
+    public void FindGoesThroughFoodEntriesExerciseLinesAndNotesOfAllDays()
+    {
+        Account ann = NewDiary();
+        DiaryDocument doc = DiaryDocumentManager.GetActiveDocument();
+        FoodItem apple = new FoodItem();
+        apple.SetId(doc.GetNewFoodId());
+        apple.SetName("Apple");
+        doc.GetFoodItems().AddItem(apple);
+        Serving run = new Serving();
+        run.Quantity = doc.GetNewExerciseId();
+        run.Label = "Running";
+        doc.GetExercises().AddItem(run);
+        ActivityEntry entry = new ActivityEntry();
+        entry.SetDayId(apple.GetId());
+        entry.SetNotes("Apple");
+        entry.SetCategory((EntryCategory)doc.GetCategories()[1]);
+        ann.GetOrCreateEntry(Day1).GetTransactions().AddItem(entry);
+        ann.GetOrCreateEntry(Day1).SetNote("Long walk");
+        ann.GetOrCreateEntry(Day1.AddDays(1)).SetNote("rest");
+        ann.GetOrCreateEntry(Day1.AddDays(2)).SetNote("walk, then a WALK");
+        ann.GetOrCreateEntry(Day1.AddDays(2)).GetTransactions().AddItem((ActivityEntry)entry.Clone());
+        CellFormat line = new CellFormat();
+        line.SetStyleId(run.Quantity);
+        line.SetPrefix(run.Label);
+        ann.GetOrCreateEntry(Day1.AddDays(1)).GetTransfers().Add(line);
+        ReplaceDialog dialog = new ReplaceDialog();
+
+        dialog.OpenTab(0, null);
+        dialog.SetFoodChoice(apple);
+        Assert.True(dialog.SearchWithDirection(false, 1));
+        Assert.Equal(Day1, doc.GetCurrentDate());
+        Assert.True(dialog.SearchWithDirection(false, 1));
+        Assert.Equal(Day1.AddDays(2), doc.GetCurrentDate());
+        Assert.False(dialog.SearchWithDirection(false, 1));
+
+        dialog.OpenTab(1, null);
+        dialog.SetExerciseChoice(run);
+        Assert.True(dialog.SearchWithDirection(false, 1));
+        Assert.Equal(Day1.AddDays(1), doc.GetCurrentDate());
+        Assert.False(dialog.SearchWithDirection(false, 1));
+
+        // Notes match without case; Find Previous walks back over the same hits.
+        dialog.OpenTab(2, "walk");
+        Assert.True(dialog.SearchWithDirection(false, 1));
+        Assert.Equal(Day1, doc.GetCurrentDate());
+        Assert.True(dialog.SearchWithDirection(false, 1));
+        Assert.Equal(Day1.AddDays(2), doc.GetCurrentDate());
+        Assert.True(dialog.SearchWithDirection(false, 1));
+        Assert.True(dialog.SearchWithDirection(false, -1));
+        Assert.True(dialog.SearchWithDirection(false, -1));
+        Assert.Equal(Day1, doc.GetCurrentDate());
+        Assert.False(dialog.SearchWithDirection(false, -1));
+        dialog.Dispose();
+    }
+
+    [Fact]
+    public void FindOnADiaryWithNoEntriesFindsNothing()
+    {
+        DiaryDocumentManager.SetActiveDocument(new DiaryDocument());
+        ReplaceDialog dialog = new ReplaceDialog();
+        dialog.OpenTab(2, "walk");
+        Assert.False(dialog.SearchWithDirection(false, 1));
+        Assert.False(dialog.SearchWithDirection(false, -1));
+        dialog.Dispose();
     }
 }
