@@ -266,6 +266,47 @@ public sealed class DailyEntryView : TimelineGrid
 		GetItemAccessor().SetItems(items);
 	}
 
+	/// <summary>
+	/// TimelineGrid paints the cells' backgrounds; the grid writes the measurement into them: its
+	/// name, the day's value, the latest earlier value in the day's unit, that value's date and the
+	/// change since then, as the day's report lists them.
+	/// </summary>
+	protected override void PaintItem(System.Drawing.Graphics graphics, ItemListControl.ListItem item)
+	{
+		base.PaintItem(graphics, item);
+		DayEntryRow row = (DayEntryRow) item.GetData();
+		Allocation current = _day.GetBalances().GetAllocation(row.Entry);
+		Allocation previous = row.PreviousDay == null ? null : row.PreviousDay.GetBalances().GetAllocation(row.Entry);
+		string number = DiaryDocumentManager.GetProfile().GetString(ChangeKind.NumberFormat);
+		string[] texts = new string[] { row.Entry.GetDisplayName(), string.Empty, string.Empty, string.Empty, string.Empty };
+		if (current != null)
+			texts[1] = current.GetValue().ToString(number) + " " + current.GetUnitName();
+		if (previous != null)
+		{
+			Amount unit = Amount.FromName(current != null ? current.GetUnitName() : previous.GetUnitName());
+			float value = previous.GetValue() * Amount.FromName(previous.GetUnitName()).ToBaseFactor() / unit.ToBaseFactor();
+			texts[2] = value.ToString(number) + " " + unit.GetDisplayName();
+			texts[3] = string.Format(Resources2.ResolveString(475928016), row.PreviousDay.GetDate());
+			if (current != null)
+				texts[4] = (current.GetValue() - value).ToString(number) + " " + unit.GetDisplayName();
+		}
+
+		System.Drawing.Brush brush = item.IsSelected() ? System.Drawing.SystemBrushes.HighlightText : System.Drawing.SystemBrushes.ControlText;
+		System.Drawing.StringFormat format = new System.Drawing.StringFormat(System.Drawing.StringFormatFlags.NoWrap);
+		format.LineAlignment = System.Drawing.StringAlignment.Center;
+		format.Trimming = System.Drawing.StringTrimming.EllipsisCharacter;
+		int column = 0;
+		foreach (TimelineGrid.Cell cell in ((TimelineGrid.Row) rows[item.GetGroup()]).GetCells())
+		{
+			System.Drawing.Rectangle bounds = cell.GetBounds();
+			bounds.Offset(item.GetBounds().X, item.GetBounds().Y);
+			bounds.Inflate(-2, 0);
+			format.Alignment = column == 0 ? System.Drawing.StringAlignment.Near : System.Drawing.StringAlignment.Far;
+			graphics.DrawString(texts[column], Font, brush, bounds, format);
+			column++;
+		}
+	}
+
 	public sealed class DayEntryRow
 	{
 		public Definition Entry;
