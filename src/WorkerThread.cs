@@ -69,8 +69,13 @@ public sealed partial class WorkerThread
 				if (key != null && !matches.ContainsKey(key)) matches.Add(key, items.Current);
 			}
 			if (System.Threading.Volatile.Read(ref work) != null) continue;
-			if (target != null) target.BeginInvoke(results, new object[] { pattern, matches });
-			else results(pattern, matches);
+			// A target closed while the job ran no longer takes results; the loop goes on for the next.
+			try
+			{
+				if (target != null) target.BeginInvoke(results, new object[] { pattern, matches });
+				else results(pattern, matches);
+			}
+			catch (System.InvalidOperationException) { }
 		}
 	}
 }

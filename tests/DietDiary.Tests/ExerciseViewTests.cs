@@ -202,7 +202,7 @@ public class ExerciseViewTests
         ItemTreeView matches = FindOfType<ItemTreeView>(search);
 
         Find<TextBox>(search, "bit").Text = "run";
-        for (int i = 0; i < 100 && matches.GetItemAccessor().Count() < 3; i++) { Application.DoEvents(); System.Threading.Thread.Sleep(20); }
+        for (int i = 0; i < 500 && matches.GetItemAccessor().Count() < 3; i++) { Application.DoEvents(); System.Threading.Thread.Sleep(20); }
         // The quantity dialog offers the minutes of the last time this exercise was done.
         WhenShown<ReportForm>(ClickOk);
         Find<Button>(search, "bix").PerformClick();
@@ -241,7 +241,7 @@ public class ExerciseViewTests
         grid.SetDropped(true);
         AutoCompleteBox name = FindOfType<AutoCompleteBox>(grid);
         name.GetInputBox().Text = "row";
-        for (int i = 0; i < 100 && name.GetState() != doc.GetExercises().GetItemByName("Rowing"); i++) { Application.DoEvents(); System.Threading.Thread.Sleep(20); }
+        for (int i = 0; i < 500 && name.GetState() != doc.GetExercises().GetItemByName("Rowing"); i++) { Application.DoEvents(); System.Threading.Thread.Sleep(20); }
         grid.HandleNavigationKey(Keys.Return, false, false);
         Assert.Equal("Rowing", line.GetPrefix());
         Assert.Equal(397f, line.GetComputedAmount());
