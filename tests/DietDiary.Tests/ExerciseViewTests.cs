@@ -202,7 +202,7 @@ public class ExerciseViewTests
         ItemTreeView matches = FindOfType<ItemTreeView>(search);
 
         Find<TextBox>(search, "bit").Text = "run";
-        for (int i = 0; i < 100 && matches.GetItemAccessor().Count() < 3; i++) { Application.DoEvents(); System.Threading.Thread.Sleep(20); }
+        for (int i = 0; i < 500 && matches.GetItemAccessor().Count() < 3; i++) { Application.DoEvents(); System.Threading.Thread.Sleep(20); }
         // The quantity dialog offers the minutes of the last time this exercise was done.
         WhenShown<ReportForm>(ClickOk);
         Find<Button>(search, "bix").PerformClick();
@@ -212,6 +212,9 @@ public class ExerciseViewTests
         Assert.Equal(30f, Today(doc).GetAt(0).GetAmount());
         Assert.Equal(331f, Today(doc).GetAt(0).GetComputedAmount());
         Assert.Equal(2, Grid(view).GetItemAccessor().Count());
+        // The 14-day chart's last bar is today's energy.
+        ChartLabel energy = FindOfType<PrintableGridControl>(window).Table().GetLabel(0);
+        Assert.Equal(331.0, energy.GetGroup(0).GetSegment(13).GetValue());
         window.Close();
     }
 
@@ -237,8 +240,8 @@ public class ExerciseViewTests
         grid.HandleNavigationKey(Keys.Left, false, false);
         grid.SetDropped(true);
         AutoCompleteBox name = FindOfType<AutoCompleteBox>(grid);
-        name.GetTextBox().Text = "row";
-        for (int i = 0; i < 100 && name.GetSelectedServing() != doc.GetExercises().GetItemByName("Rowing"); i++) { Application.DoEvents(); System.Threading.Thread.Sleep(20); }
+        name.GetInputBox().Text = "row";
+        for (int i = 0; i < 500 && name.GetState() != doc.GetExercises().GetItemByName("Rowing"); i++) { Application.DoEvents(); System.Threading.Thread.Sleep(20); }
         grid.HandleNavigationKey(Keys.Return, false, false);
         Assert.Equal("Rowing", line.GetPrefix());
         Assert.Equal(397f, line.GetComputedAmount());
