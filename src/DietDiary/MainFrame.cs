@@ -847,7 +847,7 @@ namespace DietDiary
 			MergeMenuItems(newMenu, oldMenu, mergeMenu);
 
 			ToolBar newBar = CreateToolBar();
-			foreach(ToolBarButton buttonR in mergeToolbar.Buttons)
+			foreach(ToolBarButton buttonR in new ArrayList(mergeToolbar.Buttons))
 			{
 				newBar.Buttons.Add(buttonR);
 			}

@@ -50,6 +50,7 @@ public class ExerciseViewTests
     // The exercise view as the main window shows it: MainView's control in a window, activated.
     static MainView ShowView(out Form window)
     {
+        if (DiaryDocumentManager.GetMainFrame().Views == null) DiaryDocumentManager.GetMainFrame().Init();
         MainView view = new MainView();
         window = new Form();
         window.Size = new System.Drawing.Size(900, 600);

@@ -6,7 +6,7 @@ public class FrameCloseTests
     public void ClosingAnUnchangedDiaryAsksNothingAndMayGoAhead()
     {
         DietDiary.MainFrame frame = DiaryDocumentManager.GetMainFrame();
-        frame.Init();
+        if (frame.Views == null) frame.Init();
         Assert.True(DiaryDocumentManager.OpenDocument(null));
         frame.ShowView((DiaryView)frame.Views[1]);
 

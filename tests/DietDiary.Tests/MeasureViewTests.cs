@@ -177,6 +177,7 @@ public class MeasureViewTests
         line.SetStyleId(run.Quantity);
         line.SetPrefix(run.Label);
         ann.GetOrCreateEntry(Day1.AddDays(1)).GetTransfers().Add(line);
+        if (DiaryDocumentManager.GetMainFrame().Views == null) DiaryDocumentManager.GetMainFrame().Init();
         ReplaceDialog dialog = new ReplaceDialog();
 
         dialog.OpenTab(0, null);

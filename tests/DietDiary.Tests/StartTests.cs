@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
+using DietDiary;
 using Xunit;
 
 public class StartTests
@@ -15,6 +16,251 @@ public class StartTests
     static void Click(Form dialog, string handler)
     {
         dialog.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(dialog, new object[] { null, EventArgs.Empty });
+    }
+
+    static Control Find(Control parent, Predicate<Control> match)
+    {
+        foreach (Control child in parent.Controls)
+        {
+            if (match(child)) return child;
+            Control found = Find(child, match);
+            if (found != null) return found;
+        }
+        return null;
+    }
+
+    static void Press(Form form, string text)
+    {
+        ((Button)Find(form, delegate(Control c) { return c is Button && c.Text == text; })).PerformClick();
+    }
+
+    static Exception answerFailure;
+
+    /// <summary>Answers the next modal window that matches, once it is shown. If the answer
+    /// fails, the window is cancelled and the failure is thrown by the next WhenShown or Frame.</summary>
+    static void WhenShown(Predicate<Form> match, Action<Form> answer)
+    {
+        Rethrow();
+        EventHandler idle = null;
+        idle = delegate
+        {
+            foreach (Form form in Application.OpenForms)
+                if (form.Visible && match(form))
+                {
+                    Application.Idle -= idle;
+                    try { answer(form); }
+                    catch (Exception e) { answerFailure = e; form.DialogResult = DialogResult.Cancel; }
+                    return;
+                }
+        };
+        Application.Idle += idle;
+    }
+
+    static void Rethrow()
+    {
+        Exception failure = answerFailure;
+        answerFailure = null;
+        if (failure != null) throw new Exception("the answer to a dialog failed", failure);
+    }
+
+    static MainFrame Frame()
+    {
+        Rethrow();
+        MainFrame frame = DiaryDocumentManager.GetMainFrame();
+        if (frame.Views == null) frame.Init();
+        if (frame.SplashScreen == null) frame.SplashScreen = new SplashScreen();
+        // A diary that other tests opened without the frame, or left changed, would stop the
+        // next action (the frame asks about changes, with the diary's view).
+        if (frame.CurrentView == null) DiaryDocumentManager.SetActiveDocument(null);
+        else DiaryDocumentManager.GetActiveDocument().SetModified(false);
+        return frame;
+    }
+
+    static string NewDiaryFile(int viewIndex)
+    {
+        DiaryDocument diary = new DiaryDocument();
+        diary.SetCurrentViewIndex(viewIndex);
+        string path = Path.Combine(Path.GetTempPath(), "diary-" + Guid.NewGuid().ToString("N") + ".dbx");
+        diary.Save(path, true);
+        return path;
+    }
+
+    static string MenuTexts(Menu menu)
+    {
+        string texts = "";
+        foreach (MenuItem item in menu.MenuItems) texts += item.Text + "|";
+        return texts;
+    }
+
+    [Fact]
+    public void TheProgramStartsWithTheDiaryGivenAtTheViewItWasSavedIn()
+    {
+        MainFrame frame = Frame();
+        string path = NewDiaryFile(2);
+        if (frame.CurrentView != null) frame.DoAction(frame, ActionId.CLOSE, null);
+        Assert.Equal("&File|&View|&Help|", MenuTexts(frame.Menu));
+        Assert.Equal(2, frame.ToolBar.Buttons.Count);
+        typeof(MainFrame).GetField("_startupFileName", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, path);
+        frame.GetType().GetMethod("MainFrame_Load", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(frame, new object[] { frame, EventArgs.Empty });
+        Assert.Equal(path, DiaryDocumentManager.GetActiveDocument().GetFilePath());
+        Assert.Same(frame.Views[2], frame.CurrentView);
+        Assert.Contains("&Profile", MenuTexts(frame.Menu));
+        Assert.False(frame.SplashScreen.Visible);
+    }
+
+    [Fact]
+    public void NewAsksForTheFirstPersonAndSaveAsWritesTheDiary()
+    {
+        MainFrame frame = Frame();
+        WhenShown(delegate(Form f) { return f is UserEditDialog; }, delegate(Form f)
+        {
+            ((TextBox)Field(f, "nameBox")).Text = "Ann";
+            Click(f, "OkButton_Click");
+        });
+        frame.DoAction(frame, ActionId.NEW, null);
+        Assert.True(DiaryDocumentManager.GetActiveDocument().IsNew());
+        Assert.Same(frame.Views[1], frame.CurrentView);
+        Assert.Equal("Ann", frame.HeaderPanel.GetSubHeaderLabel().Text);
+
+        string folder = Path.Combine(Path.GetTempPath(), "save-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(folder);
+        string path = Path.Combine(folder, "Diary.dbx");
+        WhenShown(delegate(Form f) { return f.Text == "Save As"; }, delegate(Form f)
+        {
+            Find(f, delegate(Control c) { return c.GetType() == typeof(ComboBox) && c.Text == "Diary.dbx"; }).Text = path;
+            Press(f, "Save");
+        });
+        frame.DoAction(frame, ActionId.SAVE, null);
+        Assert.True(File.Exists(path));
+        Assert.False(DiaryDocumentManager.GetActiveDocument().IsModified());
+        Assert.Equal(path, DiaryDocumentManager.GetFileHistory().GetRecentFiles()[0]);
+    }
+
+    [Fact]
+    public void ARecentDiaryOpensAndClosesAndExitAsksFirstWhenItWasChanged()
+    {
+        MainFrame frame = Frame();
+        string path = NewDiaryFile(3);
+        frame.DoAction(frame, ActionId.OPEN_RECENT, path);
+        Assert.Same(frame.Views[3], frame.CurrentView);
+        MenuItem recent = new MenuItem();
+        frame.DoAction(recent, ActionId.RECENT_FILES, null);
+        Assert.Equal(Path.GetFileNameWithoutExtension(path), recent.MenuItems[0].Text);
+
+        DiaryDocumentManager.GetActiveDocument().SetModified(true);
+        string asked = null;
+        WhenShown(delegate(Form f) { return f.GetType().Name == "MessageBoxForm"; }, delegate(Form f) { asked = f.Text; Press(f, "Cancel"); });
+        frame.DoAction(frame, ActionId.EXIT, null);
+        Assert.NotNull(asked);
+        Assert.NotNull(DiaryDocumentManager.GetActiveDocument());
+
+        DiaryDocumentManager.GetActiveDocument().SetModified(false);
+        frame.DoAction(frame, ActionId.CLOSE, null);
+        Assert.Null(DiaryDocumentManager.GetActiveDocument());
+        Assert.Null(frame.CurrentView);
+        Assert.Equal("&File|&View|&Help|", MenuTexts(frame.Menu));
+    }
+
+    [Fact]
+    public void ABackupIsACopyOfTheSavedDiary()
+    {
+        MainFrame frame = Frame();
+        string path = NewDiaryFile(1);
+        frame.DoAction(frame, ActionId.OPEN_RECENT, path);
+        DiaryDocumentManager.GetActiveDocument().GetCurrentAccount().Name("Bob");
+        string backup = Path.ChangeExtension(path, ".bak");
+        frame.Backup(backup);
+        Assert.Equal(File.ReadAllText(path), File.ReadAllText(backup));
+        Assert.Contains("Bob", File.ReadAllText(backup));
+    }
+
+    [Fact]
+    public void TheViewsSwitchFromTheMenuAndTheShortcutBar()
+    {
+        MainFrame frame = Frame();
+        frame.DoAction(frame, ActionId.OPEN_RECENT, NewDiaryFile(1));
+        frame.DoAction(frame, ActionId.VIEWS, frame.Views[0]);
+        Assert.Same(frame.Views[0], frame.CurrentView);
+        Assert.Equal(frame.Views[0], frame.Views[DiaryDocumentManager.GetActiveDocument().GetCurrentViewIndex()]);
+        ((HorizontalTabStrip)frame.ShortCutPanel.Controls[0]).SetSelectedIndex(6);
+        Assert.Same(frame.Views[6], frame.CurrentView);
+        Assert.Equal(Shortcut.CtrlF3, ((DiaryView)frame.Views[2]).GetShortcut());
+    }
+
+    [Fact]
+    public void ANewPersonBecomesTheCurrentOneAndSwitchingPersonsFollowsInTheHeader()
+    {
+        MainFrame frame = Frame();
+        frame.DoAction(frame, ActionId.OPEN_RECENT, NewDiaryFile(1));
+        Account first = DiaryDocumentManager.GetActiveDocument().GetCurrentAccount();
+        WhenShown(delegate(Form f) { return f is UserEditDialog; }, delegate(Form f)
+        {
+            ((TextBox)Field(f, "nameBox")).Text = "Carl";
+            Click(f, "OkButton_Click");
+        });
+        frame.DoAction(frame, ActionId.NEW_USER, null);
+        Assert.Equal("Carl", DiaryDocumentManager.GetActiveDocument().GetCurrentAccount().Name());
+        Assert.Equal("Carl", frame.HeaderPanel.GetSubHeaderLabel().Text);
+        MenuItem persons = new MenuItem();
+        frame.DoAction(persons, ActionId.SWITCH_USER, null);
+        Assert.Equal(2, persons.MenuItems.Count);
+        frame.DoAction(frame, ActionId.SELECT_USER, first);
+        Assert.Same(first, DiaryDocumentManager.GetActiveDocument().GetCurrentAccount());
+        Assert.Equal(first.Name(), frame.HeaderPanel.GetSubHeaderLabel().Text);
+    }
+
+    [Fact]
+    public void OptionsSetTheAutosaveIntervalAndAboutShowsTheProgram()
+    {
+        MainFrame frame = Frame();
+        frame.DoAction(frame, ActionId.OPEN_RECENT, NewDiaryFile(1));
+        Definition neck = new Definition("Neck", "Neck", "Neck", new Amount[] { Amount.Centimeters }, EntryTypeKind.IsEqualTo, false);
+        Definition.LoadFrom(new System.Collections.ArrayList(new Definition[] { neck }));
+        object listed = null;
+        WhenShown(delegate(Form f) { return f is OptionsForm; }, delegate(Form f)
+        {
+            ListBox measurements = (ListBox)Field(f, "measurementList");
+            listed = measurements.Items[0];
+            measurements.SelectedIndex = 0;
+            Click(f, "RemoveButton_Click");
+            ((ComboBox)Field(f, "autoSaveBox")).SelectedItem = IntervalOption.Every30Minutes;
+            Click(f, "OkButton_Click");
+        });
+        frame.DoAction(frame, ActionId.Options, null);
+        Assert.Same(neck, listed);
+        Assert.Empty(Definition.GetVisible());
+        Assert.True(DiaryDocumentManager.GetActiveDocument().IsModified());
+        Assert.Same(IntervalOption.Every30Minutes, DiaryDocumentManager.GetActiveDocument().GetAutoSaveInterval());
+        string title = null;
+        WhenShown(delegate(Form f) { return f is AboutDialog; }, delegate(Form f) { title = f.Text; Press(f, "OK"); });
+        frame.DoAction(frame, ActionId.ABOUT, null);
+        Assert.Equal("About Diet Organizer", title);
+    }
+
+    class Selection : IActionSource
+    {
+        public object Item;
+        public object GetSelectedItem() { return Item; }
+    }
+
+    [Fact]
+    public void TheStatusBarDescribesTheSelectedItem()
+    {
+        MainFrame frame = Frame();
+        frame.DoAction(frame, ActionId.OPEN_RECENT, NewDiaryFile(1));
+        Serving run = new Serving();
+        run.Label = "Running";
+        run.Description = "outdoors";
+        Selection selection = new Selection();
+        selection.Item = run;
+        DiaryDocumentManager.GetPlugins().Add(selection);
+        MethodInfo onIdle = typeof(MainFrame).GetMethod("OnIdle", BindingFlags.Instance | BindingFlags.NonPublic);
+        onIdle.Invoke(frame, new object[] { null, EventArgs.Empty });
+        Assert.Equal("Running (outdoors)", frame.StatusBar.Panels[0].Text);
+        selection.Item = null;
+        onIdle.Invoke(frame, new object[] { null, EventArgs.Empty });
+        DiaryDocumentManager.GetPlugins().Remove(selection);
+        Assert.Equal("", frame.StatusBar.Panels[0].Text);
     }
 
     [Fact]
