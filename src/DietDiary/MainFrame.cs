@@ -805,7 +805,7 @@ namespace DietDiary
 				// Delete the previous Toolbar
 				panel2.SuspendLayout();
 				panel2.Controls.Clear();
-				value.Dock = DockStyle.Fill;
+				value.Dock = DockStyle.Top;
 				panel2.Controls.Add(value);
 				panel2.ResumeLayout();
 			}
