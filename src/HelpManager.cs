@@ -27,10 +27,17 @@ public sealed class HelpManager
 			resources = new ResourceManager(resourceBase, assembly);
 	}
 
+	/// <summary>
+	/// The resource's template for the key, or null where the resource (or the key) is missing.
+	/// </summary>
+	public string FindTemplate(string key)
+	{
+		return resources == null ? null : resources.GetString(key);
+	}
+
 	public string GetTemplate(string key)
 	{
-		string template = null;
-		if (resources != null) template = resources.GetString(key);
+		string template = FindTemplate(key);
 		if (template != null) return template;
 		return key == Resources2.ResolveString(475928739) ? ChartPageTemplate : PageTemplate;
 	}

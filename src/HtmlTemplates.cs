@@ -11,7 +11,7 @@ public sealed class HtmlTemplates
 
 	public static string GetTemplate(string key)
 	{
-		string template = DiaryDocumentManager.GetHelpManager().GetTemplate(key);
-		return template == HelpManager.PageTemplate ? key : template;
+		string template = DiaryDocumentManager.GetHelpManager().FindTemplate(key);
+		return template == null ? key : template;
 	}
 }
