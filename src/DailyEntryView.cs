@@ -291,20 +291,7 @@ public sealed class DailyEntryView : TimelineGrid
 				texts[4] = (current.GetValue() - value).ToString(number) + " " + unit.GetDisplayName();
 		}
 
-		System.Drawing.Brush brush = item.IsSelected() ? System.Drawing.SystemBrushes.HighlightText : System.Drawing.SystemBrushes.ControlText;
-		System.Drawing.StringFormat format = new System.Drawing.StringFormat(System.Drawing.StringFormatFlags.NoWrap);
-		format.LineAlignment = System.Drawing.StringAlignment.Center;
-		format.Trimming = System.Drawing.StringTrimming.EllipsisCharacter;
-		int column = 0;
-		foreach (TimelineGrid.Cell cell in ((TimelineGrid.Row) rows[item.GetGroup()]).GetCells())
-		{
-			System.Drawing.Rectangle bounds = cell.GetBounds();
-			bounds.Offset(item.GetBounds().X, item.GetBounds().Y);
-			bounds.Inflate(-2, 0);
-			format.Alignment = column == 0 ? System.Drawing.StringAlignment.Near : System.Drawing.StringAlignment.Far;
-			graphics.DrawString(texts[column], Font, brush, bounds, format);
-			column++;
-		}
+		PaintCellTexts(graphics, item, texts);
 	}
 
 	public sealed class DayEntryRow

@@ -12,21 +12,10 @@ public partial class ExerciseGrid
         base.PaintItem(graphics, item);
         GridItem gridItem = (GridItem) item.GetData();
         TimelineGrid.Row row = (TimelineGrid.Row) rows[item.GetGroup()];
-        Brush brush = item.IsSelected() ? SystemBrushes.HighlightText : SystemBrushes.ControlText;
-        StringFormat format = new StringFormat(StringFormatFlags.NoWrap);
-        format.LineAlignment = StringAlignment.Center;
-        format.Trimming = StringTrimming.EllipsisCharacter;
-        int column = 0;
+        System.Collections.ArrayList texts = new System.Collections.ArrayList();
         foreach( TimelineGrid.Cell cell in row.GetCells() )
-        {
-            string text = gridItem.Line != null ? GetCellText(gridItem.Line, column, cell) : GetTotalText(column, cell);
-            format.Alignment = column == 0 ? StringAlignment.Near : StringAlignment.Far;
-            Rectangle bounds = cell.GetBounds();
-            bounds.Offset(item.GetBounds().X, item.GetBounds().Y);
-            bounds.Inflate(-2, 0);
-            graphics.DrawString(text, Font, brush, bounds, format);
-            column++;
-        }
+            texts.Add(gridItem.Line != null ? GetCellText(gridItem.Line, texts.Count, cell) : GetTotalText(texts.Count, cell));
+        PaintCellTexts(graphics, item, (string[]) texts.ToArray(typeof(string)));
     }
 
     private static string FormatAmount( float amount )

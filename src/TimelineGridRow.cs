@@ -3,6 +3,28 @@ using System.Drawing;
 public partial class TimelineGrid
 {
 	/// <summary>
+	/// Writes one text into each cell of the item's row, the first cell's to the left and the
+	/// others' to the right; PaintItem itself paints only the cells' backgrounds.
+	/// </summary>
+	protected void PaintCellTexts(Graphics graphics, ItemListControl.ListItem item, string[] texts)
+	{
+		Brush brush = item.IsSelected() ? SystemBrushes.HighlightText : SystemBrushes.ControlText;
+		StringFormat format = new StringFormat(StringFormatFlags.NoWrap);
+		format.LineAlignment = StringAlignment.Center;
+		format.Trimming = StringTrimming.EllipsisCharacter;
+		int column = 0;
+		foreach (Cell cell in ((Row) rows[item.GetGroup()]).GetCells())
+		{
+			Rectangle bounds = cell.GetBounds();
+			bounds.Offset(item.GetBounds().X, item.GetBounds().Y);
+			bounds.Inflate(-2, 0);
+			format.Alignment = column == 0 ? StringAlignment.Near : StringAlignment.Far;
+			graphics.DrawString(texts[column], Font, brush, bounds, format);
+			column++;
+		}
+	}
+
+	/// <summary>
 	/// One row of the grid: cells placed left to right over the time scale's columns, and the
 	/// editable cells among them (the row's sub-items).
 	/// </summary>
