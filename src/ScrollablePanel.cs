@@ -150,14 +150,17 @@ using System.Windows.Forms;
 			int hSize = SystemInformation.HorizontalScrollBarHeight;
 			int vSize = SystemInformation.VerticalScrollBarWidth;
 
-			// A bar is reserved only when the content overflows the viewport; equal sizes need no
-			// scrolling.
-			if(main0.Height <= main.Height)
+			// A bar is reserved only when the content overflows the space that the padding and the
+			// strips leave (less the other bar, if that one is needed); equal sizes need no scrolling.
+			int spaceWidth = rect.Width - GetPadding().VerticalInset() - (bottom0 == null ? 0 : leftWidth);
+			int spaceHeight = rect.Height - GetPadding().HorizontalInset() - (top0 == null ? 0 : topHeight);
+			bool needH = main0.Width > spaceWidth - (main0.Height > spaceHeight ? vSize : 0);
+			if(main0.Height <= spaceHeight - (needH ? hSize : 0))
 				vSize = 0;
-			if(main0.Width <= main.Width)
+			if(!needH)
 				hSize = 0;
 
-			if(main0.Height <= main.Height) {
+			if(vSize == 0) {
 				vertScroll.Visible = false;
 			}
 			else {
@@ -168,7 +171,7 @@ using System.Windows.Forms;
 				vertScroll.Size = new Size(vSize, rect.Height - GetPadding().HorizontalInset() - hSize);
 			}
 
-			if(main0.Width <= main.Width) {
+			if(hSize == 0) {
 				horzScroll.Visible = false;
 			}
 			else {

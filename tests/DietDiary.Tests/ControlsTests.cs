@@ -99,6 +99,18 @@ public class ControlsTests
         Assert.Equal(1000 - panel.GetViewportSize().Height, panel.GetViewOffset().Y);
     }
 
+    [Fact]
+    public void ContentThatFitsTheSpaceExactlyNeedsNoScrollBar()
+    {
+        ScrollablePanel panel = new ScrollablePanel();
+        panel.Size = new Size(200, 200);
+        Control content = new Control();
+        content.Size = new Size(100, 1000);
+        panel.SetContent(content, null, null);
+        content.Size = new Size(195, 195);
+        Assert.Equal(new Size(200, 200), panel.GetViewportSize());
+    }
+
     static LayoutElement Content(int least, int wanted)
     {
         LayoutElement e = new LayoutElement();
