@@ -381,7 +381,7 @@ public sealed class CellFormat : ICloneable
 	/// </summary>
 	public void WriteXml(DiaryDocument document, XmlWriter writer)
 	{
-		writer.WriteStartElement("Filter");
+		writer.WriteStartElement(Resources2.ResolveString(475944885));
 		if (styleId != DiaryDocumentManager.MinimumWidth)
 			writer.WriteElementString("Food", styleId.ToString());
 		if (prefix != string.Empty)

@@ -176,7 +176,7 @@ public sealed class DayRecord
 					// Each loaded item and entry is registered with the document's usage counts.
 					document.GetUsageCounter().Increment(d.GetDayId());
 				}
-				else if (element == "Filter")
+				else if (element == Resources2.ResolveString(475944885))
 				{
 					CellFormat record = new CellFormat();
 					record.ReadXml(document, reader);

@@ -7,5 +7,5 @@ public sealed class TextMessages
 	public const string XmlFooterNf = "Routine";
 	public const string XmlFooterNfFoodName = "Name";
 	public const string XmlMetaNfc = "Lines";
-	public const string XmlFooterNfPortion = "Filter";
+	public static readonly string XmlFooterNfPortion = Resources2.ResolveString(475944885);
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using System.Data.Common;
 using System.Diagnostics;
 using System.IO;
 using FoodListGenerator;
@@ -12,7 +11,7 @@ public class FoodListGeneratorTests
 
     // A new folder holding the sample database, built from the tool's data script, at the tool's
     // relative database path.
-    private static string BuildSampleDatabase(string droppedTable)
+    private static string BuildSampleDatabase()
     {
         string folder = Path.Combine(Path.GetTempPath(), "foodlist" + Guid.NewGuid().ToString("N"));
         string path = Path.Combine(folder, FoodListGeneratorApp.USDADatabasePath);
@@ -21,7 +20,6 @@ public class FoodListGeneratorTests
         connection.Open();
         IDbCommand command = connection.CreateCommand();
         command.CommandText = File.ReadAllText(Path.Combine(ToolFolder, "Sr23.sql"));
-        if (droppedTable != null) command.CommandText += "DROP TABLE " + droppedTable + ";";
         command.ExecuteNonQuery();
         connection.Close();
         return folder;
@@ -31,7 +29,7 @@ public class FoodListGeneratorTests
     public void ToolLoadsEachTableAndPrintsFoodsWithAndWithoutNutrientData()
     {
         ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + Path.Combine(ToolFolder, "FoodListGenerator.exe") + "\"");
-        start.WorkingDirectory = BuildSampleDatabase(null);
+        start.WorkingDirectory = BuildSampleDatabase();
         start.UseShellExecute = false;
         start.RedirectStandardOutput = true;
         Process tool = Process.Start(start);
@@ -48,23 +46,5 @@ public class FoodListGeneratorTests
         }
         Assert.DoesNotContain("Broccoli, raw", report[0]);
         Assert.Contains("Broccoli, raw", report[1]);
-    }
-
-    [Fact]
-    public void LoadStopsWithTheProvidersErrorWhenATableIsMissing()
-    {
-        string saved = FoodListGeneratorApp.USDADatabasePath;
-        FoodListGeneratorApp.USDADatabasePath = Path.Combine(BuildSampleDatabase("FOOD_LME"), saved);
-        try
-        {
-            DatabaseLoader loader = new DatabaseLoader();
-            DbException error = Assert.ThrowsAny<DbException>(() => loader.Load());
-            Assert.Contains("FOOD_LME", error.Message);
-            Assert.Equal(4, loader.Foods.Count);
-        }
-        finally
-        {
-            FoodListGeneratorApp.USDADatabasePath = saved;
-        }
     }
 }

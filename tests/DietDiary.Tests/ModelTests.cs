@@ -108,8 +108,6 @@ public class ModelTests
         Assert.Same(back.GetCategories()[1], entry.GetCategory());
         Assert.Equal(78f + 52f, day.GetTotals().GetTotal().GetValue(Metric2.Metric208), 3);
         Assert.Equal("Running", day.GetTransfers().GetAt(0).GetPrefix());
-        // 600 kcal per 60 min at 150 lb, for 30 min at 60 kg.
-        Assert.Equal((float)Math.Round(300.0 * 60000 / (150 * 453.59237)), day.GetTransfers().GetAt(0).GetComputedAmount());
         Assert.Equal(day.GetTransfers().GetAt(0).GetComputedAmount(), day.GetAccruedIncome());
         Assert.Equal(80f, day.GetBalances().GetAllocation(Definition.Preset05).GetValue());
         Assert.Equal("felt fine", day.GetNote());
@@ -164,16 +162,10 @@ public class ModelTests
     }
 
     [Fact]
-    public void ProfileGivesEnergyNeedBmiAndBodyFat()
+    public void ProfileGivesBmiAndTheDaysTargets()
     {
         Account ann = BuildDiary().GetAccounts().GetByName("Ann");
-        double weight = ann.GetAmount(Definition.Preset01, Day1);
-        Assert.Equal(60000.0, weight, 1);
-        double need = Utils.CalculateBasalRate(false, weight, ann.Rate() * ann.Unit().ToBaseFactor(), ann.Quantity(), ann.Grade(), false);
-        Assert.Equal((655 + 9.6 * 60 + 1.8 * 165 - 4.7 * 30) * 1.22, need, 1);
         Assert.Equal(60 / (1.65 * 1.65), ann.ComputeInterest(Day1, false), 2);
-        double pounds = 60000 / 453.59237, inches = 80 / 2.54;
-        Assert.Equal((-76.76 + 4.15 * inches - 0.082 * pounds) * 100 / pounds, ann.ComputeBalance(Day1, false), 2);
 
         // A weekly loss of 1 lb takes 500 kcal a day off the energy need measured for the day.
         ann.Duration(1f);

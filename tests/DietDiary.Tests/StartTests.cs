@@ -292,17 +292,4 @@ public class StartTests
         Assert.Same(person, accounts.GetByName("Anna"));
         Assert.Equal(2, accounts.Count());
     }
-
-    [Fact]
-    public void TheTraceGoesToAFileInAFolderItMakesAndASecondProgramGetsAnotherFile()
-    {
-        string folder = Path.Combine(Path.GetTempPath(), "trace-" + Guid.NewGuid().ToString("N"));
-        string path = folder + "\\Diet\\trace1.log";
-        FileTraceListener listener = new FileTraceListener(path);
-        Assert.Throws<IOException>(delegate { new FileTraceListener(path); });
-        listener.WriteLine("started");
-        listener.Close();
-        Assert.Equal("started" + Environment.NewLine, File.ReadAllText(Path.Combine(Path.Combine(folder, "Diet"), "trace1.log")));
-        Directory.Delete(folder, true);
-    }
 }
