@@ -29,11 +29,6 @@ public sealed class Allocation
 		return definition;
 	}
 
-	public void SetDefinition(Definition value)
-	{
-		definition = value;
-	}
-
 	public float GetValue()
 	{
 		return value;
@@ -47,11 +42,6 @@ public sealed class Allocation
 	public string GetUnitName()
 	{
 		return unitName;
-	}
-
-	public void SetUnitName(string value)
-	{
-		unitName = value;
 	}
 
 	public void WriteXml(DiaryDocument document, XmlWriter writer)

@@ -38,11 +38,6 @@ public class ColumnModel : BorderedControl
 		repaint = (PaintHandler)Delegate.Combine(repaint, handler);
 	}
 
-	public void RemoveRepaintHandler(PaintHandler handler)
-	{
-		repaint = (PaintHandler)Delegate.Remove(repaint, handler);
-	}
-
 	/// <summary>The right edge of the last column.</summary>
 	public int GetTotalWidth()
 	{

@@ -53,8 +53,6 @@ public class LayoutElement
 	public Style GetStyle() { return style; }
 	public void SetStyle(Style value) { style = value; }
 
-	public LayoutElement GetParent() { return parent; }
-
 	/// <summary>The element joins its parent's content, which the parent measures and paints.</summary>
 	public void SetParent(LayoutElement value)
 	{

@@ -2,16 +2,13 @@
  * Stand-in for the Windows shell's SHAddToRecentDocs (shell32.dll), which Linux lacks.
  * Built by DietDiary.csproj into libshell32.so and mapped by the dllmap in app.config.
  * Like the shell's Recent folder, it records each document path it is given, one UTF-8 line
- * each, in $XDG_DATA_HOME/recent_docs.txt (~/.local/share/recent_docs.txt); a null path
- * clears the list. Item id lists (SHARD_PIDL) are not kept.
+ * each, in $XDG_DATA_HOME/recent_docs.txt (~/.local/share/recent_docs.txt). The program
+ * hands only UTF-16 paths (SHARD_PATHW).
  */
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
 #include <sys/stat.h>
-
-#define SHARD_PATHA 2
-#define SHARD_PATHW 3
 
 static void list_path(char *buf, size_t size)
 {
@@ -49,19 +46,10 @@ void SHAddToRecentDocs(unsigned int flags, const void *pv)
 	char path[4096];
 	FILE *f;
 	list_path(path, sizeof path);
-	if (pv == NULL)
-	{
-		f = fopen(path, "w");
-		if (f != NULL) fclose(f);
-		return;
-	}
-	if (flags != SHARD_PATHA && flags != SHARD_PATHW)
-		return;
 	f = fopen(path, "a");
 	if (f == NULL)
 		return;
-	if (flags == SHARD_PATHW) put_utf16(f, (const unsigned short *)pv);
-	else fputs((const char *)pv, f);
+	put_utf16(f, (const unsigned short *)pv);
 	fputc('\n', f);
 	fclose(f);
 }
