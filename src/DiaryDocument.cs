@@ -65,7 +65,7 @@ public sealed class DiaryDocument
 	public Account GetCurrentAccount() { return currentAccount; }
 	public void SetCurrentAccount(Account value) { currentAccount = value; DiaryDocumentManager.RaiseOpened(); }
 	public DateTime GetCurrentDate() { return currentDate; }
-	public void SetDate(DateTime value) { currentDate = value; }
+	public void SetDate(DateTime value) { currentDate = value; DiaryDocumentManager.RaiseClosing(); }
 	public NamedItemCollection GetFoodItems() { return foods; }
 	public ItemUsageCounter GetUsageCounter() { return foodUsage; }
 	public ItemIndex GetExercises() { return exercises; }

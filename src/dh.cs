@@ -43,12 +43,10 @@ public sealed class dh : BorderedControl, IActionHandler
 		graphics.DrawString(Text, Font, SystemBrushes.WindowText, bounds, format);
 	}
 
-	/// <summary>Sets the document's date and shows the current view again with it.</summary>
+	/// <summary>Sets the document's date; its date-change signal shows the views again with it.</summary>
 	private void ShowDate(DateTime date)
 	{
 		DiaryDocumentManager.GetActiveDocument().SetDate(date);
-		DiaryView view = DiaryDocumentManager.GetMainFrame().CurrentView;
-		if (view != null) view.RefreshView();
 	}
 
 	public void DoAction(object sender, ActionId action, object arg)

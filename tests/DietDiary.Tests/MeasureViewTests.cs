@@ -209,6 +209,32 @@ public class MeasureViewTests
     }
 
     [Fact]
+    public void FoundNotesAreShownOnTheirDayAndReplacedThereWithUndo()
+    {
+        Account ann = NewDiary();
+        ann.GetOrCreateEntry(Day1.AddDays(1)).SetNote("a walk");
+        ann.GetOrCreateEntry(Day1.AddDays(3)).SetNote("long walk");
+        DietDiary.MainFrame frame = DiaryDocumentManager.GetMainFrame();
+        if (frame.Views == null) frame.Init();
+        ReplaceDialog dialog = new ReplaceDialog();
+        dialog.OpenTab(2, "walk");
+        dialog.SetReplaceText("stroll");
+
+        Assert.True(dialog.SearchWithDirection(false, 1));
+        TextBox box = (TextBox)frame.CurrentView.GetControl();
+        Assert.Equal("a walk", box.Text);
+        Assert.Equal("walk", box.SelectedText);
+        foreach (Control button in dialog.Controls)
+            if (button.Name == "replaceBtn") ((Button)button).PerformClick();
+        Assert.Equal("a stroll", ann.Entries().Find(Day1.AddDays(1)).GetNote());
+        Assert.Equal("long walk", box.Text);
+        Assert.Equal(Day1.AddDays(3), DiaryDocumentManager.GetActiveDocument().GetCurrentDate());
+        DiaryDocumentManager.GetReminders().DoAction(this, ActionId.Undo, null);
+        Assert.Equal("a walk", ann.Entries().Find(Day1.AddDays(1)).GetNote());
+        dialog.Dispose();
+    }
+
+    [Fact]
     public void FindOnADiaryWithNoEntriesFindsNothing()
     {
         DiaryDocumentManager.SetActiveDocument(new DiaryDocument());
