@@ -90,11 +90,20 @@ public sealed class ChartPanel : UserControl {
 			RefreshData();
 	}
 
+	/// <summary>
+	/// The day picked on the calendar becomes the shown day.
+	/// </summary>
+	private void OnLegendDateChanged(object sender, EventArgs e) {
+
+		DiaryDocumentManager.GetActiveDocument().SetDate(legendChart.GetDisplayedDate().Date);
+	}
+
 	private void InitializeChart() {
 
 		DiaryDocumentManager.AddSummaryUpdatedHandler(new DataChangedHandler(OnSeriesChanged));
 		DiaryDocumentManager.AddTotalsUpdatedHandler(new TotalsUpdatedHandler(OnSeriesChanged));
 		DiaryDocumentManager.AddSectionChangedHandler(new SectionChangedHandler(OnSeriesSelected));
+		legendChart.AddDateChanged(new EventHandler(OnLegendDateChanged));
 
 		// The left axis runs 0 to 500 with ticks every 50. The right axis below runs 0 to 60 with
 		// ticks every 10.
@@ -172,6 +181,7 @@ public sealed class ChartPanel : UserControl {
 
 		Account thisPlan = DiaryDocumentManager.GetActiveDocument().GetCurrentAccount();
 		DateTime ds = DiaryDocumentManager.GetActiveDocument().GetCurrentDate();
+		legendChart.SetDisplayedDate(ds);
 		legendChart.Invalidate();
 		ds = ds.AddDays(-13);
 		// Days without a record are shown as zero bars. Values are rounded to whole numbers before

@@ -179,6 +179,7 @@ public sealed class ChartView : UserControl
 
         DiaryDocumentManager.AddSummaryUpdatedHandler(new DataChangedHandler(HandleDayChanged));
         DiaryDocumentManager.AddSectionChangedHandler(new SectionChangedHandler(HandleDayChanged));
+        legendChart.AddDateChanged(new EventHandler(OnLegendDateChanged));
 
         //- نمایشگر مربع تراز
         trendChart = new TrendChart();
@@ -357,6 +358,14 @@ public sealed class ChartView : UserControl
     }
 
     /// <summary>
+    /// The day picked on the calendar becomes the shown day.
+    /// </summary>
+    private void OnLegendDateChanged(object sender, EventArgs e)
+    {
+        DiaryDocumentManager.GetActiveDocument().SetDate(legendChart.GetDisplayedDate().Date);
+    }
+
+    /// <summary>
     /// روزآمدی محتوای کنترل
     /// </summary>
     public void RefreshCharts()
@@ -376,6 +385,7 @@ public sealed class ChartView : UserControl
         }
 
         //- روزآمدسازی نمایش‌ها
+        legendChart.SetDisplayedDate(iBalanceOfNutrients);
         legendChart.Invalidate();
         trendChart.Invalidate();
 

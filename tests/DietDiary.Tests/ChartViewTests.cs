@@ -91,6 +91,31 @@ public partial class ChartViewTests
     }
 
     [Fact]
+    public void TheBottomCalendarsFollowTheShownDayAndShowTheDayPickedOnThem()
+    {
+        DiaryDocument doc = NewDiary();
+        ChartView view = new ChartView();
+        ChartPanel panel = new ChartPanel();
+        doc.SetDate(Today.AddDays(-3));
+        view.RefreshCharts();
+        panel.RefreshData();
+        foreach (Control chart in new Control[] { view, panel })
+        {
+            CalendarControl calendar = null;
+            foreach (Control child in chart.Controls) if (child is CalendarControl) calendar = (CalendarControl)child;
+            Assert.Equal(Today.AddDays(-3), calendar.GetDisplayedDate());
+            foreach (Control child in calendar.Controls)
+            {
+                if (!(child is MonthGrid)) continue;
+                ((MonthGrid)child).SetSelectedDate(Today.AddDays(-9));
+                ((MonthGrid)child).ProcessKeyDown(new KeyEventArgs(Keys.Return));
+            }
+            Assert.Equal(Today.AddDays(-9), doc.GetCurrentDate());
+            doc.SetDate(Today.AddDays(-3));
+        }
+    }
+
+    [Fact]
     public void NutrientChartShowsTargetDayAndSelectionShares()
     {
         DiaryDocument doc = NewDiary();
