@@ -132,8 +132,8 @@ public sealed class MainView : DiaryView {
 		viewSeparator.MergeOrder = 99;
 		menuItem.MenuItems.Add(viewSeparator);
 
-		menuItem.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.ViewNavigateLeft, diaryView));
-		menuItem.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.ViewNavigateBottom, diaryView));
+		menuItem.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.PreviousDay, infoPanel));
+		menuItem.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.NextDay, infoPanel));
 		menuItem.MenuItems.Add(Resources2.ResolveString(475928203));
 		menuItem.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.ZoomReset, infoPanel));
 		menuItem.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.ZoomIn, infoPanel));
@@ -162,8 +162,8 @@ public sealed class MainView : DiaryView {
 		toolBar.Buttons.Add(MenuFactory.CreateSeparator());
 		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.Options, DiaryDocumentManager.GetMainFrame()));
 		toolBar.Buttons.Add(MenuFactory.CreateSeparator());
-		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.ViewNavigateLeft, diaryView));
-		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.ViewNavigateBottom, diaryView));
+		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.PreviousDay, infoPanel));
+		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.NextDay, infoPanel));
 		toolBar.Buttons.Add(MenuFactory.CreateSeparator());
 		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.InsertRow, model));
 		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.InsertRoutine, model));

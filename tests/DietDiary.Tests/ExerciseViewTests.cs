@@ -144,6 +144,34 @@ public class ExerciseViewTests
         grid.SetCurrentItem(grid.GetItemAccessor().GetAt(lines[0]), false);
     }
 
+    static ActionMenuItem MenuItemOf(Menu menu, ActionId action)
+    {
+        foreach (MenuItem item in menu.MenuItems)
+        {
+            ActionMenuItem found = item is ActionMenuItem && ((ActionMenuItem)item).GetAction() == action ? (ActionMenuItem)item : MenuItemOf(item, action);
+            if (found != null) return found;
+        }
+        return null;
+    }
+
+    [Fact]
+    public void TheViewMenuGoesToThePreviousAndTheNextDay()
+    {
+        DiaryDocument doc = NewDiary();
+        DateTime today = doc.GetCurrentDate();
+        Form window;
+        MainView view = ShowView(out window);
+        Menu menu = DiaryDocumentManager.GetMainFrame().Menu;
+
+        MenuItemOf(menu, ActionId.PreviousDay).PerformClick();
+        Assert.Equal(today.AddDays(-1), doc.GetCurrentDate());
+        Assert.Equal(2, Grid(view).GetItemAccessor().Count());
+        MenuItemOf(menu, ActionId.NextDay).PerformClick();
+        Assert.Equal(today, doc.GetCurrentDate());
+        Assert.Equal(1, Grid(view).GetItemAccessor().Count());
+        window.Close();
+    }
+
     [Fact]
     public void TheViewShowsTheDayAndThePersonsWeightAsTarget()
     {
@@ -328,7 +356,6 @@ public class ExerciseViewTests
         Assert.Equal(2, routine.Portions().GetCount());
 
         doc.SetDate(doc.GetCurrentDate().AddDays(1));
-        view.RefreshView();
         Find<Button>(ShowTab<ExercisePanel>(window), "importBtn").PerformClick();
         Assert.Equal(new float[] { 10f, 20f }, Amounts(doc));
         Assert.NotSame(routine.Portions().GetAt(0), Today(doc).GetAt(0));
