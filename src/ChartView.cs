@@ -380,6 +380,7 @@ public sealed class ChartView : UserControl
         trendChart.Invalidate();
 
         //- روزآمدسازی نمودارها
+        trendChart.SetDayTotals(iMenu.GetTotals().GetTotal());
         NutrientSummary iTotalNutritionalFacts = iMenu.GetTotals().GetTotal().GetSummary();
         series1.SetValue(1, iTotalNutritionalFacts.GetPrimaryShare());
         series2.SetValue(1, iTotalNutritionalFacts.GetSecondaryShare());

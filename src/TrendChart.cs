@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Drawing;
 using System.Windows.Forms;
 
 /// <summary>
@@ -6,6 +7,8 @@ using System.Windows.Forms;
 /// </summary>
 public sealed class TrendChart : TimelineGrid
 {
+    private Aggregator dayTotals;
+
     /// <summary>
     /// ایجاد یک مربع برای نمایش تراز روز فعلی
     /// </summary>
@@ -65,6 +68,27 @@ public sealed class TrendChart : TimelineGrid
         }
 
         GetItemAccessor().SetItems(iVolume);
+    }
+
+    /// <summary>The shown day's totals, which the rows write; ChartView hands them over on each refresh.</summary>
+    public void SetDayTotals(Aggregator totals)
+    {
+        dayTotals = totals;
+    }
+
+    /// <summary>
+    /// TimelineGrid paints the cells' backgrounds; each row writes its nutrient's name and the shown
+    /// day's total in the nutrient's unit. The last two columns stay blank: nothing in the code
+    /// gives their values.
+    /// </summary>
+    protected override void PaintItem(Graphics graphics, ItemListControl.ListItem item)
+    {
+        base.PaintItem(graphics, item);
+        Metric2 metric = ((DataItem)item.GetData()).Source;
+        float total = dayTotals == null ? DiaryDocumentManager.ScaleFactor : dayTotals.GetValue(metric);
+        PaintCellTexts(graphics, item, new string[] { metric.GetDisplayName(),
+            total == DiaryDocumentManager.ScaleFactor ? string.Empty : total.ToString(DiaryDocumentManager.GetProfile().GetString(ChangeKind.NumberFormat)),
+            metric.GetTrait().GetDisplayName(), string.Empty, string.Empty });
     }
 
     /// <summary>

@@ -63,6 +63,16 @@ public partial class ChartViewTests
         return null;
     }
 
+    static T Find<T>(Control parent) where T : Control
+    {
+        foreach (Control child in parent.Controls)
+        {
+            T found = child as T ?? Find<T>(child);
+            if (found != null) return found;
+        }
+        return null;
+    }
+
     sealed class Selection : IActionSource
     {
         public object Item;
@@ -123,6 +133,43 @@ public partial class ChartViewTests
         for (int series = 0; series < 4; series++)
             for (int slot = 0; slot < 3; slot++)
                 Assert.Equal(expected[series, slot], shares.GetGroup(series).GetSegment(slot).GetValue(), 3);
+    }
+
+    /// <summary>How many dark pixels the summary grid's row of energy writes into its total's cell.</summary>
+    static int InkInEnergyTotal(TrendChart grid)
+    {
+        ItemListControl.ListItem energy = grid.GetItemAccessor().GetAt(0);
+        Rectangle cell = ((TimelineGrid.Row)grid.GetRows()[0]).GetCells().GetAt(1).GetBounds();
+        cell.Offset(energy.GetBounds().X, energy.GetBounds().Y);
+        cell.Inflate(-2, -2);
+        Bitmap image = new Bitmap(energy.GetBounds().Right + 1, energy.GetBounds().Bottom + 1);
+        using (Graphics graphics = Graphics.FromImage(image))
+            typeof(TrendChart).GetMethod("PaintItem", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(grid, new object[] { graphics, energy });
+        int ink = 0;
+        for (int x = cell.Left; x < cell.Right; x++)
+            for (int y = cell.Top; y < cell.Bottom; y++)
+                if (image.GetPixel(x, y).GetBrightness() < 0.5f) ink++;
+        return ink;
+    }
+
+    [Fact]
+    public void NutrientSummaryWritesTheShownDaysTotals()
+    {
+        DiaryDocument doc = NewDiary();
+        ActivityEntry breakfast = new ActivityEntry();
+        breakfast.SetDayId(1);
+        breakfast.SetAmount(150f);
+        breakfast.Recalculate();
+        DayRecord day = doc.GetCurrentAccount().GetOrCreateEntry(Today);
+        day.GetTransactions().AddItem(breakfast);
+        day.Recalculate();
+        ChartView view = new ChartView();
+        TrendChart grid = Find<TrendChart>(view);
+        view.RefreshCharts();
+        Assert.True(InkInEnergyTotal(grid) > 0);
+        doc.SetDate(Today.AddDays(1));
+        view.RefreshCharts();
+        Assert.Equal(0, InkInEnergyTotal(grid));
     }
 
     [Fact]
