@@ -231,9 +231,10 @@ public abstract class ColumnPanelBase : TimelineGrid, IActionHandler
 		}
 	}
 
+	/// <summary>A typed amount must be empty or a number that is not negative; a name is always taken.</summary>
 	public override bool IsDropDownOpen()
 	{
-		return true;
+		return dropDownControl != amountBox || IsValidAmount(amountBox.GetTextBox().Text);
 	}
 
 	/// <summary>

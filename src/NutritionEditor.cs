@@ -111,16 +111,7 @@ public sealed class NutritionEditor : TimelineGrid
 	/// <summary>The typed value must be empty or a number that is not negative.</summary>
 	public override bool IsDropDownOpen()
 	{
-		string text = valueEditor.GetTextBox().Text.Trim();
-		if (text.Length == 0) return true;
-		try
-		{
-			return float.Parse(text) >= 0f;
-		}
-		catch (FormatException)
-		{
-			return false;
-		}
+		return IsValidAmount(valueEditor.GetTextBox().Text);
 	}
 
 	public override void OpenDropDown()

@@ -1,7 +1,23 @@
+using System;
 using System.Drawing;
 
 public partial class TimelineGrid
 {
+	/// <summary>Whether a typed amount is empty or a number that is not negative.</summary>
+	protected static bool IsValidAmount(string text)
+	{
+		text = text.Trim();
+		if (text.Length == 0) return true;
+		try
+		{
+			return float.Parse(text) >= 0f;
+		}
+		catch (FormatException)
+		{
+			return false;
+		}
+	}
+
 	/// <summary>
 	/// Writes one text into each cell of the item's row, the first cell's to the left and the
 	/// others' to the right; PaintItem itself paints only the cells' backgrounds.

@@ -261,6 +261,25 @@ public class FoodViewTests
     }
 
     [Fact]
+    public void MenuDialogStaysOpenOnABadAmount()
+    {
+        DiaryDocument diary = NewDiary();
+        FoodMenuDialog dialog = new FoodMenuDialog();
+        dialog.LoadMenu(new ItemGroup(), true);
+        dialog.Show();
+        Field<TextBox>(dialog, "textBox1").Text = "Supper";
+        DiaryColumnPage page = Field<DiaryPageHost>(dialog, "foodMapView2").GetDiaryPage();
+        page.SetCurrentItem(page.GetItemAccessor().GetAt(0), true);
+        page.HandleNavigationKey(Keys.Right, false, false);
+        page.SetDropped(false);
+        ((BorderlessTextBox)page.GetDropDownControl()).GetTextBox().Text = "5C";
+        ((Button)dialog.AcceptButton).PerformClick();
+        Assert.True(page.GetDropped());
+        Assert.Null(diary.GetItemGroups().GetByKey("Supper"));
+        dialog.Close();
+    }
+
+    [Fact]
     public void GridDeletesAndMovesEntriesToAnotherMealAndUndoesBoth()
     {
         DiaryDocument diary = NewDiary();
