@@ -97,6 +97,15 @@ public sealed class ActivityEntry : ICloneable
         return iFoodClass;
     }
 
+    /// <summary>
+    /// Whether the entry names no food, neither by id nor by name: the empty line that a grid
+    /// keeps to type the next food into.
+    /// </summary>
+    public bool IsEmpty()
+    {
+        return dayId == DiaryDocumentManager.MinimumWidth && (notes == null || notes.Length == 0);
+    }
+
     public string GetNotes()
     {
         return notes;

@@ -167,7 +167,7 @@ public sealed class BatchSink : ColumnPanelBase
 		ElementList entries = new ElementList();
 		foreach (ActivityEntry entry in menu.GetItems())
 		{
-			if (entry.GetDayId() == DiaryDocumentManager.MinimumWidth && (entry.GetNotes() == null || entry.GetNotes().Length == 0)) continue;
+			if (entry.IsEmpty()) continue;
 			entries.AddItem((ActivityEntry)entry.Clone());
 		}
 		if (entries.Count() > 0) AddEntries(entries, true);

@@ -132,9 +132,9 @@ public sealed class DiaryColumnPage : ColumnPanelBase
 		ArrayList rows = new ArrayList();
 		ElementList entries = _itemGroup.GetItems();
 
-		// An empty group gets one blank entry, so the grid always has at least one row to edit and
-		// the Tab edge checks have a row to test.
-		if(entries.Count() == 0)
+		// The group keeps one blank entry at its end, so the grid always has a row to type the next
+		// food into and the Tab edge checks have a row to test; the menu dialog saves without it.
+		if(entries.Count() == 0 || !entries.GetItem(entries.Count() - 1).IsEmpty())
 		{
 			entries.AddItem(new ActivityEntry());
 		}

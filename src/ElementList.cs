@@ -64,6 +64,13 @@ public sealed class ElementList : IEnumerable
 		_meals.RemoveAt(i);
 	}
 	
+	/// <summary>Takes out the empty entries, the lines that a grid keeps to type into.</summary>
+	public void RemoveEmptyItems()
+	{
+		for (int i = _meals.Count - 1; i >= 0; i--)
+			if (((ActivityEntry)_meals[i]).IsEmpty()) _meals.RemoveAt(i);
+	}
+
 	public int IndexOfItem(ActivityEntry meal)
 	{
 		return _meals.IndexOf(meal);

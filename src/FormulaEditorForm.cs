@@ -673,9 +673,11 @@ public sealed class FormulaEditorForm: HelpEnabledForm
 		((NutritionEditor)this.m_MetricPanel.GetHost()).SaveValues(m_item.GetNutrients());
 		((FieldGridEditor)this.m_NutrientPanel.GetHost()).SaveFields(m_item);
 		// Done last, after the nutrients are saved, so a placeholder-only list leaves the food
-		// with null ingredients, as it was loaded.
+		// with null ingredients, as it was loaded; otherwise the empty line to type into is dropped.
 		if (IsPlaceholderOnly())
 			m_item.SetIngredients(null);
+		else
+			m_item.GetIngredients().RemoveEmptyItems();
 			
 		return true;
 	}

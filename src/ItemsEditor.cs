@@ -221,9 +221,9 @@ public sealed class ItemsEditor : ColumnPanelBase
     if( _Main.GetIngredients() == null )
       _Main.SetIngredients( new ElementList() );
 		ElementList elements = _Main.GetIngredients();
-		// An empty model gets one blank entry, so the grid always has at least one row to edit and
-		// to tab through.
-		if( elements.Count() == 0 )
+		// The model keeps one blank entry at its end, so the grid always has a row to type the next
+		// ingredient into and to tab through; the food dialog saves without it.
+		if( elements.Count() == 0 || !elements.GetItem( elements.Count() - 1 ).IsEmpty() )
       elements.AddItem( new ActivityEntry() );
     IEnumerator bg = elements.GetEnumerator();
     while( bg.MoveNext() ) {

@@ -244,9 +244,18 @@ public class FoodViewTests
         page.OpenDropDown();
         page.HandleNavigationKey(Keys.Right, false, false);
         EditCell(page, "200");
+        // A line to type the next food into follows the filled one; it is not saved.
+        page.SetCurrentItem(page.GetItemAccessor().GetAt(1), true);
+        page.HandleNavigationKey(Keys.Left, false, false);
+        page.SetDropped(false);
+        ((LookupBox)page.GetDropDownControl()).SetState(AddFood(diary, "Toast", "g", 260f));
+        page.OpenDropDown();
+        Assert.Equal(3, page.GetItemAccessor().Count());
         ((Button)dialog.AcceptButton).PerformClick();
 
         ItemGroup breakfast = diary.GetItemGroups().GetByKey("Breakfast");
+        Assert.Equal(2, breakfast.GetItems().Count());
+        Assert.Equal("Toast", breakfast.GetItems().GetItem(1).GetNotes());
         ActivityEntry line = breakfast.GetItems().GetItem(0);
         Assert.Equal(milk.GetId(), line.GetDayId());
         Assert.Equal(200f, line.GetAmount());

@@ -192,6 +192,7 @@ namespace DietDiary.Dialogs
                 }
             }
 
+            _menu.GetItems().RemoveEmptyItems();
             _menu.SetLabel(menuName);
             return true;
         }
