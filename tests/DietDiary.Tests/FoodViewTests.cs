@@ -244,9 +244,18 @@ public class FoodViewTests
         page.OpenDropDown();
         page.HandleNavigationKey(Keys.Right, false, false);
         EditCell(page, "200");
+        // A line to type the next food into follows the filled one; it is not saved.
+        page.SetCurrentItem(page.GetItemAccessor().GetAt(1), true);
+        page.HandleNavigationKey(Keys.Left, false, false);
+        page.SetDropped(false);
+        ((LookupBox)page.GetDropDownControl()).SetState(AddFood(diary, "Toast", "g", 260f));
+        page.OpenDropDown();
+        Assert.Equal(3, page.GetItemAccessor().Count());
         ((Button)dialog.AcceptButton).PerformClick();
 
         ItemGroup breakfast = diary.GetItemGroups().GetByKey("Breakfast");
+        Assert.Equal(2, breakfast.GetItems().Count());
+        Assert.Equal("Toast", breakfast.GetItems().GetItem(1).GetNotes());
         ActivityEntry line = breakfast.GetItems().GetItem(0);
         Assert.Equal(milk.GetId(), line.GetDayId());
         Assert.Equal(200f, line.GetAmount());
@@ -257,6 +266,25 @@ public class FoodViewTests
         ((Button)dialog.AcceptButton).PerformClick();
         Assert.Null(diary.GetItemGroups().GetByKey("Breakfast"));
         Assert.Equal(200f, diary.GetItemGroups().GetByKey("Early breakfast").GetItems().GetItem(0).GetAmount());
+        dialog.Close();
+    }
+
+    [Fact]
+    public void MenuDialogStaysOpenOnABadAmount()
+    {
+        DiaryDocument diary = NewDiary();
+        FoodMenuDialog dialog = new FoodMenuDialog();
+        dialog.LoadMenu(new ItemGroup(), true);
+        dialog.Show();
+        Field<TextBox>(dialog, "textBox1").Text = "Supper";
+        DiaryColumnPage page = Field<DiaryPageHost>(dialog, "foodMapView2").GetDiaryPage();
+        page.SetCurrentItem(page.GetItemAccessor().GetAt(0), true);
+        page.HandleNavigationKey(Keys.Right, false, false);
+        page.SetDropped(false);
+        ((BorderlessTextBox)page.GetDropDownControl()).GetTextBox().Text = "5C";
+        ((Button)dialog.AcceptButton).PerformClick();
+        Assert.True(page.GetDropped());
+        Assert.Null(diary.GetItemGroups().GetByKey("Supper"));
         dialog.Close();
     }
 
