@@ -41,10 +41,16 @@ public sealed class ColumnChartView : ReportFormatter, DayVisitor
 		stopTime = definition.GetEndDate();
 		Utils.AdjustWeekRange(ref startTime, ref stopTime, definition.GetPeriod());
 		int periods = Utils.CountDaysWithRecords(account, startTime, stopTime, definition.GetPeriod(), this);
+		// Stacked (Compact), a period's columns stand on each other: the axis reaches the highest stack.
+		bool stacked = model.GetRenderer().GetRenderMode() == RenderMode.Stacked;
 		double high = 0.0;
-		foreach (ChartSeries column in series)
-			for (int index = 0; index < column.GetSegmentCount(); index++)
-				high = Math.Max(high, column.GetSegment(index).GetValue());
+		for (int index = 0; index < periods; index++)
+		{
+			double stack = 0.0;
+			foreach (ChartSeries column in series)
+				stack = stacked ? stack + column.GetSegment(index).GetValue() : Math.Max(stack, column.GetSegment(index).GetValue());
+			high = Math.Max(high, stack);
+		}
 		valueAxis.Maximum = high * 1.05 + 1.0;
 
 		AxisOptions indexAxis = new AxisOptions(AxisPosition.Bottom);

@@ -2,11 +2,11 @@ using System.Drawing;
 using System.Windows.Forms;
 
 /// <summary>
-/// The window of a chart definition: its editor at the top and the chart it renders below. The
-/// editor calls UpdateObject after it saved the definition; the document's list takes the new
-/// name and the chart is drawn again.
+/// The Goals view's tab of a chart definition: its editor at the top and the chart it renders
+/// below. The editor calls UpdateObject after it saved the definition; the document's list takes
+/// the new name, the tab too, and the chart is drawn again.
 /// </summary>
-public sealed class ProfileHost : Form
+public sealed class ProfileHost : TabPage
 {
 	private RecordBase definition;
 	private PictureBox picture;
@@ -28,8 +28,6 @@ public sealed class ProfileHost : Form
 			editor = ((ComparisonChartDefinition)definition).CreateEditor(this);
 		editor.Dock = DockStyle.Top;
 		Controls.Add(editor);
-		Width = 680;
-		Height = 520;
 		RefreshChart();
 	}
 

@@ -1,11 +1,11 @@
 using System.Windows.Forms;
 
 /// <summary>
-/// The window of a report definition: its editor at the top and the report it builds in a
-/// browser below. The editor calls updateContainerTabName after it saved the settings, and the
-/// report is built again.
+/// The Goals view's tab of a report definition: its editor at the top and the report it builds
+/// in a browser below. The editor calls updateContainerTabName after it saved the settings, and
+/// the tab takes the title and the report is built again.
 /// </summary>
-public sealed class ReportHost : Form
+public sealed class ReportHost : TabPage
 {
 	private IReportSettings settings;
 	private WebBrowser browser;
@@ -20,8 +20,6 @@ public sealed class ReportHost : Form
 		Control editor = settings.CreateEditor(this);
 		editor.Dock = DockStyle.Top;
 		Controls.Add(editor);
-		Width = 680;
-		Height = 480;
 		RefreshReport();
 	}
 
@@ -31,7 +29,7 @@ public sealed class ReportHost : Form
 	}
 
 	/// <summary>
-	/// The settings were saved under a new or the same title: the window takes the title and
+	/// The settings were saved under a new or the same title: the tab takes the title and
 	/// shows the report again.
 	/// </summary>
 	public void updateContainerTabName(string oldTitle, IReportSettings settings)

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Windows.Forms;
+using DietDiary;
 using Xunit;
 
 public class ReportTests
@@ -92,7 +93,7 @@ public class ReportTests
         Assert.Equal(4, Count(html, Key(475936569)));
     }
 
-    static Control FindEditor(Form host)
+    static Control FindEditor(Control host)
     {
         return Child<UserControl>(host);
     }
@@ -217,6 +218,8 @@ public class ReportTests
         // Bar: each meal's energy over the week.
         ChartDataSet bar = Render(Weekly(new BarChartDefinition()).CreateRenderer());
         Assert.Equal(new object[] { 2100.0, null, 2100.0 }, Values(bar, 0, 1));
+        // Compact, the meals stand on each other: the axis reaches a week's 2800 kcal.
+        Assert.Equal(2800 * 1.05 + 1.0, ((ChartModel)bar.GetLabel(0)).GetAxis().Maximum, 3);
     }
 
     [Fact]
@@ -297,5 +300,47 @@ public class ReportTests
         ReportSettings readSchedule = (ReportSettings)back.GetObjectives().GetByKey("Weekly");
         Assert.Same(ItemType.MonthRange, readSchedule.Period());
         Assert.Equal(schedule.MetricNames().ToArray(), readSchedule.MetricNames().ToArray());
+    }
+
+    [Fact]
+    public void GoalsViewHostsADefinitionOfEachKindThatTheDiaryShowsAgainOnReopen()
+    {
+        MainFrame frame = DiaryDocumentManager.GetMainFrame();
+        if (frame.Views == null) frame.Init();
+        DiaryDocument doc = BuildWeeks();
+        GoalsView goals = (GoalsView)frame.Views[6];
+        frame.ShowView(goals);
+        TabControl tabs = (TabControl)goals.GetControl();
+        MenuItem delete = null;
+        foreach (MenuItem edit in frame.Menu.MenuItems)
+            foreach (MenuItem item in edit.MenuItems)
+                if (item is ActionMenuItem && ((ActionMenuItem)item).GetHandler() is GoalsView)
+                {
+                    if (((ActionMenuItem)item).GetAction() == ActionId.Delete)
+                        delete = item;
+                    else
+                        item.PerformClick();
+                }
+        Assert.Equal(7, tabs.TabCount);
+        Assert.True(doc.IsModified());
+        ProfileHost area = (ProfileHost)tabs.TabPages[0];
+        Assert.NotNull(Child<PictureBox>(area).Image);
+        ProfileEditor editor = (ProfileEditor)FindEditor(area);
+        Child<TextBox>(editor).Text = "Meals by week";
+        editor.Save();
+        Assert.Equal("Meals by week", area.Text);
+        tabs.SelectedIndex = 3;
+        Assert.IsType<Profile>(doc.GetObjectives().GetByKey(tabs.SelectedTab.Text));
+        delete.PerformClick();
+        Assert.Equal(6, doc.GetObjectives().Count());
+
+        string path = Path.Combine(Path.GetTempPath(), "goals-test-" + Guid.NewGuid().ToString("N") + ".dbx");
+        doc.Save(path, true);
+        Assert.True(DiaryDocumentManager.OpenDocument(path));
+        File.Delete(path);
+        string names = "";
+        foreach (TabPage page in tabs.TabPages)
+            names += page.Text + "|";
+        Assert.Equal("|Meals by week|Multiple-Range Piechart Comparator|Property|" + new ReportSettings().Name() + "|Single-Range Piechart|", names);
     }
 }
