@@ -52,6 +52,8 @@ public sealed class ColumnChartView : ReportFormatter, DayVisitor
 			high = Math.Max(high, stack);
 		}
 		valueAxis.Maximum = high * 1.05 + 1.0;
+		// A grid line and label every half of the largest power of ten, not every kcal.
+		valueAxis.SetTickSpacing(Math.Pow(10.0, Math.Floor(Math.Log10(high + 1.0))) / 2.0);
 
 		AxisOptions indexAxis = new AxisOptions(AxisPosition.Bottom);
 		indexAxis.Minimum = -0.5;

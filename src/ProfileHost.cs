@@ -18,6 +18,7 @@ public sealed class ProfileHost : TabPage
 		chart = new ChartDataSet();
 		picture = new PictureBox();
 		picture.Dock = DockStyle.Fill;
+		picture.SizeMode = PictureBoxSizeMode.Zoom;
 		Controls.Add(picture);
 		Control editor = null;
 		if (definition is ProfileData)
@@ -26,6 +27,10 @@ public sealed class ProfileHost : TabPage
 			editor = ((Profile)definition).CreateEditor(this);
 		else if (definition is ComparisonChartDefinition)
 			editor = ((ComparisonChartDefinition)definition).CreateEditor(this);
+		// The editor is laid out at the page's size as it is docked: the window's size until the
+		// tab control sizes the page.
+		Width = 680;
+		Height = 520;
 		editor.Dock = DockStyle.Top;
 		Controls.Add(editor);
 		RefreshChart();

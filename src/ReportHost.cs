@@ -18,6 +18,10 @@ public sealed class ReportHost : TabPage
 		browser.Dock = DockStyle.Fill;
 		Controls.Add(browser);
 		Control editor = settings.CreateEditor(this);
+		// The editor is laid out at the page's size as it is docked: the window's size until the
+		// tab control sizes the page.
+		Width = 680;
+		Height = 480;
 		editor.Dock = DockStyle.Top;
 		Controls.Add(editor);
 		RefreshReport();

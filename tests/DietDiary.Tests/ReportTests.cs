@@ -220,6 +220,7 @@ public class ReportTests
         Assert.Equal(new object[] { 2100.0, null, 2100.0 }, Values(bar, 0, 1));
         // Compact, the meals stand on each other: the axis reaches a week's 2800 kcal.
         Assert.Equal(2800 * 1.05 + 1.0, ((ChartModel)bar.GetLabel(0)).GetAxis().Maximum, 3);
+        Assert.Equal(500.0, ((ChartModel)bar.GetLabel(0)).GetAxis().GetTickSpacing());
     }
 
     [Fact]
