@@ -2,11 +2,11 @@ using System.Drawing;
 using System.Windows.Forms;
 
 /// <summary>
-/// The window of a chart definition: its editor at the top and the chart it renders below. The
-/// editor calls UpdateObject after it saved the definition; the document's list takes the new
-/// name and the chart is drawn again.
+/// The Goals view's tab of a chart definition: its editor at the top and the chart it renders
+/// below. The editor calls UpdateObject after it saved the definition; the document's list takes
+/// the new name, the tab too, and the chart is drawn again.
 /// </summary>
-public sealed class ProfileHost : Form
+public sealed class ProfileHost : TabPage
 {
 	private RecordBase definition;
 	private PictureBox picture;
@@ -18,6 +18,7 @@ public sealed class ProfileHost : Form
 		chart = new ChartDataSet();
 		picture = new PictureBox();
 		picture.Dock = DockStyle.Fill;
+		picture.SizeMode = PictureBoxSizeMode.Zoom;
 		Controls.Add(picture);
 		Control editor = null;
 		if (definition is ProfileData)
@@ -26,10 +27,12 @@ public sealed class ProfileHost : Form
 			editor = ((Profile)definition).CreateEditor(this);
 		else if (definition is ComparisonChartDefinition)
 			editor = ((ComparisonChartDefinition)definition).CreateEditor(this);
-		editor.Dock = DockStyle.Top;
-		Controls.Add(editor);
+		// The editor is laid out at the page's size as it is docked: the window's size until the
+		// tab control sizes the page.
 		Width = 680;
 		Height = 520;
+		editor.Dock = DockStyle.Top;
+		Controls.Add(editor);
 		RefreshChart();
 	}
 

@@ -1,11 +1,11 @@
 using System.Windows.Forms;
 
 /// <summary>
-/// The window of a report definition: its editor at the top and the report it builds in a
-/// browser below. The editor calls updateContainerTabName after it saved the settings, and the
-/// report is built again.
+/// The Goals view's tab of a report definition: its editor at the top and the report it builds
+/// in a browser below. The editor calls updateContainerTabName after it saved the settings, and
+/// the tab takes the title and the report is built again.
 /// </summary>
-public sealed class ReportHost : Form
+public sealed class ReportHost : TabPage
 {
 	private IReportSettings settings;
 	private WebBrowser browser;
@@ -18,10 +18,12 @@ public sealed class ReportHost : Form
 		browser.Dock = DockStyle.Fill;
 		Controls.Add(browser);
 		Control editor = settings.CreateEditor(this);
-		editor.Dock = DockStyle.Top;
-		Controls.Add(editor);
+		// The editor is laid out at the page's size as it is docked: the window's size until the
+		// tab control sizes the page.
 		Width = 680;
 		Height = 480;
+		editor.Dock = DockStyle.Top;
+		Controls.Add(editor);
 		RefreshReport();
 	}
 
@@ -31,7 +33,7 @@ public sealed class ReportHost : Form
 	}
 
 	/// <summary>
-	/// The settings were saved under a new or the same title: the window takes the title and
+	/// The settings were saved under a new or the same title: the tab takes the title and
 	/// shows the report again.
 	/// </summary>
 	public void updateContainerTabName(string oldTitle, IReportSettings settings)
