@@ -130,6 +130,11 @@ public partial class ChartViewTests
     {
         DiaryDocument doc = NewDiary();
         Account person = doc.GetCurrentAccount();
+        // The targets show only with a fat, carbohydrate or protein target.
+        person.WeeklyRate(20f);
+        ChartView view = new ChartView();
+        view.RefreshCharts();
+        Assert.Equal(0d, GridOf(view).Table().GetLabel(0).GetGroup(3).GetSegment(0).GetValue());
         person.ThirdRate(30f);
         person.QuarterRate(55f);
         person.HalfRate(15f);
@@ -142,7 +147,6 @@ public partial class ChartViewTests
         DayRecord day = person.GetOrCreateEntry(Today);
         day.GetTransactions().AddItem(breakfast);
         day.Recalculate();
-        ChartView view = new ChartView();
         view.RefreshCharts();
         FoodItem selected = new FoodItem();
         SetNutrients(selected.GetNutrients(), 100f, 0f, 25f, 0f);
@@ -154,7 +158,7 @@ public partial class ChartViewTests
 
         // The layer's series: carbohydrate, protein, fat, alcohol; slots target, day, selection.
         ChartLabel shares = GridOf(view).Table().GetLabel(0);
-        double[,] expected = { { 55, 40, 100 }, { 15, 10, 0 }, { 30, 45, 0 }, { 0, 0, 0 } };
+        double[,] expected = { { 55, 40, 100 }, { 15, 10, 0 }, { 30, 45, 0 }, { 20, 0, 0 } };
         for (int series = 0; series < 4; series++)
             for (int slot = 0; slot < 3; slot++)
                 Assert.Equal(expected[series, slot], shares.GetGroup(series).GetSegment(slot).GetValue(), 3);
@@ -195,20 +199,6 @@ public partial class ChartViewTests
         doc.SetDate(Today.AddDays(1));
         view.RefreshCharts();
         Assert.Equal(0, InkInEnergyTotal(grid));
-    }
-
-    [Fact]
-    public void NutrientTargetsShowOnlyWithAFatCarbohydrateOrProteinTarget()
-    {
-        Account person = NewDiary().GetCurrentAccount();
-        person.WeeklyRate(20f);
-        ChartView view = new ChartView();
-        BarGroup alcohol = GridOf(view).Table().GetLabel(0).GetGroup(3);
-        view.RefreshCharts();
-        Assert.Equal(0d, alcohol.GetSegment(0).GetValue());
-        person.QuarterRate(50f);
-        view.RefreshCharts();
-        Assert.Equal(20d, alcohol.GetSegment(0).GetValue());
     }
 
     [Fact]

@@ -106,33 +106,6 @@ public class ReportTests
         return null;
     }
 
-    [Fact]
-    public void FoodTableEditedInItsHostIsSavedInTheDiaryAndReadBack()
-    {
-        DiaryDocument doc = new DiaryDocument();
-        BuildDay(doc);
-        ReportProfile profile = new ReportProfile();
-        doc.GetObjectives().Add(profile);
-        ReportHost host = new ReportHost(profile);
-        SeriesEditor editor = (SeriesEditor)FindEditor(host);
-        ((TextBox)editor.Controls[0]).Text = "Minerals";
-        CheckedListBox metrics = (CheckedListBox)editor.Controls[1];
-        metrics.SetItemChecked(0, false);
-        editor.RefreshData();
-        Assert.Equal("Minerals", host.Text);
-        Assert.Same(profile, doc.GetObjectives().GetByKey("Minerals"));
-        Assert.Null(doc.GetObjectives().GetByKey("Property"));
-
-        string path = Path.Combine(Path.GetTempPath(), "report-test-" + Guid.NewGuid().ToString("N") + ".dbx");
-        doc.Save(path, true);
-        DiaryDocument back = new DiaryDocument();
-        DiaryDocumentManager.SetActiveDocument(back);
-        back.Load(path);
-        File.Delete(path);
-        ReportProfile read = (ReportProfile)back.GetObjectives().GetByKey("Minerals");
-        Assert.Equal(new object[] { Metric2.Metric205.GetKey(), Metric2.Metric203.GetKey(), Metric2.Metric204.GetKey() }, read.GetSourceList().ToArray());
-    }
-
     static readonly DateTime Week1 = new DateTime(2026, 3, 1);
 
     // Three weeks from Sunday 1 March: the first and the third have a day each of 100 g of apple
@@ -286,13 +259,23 @@ public class ReportTests
         Child<ComboBox>(scheduleEditor).SelectedItem = ItemType.MonthRange;
         scheduleEditor.RefreshData();
 
+        ReportProfile table = new ReportProfile();
+        doc.GetObjectives().Add(table);
+        ReportHost tableHost = new ReportHost(table);
+        SeriesEditor tableEditor = (SeriesEditor)FindEditor(tableHost);
+        ((TextBox)tableEditor.Controls[0]).Text = "Minerals";
+        ((CheckedListBox)tableEditor.Controls[1]).SetItemChecked(0, false);
+        tableEditor.RefreshData();
+        Assert.Equal("Minerals", tableHost.Text);
+        Assert.Null(doc.GetObjectives().GetByKey("Property"));
+
         string path = Path.Combine(Path.GetTempPath(), "report-test-" + Guid.NewGuid().ToString("N") + ".dbx");
         doc.Save(path, true);
         DiaryDocument back = new DiaryDocument();
         DiaryDocumentManager.SetActiveDocument(back);
         back.Load(path);
         File.Delete(path);
-        Assert.Equal(3, back.GetObjectives().Count());
+        Assert.Equal(4, back.GetObjectives().Count());
         AreaChartDefinition readArea = (AreaChartDefinition)back.GetObjectives().GetByKey("Meals by week");
         Assert.Same(ItemType.WeekRange, readArea.GetPeriod());
         Assert.Equal(area.GetStartDate().Date, readArea.GetStartDate());
@@ -301,6 +284,8 @@ public class ReportTests
         ReportSettings readSchedule = (ReportSettings)back.GetObjectives().GetByKey("Weekly");
         Assert.Same(ItemType.MonthRange, readSchedule.Period());
         Assert.Equal(schedule.MetricNames().ToArray(), readSchedule.MetricNames().ToArray());
+        ReportProfile readTable = (ReportProfile)back.GetObjectives().GetByKey("Minerals");
+        Assert.Equal(new object[] { Metric2.Metric205.GetKey(), Metric2.Metric203.GetKey(), Metric2.Metric204.GetKey() }, readTable.GetSourceList().ToArray());
     }
 
     [Fact]
