@@ -171,6 +171,8 @@ public sealed partial class Serving : ICloneable {
 		writer.WriteElementString("unit", m_serving_conversion);
 		if(m_form_conversion_factor != null)
 			writer.WriteElementString("source", m_form_conversion_factor);
+		if(m_is_registered)
+			writer.WriteElementString("selected", "1");
 		writer.WriteEndElement();
 	}
 
@@ -212,6 +214,9 @@ public sealed partial class Serving : ICloneable {
 					break;
 				case "source":
 					m_form_conversion_factor = reader.ReadString();
+					break;
+				case "selected":
+					m_is_registered = reader.ReadString() == "1";
 					break;
 			}
 			

@@ -24,6 +24,7 @@ public class ModelTests
         run.Weight = 600f;
         run.BaseWeight = 60f;
         run.Factor = 150f;
+        run.Selected = doc.GetServingSelected();
         doc.GetExercises().AddItem(run);
 
         doc.GetAccounts().Remove(doc.GetCurrentAccount());
@@ -120,6 +121,7 @@ public class ModelTests
         Assert.Equal(2, back.GetNewFoodId());
         Assert.Equal(2, back.GetUsageCounter().GetCount(1));
         Assert.Equal(600f, back.GetExercises().GetItemByName("RUNNING").Weight);
+        Assert.True(back.GetExercises().GetItemByName("RUNNING").Selected);
         Assert.Equal(1, back.GetExerciseUsage().GetUsageCount(1));
         Assert.Equal(200f, back.GetItemGroups().GetByKey("Snack box").GetItems().GetItem(0).GetAmount());
         Assert.Equal(30f, back.GetRoutines().GetByName("Morning").Portions().GetAt(0).GetAmount());
