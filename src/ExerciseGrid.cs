@@ -809,7 +809,7 @@ public partial class ExerciseGrid : TimelineGrid, IActionHandler
             if( item.GetGroup() == 0 && item.IsSelected() )
             {
                 CellFormat eLine = gridItem.Line;
-                routine.Portions().Add(eLine);
+                routine.Portions().Add((CellFormat) eLine.Clone());
             }
         }
 

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 /// <summary>
 /// The routine dialog's grid of exercise lines: the exercise day grid bound to the lines of a
 /// routine (MealPlan) instead of a day. Edits go to a working copy of the lines, which SaveData
-/// writes into the routine.
+/// writes into the routine, leaving out the empty line (no exercise, no name) that the grid appends.
 /// </summary>
 public sealed class RoutineEditorPanel : HostPanel
 {
@@ -74,7 +74,8 @@ public sealed class RoutineEditorPanel : HostPanel
 		{
 			routine.Portions().Clear();
 			foreach (CellFormat line in lines)
-				routine.Portions().Add((CellFormat)line.Clone());
+				if (line.GetStyleId() != DiaryDocumentManager.MinimumWidth || line.GetPrefix() != string.Empty)
+					routine.Portions().Add((CellFormat)line.Clone());
 			dirty = false;
 		}
 

@@ -247,8 +247,10 @@ public class ExerciseViewTests
         Assert.Equal("Rowing", line.GetPrefix());
         Assert.Equal(397f, line.GetComputedAmount());
 
+        KeyPressEventArgs digit = new KeyPressEventArgs('3');
         WhenShown<ExerciseEntryDialog>(delegate(ExerciseEntryDialog dialog)
         {
+            typeof(FilteredTextBox).GetMethod("OnKeyPress", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(Find<TextBox>(dialog, "numberEntry"), new object[] { digit });
             Find<TextBox>(dialog, "numberEntry").Text = "20";
             Find<TextBox>(dialog, "notesEntry").Text = "easy";
             ClickOk(dialog);
@@ -258,6 +260,7 @@ public class ExerciseViewTests
         Assert.Equal(20f, line.GetAmount());
         Assert.Equal(176f, line.GetComputedAmount());
         Assert.Equal("easy", line.GetSuffix());
+        Assert.False(digit.Handled);
 
         DiaryDocumentManager.GetReminders().DoAction(this, ActionId.Undo, null);
         Assert.Equal(45f, line.GetAmount());
@@ -302,8 +305,13 @@ public class ExerciseViewTests
 
     static float[] Amounts(DiaryDocument doc)
     {
+        return Amounts(Today(doc));
+    }
+
+    static float[] Amounts(ConditionList lines)
+    {
         ArrayList amounts = new ArrayList();
-        foreach (CellFormat line in Today(doc)) amounts.Add(line.GetAmount());
+        foreach (CellFormat line in lines) amounts.Add(line.GetAmount());
         return (float[])amounts.ToArray(typeof(float));
     }
 
@@ -326,6 +334,7 @@ public class ExerciseViewTests
         grid.DoAction(this, ActionId.SaveRoutine, null);
         MealPlan routine = doc.GetRoutines().GetByName("Warm-up");
         Assert.Equal(2, routine.Portions().GetCount());
+        Assert.NotSame(Today(doc).GetAt(0), routine.Portions().GetAt(0));
 
         doc.SetDate(doc.GetCurrentDate().AddDays(1));
         view.RefreshView();
@@ -346,6 +355,7 @@ public class ExerciseViewTests
         DiaryDocument doc = NewDiary();
         MealPlan morning = new MealPlan();
         morning.SetName("Morning");
+        morning.Portions().Add(NewLine(doc, doc.GetExercises().GetItemByName("Running"), 10f));
         doc.GetRoutines().Add(morning);
         ExerciseRoutineMaintenance maintenance = new ExerciseRoutineMaintenance();
         maintenance.Show();
@@ -369,12 +379,19 @@ public class ExerciseViewTests
         {
             title = dialog.Text;
             Find<TextBox>(dialog, "nameEntry").Text = "Early";
+            // Editing the last line makes the grid append an empty line, which is not saved.
+            RoutineEditorPanel.RoutineGrid grid = FindOfType<RoutineEditorPanel.RoutineGrid>(dialog);
+            grid.SetCurrentItem(grid.GetItemAccessor().GetAt(0), true);
+            grid.HandleNavigationKey(Keys.Right, false, false);
+            grid.SetDropped(false);
+            FindOfType<BorderlessTextBox>(grid).GetTextBox().Text = "15";
+            grid.HandleNavigationKey(Keys.Return, false, false);
             ClickOk(dialog);
         });
         Find<Button>(maintenance, "exrEdit").PerformClick();
         Assert.Equal("Edit Exercise Routine", title);
         Assert.Null(doc.GetRoutines().GetByName("Morning"));
-        Assert.NotNull(doc.GetRoutines().GetByName("Early"));
+        Assert.Equal(new float[] { 15f }, Amounts(doc.GetRoutines().GetByName("Early").Portions()));
         maintenance.Close();
     }
 

@@ -118,7 +118,7 @@ namespace DietDiary.Dialogs
 			this.numberEntry.SetRestrictInput(false);
 			this.numberEntry.SetAllowedKeys(null);
 			this.numberEntry.Location = new System.Drawing.Point(96, 31);
-			this.numberEntry.SetAllowedChars("ALLOWED_CHARACTERS");
+			this.numberEntry.SetAllowedChars(DiaryDocumentManager.GetCurrentFileName());
 			this.numberEntry.Name = "numberEntry";
 			this.numberEntry.Size = new System.Drawing.Size(48, 20);
 			this.numberEntry.TabIndex = 1;
@@ -173,7 +173,7 @@ namespace DietDiary.Dialogs
 			this.caloriesEntry.SetRestrictInput(false);
 			this.caloriesEntry.SetAllowedKeys(null);
 			this.caloriesEntry.Location = new System.Drawing.Point(217, 31);
-			this.caloriesEntry.SetAllowedChars("ALLOWED_CHARACTERS");
+			this.caloriesEntry.SetAllowedChars(DiaryDocumentManager.GetCurrentFileName());
 			this.caloriesEntry.Name = "caloriesEntry";
 			this.caloriesEntry.Size = new System.Drawing.Size(48, 20);
 			this.caloriesEntry.TabIndex = 2;
@@ -194,7 +194,7 @@ namespace DietDiary.Dialogs
 			this.durationEntry.SetRestrictInput(false);
 			this.durationEntry.SetAllowedKeys(null);
 			this.durationEntry.Location = new System.Drawing.Point(96, 56);
-			this.durationEntry.SetAllowedChars("ALLOWED_CHARACTERS");
+			this.durationEntry.SetAllowedChars(DiaryDocumentManager.GetCurrentFileName());
 			this.durationEntry.Name = "durationEntry";
 			this.durationEntry.Size = new System.Drawing.Size(48, 20);
 			this.durationEntry.TabIndex = 3;
@@ -231,7 +231,7 @@ namespace DietDiary.Dialogs
 			this.distanceEntry.SetRestrictInput(false);
 			this.distanceEntry.SetAllowedKeys(null);
 			this.distanceEntry.Location = new System.Drawing.Point(96, 81);
-			this.distanceEntry.SetAllowedChars("ALLOWED_CHARACTERS");
+			this.distanceEntry.SetAllowedChars(DiaryDocumentManager.GetCurrentFileName());
 			this.distanceEntry.Name = "distanceEntry";
 			this.distanceEntry.Size = new System.Drawing.Size(48, 20);
 			this.distanceEntry.TabIndex = 5;
@@ -252,7 +252,7 @@ namespace DietDiary.Dialogs
 			this.numberSetsEntry.SetRestrictInput(false);
 			this.numberSetsEntry.SetAllowedKeys(null);
 			this.numberSetsEntry.Location = new System.Drawing.Point(96, 106);
-			this.numberSetsEntry.SetAllowedChars("ALLOWED_CHARACTERS");
+			this.numberSetsEntry.SetAllowedChars(DiaryDocumentManager.GetCurrentFileName());
 			this.numberSetsEntry.Name = "numberSetsEntry";
 			this.numberSetsEntry.Size = new System.Drawing.Size(48, 20);
 			this.numberSetsEntry.TabIndex = 7;
@@ -282,7 +282,7 @@ namespace DietDiary.Dialogs
 			this.resistanceEntry.SetRestrictInput(false);
 			this.resistanceEntry.SetAllowedKeys(null);
 			this.resistanceEntry.Location = new System.Drawing.Point(200, 106);
-			this.resistanceEntry.SetAllowedChars("ALLOWED_CHARACTERS");
+			this.resistanceEntry.SetAllowedChars(DiaryDocumentManager.GetCurrentFileName());
 			this.resistanceEntry.Name = "resistanceEntry";
 			this.resistanceEntry.Size = new System.Drawing.Size(48, 20);
 			this.resistanceEntry.TabIndex = 8;
