@@ -30,7 +30,8 @@ public sealed class DiaryDocument
 	private string fileVersion;
 
 	/// <summary>
-	/// A new, unsaved diary with one person and the four meal categories.
+	/// A new, unsaved diary with one person, the four meal categories and the built-in measurements
+	/// only (the previous diary's own ones are dropped from the shared registry).
 	/// </summary>
 	public DiaryDocument()
 	{
@@ -50,6 +51,7 @@ public sealed class DiaryDocument
 		menus = new KeyedItemList();
 		routines = new RoutineCollection();
 		objectives = new NamedItemCollection2();
+		Definition.RemoveHidden();
 		filePath = "Diary.dbx";
 		isNew = true;
 		isModified = false;

@@ -126,6 +126,21 @@ public class ModelTests
     }
 
     [Fact]
+    public void ADiaryOpenedOrMadeNewDoesNotListThePreviousDiarysMeasurements()
+    {
+        string path = Path.Combine(Path.GetTempPath(), "model-test-" + Guid.NewGuid().ToString("N") + ".dbx");
+        BuildDiary().Save(path, true);
+        Definition waist = new Definition("Waist", "Waist", "Waist", new Amount[] { Amount.Centimeters }, EntryTypeKind.IsEqualTo, false);
+        Definition.LoadFrom(new System.Collections.ArrayList(new Definition[] { waist }));
+        DiaryDocumentManager.OpenDocument(path);
+        File.Delete(path);
+        Assert.Empty(Definition.GetVisible());
+        Definition.LoadFrom(new System.Collections.ArrayList(new Definition[] { waist }));
+        DiaryDocumentManager.OpenDocument(null);
+        Assert.Empty(Definition.GetVisible());
+    }
+
+    [Fact]
     public void FoodEntryFollowsFoodAmountAndUnitAndDayTotalsSumPerCategory()
     {
         DiaryDocument doc = BuildDiary();
