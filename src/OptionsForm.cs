@@ -37,6 +37,7 @@ public sealed class OptionsForm : HelpEnabledForm
 		autoSaveBox.DropDownStyle = ComboBoxStyle.DropDownList;
 		autoSaveBox.Location = new Point(95, 172);
 		autoSaveBox.Size = new Size(105, 20);
+		autoSaveBox.FormattingEnabled = true;
 		autoSaveBox.Format += new ListControlConvertEventHandler(AutoSaveBox_Format);
 		foreach (IntervalOption interval in IntervalOption.registry)
 			autoSaveBox.Items.Add(interval);

@@ -224,6 +224,7 @@ public class StartTests
             measurements.SelectedIndex = 0;
             Click(f, "RemoveButton_Click");
             ((ComboBox)Field(f, "autoSaveBox")).SelectedItem = IntervalOption.Every30Minutes;
+            Assert.Equal("30 min", ((ComboBox)Field(f, "autoSaveBox")).Text);
             Click(f, "OkButton_Click");
         });
         frame.DoAction(frame, ActionId.Options, null);
