@@ -1088,14 +1088,16 @@ namespace DietDiary
 
 				if (open.ShowDialog() == DialogResult.OK)
 				{
-					// Backup the current database
+					// The chosen file is read before the current database is backed up, as the
+					// backup may be that very file (made today under the default name).
+					byte[] imported = File.ReadAllBytes(open.FileName);
 					Backup(GetBackupPath());
 
 					DiaryDocumentManager.CloseFile();
 					// The chosen .bak file overwrites the active document's file in place. The
 					// file is closed first and reopened afterwards, then reloaded through DoOpen
 					// so the views pick up the imported data.
-					File.Copy(open.FileName, DiaryDocumentManager.GetActiveDocument().GetFilePath(), true);
+					File.WriteAllBytes(DiaryDocumentManager.GetActiveDocument().GetFilePath(), imported);
 					DiaryDocumentManager.OpenFile(DiaryDocumentManager.GetActiveDocument().GetFilePath());
 					DoOpen(DiaryDocumentManager.GetActiveDocument().GetFilePath());
 					MessageBox.Show(this, "Import of the old database:\n" + open.FileName, "Diet Organizer", MessageBoxButtons.OK, MessageBoxIcon.Information);

@@ -175,6 +175,26 @@ public class StartTests
     }
 
     [Fact]
+    public void ImportBringsBackTheChosenBackupThoughItIsTodaysDefaultOne()
+    {
+        MainFrame frame = Frame();
+        frame.DoAction(frame, ActionId.OPEN_RECENT, NewDiaryFile(1));
+        DiaryDocumentManager.GetActiveDocument().GetCurrentAccount().Name("Bob");
+        string backup = frame.GetBackupPath();
+        frame.Backup(backup);
+        DiaryDocumentManager.GetActiveDocument().GetCurrentAccount().Name("Carl");
+        WhenShown(delegate(Form f) { return f.Text == "Open old database"; }, delegate(Form f)
+        {
+            Find(f, delegate(Control c) { return c.GetType() == typeof(ComboBox) && c.Text == ""; }).Text = backup;
+            Press(f, "Open");
+        });
+        WhenShown(delegate(Form f) { return f.GetType().Name == "MessageBoxForm"; }, delegate(Form f) { Press(f, "OK"); });
+        frame.DoAction(frame, ActionId.IMPORT_OLD_DB, null);
+        File.Delete(backup);
+        Assert.Equal("Bob", DiaryDocumentManager.GetActiveDocument().GetCurrentAccount().Name());
+    }
+
+    [Fact]
     public void TheViewsSwitchFromTheMenuAndTheShortcutBar()
     {
         MainFrame frame = Frame();
