@@ -309,7 +309,7 @@ namespace DietDiary
         }
 		/// <summary>
 		/// Builds the image list, the hidden print browser, the views, the menus and the toolbar,
-		/// then restores the window layout from the profile. Toolbar buttons pick their images by
+		/// then restores the bars' visibility from the profile. Toolbar buttons pick their images by
 		/// index, so the order of the icons here matters.
 		/// </summary>
 		public void Init()
@@ -373,31 +373,11 @@ namespace DietDiary
 			panel2.Visible = DiaryDocumentManager.GetProfile().GetBool(ChangeKind.IsToolbarVisible);
 			spnl_ShortcutPanel.Visible = DiaryDocumentManager.GetProfile().GetBool(ChangeKind.IsShortcutbarVisible);
 			sbr_StatusBar.Visible = DiaryDocumentManager.GetProfile().GetBool(ChangeKind.IsStatusbarVisible);
-			// A saved frame rectangle is restored only if it is not empty. If it lies entirely off
-			// the primary screen, it is moved to the origin so the window stays visible.
-			if (DiaryDocumentManager.GetProfile().GetRectangle(ChangeKind.FramePosition) != Rectangle.Empty)
-			{
-				Rectangle rct = DiaryDocumentManager.GetProfile().GetRectangle(ChangeKind.FramePosition);
-				// Takes off the menu height from the stored height.
-				rct.Height -= SystemInformation.MenuHeight;
-				Rectangle rct2 = Screen.PrimaryScreen.Bounds;
-				rct2.Intersect(rct);
-				if (rct2 == Rectangle.Empty)
-				{
-					rct.X = 0;
-					rct.Y = 0;
-				}
-				this.Bounds = rct;
-			}
-			if (DiaryDocumentManager.GetProfile().GetBool(ChangeKind.IsWindowMaximized))
-				this.WindowState = FormWindowState.Maximized;
 			// These handlers are attached only after the saved state has been applied, so applying
 			// it does not write straight back to the profile.
 			panel2.VisibleChanged += new EventHandler(Panel_ToolBar_VisibleChanged);
 			spnl_ShortcutPanel.VisibleChanged += new EventHandler(Panel_ShortCut_VisibleChanged);
 			sbr_StatusBar.VisibleChanged += new EventHandler(Panel_StatusBar_VisibleChanged);
-			SizeChanged += new EventHandler(MainFrame_SizeChanged);
-			LocationChanged +=new EventHandler(MainFrame_SizeChanged);
 
 			DiaryDocumentManager.AddRefreshedHandler(new ActionHandler(DatabaseLoadedHandler));
 			DiaryDocumentManager.AddOpenedHandler(new ActionHandler(CurrentUserChangedHandler));
@@ -854,7 +834,11 @@ namespace DietDiary
 
 			MainMenu tmpMenu = Menu;
 			ToolBar tmpBar = ToolBar;
+			// Mono sets the form back to its designer size on each menu swap (here and in DoClose),
+			// so the size the window had is put back after it.
+			Size size = Size;
 			Menu = newMenu;
+			Size = size;
 			ToolBar = newBar;
 			HeaderSection = header;
 			tmpMenu.Dispose();
@@ -966,7 +950,9 @@ namespace DietDiary
 
 			panel1.Focus(); 
 			pnl_MainPanel.Hide();
+			Size size = Size;
 			Menu = CreateMenu();
+			Size = size;
 			ToolBar = CreateToolBar();
 			sbr_StatusBar.Panels[0].Text = "";
 			_viewPanel.Controls.Remove( _lastActiveControl.GetControl() );
@@ -1722,13 +1708,32 @@ namespace DietDiary
 		}
 
 		/// <summary>
-		/// This event handler is executed when this main window is shown.
-		/// If the (command-line) program parameter startupFileName is not empty, it is
+		/// This event handler is executed when this main window is shown. It restores the window's
+		/// place and size from the profile. If the (command-line) program parameter startupFileName is not empty, it is
 		/// interpreted as a file name and and an attempt 
 		/// is made to open that file.
 		/// </summary>
 		private void MainFrame_Load(object sender, EventArgs e)
 		{
+			// A saved frame rectangle is restored only if it is not empty, here after Mono has scaled
+			// the form to its font at load. If it lies entirely off the primary screen, it is moved
+			// to the origin so the window stays visible.
+			if (DiaryDocumentManager.GetProfile().GetRectangle(ChangeKind.FramePosition) != Rectangle.Empty)
+			{
+				Rectangle rct = DiaryDocumentManager.GetProfile().GetRectangle(ChangeKind.FramePosition);
+				Rectangle rct2 = Screen.PrimaryScreen.Bounds;
+				rct2.Intersect(rct);
+				if (rct2 == Rectangle.Empty)
+				{
+					rct.X = 0;
+					rct.Y = 0;
+				}
+				this.Bounds = rct;
+			}
+			if (DiaryDocumentManager.GetProfile().GetBool(ChangeKind.IsWindowMaximized))
+				this.WindowState = FormWindowState.Maximized;
+			SizeChanged += new EventHandler(MainFrame_SizeChanged);
+			LocationChanged +=new EventHandler(MainFrame_SizeChanged);
 			_currentTime = DateTime.Now;
 			string fullPath;
 
