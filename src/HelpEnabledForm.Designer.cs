@@ -83,7 +83,7 @@ public partial class HelpEnabledForm
 		this.MinimizeBox = false;
 		this.Name = "HelpEnabledForm";
 		this.ShowInTaskbar = false;
-		this.StartPosition = FormStartPosition.CenterParent;
+		this.StartPosition = FormStartPosition.CenterScreen;
 		this.buttonPanel.ResumeLayout(false);
 		this.ResumeLayout(false);
 	}
