@@ -3,8 +3,7 @@ using System.Windows.Forms;
 
 /// <summary>
 /// The designer half of the export options: the folder and file name, and whether all days or
-/// those from a date on are meant. The labels' texts are hidden strings the source does not
-/// hold, so they stay empty.
+/// those from a date on are meant.
 /// </summary>
 public partial class ExportOptionsForm
 {
@@ -32,6 +31,7 @@ public partial class ExportOptionsForm
 		this.folderLabel.Location = new System.Drawing.Point(8, 12);
 		this.folderLabel.Name = "folderLabel";
 		this.folderLabel.Size = new System.Drawing.Size(64, 16);
+		this.folderLabel.Text = "Folder:";
 		// 
 		// folderTextBox
 		// 
@@ -45,6 +45,7 @@ public partial class ExportOptionsForm
 		this.fileLabel.Location = new System.Drawing.Point(8, 40);
 		this.fileLabel.Name = "fileLabel";
 		this.fileLabel.Size = new System.Drawing.Size(64, 16);
+		this.fileLabel.Text = "File:";
 		// 
 		// fileTextBox
 		// 
@@ -63,6 +64,7 @@ public partial class ExportOptionsForm
 		this.groupBox.Size = new System.Drawing.Size(276, 80);
 		this.groupBox.TabIndex = 2;
 		this.groupBox.TabStop = false;
+		this.groupBox.Text = "Days";
 		// 
 		// allRadioButton
 		// 
@@ -70,6 +72,7 @@ public partial class ExportOptionsForm
 		this.allRadioButton.Name = "allRadioButton";
 		this.allRadioButton.Size = new System.Drawing.Size(120, 16);
 		this.allRadioButton.TabIndex = 0;
+		this.allRadioButton.Text = "All days";
 		// 
 		// fromDateRadioButton
 		// 
@@ -77,6 +80,7 @@ public partial class ExportOptionsForm
 		this.fromDateRadioButton.Name = "fromDateRadioButton";
 		this.fromDateRadioButton.Size = new System.Drawing.Size(72, 16);
 		this.fromDateRadioButton.TabIndex = 1;
+		this.fromDateRadioButton.Text = "From";
 		// 
 		// dateTimePicker
 		// 
@@ -95,7 +99,7 @@ public partial class ExportOptionsForm
 		this.Controls.Add(this.folderTextBox);
 		this.Controls.Add(this.folderLabel);
 		this.Name = "ExportOptionsForm";
-		this.Text = "";
+		this.Text = "Export Options";
 		this.groupBox.ResumeLayout(false);
 		this.ResumeLayout(false);
 	}

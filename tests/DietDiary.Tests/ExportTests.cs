@@ -140,6 +140,8 @@ public class ExportTests
         form.Close();
 
         ExportOptionsForm again = new ExportOptionsForm();
+        foreach (string name in new string[] { "folderLabel", "fileLabel", "allRadioButton", "fromDateRadioButton" })
+            Assert.NotEqual("", again.Controls.Find(name, true)[0].Text);
         Assert.Equal("/tmp/diary", again.Controls.Find("folderTextBox", true)[0].Text);
         Assert.Equal("days.txt", again.Controls.Find("fileTextBox", true)[0].Text);
         Assert.False(((RadioButton)again.Controls.Find("allRadioButton", true)[0]).Checked);
