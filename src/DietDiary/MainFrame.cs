@@ -175,6 +175,8 @@ namespace DietDiary
 			this.panel2.Location = new System.Drawing.Point(0, 0);
 			this.panel2.Name = "panel2";
 			this.panel2.Size = new System.Drawing.Size(792, 33);
+			this.panel2.AutoSize = true;
+			this.panel2.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
 			this.panel2.TabIndex = 11;
 			this.panel2.Paint += new System.Windows.Forms.PaintEventHandler(this.Panel_ToolBar_Paint);
 			// 
