@@ -1710,8 +1710,9 @@ namespace DietDiary
 		}
 
 		/// <summary>
-		/// This event handler is executed when this main window is shown. It restores the window's
-		/// place and size from the profile. If the (command-line) program parameter startupFileName is not empty, it is
+		/// This event handler is executed when this main window is shown.
+		/// It first restores the window's place and size from the profile.
+		/// If the (command-line) program parameter startupFileName is not empty, it is
 		/// interpreted as a file name and and an attempt 
 		/// is made to open that file.
 		/// </summary>
