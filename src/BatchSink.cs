@@ -265,10 +265,11 @@ public sealed class BatchSink : ColumnPanelBase
 				RebuildRows();
 				RefreshLayout();
 				return;
-			case ActionId.Refresh:
-				day.Recalculate();
-				RebuildRows();
-				Invalidate();
+			case ActionId.Find:
+				ActivityEntry entry = GetCurrentItem() == null ? null : ((ColumnPanelBase.EntryRow)GetCurrentItem().GetData()).GetEntry();
+				ReplaceDialog findDialog = DiaryDocumentManager.GetMainFrame().FindDialog;
+				if (entry != null) findDialog.SetFoodChoice(entry.GetDay());
+				findDialog.OpenTab(0, entry == null ? null : entry.GetNotes());
 				return;
 		}
 		base.DoAction(sender, action, arg);

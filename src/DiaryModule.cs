@@ -75,6 +75,7 @@ public sealed class DiaryModule : DiaryView
 		item.MenuItems.Add((MenuItem) MenuFactory.CreateMenuItem(ActionId.Print, (IActionHandler) DiaryDocumentManager.GetMainFrame()));
 		item.MenuItems.Add((MenuItem) MenuFactory.CreateMenuItem(ActionId.PrintPreview, (IActionHandler) DiaryDocumentManager.GetMainFrame()));
 		item.MenuItems.Add((MenuItem) MenuFactory.CreateMenuItem(ActionId.PageSetup, (IActionHandler) DiaryDocumentManager.GetMainFrame()));
+		item.MenuItems.Add((MenuItem) MenuFactory.CreateMenuItem(ActionId.SendByMail, (IActionHandler) DiaryDocumentManager.GetMainFrame()));
 
 		item = new PopupMenuItem(Resources2.ResolveString(475928243));
 		item.MergeOrder = 10;
@@ -99,7 +100,7 @@ public sealed class DiaryModule : DiaryView
 		toolBar.Buttons.Add(MenuFactory.CreateSeparator());
 		toolBar.Buttons.Add((ToolBarButton) MenuFactory.CreateToolBarButton(ActionId.Print, (IActionHandler) DiaryDocumentManager.GetMainFrame()));
 		toolBar.Buttons.Add(MenuFactory.CreateSeparator());
-		toolBar.Buttons.Add((ToolBarButton) MenuFactory.CreateToolBarButton(ActionId.Copy, (IActionHandler) DiaryDocumentManager.GetMainFrame()));
+		toolBar.Buttons.Add((ToolBarButton) MenuFactory.CreateToolBarButton(ActionId.Find, (IActionHandler) DiaryDocumentManager.GetMainFrame()));
 		toolBar.Buttons.Add((ToolBarButton) MenuFactory.CreateToolBarButton(ActionId.Undo, (IActionHandler) DiaryDocumentManager.GetReminders()));
 		toolBar.Buttons.Add((ToolBarButton) MenuFactory.CreateToolBarButton(ActionId.Redo, (IActionHandler) DiaryDocumentManager.GetReminders()));
 		toolBar.Buttons.Add((ToolBarButton) MenuFactory.CreateToolBarButton(ActionId.SelectDate, (IActionHandler) DiaryDocumentManager.GetMainFrame()));

@@ -91,6 +91,7 @@ public sealed class MainView : DiaryView {
 		menuItem.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.Print, DiaryDocumentManager.GetMainFrame()));
 		menuItem.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.PrintPreview, DiaryDocumentManager.GetMainFrame()));
 		menuItem.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.PageSetup, DiaryDocumentManager.GetMainFrame()));
+		menuItem.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.SendByMail, DiaryDocumentManager.GetMainFrame()));
 
 		menuItem = new PopupMenuItem(Resources2.ResolveString(475926231));
 		menuItem.MergeOrder = 5;
@@ -155,10 +156,10 @@ public sealed class MainView : DiaryView {
 		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.Copy, model));
 		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.Paste, model));
 		toolBar.Buttons.Add(MenuFactory.CreateSeparator());
-		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.Properties, DiaryDocumentManager.GetMainFrame()));
+		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.Find, DiaryDocumentManager.GetMainFrame()));
 		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.Undo, DiaryDocumentManager.GetReminders()));
 		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.Redo, DiaryDocumentManager.GetReminders()));
-		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.Calendar, DiaryDocumentManager.GetMainFrame()));
+		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.SelectDate, DiaryDocumentManager.GetMainFrame()));
 		toolBar.Buttons.Add(MenuFactory.CreateSeparator());
 		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.Options, DiaryDocumentManager.GetMainFrame()));
 		toolBar.Buttons.Add(MenuFactory.CreateSeparator());

@@ -101,6 +101,8 @@ public sealed class MainView2 : DiaryView
 		mi.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.PrintPreview, DiaryDocumentManager.GetMainFrame()));
 		
 		mi.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.PageSetup, DiaryDocumentManager.GetMainFrame()));
+
+		mi.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.SendByMail, DiaryDocumentManager.GetMainFrame()));
 		
 		mi = new PopupMenuItem(Resources2.ResolveString(475926231));
 		mi.MergeOrder = 5;
@@ -187,10 +189,10 @@ public sealed class MainView2 : DiaryView
 
 		toolBar.Buttons.Add(MenuFactory.CreateSeparator());
 
-		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.Refresh, DiaryDocumentManager.GetMainFrame()));
-		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.AddReminder, DiaryDocumentManager.GetReminders()));
-		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.ShowReminders, DiaryDocumentManager.GetReminders()));
-		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.GoToToday, DiaryDocumentManager.GetMainFrame()));
+		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.Find, DiaryDocumentManager.GetMainFrame()));
+		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.Undo, DiaryDocumentManager.GetReminders()));
+		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.Redo, DiaryDocumentManager.GetReminders()));
+		toolBar.Buttons.Add(MenuFactory.CreateToolBarButton(ActionId.SelectDate, DiaryDocumentManager.GetMainFrame()));
 
 		toolBar.Buttons.Add(MenuFactory.CreateSeparator());
 		
@@ -229,6 +231,6 @@ public sealed class MainView2 : DiaryView
 	
 	public void RunRefreshAction()
 	{
-		_collectionPanel.GetController().DoAction(this, ActionId.Refresh, null);
+		_collectionPanel.GetController().DoAction(this, ActionId.Find, null);
 	}
 }

@@ -60,8 +60,12 @@ public sealed class TextView : DiaryView
 		item.MergeOrder = 0;
 		item.MergeType = MenuMerge.MergeItems;
 		menu.MenuItems.Add(item);
+		MenuItem separator = new MenuItem(Resources2.ResolveString(475928203));
+		separator.MergeOrder = 90;
+		item.MenuItems.Add(separator);
 		item.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.Print, (IActionHandler) DiaryDocumentManager.GetMainFrame()));
 		item.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.PrintPreview, (IActionHandler) DiaryDocumentManager.GetMainFrame()));
+		item.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.SendByMail, (IActionHandler) DiaryDocumentManager.GetMainFrame()));
 
 		item = new PopupMenuItem(Resources2.ResolveString(475926231));
 		item.MergeOrder = 5;

@@ -40,6 +40,8 @@ namespace DietDiary
 		private FoodPickerDialog _foodQtyDialog;
 		private ReportForm _exerciseQtyDialog;
 		private OptionsForm _optionsDialog;
+		private DropDownForm _dateDropDown;
+		private CalendarControl _dateCalendar;
 		private WebBrowser browser1;
 		private DiaryReportRenderer _dailyReport;
 		private DiaryView _lastActiveControl;
@@ -665,6 +667,7 @@ namespace DietDiary
 			m.MergeOrder = 900;
 
 			m.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.HELP, this));
+			m.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.CHART_DEMO, this));
 			m.MenuItems.Add(MenuFactory.CreateMenuItem(ActionId.ABOUT, this));
 			return m;
 		}
@@ -1257,6 +1260,16 @@ namespace DietDiary
 		}
 
 		/// <summary>
+		/// The day picked in the date drop-down (or its Today) becomes the shown day.
+		/// </summary>
+		private void OnDateCalendarChanged(object sender, EventArgs e)
+		{
+			_dateDropDown.Hide();
+			DiaryDocumentManager.GetActiveDocument().SetDate(_dateCalendar.GetDisplayedDate().Date);
+			CurrentView.RefreshView();
+		}
+
+		/// <summary>
 		/// Central command dispatcher for menus, toolbar buttons and context menus. Commands that
 		/// open, create, close or exit go through ConfirmSaveChanges first, so cancelling that
 		/// prompt stops the command.
@@ -1347,6 +1360,22 @@ namespace DietDiary
 					}
 					break;
 				}
+				case ActionId.PageSetup:
+					browser1.ShowPageSetupDialog();
+					break;
+				case ActionId.SelectDate:
+					if (_dateDropDown == null)
+					{
+						_dateCalendar = new CalendarControl();
+						_dateCalendar.Dock = DockStyle.Fill;
+						_dateCalendar.AddDateChanged(new EventHandler(OnDateCalendarChanged));
+						_dateDropDown = new DropDownForm();
+						_dateDropDown.Controls.Add(_dateCalendar);
+					}
+					_dateCalendar.SetDisplayedDate(DiaryDocumentManager.GetActiveDocument().GetCurrentDate());
+					_dateDropDown.Size = _dateCalendar.GetPreferredSize();
+					_dateDropDown.ShowAt(this, hpnl_HeaderPanel.GetUserHeader());
+					break;
 				case ActionId.RECENT_FILES:
 					// For submenu-type commands, sender is the popup menu itself, and its items
 					// are rebuilt each time it opens so they reflect the current list.

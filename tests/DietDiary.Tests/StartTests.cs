@@ -293,6 +293,84 @@ public class StartTests
         Assert.Equal(2, accounts.Count());
     }
 
+    static MenuItem MenuItemOf(Menu menu, string text)
+    {
+        foreach (MenuItem item in menu.MenuItems)
+            if (item.Text == text) return item;
+        return null;
+    }
+
+    /// <summary>The food view of a diary whose person ate an apple on the shown day.</summary>
+    static MainFrame FoodViewWithAnApple()
+    {
+        MainFrame frame = Frame();
+        frame.DoAction(frame, ActionId.OPEN_RECENT, NewDiaryFile(1));
+        DiaryDocument diary = DiaryDocumentManager.GetActiveDocument();
+        FoodItem apple = new FoodItem();
+        apple.SetName("Apple");
+        DiaryDocumentManager.GetReminders().Execute(new OpenListCommand(apple));
+        ActivityEntry entry = new ActivityEntry();
+        entry.SetDayId(apple.GetId());
+        entry.SetNotes("Apple");
+        entry.SetCategory((EntryCategory)diary.GetCategories()[1]);
+        diary.GetCurrentAccount().GetOrCreateEntry(diary.GetCurrentDate()).GetTransactions().AddItem(entry);
+        return frame;
+    }
+
+    [Fact]
+    public void EditFindInTheFoodViewOpensTheFoodFindOnTheSelectedEntry()
+    {
+        MainFrame frame = FoodViewWithAnApple();
+        BatchSink grid = (BatchSink)Find(frame.CurrentView.GetControl(), delegate(Control c) { return c is BatchSink; });
+        // The frame is not shown, so the view leaves its grid to the test to load.
+        DiaryDocument diary = DiaryDocumentManager.GetActiveDocument();
+        grid.LoadDay(diary.GetCurrentAccount(), diary.GetCurrentAccount().GetOrCreateEntry(diary.GetCurrentDate()));
+        grid.SetCurrentItem(grid.GetItemAccessor().GetAt(2), true);
+
+        MenuItemOf(MenuItemOf(frame.Menu, "&Edit"), "&Find...").PerformClick();
+
+        Assert.True(frame.FindDialog.Visible);
+        Assert.Equal(0, ((TabControl)Field(frame.FindDialog, "findReplaceTabCtrl")).SelectedIndex);
+        Assert.Equal("Apple", frame.FindDialog.GetFoodChoice().GetName());
+        frame.FindDialog.Hide();
+    }
+
+    [Fact]
+    public void TheDateButtonShowsTheDayPickedInItsCalendar()
+    {
+        MainFrame frame = Frame();
+        frame.DoAction(frame, ActionId.OPEN_RECENT, NewDiaryFile(2));
+        DateTime day = DiaryDocumentManager.GetActiveDocument().GetCurrentDate().AddDays(-3);
+        foreach (ToolBarButton button in frame.ToolBar.Buttons)
+            if (button.Text == "Select Date...")
+                typeof(ToolBar).GetMethod("OnButtonClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(frame.ToolBar, new object[] { new ToolBarButtonClickEventArgs(button) });
+        CalendarControl calendar = null;
+        foreach (Form form in Application.OpenForms)
+            if (form is DropDownForm && form.Visible) calendar = (CalendarControl)form.Controls[0];
+
+        calendar.SetDisplayedDate(day);
+        calendar.GetType().GetMethod("OnGridDateActivated", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(calendar, new object[] { null, EventArgs.Empty });
+
+        Assert.Equal(day.Date, DiaryDocumentManager.GetActiveDocument().GetCurrentDate());
+        Assert.False(calendar.Parent.Visible);
+    }
+
+    [Fact]
+    public void SendByEmailMailsTheDayReportWithTheDaysRows()
+    {
+        MainFrame frame = FoodViewWithAnApple();
+        string outbox = Path.Combine(Path.GetTempPath(), "day-outbox-" + Guid.NewGuid().ToString("N"));
+        Environment.SetEnvironmentVariable("MAPI_OUTBOX", outbox);
+
+        MenuItemOf(MenuItemOf(frame.Menu, "&File"), "Send by E-mail...").PerformClick();
+
+        string message = File.ReadAllText(Path.Combine(outbox, "message1.eml"));
+        Assert.Contains("Subject: Daily Nutritional Report", message);
+        // One entry row (its template's placeholder) for the apple.
+        Assert.Equal(2, message.Split(new string[] { "S" + 475938751.ToString("X") }, StringSplitOptions.None).Length);
+        Directory.Delete(outbox, true);
+    }
+
     [Fact]
     public void TheTraceGoesToAFileInAFolderItMakesAndASecondProgramGetsAnotherFile()
     {
