@@ -346,7 +346,7 @@ public class StartTests
                 typeof(ToolBar).GetMethod("OnButtonClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(frame.ToolBar, new object[] { new ToolBarButtonClickEventArgs(button) });
         CalendarControl calendar = null;
         foreach (Form form in Application.OpenForms)
-            if (form is DropDownForm && form.Visible) calendar = (CalendarControl)form.Controls[0];
+            if (form is DropDownForm && form.Visible && form.Controls[0] is CalendarControl) calendar = (CalendarControl)form.Controls[0];
 
         calendar.SetDisplayedDate(day);
         calendar.GetType().GetMethod("OnGridDateActivated", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(calendar, new object[] { null, EventArgs.Empty });
