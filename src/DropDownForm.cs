@@ -72,14 +72,15 @@ public sealed class DropDownForm : System.Windows.Forms.Form
 	{
 		if (this.Visible)
 		{
-			// Visible popups are tracked for outside clicks and owned by the parent form.
+			// Visible popups are tracked for outside clicks and owned by the parent form. A hidden
+			// one stays owned: under Mono, RemoveOwnedForm moves its window under a hidden holder
+			// and the next Show leaves it unmapped.
 			PopupTracker.GetInstance().Register(this);
 			if (parentForm != null) parentForm.AddOwnedForm(this);
 		}
 		else
 		{
 			PopupTracker.GetInstance().Unregister(this);
-			if (parentForm != null) parentForm.RemoveOwnedForm(this);
 		}
 		base.OnVisibleChanged(e);
 	}
