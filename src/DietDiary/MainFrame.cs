@@ -1240,11 +1240,12 @@ namespace DietDiary
 				TimeSpan sinceLastSave = now - document.GetLastSaved();
 				if (Math.Abs(sinceLastCheck.TotalMinutes) >= document.GetAutoSaveInterval().Minutes() && Math.Abs(sinceLastSave.TotalSeconds) >= 30d)
 				{
-					DoSave();
-					// The timer resets only after a save attempt. An unmodified document keeps the
-					// old mark, so the first edit after a long pause can trigger a save on the
-					// next idle tick.
+					// The timer resets at a save attempt, before it, so that the idle ticks of the
+					// Save As dialog's own loop (Mono keeps this form active) start no other. An
+					// unmodified document keeps the old mark, so the first edit after a long pause
+					// can trigger a save on the next idle tick.
 					_currentTime = now;
+					DoSave();
 				}
 			}
 		}
