@@ -10,10 +10,9 @@ public enum ActionId
 	FIND_NEXT, FIND_PREV, NEW_FOOD, EDIT_FOOD, MANAGE_FOOD_MENU, NEW_EXERCISE, EDIT_EXERCISE,
 	MANAGE_EXERCISE_ROUTINE, HELP, ABOUT, CHART_DEMO, REGISTER,
 	Print, PrintPreview, PageSetup, PrintChart, SendByMail,
-	Undo, Redo, Cut, Copy, Paste, Delete, DeleteRows, SelectAll, Find, Options, Properties, Refresh,
-	Add, Edit, EditEntry, EditExercise, AddFood, AddRecipe, AddActivity, AddNote, AddReminder,
-	ShowReminders, InsertRow, InsertRoutine, SaveRoutine, Calculator, Calendar, SelectDate, Today,
-	GoToToday, PreviousDay, NextDay, MoveUp, MoveDown, MoveToPreviousCategory, MoveToNextCategory,
+	Undo, Redo, Cut, Copy, Paste, Delete, DeleteRows, SelectAll, Find, Options, Properties,
+	Add, Edit, EditEntry, EditExercise, InsertRow, InsertRoutine, SaveRoutine, Calculator, SelectDate, Today,
+	PreviousDay, NextDay, MoveUp, MoveDown, MoveToPreviousCategory, MoveToNextCategory,
 	ExpandAll, CollapseAll, ShowTotals, ShowChart, ToggleLeftPanel, ToggleBottomPanel,
 	ViewNavigateLeft, ViewNavigateBottom, ZoomIn, ZoomOut, ZoomReset, FoodListUse, FoodListEdit
 }
