@@ -395,7 +395,6 @@ public abstract class ColumnPanelBase : TimelineGrid, IActionHandler
 
 		public object GetKey() { return key; }
 		public EntryCategory GetCategory() { return category; }
-		public object GetParent() { return parent; }
 		public ActivityEntry GetEntry() { return entry; }
 	}
 }

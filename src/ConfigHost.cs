@@ -12,7 +12,6 @@ public sealed class ConfigHost : Panel
 	private SearchPanel searchPanel;
 	private FoodPanel foodPanel;
 	private ExercisePanel exercisePanel;
-	private bool askQuantity;
 
 	public ConfigHost()
 	{
@@ -58,18 +57,12 @@ public sealed class ConfigHost : Panel
 		exercisePanel.RefreshRoutines();
 	}
 
-	public bool IsAddToExistingMeal()
-	{
-		return askQuantity;
-	}
-
 	/// <summary>
 	/// One option shared by the search and past-day panels (whether lines are added through the
 	/// line dialog); setting it on one panel sets it on the other.
 	/// </summary>
 	public void SetAddToExistingMeal(bool value)
 	{
-		askQuantity = value;
 		searchPanel.SetIncludeChecked(value);
 		foodPanel.SetAddToMeal(value);
 	}

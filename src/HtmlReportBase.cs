@@ -16,16 +16,6 @@ public abstract class HtmlReportBase
 	/// </summary>
 	public abstract void RenderToBrowser(WebBrowser browser);
 
-	public string GetReportHtml()
-	{
-		return ReportHtml;
-	}
-
-	public string GetReportTitle()
-	{
-		return reportTitle;
-	}
-
 	public void SetReportTitle(string title)
 	{
 		reportTitle = title;

@@ -36,11 +36,6 @@ public sealed class ProfileHost : TabPage
 		RefreshChart();
 	}
 
-	public ChartDataSet GetChart()
-	{
-		return chart;
-	}
-
 	/// <summary>
 	/// The definition was saved: it is filed again under its new name, and the chart redrawn.
 	/// </summary>

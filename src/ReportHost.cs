@@ -27,11 +27,6 @@ public sealed class ReportHost : TabPage
 		RefreshReport();
 	}
 
-	public HtmlReportBase GetRenderer()
-	{
-		return renderer;
-	}
-
 	/// <summary>
 	/// The settings were saved under a new or the same title: the tab takes the title and
 	/// shows the report again.
