@@ -51,6 +51,8 @@ public sealed partial class DiaryDocumentManager
 	/// </summary>
 	public static bool OpenDocument(string path)
 	{
+		// The new document drops the previous one's measurements, which a failed load puts back.
+		ArrayList definitions = Definition.GetVisible();
 		DiaryDocument document = new DiaryDocument();
 		if (path != null)
 		{
@@ -66,6 +68,7 @@ public sealed partial class DiaryDocumentManager
 			catch (Exception ex)
 			{
 				MessageBox.Show(mainFrame, "Couldn't open file " + path + ":\n" + ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+				Definition.LoadFrom(definitions);
 				return false;
 			}
 			finally

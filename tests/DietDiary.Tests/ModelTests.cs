@@ -136,6 +136,10 @@ public class ModelTests
         File.Delete(path);
         Assert.Empty(Definition.GetVisible());
         Definition.LoadFrom(new System.Collections.ArrayList(new Definition[] { waist }));
+        // A diary that can't be read leaves the open one its measurements.
+        StartTests.WhenShown(delegate(System.Windows.Forms.Form f) { return f.GetType().Name == "MessageBoxForm"; }, delegate(System.Windows.Forms.Form f) { StartTests.Press(f, "OK"); });
+        Assert.False(DiaryDocumentManager.OpenDocument(path));
+        Assert.Same(waist, Definition.GetVisible()[0]);
         DiaryDocumentManager.OpenDocument(null);
         Assert.Empty(Definition.GetVisible());
     }

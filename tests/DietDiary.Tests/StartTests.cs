@@ -29,7 +29,7 @@ public class StartTests
         return null;
     }
 
-    static void Press(Form form, string text)
+    internal static void Press(Form form, string text)
     {
         ((Button)Find(form, delegate(Control c) { return c is Button && c.Text == text; })).PerformClick();
     }
@@ -38,7 +38,7 @@ public class StartTests
 
     /// <summary>Answers the next modal window that matches, once it is shown. If the answer
     /// fails, the window is cancelled and the failure is thrown by the next WhenShown or Frame.</summary>
-    static void WhenShown(Predicate<Form> match, Action<Form> answer)
+    internal static void WhenShown(Predicate<Form> match, Action<Form> answer)
     {
         Rethrow();
         EventHandler idle = null;
