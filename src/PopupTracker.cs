@@ -44,6 +44,8 @@ public sealed class PopupTracker : System.Windows.Forms.IMessageFilter
 			foreach(DropDownForm popup in snapshot)
 			{
 				System.Drawing.Rectangle popupBounds=popup.Bounds;
+				// A popup whose anchor is gone (its dialog closed while it was open) is hidden too.
+				if (popup.GetAnchor().IsDisposed) { popup.Visible=false; continue; }
 				System.Drawing.Rectangle anchorBounds=popup.GetAnchor().RectangleToScreen(popup.GetAnchor().ClientRectangle);
 				if (!popupBounds.Contains(mouse) && !anchorBounds.Contains(mouse) ) 
 				   popup.Visible=false;
