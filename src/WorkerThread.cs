@@ -63,15 +63,16 @@ public sealed partial class WorkerThread
 				work = null;
 			}
 			SortedList matches = new SortedList();
-			while (System.Threading.Volatile.Read(ref work) == null && items.MoveNext())
-			{
-				string key = matcher(items.Current, pattern);
-				if (key != null && !matches.ContainsKey(key)) matches.Add(key, items.Current);
-			}
-			if (System.Threading.Volatile.Read(ref work) != null) continue;
-			// A target closed while the job ran no longer takes results; the loop goes on for the next.
+			// A job whose collection the UI thread changed while it ran, or whose target closed
+			// meanwhile, is dropped; the loop goes on for the next.
 			try
 			{
+				while (System.Threading.Volatile.Read(ref work) == null && items.MoveNext())
+				{
+					string key = matcher(items.Current, pattern);
+					if (key != null && !matches.ContainsKey(key)) matches.Add(key, items.Current);
+				}
+				if (System.Threading.Volatile.Read(ref work) != null) continue;
 				if (target != null) target.BeginInvoke(results, new object[] { pattern, matches });
 				else results(pattern, matches);
 			}
