@@ -137,6 +137,8 @@ public sealed class AutoCompleteBox : DropDownHost, IKeyInvoker, IActionSource
 
 	public void HandleKey(Keys key, bool shift, bool control)
 	{
+		if (selected.Quantity != DiaryDocumentManager.MinimumWidth)
+			SetInputText(selected.Label);
 		dropDownForm.Hide();
 		if (keyInvoked != null)
 			keyInvoked(key, shift, control);

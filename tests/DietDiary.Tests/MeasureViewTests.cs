@@ -235,6 +235,43 @@ public class MeasureViewTests
     }
 
     [Fact]
+    public void AnExercisePickedFromTheReplaceListNamesTheReplacedLine()
+    {
+        Account ann = NewDiary();
+        DiaryDocument doc = DiaryDocumentManager.GetActiveDocument();
+        Serving run = new Serving();
+        run.Quantity = doc.GetNewExerciseId();
+        run.Label = "Running";
+        doc.GetExercises().AddItem(run);
+        Serving cycling = new Serving();
+        cycling.Quantity = doc.GetNewExerciseId();
+        cycling.Label = "Cycling";
+        doc.GetExercises().AddItem(cycling);
+        CellFormat line = new CellFormat();
+        line.SetStyleId(run.Quantity);
+        line.SetPrefix(run.Label);
+        ann.GetOrCreateEntry(Day1).GetTransfers().Add(line);
+        ann.GetOrCreateEntry(Day1.AddDays(1)).GetTransfers().Add((CellFormat)line.Clone());
+        if (DiaryDocumentManager.GetMainFrame().Views == null) DiaryDocumentManager.GetMainFrame().Init();
+        ReplaceDialog dialog = new ReplaceDialog();
+        dialog.OpenTab(1, null);
+        dialog.SetExerciseChoice(run);
+
+        AutoCompleteBox box = (AutoCompleteBox)dialog.Controls.Find("replaceDurationCtrl", true)[0];
+        box.GetInputBox().Text = "cy";
+        for (int i = 0; i < 500 && box.GetState() != cycling; i++) { Application.DoEvents(); System.Threading.Thread.Sleep(20); }
+        Press(box.GetInputBox(), Keys.Return);
+        Assert.True(dialog.SearchWithDirection(false, 1));
+        ((Button)dialog.Controls.Find("replaceBtn", true)[0]).PerformClick();
+        CellFormat replaced = ann.Entries().Find(Day1).GetTransfers().GetAt(0);
+        Assert.Equal("Cycling", replaced.GetPrefix());
+        Assert.Equal(cycling.Quantity, replaced.GetStyleId());
+        DiaryDocumentManager.GetReminders().DoAction(this, ActionId.Undo, null);
+        Assert.Equal("Running", ann.Entries().Find(Day1).GetTransfers().GetAt(0).GetPrefix());
+        dialog.Dispose();
+    }
+
+    [Fact]
     public void FindOnADiaryWithNoEntriesFindsNothing()
     {
         DiaryDocumentManager.SetActiveDocument(new DiaryDocument());
