@@ -1708,6 +1708,7 @@ namespace DietDiary
 
 		public void DoReplaceText(Account user, DayRecord entry, int pos, int len, string s)
 		{
+			DoGotoText(user, entry.GetDate(), pos, len);
 			_textView.ReplaceText(user, entry, pos, len, s);
 		}
 

@@ -235,6 +235,28 @@ public class MeasureViewTests
     }
 
     [Fact]
+    public void AReplacedNoteIsTheFoundDaysWhileAnotherDayIsShown()
+    {
+        Account ann = NewDiary();
+        ann.GetOrCreateEntry(Day1).SetNote("walk in the park");
+        ann.GetOrCreateEntry(Day1.AddDays(2)).SetNote("walk day");
+        ann.GetOrCreateEntry(Day1.AddDays(4)).SetNote("walk");
+        if (DiaryDocumentManager.GetMainFrame().Views == null) DiaryDocumentManager.GetMainFrame().Init();
+        ReplaceDialog dialog = new ReplaceDialog();
+        dialog.OpenTab(2, "walk");
+        dialog.SetReplaceText("stroll");
+
+        Assert.True(dialog.SearchWithDirection(false, 1));
+        DiaryDocumentManager.GetActiveDocument().SetDate(Day1.AddDays(2));
+        ((Button)dialog.Controls.Find("replaceBtn", true)[0]).PerformClick();
+        Assert.Equal("stroll in the park", ann.Entries().Find(Day1).GetNote());
+        Assert.Equal("walk day", ann.Entries().Find(Day1.AddDays(2)).GetNote());
+        DiaryDocumentManager.GetReminders().DoAction(this, ActionId.Undo, null);
+        Assert.Equal("walk in the park", ann.Entries().Find(Day1).GetNote());
+        dialog.Dispose();
+    }
+
+    [Fact]
     public void AnExercisePickedFromTheReplaceListNamesTheReplacedLine()
     {
         Account ann = NewDiary();
