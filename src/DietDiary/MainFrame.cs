@@ -875,6 +875,9 @@ namespace DietDiary
 					// Focus is moved to panel1 before the old view's control is removed.
 					this.panel1.Focus();
 					_viewPanel.Controls.Remove( _lastActiveControl.GetControl() );
+					// Hidden, so that the view neither refreshes nor paints while it is not shown
+					// (under Mono a control out of its panel still counts as visible and paints).
+					_lastActiveControl.GetControl().Hide();
 					_lastActiveControl.Deactivate();
 				}
 
@@ -885,9 +888,9 @@ namespace DietDiary
 				if (view != null)
 				{
 					view.GetControl().Dock = System.Windows.Forms.DockStyle.Fill;
-					view.Activate();
 					_viewPanel.Controls.Add( view.GetControl() );
 					view.GetControl().Show(); 
+					view.Activate();
 					view.GetControl().Focus();
 					// If the view holds no focusable control, focus falls back to the sub-header
 					// label.
@@ -961,6 +964,7 @@ namespace DietDiary
 			ToolBar = CreateToolBar();
 			sbr_StatusBar.Panels[0].Text = "";
 			_viewPanel.Controls.Remove( _lastActiveControl.GetControl() );
+			_lastActiveControl.GetControl().Hide();
 			_lastActiveControl.Deactivate();
 			_lastActiveControl = null;
 			DiaryDocumentManager.GetMainFrame().Text = "Diet Organizer";

@@ -208,6 +208,30 @@ public class StartTests
     }
 
     [Fact]
+    public void CloseAfterTheChartViewsWereShownLeavesNoViewPaintingTheClosedDiary()
+    {
+        MainFrame frame = Frame();
+        Exception failure = null;
+        System.Threading.ThreadExceptionEventHandler record = delegate(object sender, System.Threading.ThreadExceptionEventArgs e) { failure = e.Exception; };
+        Application.ThreadException += record;
+        frame.Show();
+        try
+        {
+            frame.DoAction(frame, ActionId.OPEN_RECENT, NewDiaryFile(2));
+            frame.DoAction(frame, ActionId.VIEWS, frame.Views[3]);
+            frame.DoAction(frame, ActionId.VIEWS, frame.Views[0]);
+            frame.DoAction(frame, ActionId.CLOSE, null);
+            Application.DoEvents();
+        }
+        finally
+        {
+            frame.Hide();
+            Application.ThreadException -= record;
+        }
+        Assert.Null(failure);
+    }
+
+    [Fact]
     public void ANewPersonBecomesTheCurrentOneAndSwitchingPersonsFollowsInTheHeader()
     {
         MainFrame frame = Frame();
