@@ -1231,9 +1231,9 @@ namespace DietDiary
 			}
 
 			DiaryDocument document = DiaryDocumentManager.GetActiveDocument();
-			// Autosave fires only while this form is the active form, so a modal dialog being open
-			// holds it off.
-			if (document != null && document.IsModified() && document.GetAutoSaveInterval() != IntervalOption.Off && Form.ActiveForm == this)
+			// Autosave fires only while this form is the active form and can take the focus, so a
+			// modal dialog being open holds it off (Mono may still call this form the active one).
+			if (document != null && document.IsModified() && document.GetAutoSaveInterval() != IntervalOption.Off && Form.ActiveForm == this && CanFocus)
 			{
 				// Autosave runs only when the interval since the last save-attempt check has
 				// passed and at least 30 seconds have gone by since the document was last saved.
@@ -1244,12 +1244,11 @@ namespace DietDiary
 				TimeSpan sinceLastSave = now - document.GetLastSaved();
 				if (Math.Abs(sinceLastCheck.TotalMinutes) >= document.GetAutoSaveInterval().Minutes() && Math.Abs(sinceLastSave.TotalSeconds) >= 30d)
 				{
-					// The timer resets at a save attempt, before it, so that the idle ticks of the
-					// Save As dialog's own loop (Mono keeps this form active) start no other. An
-					// unmodified document keeps the old mark, so the first edit after a long pause
-					// can trigger a save on the next idle tick.
-					_currentTime = now;
 					DoSave();
+					// The timer resets only after a save attempt. An unmodified document keeps the
+					// old mark, so the first edit after a long pause can trigger a save on the
+					// next idle tick.
+					_currentTime = now;
 				}
 			}
 		}
