@@ -839,11 +839,11 @@ namespace DietDiary
 
 			MainMenu tmpMenu = Menu;
 			ToolBar tmpBar = ToolBar;
-			// Mono sets the form back to its designer size on each menu swap (here and in DoClose),
-			// so the size the window had is put back after it.
-			Size size = Size;
+			// Mono sets the form back to the client size last set in code on each menu swap (here
+			// and in DoClose), so the one the window has is set first; any resize there would move a
+			// window with a title bar down by the bar's height.
+			ClientSize = ClientSize;
 			Menu = newMenu;
-			Size = size;
 			ToolBar = newBar;
 			HeaderSection = header;
 			tmpMenu.Dispose();
@@ -958,9 +958,8 @@ namespace DietDiary
 
 			panel1.Focus(); 
 			pnl_MainPanel.Hide();
-			Size size = Size;
+			ClientSize = ClientSize;
 			Menu = CreateMenu();
-			Size = size;
 			ToolBar = CreateToolBar();
 			sbr_StatusBar.Panels[0].Text = "";
 			_viewPanel.Controls.Remove( _lastActiveControl.GetControl() );
