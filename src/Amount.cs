@@ -66,6 +66,17 @@ public sealed class Amount : NamedItem
 		return unit;
 	}
 
+	/// <summary>
+	/// Like FromName, but a name that is no unit is an error.
+	/// </summary>
+	public static Amount Parse(string name)
+	{
+		Amount unit = FromName(name);
+		if (unit == null)
+			throw new FormatException(name);
+		return unit;
+	}
+
 	public static bool IsValidUnit(string name)
 	{
 		return FromName(name) != null;

@@ -520,7 +520,7 @@ public sealed class ItemEditDialog : HelpEnabledForm
 				tags = new Amount[1];
 				// The amount is parsed only after every name check passes; a parse failure stops
 				// the dialog before anything is added or changed.
-				tags[0] = Amount.FromName(value);
+				tags[0] = Amount.Parse(value);
 				// A new item uses the name as its display name, alternate name and key.
 				Definition definition = new Definition(name, name, name, tags, EntryTypeKind.IsEqualTo, false);
 				theListBox.Items.Add(definition);
@@ -532,7 +532,7 @@ public sealed class ItemEditDialog : HelpEnabledForm
 				definition.SetAltName(name);
 				definition.SetKey(name);
 				tags = new Amount[1];
-				tags[0] = Amount.FromName(value);
+				tags[0] = Amount.Parse(value);
 				definition.SetTags(tags);
 			}
 

@@ -282,6 +282,19 @@ public class StartTests
         Assert.Equal("About Diet Organizer", title);
     }
 
+    [Fact]
+    public void AMeasurementUnitThatIsNoUnitStopsTheDialogBeforeAnythingIsAdded()
+    {
+        ListBox measurements = new ListBox();
+        ItemEditDialog dialog = new ItemEditDialog(measurements, true);
+        ((TextBox)Field(dialog, "nameTextBox")).Text = "Waist";
+        ((TextBox)Field(dialog, "valueTextBox")).Text = "xyz";
+        Exception failure = Assert.Throws<TargetInvocationException>(delegate { Click(dialog, "okButton_Click"); });
+        Assert.IsType<FormatException>(failure.InnerException);
+        Assert.Empty(measurements.Items);
+        Assert.NotEqual(DialogResult.OK, dialog.DialogResult);
+    }
+
     class Selection : IActionSource
     {
         public object Item;
