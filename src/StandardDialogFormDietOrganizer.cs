@@ -58,7 +58,7 @@ public sealed class AboutDialog:Form{
 		this.lbl1.ForeColor = System.Drawing.Color.Navy;
 		this.lbl1.Location = new System.Drawing.Point(8, 8);
 		this.lbl1.Name = DietOrganizer.str.lbl1;
-		this.lbl1.Size = new System.Drawing.Size(392, 40);
+		this.lbl1.Size = new System.Drawing.Size(392, 46);
 		this.lbl1.TabIndex = 1;
 		this.lbl1.Text = DietOrganizer.str.app;
 		this.lbl1.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
