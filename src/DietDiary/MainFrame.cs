@@ -839,11 +839,11 @@ namespace DietDiary
 
 			MainMenu tmpMenu = Menu;
 			ToolBar tmpBar = ToolBar;
-			// Mono sets the form back to its designer size on each menu swap (here and in DoClose),
-			// so the size the window had is put back after it.
-			Size size = Size;
+			// Mono sets the form back to the client size last set in code on each menu swap (here
+			// and in DoClose), so the one the window has is set first; any resize there would move a
+			// window with a title bar down by the bar's height.
+			ClientSize = ClientSize;
 			Menu = newMenu;
-			Size = size;
 			ToolBar = newBar;
 			HeaderSection = header;
 			tmpMenu.Dispose();
@@ -875,6 +875,9 @@ namespace DietDiary
 					// Focus is moved to panel1 before the old view's control is removed.
 					this.panel1.Focus();
 					_viewPanel.Controls.Remove( _lastActiveControl.GetControl() );
+					// Hidden, so that the view neither refreshes nor paints while it is not shown
+					// (under Mono a control out of its panel still counts as visible and paints).
+					_lastActiveControl.GetControl().Hide();
 					_lastActiveControl.Deactivate();
 				}
 
@@ -885,9 +888,9 @@ namespace DietDiary
 				if (view != null)
 				{
 					view.GetControl().Dock = System.Windows.Forms.DockStyle.Fill;
-					view.Activate();
 					_viewPanel.Controls.Add( view.GetControl() );
 					view.GetControl().Show(); 
+					view.Activate();
 					view.GetControl().Focus();
 					// If the view holds no focusable control, focus falls back to the sub-header
 					// label.
@@ -955,12 +958,12 @@ namespace DietDiary
 
 			panel1.Focus(); 
 			pnl_MainPanel.Hide();
-			Size size = Size;
+			ClientSize = ClientSize;
 			Menu = CreateMenu();
-			Size = size;
 			ToolBar = CreateToolBar();
 			sbr_StatusBar.Panels[0].Text = "";
 			_viewPanel.Controls.Remove( _lastActiveControl.GetControl() );
+			_lastActiveControl.GetControl().Hide();
 			_lastActiveControl.Deactivate();
 			_lastActiveControl = null;
 			DiaryDocumentManager.GetMainFrame().Text = "Diet Organizer";
@@ -1227,9 +1230,9 @@ namespace DietDiary
 			}
 
 			DiaryDocument document = DiaryDocumentManager.GetActiveDocument();
-			// Autosave fires only while this form is the active form, so a modal dialog being open
-			// holds it off.
-			if (document != null && document.IsModified() && document.GetAutoSaveInterval() != IntervalOption.Off && Form.ActiveForm == this)
+			// Autosave fires only while this form is the active form and can take the focus, so a
+			// modal dialog being open holds it off (Mono may still call this form the active one).
+			if (document != null && document.IsModified() && document.GetAutoSaveInterval() != IntervalOption.Off && Form.ActiveForm == this && CanFocus)
 			{
 				// Autosave runs only when the interval since the last save-attempt check has
 				// passed and at least 30 seconds have gone by since the document was last saved.
@@ -1240,12 +1243,11 @@ namespace DietDiary
 				TimeSpan sinceLastSave = now - document.GetLastSaved();
 				if (Math.Abs(sinceLastCheck.TotalMinutes) >= document.GetAutoSaveInterval().Minutes() && Math.Abs(sinceLastSave.TotalSeconds) >= 30d)
 				{
-					// The timer resets at a save attempt, before it, so that the idle ticks of the
-					// Save As dialog's own loop (Mono keeps this form active) start no other. An
-					// unmodified document keeps the old mark, so the first edit after a long pause
-					// can trigger a save on the next idle tick.
-					_currentTime = now;
 					DoSave();
+					// The timer resets only after a save attempt. An unmodified document keeps the
+					// old mark, so the first edit after a long pause can trigger a save on the
+					// next idle tick.
+					_currentTime = now;
 				}
 			}
 		}

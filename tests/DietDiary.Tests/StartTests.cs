@@ -208,6 +208,30 @@ public class StartTests
     }
 
     [Fact]
+    public void CloseAfterTheChartViewsWereShownLeavesNoViewPaintingTheClosedDiary()
+    {
+        MainFrame frame = Frame();
+        Exception failure = null;
+        System.Threading.ThreadExceptionEventHandler record = delegate(object sender, System.Threading.ThreadExceptionEventArgs e) { failure = e.Exception; };
+        Application.ThreadException += record;
+        frame.Show();
+        try
+        {
+            frame.DoAction(frame, ActionId.OPEN_RECENT, NewDiaryFile(2));
+            frame.DoAction(frame, ActionId.VIEWS, frame.Views[3]);
+            frame.DoAction(frame, ActionId.VIEWS, frame.Views[0]);
+            frame.DoAction(frame, ActionId.CLOSE, null);
+            Application.DoEvents();
+        }
+        finally
+        {
+            frame.Hide();
+            Application.ThreadException -= record;
+        }
+        Assert.Null(failure);
+    }
+
+    [Fact]
     public void ANewPersonBecomesTheCurrentOneAndSwitchingPersonsFollowsInTheHeader()
     {
         MainFrame frame = Frame();
@@ -256,6 +280,19 @@ public class StartTests
         WhenShown(delegate(Form f) { return f is AboutDialog; }, delegate(Form f) { title = f.Text; Press(f, "OK"); });
         frame.DoAction(frame, ActionId.ABOUT, null);
         Assert.Equal("About Diet Organizer", title);
+    }
+
+    [Fact]
+    public void AMeasurementUnitThatIsNoUnitStopsTheDialogBeforeAnythingIsAdded()
+    {
+        ListBox measurements = new ListBox();
+        ItemEditDialog dialog = new ItemEditDialog(measurements, true);
+        ((TextBox)Field(dialog, "nameTextBox")).Text = "Waist";
+        ((TextBox)Field(dialog, "valueTextBox")).Text = "xyz";
+        Exception failure = Assert.Throws<TargetInvocationException>(delegate { Click(dialog, "okButton_Click"); });
+        Assert.IsType<FormatException>(failure.InnerException);
+        Assert.Empty(measurements.Items);
+        Assert.NotEqual(DialogResult.OK, dialog.DialogResult);
     }
 
     class Selection : IActionSource
