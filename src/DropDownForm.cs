@@ -42,14 +42,16 @@ public sealed class DropDownForm : System.Windows.Forms.Form
 	{
 		parentForm=owner;
 		anchorControl=anchor;
+		System.Windows.Forms.Control focused=owner.ActiveControl;
 		Owner=owner;
 		// Bounds are computed before Show so the form appears in place, then set again after Show.
 		System.Drawing.Rectangle bounds=ComputeBounds(); 
 		base.Show();
 		this.Bounds=bounds;
 		this.BringToFront();
-		// Focus goes back to the owner so it keeps keyboard input.
+		// Focus goes back to the owner, to the control that held it, so it keeps keyboard input.
 		owner.Activate();
+		if (focused != null) focused.Focus();
 	}
 	public System.Drawing.Rectangle ComputeBounds()
 	{

@@ -296,6 +296,25 @@ public class ExerciseViewTests
     }
 
     [Fact]
+    public void TheNameCellsListOpensWithTheFocusLeftInItsBox()
+    {
+        DiaryDocument doc = NewDiary();
+        Today(doc).Add(NewLine(doc, doc.GetExercises().GetItemByName("Running"), 30f));
+        Form window;
+        FolderItem grid = Grid(ShowView(out window));
+
+        grid.SetCurrentItem(grid.GetItemAccessor().GetAt(0), true);
+        grid.HandleNavigationKey(Keys.Right, false, false);
+        grid.HandleNavigationKey(Keys.Left, false, false);
+        grid.SetDropped(false);
+        Application.DoEvents();
+        AutoCompleteBox name = FindOfType<AutoCompleteBox>(grid);
+        Assert.True(name.DropDown().Visible);
+        Assert.True(name.GetInputBox().Focused);
+        window.Close();
+    }
+
+    [Fact]
     public void LinesAreCutPastedMovedAndDeletedUndoably()
     {
         DiaryDocument doc = NewDiary();
