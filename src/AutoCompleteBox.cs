@@ -46,6 +46,7 @@ public sealed class AutoCompleteBox : DropDownHost, IKeyInvoker, IActionSource
 		list.Click += new EventHandler(OnListClick);
 
 		textBox.KeyDown += new KeyEventHandler(OnTextKeyDown);
+		textBox.Enter += new EventHandler(OnTextEnter);
 		textBox.Leave += new EventHandler(OnTextLeave);
 		selected = Serving.Empty;
 		SetInputText(string.Empty);
@@ -161,6 +162,14 @@ public sealed class AutoCompleteBox : DropDownHost, IKeyInvoker, IActionSource
 			list.FindAndSelect(textBox.Text, this);
 		else
 			list.PopulateList(null, null);
+	}
+
+	/// <summary>
+	/// On entry the whole list is filled for the current text and choice, as LookupBox does.
+	/// </summary>
+	private void OnTextEnter(object sender, EventArgs e)
+	{
+		list.PopulateList(textBox.Text, selected);
 	}
 
 	private void OnListLoaded(object sender, EventArgs e)

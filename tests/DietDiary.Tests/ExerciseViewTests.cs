@@ -315,6 +315,18 @@ public class ExerciseViewTests
     }
 
     [Fact]
+    public void EditExercisesEmptyBoxListsTheExercisesOnceEntered()
+    {
+        NewDiary();
+        ExerciseSelectDialog dialog = new ExerciseSelectDialog();
+        dialog.Show();
+        Application.DoEvents();
+        // "New exercise" and the two exercises.
+        Assert.Equal(3, FindOfType<AutoCompleteBox>(dialog).GetLookupList().GetItemAccessor().Count());
+        dialog.Close();
+    }
+
+    [Fact]
     public void LinesAreCutPastedMovedAndDeletedUndoably()
     {
         DiaryDocument doc = NewDiary();
