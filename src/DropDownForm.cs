@@ -43,6 +43,9 @@ public sealed class DropDownForm : System.Windows.Forms.Form
 		parentForm=owner;
 		anchorControl=anchor;
 		System.Windows.Forms.Control focused=owner.ActiveControl;
+		// A hidden drop-down was let go by its owner, which under Mono moved its window under a
+		// hidden holder where Show would leave it unmapped: Show makes it a new window.
+		DestroyHandle();
 		Owner=owner;
 		// Bounds are computed before Show so the form appears in place, then set again after Show.
 		System.Drawing.Rectangle bounds=ComputeBounds(); 
@@ -75,14 +78,15 @@ public sealed class DropDownForm : System.Windows.Forms.Form
 		if (this.Visible)
 		{
 			// Visible popups are tracked for outside clicks and owned by the parent form. A hidden
-			// one stays owned: under Mono, RemoveOwnedForm moves its window under a hidden holder
-			// and the next Show leaves it unmapped.
+			// one is let go, so that a dialog that is never disposed does not keep it owned until
+			// Mono finalizes it at exit and lays out the dead dialog.
 			PopupTracker.GetInstance().Register(this);
 			if (parentForm != null) parentForm.AddOwnedForm(this);
 		}
 		else
 		{
 			PopupTracker.GetInstance().Unregister(this);
+			if (parentForm != null) parentForm.RemoveOwnedForm(this);
 		}
 		base.OnVisibleChanged(e);
 	}
