@@ -296,6 +296,37 @@ public class ExerciseViewTests
     }
 
     [Fact]
+    public void TheNameCellsListOpensWithTheFocusLeftInItsBox()
+    {
+        DiaryDocument doc = NewDiary();
+        Today(doc).Add(NewLine(doc, doc.GetExercises().GetItemByName("Running"), 30f));
+        Form window;
+        FolderItem grid = Grid(ShowView(out window));
+
+        grid.SetCurrentItem(grid.GetItemAccessor().GetAt(0), true);
+        grid.HandleNavigationKey(Keys.Right, false, false);
+        grid.HandleNavigationKey(Keys.Left, false, false);
+        grid.SetDropped(false);
+        Application.DoEvents();
+        AutoCompleteBox name = FindOfType<AutoCompleteBox>(grid);
+        Assert.True(name.DropDown().Visible);
+        Assert.True(name.GetInputBox().Focused);
+        window.Close();
+    }
+
+    [Fact]
+    public void EditExercisesEmptyBoxListsTheExercisesOnceEntered()
+    {
+        NewDiary();
+        ExerciseSelectDialog dialog = new ExerciseSelectDialog();
+        dialog.Show();
+        Application.DoEvents();
+        // "New exercise" and the two exercises.
+        Assert.Equal(3, FindOfType<AutoCompleteBox>(dialog).GetLookupList().GetItemAccessor().Count());
+        dialog.Close();
+    }
+
+    [Fact]
     public void LinesAreCutPastedMovedAndDeletedUndoably()
     {
         DiaryDocument doc = NewDiary();
