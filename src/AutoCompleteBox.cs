@@ -196,6 +196,8 @@ public sealed class AutoCompleteBox : DropDownHost, IKeyInvoker, IActionSource
 
 	private void OnTextLeave(object sender, EventArgs e)
 	{
+		if (selected.Quantity != DiaryDocumentManager.MinimumWidth)
+			SetInputText(selected.Label);
 		dropDownForm.Hide();
 	}
 

@@ -282,7 +282,8 @@ public class MeasureViewTests
         AutoCompleteBox box = (AutoCompleteBox)dialog.Controls.Find("replaceDurationCtrl", true)[0];
         box.GetInputBox().Text = "cy";
         for (int i = 0; i < 500 && box.GetState() != cycling; i++) { Application.DoEvents(); System.Threading.Thread.Sleep(20); }
-        Press(box.GetInputBox(), Keys.Return);
+        // The user clicks Replace: the box is left with the matched exercise chosen.
+        box.GetInputBox().GetType().GetMethod("OnLeave", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(box.GetInputBox(), new object[] { EventArgs.Empty });
         Assert.True(dialog.SearchWithDirection(false, 1));
         ((Button)dialog.Controls.Find("replaceBtn", true)[0]).PerformClick();
         CellFormat replaced = ann.Entries().Find(Day1).GetTransfers().GetAt(0);
