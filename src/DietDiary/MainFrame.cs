@@ -841,12 +841,14 @@ namespace DietDiary
 			ToolBar tmpBar = ToolBar;
 			// Mono sets the form back to the client size last set in code on each menu swap (here
 			// and in DoClose), so the one the window has is set first; any resize there would move a
-			// window with a title bar down by the bar's height.
+			// window with a title bar down by the bar's height. The old menu is disposed before the
+			// swap: under Mono it draws itself on the frame's menu bar as each item goes, and with
+			// no resize after the swap nothing would draw the new bar over it.
 			ClientSize = ClientSize;
+			tmpMenu.Dispose();
 			Menu = newMenu;
 			ToolBar = newBar;
 			HeaderSection = header;
-			tmpMenu.Dispose();
 			tmpBar.Dispose();
 			ResumeLayout();
 		}
