@@ -43,7 +43,9 @@ public sealed class ShortCutBar : Panel
 	private void OnSelectionChanged(object sender, EventArgs e)
 	{
 		ItemStrip.ListItem item = strip.GetSelectedItem();
-		if (item != null)
+		// Under Mono the click that closes an open menu can reach the bar while it is hidden with
+		// no diary open; only a shown bar switches views.
+		if (item != null && Visible)
 			DiaryDocumentManager.GetMainFrame().DoAction(this, ActionId.VIEWS, item.GetTag());
 	}
 }
