@@ -198,6 +198,7 @@ public class StartTests
     public void TheViewsSwitchFromTheMenuAndTheShortcutBar()
     {
         MainFrame frame = Frame();
+        frame.Show();
         frame.DoAction(frame, ActionId.OPEN_RECENT, NewDiaryFile(1));
         frame.DoAction(frame, ActionId.VIEWS, frame.Views[0]);
         Assert.Same(frame.Views[0], frame.CurrentView);
