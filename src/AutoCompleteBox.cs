@@ -23,6 +23,7 @@ public sealed class AutoCompleteBox : DropDownHost, IKeyInvoker, IActionSource
 		BorderlessTextBox textBoxHost = new BorderlessTextBox();
 		textBox = textBoxHost.GetTextBox();
 		textBox.BorderStyle = BorderStyle.None;
+		textBox.SetRestrictInput(true);
 		textBox.BackColor = Color.White;
 		textBoxHost.BackColor = Color.White;
 
@@ -140,7 +141,12 @@ public sealed class AutoCompleteBox : DropDownHost, IKeyInvoker, IActionSource
 	{
 		if (selected.Quantity != DiaryDocumentManager.MinimumWidth)
 			SetInputText(selected.Label);
+		// As in LookupBox: Tab and Escape go on to the dialog, Return only when the list was
+		// closed. While the list is open, Return only confirms the choice.
+		bool wasVisible = dropDownForm.Visible;
 		dropDownForm.Hide();
+		if ((key == Keys.Return && !wasVisible) || key == Keys.Tab || key == Keys.Escape)
+			ProcessDialogKey(key | (shift ? Keys.Shift : Keys.None));
 		if (keyInvoked != null)
 			keyInvoked(key, shift, control);
 	}

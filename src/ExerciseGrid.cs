@@ -385,6 +385,7 @@ public partial class ExerciseGrid : TimelineGrid, IActionHandler
             Utils.CenterOnScreen(dialog);
             dialog.LoadExerciseLine(eLine2);
             DialogResult result = dialog.ShowDialog(this);
+            dialog.Dispose();
             if( result == DialogResult.OK )
             {
                 // On OK the change goes through OnLineReplaced with both the old and the new line.
@@ -822,6 +823,7 @@ public partial class ExerciseGrid : TimelineGrid, IActionHandler
 
         // Run dialog
         routineDialog.ShowDialog(this);
+        routineDialog.Dispose();
     }
 
     // Insert the lines of a routine before the current row

@@ -215,6 +215,7 @@ using DietDiary.Dialogs;
         dialog.LoadRoutine(plan, false);
         Utils.CenterOnScreen(dialog);
         dialog.ShowDialog(this);
+        dialog.Dispose();
         break;
     }
   }
@@ -277,5 +278,6 @@ using DietDiary.Dialogs;
     dialog.LoadRoutine(plan, true);
     Utils.CenterOnScreen(dialog);
     dialog.ShowDialog(this);
+    dialog.Dispose();
   }
 }

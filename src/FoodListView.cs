@@ -203,6 +203,7 @@ public sealed class FoodListView : System.Windows.Forms.UserControl, IActionHand
 				fm_dlg.LoadMenu(group, false);
 				Utils.CenterOnScreen(fm_dlg);
 				fm_dlg.ShowDialog(this);
+				fm_dlg.Dispose();
 				break;
 			}
 		}
@@ -255,6 +256,7 @@ public sealed class FoodListView : System.Windows.Forms.UserControl, IActionHand
 		fm_dlg.LoadMenu(menu, true);
 		Utils.CenterOnScreen(fm_dlg);
 		fm_dlg.ShowDialog(this);
+		fm_dlg.Dispose();
 	}
 
 }

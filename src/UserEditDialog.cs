@@ -129,7 +129,7 @@ public sealed class UserEditDialog : HelpEnabledForm
 			fat = float.Parse(fatBox.Text);
 			alcohol = float.Parse(alcoholBox.Text);
 		}
-		catch (FormatException)
+		catch (Exception ex) when (ex is FormatException || ex is OverflowException)
 		{
 			MessageBox.Show(this, "Please enter numbers.", Text, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 			return;

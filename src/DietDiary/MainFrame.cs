@@ -76,6 +76,11 @@ namespace DietDiary
 				{
 					components.Dispose();
 				}
+				// The dialogs kept for the run go with the frame, so none is left to the finalizer
+				// still owning the message boxes it showed (Mono keeps a closed box owned).
+				foreach (Form dialog in new Form[] { _findDialog, _foodDialog, _exerciseDialog, _foodQtyDialog, _exerciseQtyDialog, _optionsDialog })
+					if (dialog != null)
+						dialog.Dispose();
 			}
 			base.Dispose( disposing );
 		}
@@ -1484,11 +1489,13 @@ namespace DietDiary
                     FoodMenuMaintenance fmenu = new FoodMenuMaintenance();
                     Utils.CenterOnScreen(fmenu);
 					fmenu.ShowDialog(this);
+					fmenu.Dispose();
 					break;
 				case ActionId.MANAGE_EXERCISE_ROUTINE:
 					ExerciseRoutineMaintenance eroutine = new ExerciseRoutineMaintenance();
 					Utils.CenterOnScreen(eroutine);
 					eroutine.ShowDialog(this);
+					eroutine.Dispose();
 					break;
 				case ActionId.NEW_EXERCISE:
 					ExerciseDialog.LoadItem (new Serving(), true);

@@ -511,6 +511,7 @@ namespace DietDiary.Dialogs
 					this.UpdateCalories();
 					}
 				}
+			edc.Dispose();
 		}
 		/// <summary>
 		/// Builds a new exercise from the name, amount and calories typed, with description and

@@ -146,6 +146,7 @@ namespace DietDiary.Dialogs
                     erDialog.LoadRoutine(editRoutine, false);
                     Utils.CenterOnScreen(erDialog);
                     erDialog.ShowDialog(this);
+                    erDialog.Dispose();
                     this._fillExercises();
                 }
             }
@@ -158,6 +159,7 @@ namespace DietDiary.Dialogs
             erDialog.LoadRoutine(newRoutine, true);
             Utils.CenterOnScreen(erDialog);
             erDialog.ShowDialog(this);
+            erDialog.Dispose();
             this._fillExercises();
         }
 

@@ -71,6 +71,7 @@ namespace DietDiary.Dialogs
 			dialog.LoadMenu(menu, adding);
 			Utils.CenterOnScreen(dialog);
 			dialog.ShowDialog(this);
+			dialog.Dispose();
 			FillMenus();
 		}
 
