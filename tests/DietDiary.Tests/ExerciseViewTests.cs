@@ -315,6 +315,35 @@ public class ExerciseViewTests
     }
 
     [Fact]
+    public void ReturnWithTheRoutineGridsNameListOpenTakesTheExerciseAndLeavesTheDialogOpen()
+    {
+        DiaryDocument doc = NewDiary();
+        MealPlan plan = new MealPlan();
+        plan.Portions().Add(NewLine(doc, doc.GetExercises().GetItemByName("Running"), 10f));
+        ExerciseRoutineDialog dialog = new ExerciseRoutineDialog();
+        dialog.LoadRoutine(plan, true);
+        dialog.Show();
+        Find<TextBox>(dialog, "nameEntry").Text = "Evening";
+        RoutineEditorPanel.RoutineGrid grid = FindOfType<RoutineEditorPanel.RoutineGrid>(dialog);
+        grid.SetCurrentItem(grid.GetItemAccessor().GetAt(0), true);
+        grid.HandleNavigationKey(Keys.Right, false, false);
+        grid.HandleNavigationKey(Keys.Left, false, false);
+        grid.SetDropped(false);
+        AutoCompleteBox name = FindOfType<AutoCompleteBox>(grid);
+        name.GetInputBox().Text = "Row";
+        for (int i = 0; i < 500 && name.GetState().Label != "Rowing"; i++) { Application.DoEvents(); System.Threading.Thread.Sleep(20); }
+
+        // Return as the message loop hands it on: first offered to the dialog, then to the box.
+        Message key = Message.Create(name.GetInputBox().Handle, 0x100, (IntPtr)Keys.Return, IntPtr.Zero);
+        if (!name.GetInputBox().PreProcessMessage(ref key))
+            name.GetInputBox().GetType().GetMethod("OnKeyDown", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(name.GetInputBox(), new object[] { new KeyEventArgs(Keys.Return) });
+        Assert.Equal(DialogResult.None, dialog.DialogResult);
+        ClickOk(dialog);
+        Assert.Equal("Rowing", doc.GetRoutines().GetByName("Evening").Portions().GetAt(0).GetPrefix());
+        dialog.Dispose();
+    }
+
+    [Fact]
     public void EditExercisesEmptyBoxListsTheExercisesOnceEntered()
     {
         NewDiary();
