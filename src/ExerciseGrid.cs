@@ -319,6 +319,7 @@ public partial class ExerciseGrid : TimelineGrid, IActionHandler
             {
                 CellFormat line = new CellFormat();
                 cbLine.GetExerciseLine(line);
+                OnLineAdded(line);
                 // Every pasted line is given the same position; the order in which they end up
                 // depends on OnLinesAdded.
                 actionList.Add(new IndexedItem(line, position));
@@ -340,6 +341,7 @@ public partial class ExerciseGrid : TimelineGrid, IActionHandler
         int position = CountLinesBefore(GetCurrentItem());
         foreach( CellFormat line in lines )
         {
+            OnLineAdded(line);
             added.Add(new IndexedItem(line, position));
         }
         OnLinesAdded(added);
@@ -840,6 +842,7 @@ public partial class ExerciseGrid : TimelineGrid, IActionHandler
         foreach( CellFormat eLine in routine.Portions() )
         {
             CellFormat eLineCopy = (CellFormat) eLine.Clone();
+            OnLineAdded(eLineCopy);
             actionList.Add(new IndexedItem(eLineCopy, position));
         }
         OnLinesAdded(actionList);

@@ -5,7 +5,7 @@ using System.Windows.Forms;
 /// <summary>
 /// The bar above the views: the view's name on the left (the frame hides it while the shortcut
 /// bar shows the views), the person's name on the right, and between them the header section that
-/// the shown view puts in. It takes the height of its text.
+/// the shown view puts in. It takes the height of its text or of that section, whichever is taller.
 /// </summary>
 public sealed class HeaderBar : BorderedControl
 {
@@ -55,7 +55,9 @@ public sealed class HeaderBar : BorderedControl
 		{
 			Insets insets = GetPadding();
 			Padding = new Padding(insets.Left(), insets.Top(), insets.Right(), insets.Bottom());
-			Height = Math.Max(headerLabel.PreferredHeight, subHeaderLabel.PreferredHeight) + insets.Top() + insets.Bottom();
+			int height = Math.Max(headerLabel.PreferredHeight, subHeaderLabel.PreferredHeight);
+			foreach (Control header in userHeader.Controls) height = Math.Max(height, header.GetPreferredSize(Size.Empty).Height);
+			Height = height + insets.Top() + insets.Bottom();
 		}
 		base.RefreshLayout();
 	}

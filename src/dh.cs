@@ -28,10 +28,17 @@ public sealed class dh : BorderedControl, IActionHandler
 		Invalidate();
 	}
 
+	/// <summary>The header bar that holds this header takes its height from the preferred one.</summary>
 	public override void RefreshLayout()
 	{
-		Height = Font.Height + GetPadding().HorizontalInset();
+		HeaderBar bar = Parent == null ? null : Parent.Parent as HeaderBar;
+		if (bar != null) bar.RefreshLayout();
 		base.RefreshLayout();
+	}
+
+	public override Size GetPreferredSize(Size proposedSize)
+	{
+		return new Size(proposedSize.Width, Font.Height + GetPadding().HorizontalInset());
 	}
 
 	protected override void PaintContent(Graphics graphics, Rectangle bounds)
