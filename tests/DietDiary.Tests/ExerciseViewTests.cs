@@ -424,9 +424,12 @@ public class ExerciseViewTests
         Assert.Equal(2, routine.Portions().GetCount());
         Assert.NotSame(Today(doc).GetAt(0), routine.Portions().GetAt(0));
 
+        // Running's energy has changed since: the inserted line gets the day's value.
         doc.SetDate(doc.GetCurrentDate().AddDays(1));
+        doc.GetExercises().GetItemByName("Running").Weight = 660f;
         Find<Button>(ShowTab<ExercisePanel>(window), "importBtn").PerformClick();
         Assert.Equal(new float[] { 10f, 20f }, Amounts(doc));
+        Assert.Equal(NewLine(doc, doc.GetExercises().GetItemByName("Running"), 10f).GetComputedAmount(), Today(doc).GetAt(0).GetComputedAmount());
         Assert.NotSame(routine.Portions().GetAt(0), Today(doc).GetAt(0));
 
         // The grid's Insert Routine picks it in the routine chooser.

@@ -233,6 +233,26 @@ public class StartTests
     }
 
     [Fact]
+    public void TheDateHeaderIsAsTallAsTheHeaderBarGivesItAndZoomInMakesBothTaller()
+    {
+        MainFrame frame = Frame();
+        frame.Show();
+        frame.DoAction(frame, ActionId.OPEN_RECENT, NewDiaryFile(1));
+        Application.DoEvents();
+        Control userHeader = frame.HeaderPanel.GetUserHeader();
+        dh header = (dh)userHeader.Controls[0];
+        int height = header.Height;
+        Assert.Equal(userHeader.ClientSize.Height, height);
+        header.DoAction(header, ActionId.ZoomIn, null);
+        Application.DoEvents();
+        Assert.Equal(userHeader.ClientSize.Height, header.Height);
+        int zoomed = header.Height;
+        header.DoAction(header, ActionId.ZoomReset, null);
+        frame.Hide();
+        Assert.True(zoomed > height);
+    }
+
+    [Fact]
     public void ANewPersonBecomesTheCurrentOneAndSwitchingPersonsFollowsInTheHeader()
     {
         MainFrame frame = Frame();
