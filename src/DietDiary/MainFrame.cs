@@ -821,6 +821,7 @@ namespace DietDiary
 					hpnl_HeaderPanel.GetUserHeader().Controls.Add(value);
 				}
 				hpnl_HeaderPanel.ResumeLayout();
+				hpnl_HeaderPanel.RefreshLayout();
 			}
 		}
 

@@ -247,9 +247,13 @@ public class StartTests
         Application.DoEvents();
         Assert.Equal(userHeader.ClientSize.Height, header.Height);
         int zoomed = header.Height;
+        frame.DoAction(frame, ActionId.VIEWS, frame.Views[0]);
+        HeaderBar bar = frame.HeaderPanel;
+        int labels = Math.Max(bar.GetHeaderLabel().PreferredHeight, bar.GetSubHeaderLabel().PreferredHeight);
         header.DoAction(header, ActionId.ZoomReset, null);
         frame.Hide();
         Assert.True(zoomed > height);
+        Assert.Equal(labels + bar.Padding.Vertical, bar.Height);
     }
 
     [Fact]
