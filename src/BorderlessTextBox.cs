@@ -66,6 +66,7 @@ public sealed class BorderlessTextBox : BorderedControl, IKeyInvoker
     protected override void OnSizeChanged(EventArgs e)
     {
         LayoutTextBox();
+        base.OnSizeChanged(e);
     }
 
     protected override void OnFontChanged(EventArgs e)
