@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using System.Drawing;
 using System.ComponentModel;
+using System.Globalization;
 
 //implements a numerical calculator user interface
 public class CalculatorForm:HelpEnabledForm{
@@ -354,14 +355,14 @@ public class CalculatorForm:HelpEnabledForm{
 		float temp=0f;
 		try{
 			// Input that fails to parse counts as 0 rather than stopping the chain.
-			temp=float.Parse(CurrentInput);
+			temp=float.Parse(CurrentInput,CultureInfo.InvariantCulture);
 		}catch(Exception){}
 
 		switch(PendingOperator){
 
 			case '*':
 				temp=Accumulator*temp;
-				CurrentInput=temp.ToString();
+				CurrentInput=temp.ToString(CultureInfo.InvariantCulture);
 				UpdateDisplay(CurrentInput);
 				break;
 			case '/':
@@ -375,18 +376,18 @@ public class CalculatorForm:HelpEnabledForm{
 				else
 				{
 					temp=Accumulator/temp;
-					CurrentInput=temp.ToString();
+					CurrentInput=temp.ToString(CultureInfo.InvariantCulture);
 					UpdateDisplay(CurrentInput);
 				}
 				break;
 			case '+':
 				temp=Accumulator+temp;
-				CurrentInput=temp.ToString();
+				CurrentInput=temp.ToString(CultureInfo.InvariantCulture);
 				UpdateDisplay(CurrentInput);
 				break;
 			case '-':
 				temp=Accumulator-temp;
-				CurrentInput=temp.ToString();
+				CurrentInput=temp.ToString(CultureInfo.InvariantCulture);
 				UpdateDisplay(CurrentInput);
 				break;
 		}
@@ -464,7 +465,7 @@ public class CalculatorForm:HelpEnabledForm{
 
 		try{
 			// The new text is kept only if it still parses, so a second '.' is dropped silently.
-			float test=float.Parse(buff);
+			float test=float.Parse(buff,CultureInfo.InvariantCulture);
 			CurrentInput=buff;
 			UpdateDisplay(CurrentInput);
 		}catch(Exception){}
@@ -497,7 +498,7 @@ public class CalculatorForm:HelpEnabledForm{
 		// A value equal to DiaryDocumentManager.ScaleFactor is shown as 0.
 		if(f==DiaryDocumentManager.ScaleFactor)
 			f=0;
-		CurrentInput=f.ToString();
+		CurrentInput=f.ToString(CultureInfo.InvariantCulture);
 		PendingOperator='=';
 		AwaitingOperand=true;
 		UpdateDisplay(CurrentInput);
