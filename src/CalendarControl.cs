@@ -180,22 +180,22 @@ public sealed class CalendarControl : BorderedControl
 
 	private void OnPrevYearMouseDown(object sender, MouseEventArgs e)
 	{
-		SetDisplayedDate(displayedDate.AddYears(-1));
+		SetDisplayedDate(monthGrid.GetSelectedDate().AddYears(-1));
 	}
 
 	private void OnNextYearMouseDown(object sender, MouseEventArgs e)
 	{
-		SetDisplayedDate(displayedDate.AddYears(1));
+		SetDisplayedDate(monthGrid.GetSelectedDate().AddYears(1));
 	}
 
 	private void OnPrevMonthMouseDown(object sender, MouseEventArgs e)
 	{
-		SetDisplayedDate(displayedDate.AddMonths(-1));
+		SetDisplayedDate(monthGrid.GetSelectedDate().AddMonths(-1));
 	}
 
 	private void OnNextMonthMouseDown(object sender, MouseEventArgs e)
 	{
-		SetDisplayedDate(displayedDate.AddMonths(1));
+		SetDisplayedDate(monthGrid.GetSelectedDate().AddMonths(1));
 	}
 
 	private void OnTodayMouseDown(object sender, MouseEventArgs e)
@@ -249,8 +249,9 @@ public sealed class CalendarControl : BorderedControl
 		nextMonthArrow.ForeColor = SystemColors.ActiveCaptionText;
 		int margin = 2;
 		int gridHeight = height;
-		if (showMonthArrows)
-			gridHeight -= prevMonthArrow.Height + margin * 2;
+		prevMonthArrow.Visible = showMonthArrows;
+		nextMonthArrow.Visible = showMonthArrows;
+		gridHeight -= prevMonthArrow.Height + margin * 2;
 		if (showTodayButton)
 			gridHeight -= todayLabel.Height + margin * 2;
 		headerHeight = prevMonthArrow.Height + margin * 2;
