@@ -52,6 +52,10 @@ public sealed class ChartView : UserControl
     {
         if (disposing)
         {
+            System.Windows.Forms.Application.Idle -= new System.EventHandler(OnApplicationIdle);
+            DiaryDocumentManager.RemoveSummaryUpdatedHandler(new DataChangedHandler(HandleDayChanged));
+            DiaryDocumentManager.RemoveSectionChangedHandler(new SectionChangedHandler(HandleDayChanged));
+
             if (components != null)
             {
                 components.Dispose();
