@@ -129,8 +129,8 @@ public sealed class ComparisonChartDefinition : RecordBase
         writer.WriteElementString("Label", graphName);
         writer.WriteElementString("Period", reportRange.GetKey());
         // Only the date part is written, so the time of day is lost on save.
-        writer.WriteElementString("StartDate", string.Format("{0:yyyy-MM-dd}", piechartStartDate));
-        writer.WriteElementString("StopDate", string.Format("{0:yyyy-MM-dd}", piechartStopDate));
+        writer.WriteElementString("StartDate", string.Format(CultureInfo.InvariantCulture, "{0:yyyy-MM-dd}", piechartStartDate));
+        writer.WriteElementString("StopDate", string.Format(CultureInfo.InvariantCulture, "{0:yyyy-MM-dd}", piechartStopDate));
         writer.WriteElementString("Span", horizontalTickSpan.GetKey());
         string accounts = string.Empty;
         for (int i = 0; i < accountList.Count; ++i)
