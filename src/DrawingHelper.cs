@@ -295,6 +295,34 @@ public sealed class DrawingHelper
                     zone.Width, (int)Math.Ceiling( size.Height ) ),
                   sf);
           break;
+        case ImagePosition.ImageRight:
+          {
+            int tmp = (int)Math.Ceiling( size.Width );
+            if( zone.Width < bout.Width )
+              tmp = Math.Max(0, zone.Width - oz.Width - 2 );
+            if( hl.Text != null && tmp > 0 )
+              gr.DrawString( hl.Text, f, foreb,
+                new Rectangle( dh, dv +
+                  AlignOffset( bout.Height, (int)Math.Ceiling( size.Height ),
+                  hl.VerticalAlign ), tmp, (int)Math.Ceiling( size.Height ) ),
+                sf );
+            if( hl.Image != null && zone.Width > oz.Width )
+              gr.DrawImage( hl.Image, dh + tmp + 2,
+                dv + AlignOffset( bout.Height, oz.Height, hl.VerticalAlign ) );
+          }
+          break;
+        case ImagePosition.ImageBottom:
+          if( hl.Text != null )
+            gr.DrawString( hl.Text, f, foreb,
+                  new Rectangle ( dh + AlignOffset( bout.Width,
+                    (int)Math.Ceiling( size.Width ), hl.HorizontalAlign ), dv,
+                    zone.Width, (int)Math.Ceiling( size.Height ) ),
+                  sf );
+          dv = dv + (int)Math.Ceiling( size.Height ) + 2;
+          if( hl.Image != null && zone.Width > oz.Width )
+            gr.DrawImage( hl.Image, dh + AlignOffset( bout.Width, oz.Width, hl.HorizontalAlign ),
+              dv, oz.Width, oz.Height );
+          break;
       }
     }
 
