@@ -60,14 +60,14 @@ public sealed class DropDownForm : System.Windows.Forms.Form
 	{
 		if (anchorControl == null) return Rectangle.Empty;
 		System.Drawing.Rectangle anchorBounds=anchorControl.RectangleToScreen(anchorControl.ClientRectangle);
-		System.Drawing.Rectangle workingArea=Screen.PrimaryScreen.WorkingArea;
+		System.Drawing.Rectangle workingArea=Screen.FromRectangle(anchorBounds).WorkingArea;
 		// Width is at least minWidth. Example: anchor 80 wide, minWidth 120, form width 100 gives
 		// 120.
 		System.Drawing.Rectangle bounds=new System.Drawing.Rectangle(anchorBounds.Left,anchorBounds.Bottom,System.Math.Max(minWidth,this.Bounds.Width),this.Bounds.Height);
-		// Flips above the anchor when it would pass the bottom of the primary screen's working
+		// Flips above the anchor when it would pass the bottom of the anchor screen's working
 		// area.
 		if (bounds.Bottom > workingArea.Bottom) bounds.Y=anchorBounds.Top-this.Bounds.Height;
-		if (bounds.Left<0) bounds.X=0;
+		if (bounds.Left<workingArea.Left) bounds.X=workingArea.Left;
 		// Shifts left by the overflow; at 1300 right on a 1280 area, X drops by 20.
 		if (bounds.Right>workingArea.Right) bounds.X-=bounds.Right-workingArea.Right;
 		this.Bounds=bounds;
