@@ -113,7 +113,7 @@ public class DropDownHost : BorderedControl
 		dropDown.Width = Width;
 		// The button has the width of a scroll bar and sits flush right inside the padding. The
 		// host takes the remaining width to its left.
-		button.Bounds = new Rectangle(ClientRectangle.Right - button.Width - GetPadding().Bottom(), GetPadding().Top(), SystemInformation.VerticalScrollBarWidth, ClientRectangle.Height - GetPadding().HorizontalInset());
+		button.Bounds = new Rectangle(ClientRectangle.Right - SystemInformation.VerticalScrollBarWidth - GetPadding().Bottom(), GetPadding().Top(), SystemInformation.VerticalScrollBarWidth, ClientRectangle.Height - GetPadding().HorizontalInset());
 		host.Bounds = new Rectangle(GetPadding().Left(), GetPadding().Top(), button.Left - GetPadding().Left(), ClientRectangle.Height - GetPadding().HorizontalInset());
 		base.RefreshLayout();
 	}
