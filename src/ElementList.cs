@@ -21,7 +21,7 @@ public sealed class ElementList : IEnumerable
 	
 	/// <summary>
 	/// Walks only this list's length; a shorter other list makes GetItem throw. It returns false as
-	/// soon as IsDifferentFrom reports false for a pair.
+	/// soon as IsDifferentFrom reports true for a pair.
 	/// </summary>
 	public bool SameAs(ElementList other)
 	{
@@ -29,7 +29,7 @@ public sealed class ElementList : IEnumerable
 		{
 			ActivityEntry meal = (ActivityEntry)_meals[i];
 			ActivityEntry otherMeal = other.GetItem(i);
-			if (!meal.IsDifferentFrom(otherMeal)) return false;
+			if (meal.IsDifferentFrom(otherMeal)) return false;
 		}
 		return true;
 	}

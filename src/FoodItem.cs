@@ -110,7 +110,7 @@ public sealed class FoodItem : ICloneable
 		if (name != other.name || category != other.category || servingSize != other.servingSize || servingUnit != other.servingUnit
 			|| source != other.source || comments != other.comments || !nutrients.IsEqualTo(other.nutrients))
 			return false;
-		if ((ingredients == null) != (other.ingredients == null) || (ingredients != null && !ingredients.SameAs(other.ingredients)))
+		if ((ingredients == null) != (other.ingredients == null) || (ingredients != null && (ingredients.Count() != other.ingredients.Count() || !ingredients.SameAs(other.ingredients))))
 			return false;
 		if (fieldValues.Count != other.fieldValues.Count) return false;
 		for (int i = 0; i < fieldValues.Count; i++)
