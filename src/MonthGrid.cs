@@ -641,11 +641,14 @@ public class MonthGrid:BorderedControl
 	}
 
 	/// <summary>
-	/// Font changes resize the control to fit; the base handler is not called.
+	/// Font changes resize the control to fit; the base handler is called afterwards.
 	/// </summary>
 	protected override void OnFontChanged(EventArgs e)
 	{
+		if (HeaderHeight != 0)
+			HeaderHeight = Font.Height + 4;
 		Size = GetPreferredSize();
+		base.OnFontChanged(e);
 	}
 
 	public Cell HitTest(int x, int y)
