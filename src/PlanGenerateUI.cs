@@ -332,11 +332,10 @@ public sealed class ChartDemoForm : Form
 
 	private void quitButton_Click(object sender, System.EventArgs strValue)
 	{
-		System.Windows.Forms.WebBrowser wb = new WebBrowser();
 		string xaml = chartGrid.Table().ToHtml(600, 400);
 		string htmltext = Resources2.ResolveString(475947014) + xaml + Resources2.ResolveString(475947049);
 		WebBrowser1.DocumentText = htmltext;
-		wb.ShowPrintDialog();
+		WebBrowser1.ShowPrintDialog();
 	}
 }
 #endregion
@@ -528,11 +527,11 @@ public sealed class ItemEditDialog : HelpEnabledForm
 			else
 			{
 				Definition definition = (Definition)theListBox.SelectedItem;
+				tags = new Amount[1];
+				tags[0] = Amount.Parse(value);
 				definition.SetDisplayName(name);
 				definition.SetAltName(name);
 				definition.SetKey(name);
-				tags = new Amount[1];
-				tags[0] = Amount.Parse(value);
 				definition.SetTags(tags);
 			}
 
