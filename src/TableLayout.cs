@@ -161,10 +161,10 @@ public sealed class TableLayout : LayoutElement
 
 						if (extraWidth > 0 || extraHeight > 0)
 						{
-							// Math.Abs matters when only one extent is short: the other extra is
-							// negative and is added back as a positive share.
-							int widthShare = Math.Abs(extraWidth) / span;
-							int heightShare = Math.Abs(extraHeight) / span;
+							// When only one extent is short, the other extra is negative and adds
+							// nothing.
+							int widthShare = Math.Max(extraWidth, 0) / span;
+							int heightShare = Math.Max(extraHeight, 0) / span;
 
 							for (int index = cell.ColumnIndex; index < cell.ColumnIndex + span; index ++)
 							{
