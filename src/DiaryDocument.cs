@@ -129,7 +129,7 @@ public sealed class DiaryDocument
 			writer.Formatting = Formatting.Indented;
 			writer.WriteStartDocument();
 			writer.WriteStartElement("Diary");
-			writer.WriteElementString("Date", currentDate.ToString("yyyy-MM-dd"));
+			writer.WriteElementString("Date", currentDate.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture));
 			writer.WriteElementString("View", currentViewIndex.ToString());
 			writer.WriteElementString("AutoSave", autoSaveInterval.GetKey());
 			writer.WriteStartElement("Definitions");
