@@ -248,6 +248,26 @@ public class ExerciseViewTests
     }
 
     [Fact]
+    public void TheQuantityDialogTakesItsDecimalPointWhereTheCultureWritesAComma()
+    {
+        System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+        System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        ReportForm dialog = new ReportForm();
+        try
+        {
+            dialog.ShowResult("Running", 30f, false);
+            foreach (char key in "1.5*2=")
+                typeof(Control).GetMethod("OnKeyPress", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(dialog, new object[] { new KeyPressEventArgs(key) });
+            Assert.Equal(3f, dialog.GetAccumulator());
+        }
+        finally
+        {
+            System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            dialog.Dispose();
+        }
+    }
+
+    [Fact]
     public void ALineIsEditedInPlaceAndInTheLineDialog()
     {
         DiaryDocument doc = NewDiary();

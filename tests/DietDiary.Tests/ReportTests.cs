@@ -270,17 +270,23 @@ public class ReportTests
         Assert.Null(doc.GetObjectives().GetByKey("Property"));
 
         string path = Path.Combine(Path.GetTempPath(), "report-test-" + Guid.NewGuid().ToString("N") + ".dbx");
-        doc.Save(path, true);
+        // Saved where the calendar counts another era, the dates still read back as they were.
+        System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+        System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("th-TH");
+        try { doc.Save(path, true); }
+        finally { System.Threading.Thread.CurrentThread.CurrentCulture = culture; }
         DiaryDocument back = new DiaryDocument();
         DiaryDocumentManager.SetActiveDocument(back);
         back.Load(path);
         File.Delete(path);
+        Assert.Equal(doc.GetCurrentDate().Date, back.GetCurrentDate());
         Assert.Equal(4, back.GetObjectives().Count());
         AreaChartDefinition readArea = (AreaChartDefinition)back.GetObjectives().GetByKey("Meals by week");
         Assert.Same(ItemType.WeekRange, readArea.GetPeriod());
         Assert.Equal(area.GetStartDate().Date, readArea.GetStartDate());
         ComparisonChartDefinition readComparison = (ComparisonChartDefinition)back.GetObjectives().GetByKey("Energy");
         Assert.Equal(comparison.Items.ToArray(), readComparison.Items.ToArray());
+        Assert.Equal(comparison.StartDate, readComparison.StartDate);
         ReportSettings readSchedule = (ReportSettings)back.GetObjectives().GetByKey("Weekly");
         Assert.Same(ItemType.MonthRange, readSchedule.Period());
         Assert.Equal(schedule.MetricNames().ToArray(), readSchedule.MetricNames().ToArray());
