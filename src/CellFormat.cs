@@ -61,7 +61,7 @@ public sealed class CellFormat : ICloneable
 		suffix = other.suffix;
 	}
 
-	public bool IsDifferentFrom(CellFormat other)
+	public bool IsSameAs(CellFormat other)
 	{
 		if (other.styleId == styleId && other.prefix == prefix && other.amount == amount && other.computedAmount == computedAmount && other.secondaryAmount == secondaryAmount && other.secondaryUnit == secondaryUnit && other.tertiaryAmount == tertiaryAmount && other.tertiaryUnit == tertiaryUnit && other.minimumAmount == minimumAmount && other.maximumAmount == maximumAmount && other.suffix == suffix)
 			return true;

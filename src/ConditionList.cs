@@ -16,7 +16,7 @@ public sealed class ConditionList : System.Collections.IEnumerable
 		return items.Count;
 	}
 	/// <summary>
-	/// Matches returns false as soon as IsDifferentFrom reports false for a pair.
+	/// Matches returns false as soon as IsSameAs reports false for a pair.
 	/// </summary>
 	public bool Matches(ConditionList other)
 	{
@@ -25,7 +25,7 @@ public sealed class ConditionList : System.Collections.IEnumerable
 		{
 			CellFormat format = ((CellFormat)items[i]);
 			CellFormat otherFormat = other.GetAt(i);
-			if (format.IsDifferentFrom(otherFormat) == false) return false;
+			if (format.IsSameAs(otherFormat) == false) return false;
 		}
 		return true;
 	}
