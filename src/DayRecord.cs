@@ -80,9 +80,9 @@ public sealed class DayRecord
 	}
 
 	/// <summary>
-	/// Returns true when the day has no items, entries, values or note, despite its name.
+	/// Returns true when the day has no items, entries, values or note.
 	/// </summary>
-	public bool HasData()
+	public bool IsEmpty()
 	{
 		if (_dl.Count() == 0 && _wl.GetCount() == 0 &&
 			_al.GetCount() == 0 && _notes.Trim() == string.Empty)

@@ -100,10 +100,10 @@ public sealed class DiaryReportRenderer : HtmlReportBase
 
             DayRecord Day = account.Entries().Find(day);
 
-            // A day is rendered only when a record exists and either it reports no data or the
+            // A day is rendered only when a record exists and either it is not empty or the
             // caller asked for empty days; the same isIncludeEmptyDays flag also forces every
             // section below to render even when its own list is empty.
-            if (Day != null && !(Day.HasData() && !isIncludeEmptyDays))
+            if (Day != null && !(Day.IsEmpty() && !isIncludeEmptyDays))
             {
                 ConfigColumnList columns;
 
