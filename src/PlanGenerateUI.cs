@@ -128,7 +128,7 @@ public sealed class ChartDemoForm : Form
 		this.quitButton.Size = new System.Drawing.Size(64, 24);
 		this.quitButton.TabIndex = 6;
 		this.quitButton.Text = Resources2.ResolveString(475935656);
-		this.quitButton.Click += new System.EventHandler(this.button2_Click);
+		this.quitButton.Click += new System.EventHandler(this.quitButton_Click);
 		// 
 		// printNewButton
 		// 
@@ -137,7 +137,7 @@ public sealed class ChartDemoForm : Form
 		this.printNewButton.Size = new System.Drawing.Size(16, 64);
 		this.printNewButton.TabIndex = 7;
 		this.printNewButton.Text = Resources2.ResolveString(475947518);
-		this.printNewButton.Click += new System.EventHandler(this.quitButton_Click);
+		this.printNewButton.Click += new System.EventHandler(this.printNewButton_Click);
 		// 
 		// ChartDemoForm
 		// 
@@ -320,20 +320,20 @@ public sealed class ChartDemoForm : Form
 	/// </summary>
 	private void button1_Click(object sender, System.EventArgs e)
 	{
-		string xaml = chartGrid.Table().ToHtml(600, 400);
-		string htmltext = Resources2.ResolveString(475947014) + xaml + Resources2.ResolveString(475947049);
+		string tableHtml = chartGrid.Table().ToHtml(600, 400);
+		string htmltext = Resources2.ResolveString(475947014) + tableHtml + Resources2.ResolveString(475947049);
 		WebBrowser1.DocumentText = htmltext;
 	}
 
-	private void button2_Click(object sender, System.EventArgs e)
+	private void quitButton_Click(object sender, System.EventArgs e)
 	{
 		WebBrowser1.ShowPrintDialog();
 	}
 
-	private void quitButton_Click(object sender, System.EventArgs strValue)
+	private void printNewButton_Click(object sender, System.EventArgs e)
 	{
-		string xaml = chartGrid.Table().ToHtml(600, 400);
-		string htmltext = Resources2.ResolveString(475947014) + xaml + Resources2.ResolveString(475947049);
+		string tableHtml = chartGrid.Table().ToHtml(600, 400);
+		string htmltext = Resources2.ResolveString(475947014) + tableHtml + Resources2.ResolveString(475947049);
 		WebBrowser1.DocumentText = htmltext;
 		WebBrowser1.ShowPrintDialog();
 	}
