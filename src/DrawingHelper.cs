@@ -195,7 +195,7 @@ public sealed class DrawingHelper
 
     // returns bounding box of label according to layout
     public static Size MeasureContent( Graphics gr, Font f, 
-      ChartTitle hl ) {
+      ChartTitle label ) {
       StringFormat sf = new StringFormat( 
         StringFormat.GenericTypographic );
       sf.FormatFlags = StringFormatFlags.NoWrap;
@@ -203,125 +203,125 @@ public sealed class DrawingHelper
       sf.Alignment = StringAlignment.Near;
       sf.LineAlignment = StringAlignment.Near;
       SizeF size;
-      if( hl.Text != null )
-        size = gr.MeasureString( hl.Text, f, 0, sf );
+      if( label.Text != null )
+        size = gr.MeasureString( label.Text, f, 0, sf );
       else
         size = new SizeF( 0, 0 );
-      Size oz;
-      if( hl.Image != null )
-        oz = hl.Image.Size;
+      Size imageSize;
+      if( label.Image != null )
+        imageSize = label.Image.Size;
       else
-        oz = new Size( 0, 0 );
-      Size tok = new Size( 0, 0 );
-      switch( hl.Placement ) {
+        imageSize = new Size( 0, 0 );
+      Size total = new Size( 0, 0 );
+      switch( label.Placement ) {
         case ImagePosition.ImageLeft:
         case ImagePosition.ImageRight:
           // Side by side: the widths add up with a 2 px gap, and the taller part sets the height.
-          tok = new Size( oz.Width + (int)Math.Ceiling( size.Width ) + 2,
-            Math.Max( oz.Height, (int)Math.Ceiling( size.Height ) ) );
+          total = new Size( imageSize.Width + (int)Math.Ceiling( size.Width ) + 2,
+            Math.Max( imageSize.Height, (int)Math.Ceiling( size.Height ) ) );
           break;
         case ImagePosition.ImageTop:
         case ImagePosition.ImageBottom:
-          tok = new Size( Math.Max( oz.Width, (int)Math.Ceiling( size.Width ) ),
-            oz.Height + (int)Math.Ceiling( size.Height ) + 2 );
+          total = new Size( Math.Max( imageSize.Width, (int)Math.Ceiling( size.Width ) ),
+            imageSize.Height + (int)Math.Ceiling( size.Height ) + 2 );
           break;
       }
       // Any other placement measures as 0×0.
-      return( tok );
+      return( total );
     }
 
     // draws a label (text and/or image) inside the zone
     // according to its alignment characteristics
     public static void DrawContent( Graphics gr, Rectangle zone,
-      Font f, Brush foreb, ChartTitle hl ) {
+      Font f, Brush brush, ChartTitle label ) {
       StringFormat sf = new StringFormat( 
         StringFormat.GenericTypographic );
       sf.FormatFlags = StringFormatFlags.NoWrap;
       sf.Trimming = StringTrimming.EllipsisCharacter;
       sf.Alignment = StringAlignment.Near;
       sf.LineAlignment = StringAlignment.Near;
-      Size bout = MeasureContent( gr, f, hl );  // entire bounding box
+      Size contentSize = MeasureContent( gr, f, label );  // entire bounding box
       SizeF size;
-      if( hl.Text != null )
-        size = gr.MeasureString( hl.Text, f, 0, sf );
+      if( label.Text != null )
+        size = gr.MeasureString( label.Text, f, 0, sf );
       else
         size = new SizeF( 0, 0 );
-      Size oz;
-      if( hl.Image != null )
-        oz = hl.Image.Size;
+      Size imageSize;
+      if( label.Image != null )
+        imageSize = label.Image.Size;
       else
-        oz = new Size( 0, 0 );
-      int dh = zone.X + AlignOffset( zone.Width, bout.Width, hl.HorizontalAlign );
-      int dv = zone.Y + AlignOffset( zone.Height, bout.Height, hl.VerticalAlign );
-      switch( hl.Placement ) {
+        imageSize = new Size( 0, 0 );
+      int x = zone.X + AlignOffset( zone.Width, contentSize.Width, label.HorizontalAlign );
+      int y = zone.Y + AlignOffset( zone.Height, contentSize.Height, label.VerticalAlign );
+      switch( label.Placement ) {
         case ImagePosition.ImageLeft:
           {
-            int tmp = (int)Math.Ceiling( size.Width );
+            int textWidth = (int)Math.Ceiling( size.Width );
             // If the zone is narrower than the whole label, the text gets the width left after the
             // image and the 2 px gap. For example, zone 50 with image 16 leaves 32.
-            if( zone.Width < bout.Width )
-              tmp = Math.Max(0, zone.Width - oz.Width - 2 );
+            if( zone.Width < contentSize.Width )
+              textWidth = Math.Max(0, zone.Width - imageSize.Width - 2 );
             // The image is drawn only if the zone is wider than it. Otherwise the text starts at
             // the zone's left edge.
-            if( hl.Image != null )
-              if( zone.Width > oz.Width ) {
-                gr.DrawImage( hl.Image, dh,
-                  dv + AlignOffset( bout.Height, oz.Height, hl.VerticalAlign ) );
-                dh = dh + oz.Width + 2;
+            if( label.Image != null )
+              if( zone.Width > imageSize.Width ) {
+                gr.DrawImage( label.Image, x,
+                  y + AlignOffset( contentSize.Height, imageSize.Height, label.VerticalAlign ) );
+                x = x + imageSize.Width + 2;
               }
-            if( hl.Text != null ) {
-              if( tmp > 0 ) {
-                gr.DrawString( hl.Text, f, foreb, 
-                  new Rectangle (  dh, dv + 
-                    AlignOffset( bout.Height, (int)Math.Ceiling( size.Height ), 
-                    hl.VerticalAlign ), zone.Right - dh, (int)Math.Ceiling( size.Height ) ),
+            if( label.Text != null ) {
+              if( textWidth > 0 ) {
+                gr.DrawString( label.Text, f, brush, 
+                  new Rectangle (  x, y + 
+                    AlignOffset( contentSize.Height, (int)Math.Ceiling( size.Height ), 
+                    label.VerticalAlign ), zone.Right - x, (int)Math.Ceiling( size.Height ) ),
                   sf );
-                dh = dh + tmp;
+                x = x + textWidth;
               }
             }
           }
           break;
         case ImagePosition.ImageTop:
-          if( hl.Image != null )
-            if( zone.Width > oz.Width ) {
-              gr.DrawImage( hl.Image, dh + AlignOffset( bout.Width, oz.Width, hl.HorizontalAlign ),
-                dv, oz.Width, oz.Height);
-              dv = dv + oz.Height + 2;
+          if( label.Image != null )
+            if( zone.Width > imageSize.Width ) {
+              gr.DrawImage( label.Image, x + AlignOffset( contentSize.Width, imageSize.Width, label.HorizontalAlign ),
+                y, imageSize.Width, imageSize.Height);
+              y = y + imageSize.Height + 2;
             }
-          if( hl.Text != null )
-            gr.DrawString( hl.Text, f, foreb, 
-                  new Rectangle ( dh + AlignOffset( bout.Width, 
-                    (int)Math.Ceiling( size.Width ), hl.HorizontalAlign ), dv,
+          if( label.Text != null )
+            gr.DrawString( label.Text, f, brush, 
+                  new Rectangle ( x + AlignOffset( contentSize.Width, 
+                    (int)Math.Ceiling( size.Width ), label.HorizontalAlign ), y,
                     zone.Width, (int)Math.Ceiling( size.Height ) ),
                   sf);
           break;
         case ImagePosition.ImageRight:
           {
-            int tmp = (int)Math.Ceiling( size.Width );
-            if( zone.Width < bout.Width )
-              tmp = Math.Max(0, zone.Width - oz.Width - 2 );
-            if( hl.Text != null && tmp > 0 )
-              gr.DrawString( hl.Text, f, foreb,
-                new Rectangle( dh, dv +
-                  AlignOffset( bout.Height, (int)Math.Ceiling( size.Height ),
-                  hl.VerticalAlign ), tmp, (int)Math.Ceiling( size.Height ) ),
+            int textWidth = (int)Math.Ceiling( size.Width );
+            if( zone.Width < contentSize.Width )
+              textWidth = Math.Max(0, zone.Width - imageSize.Width - 2 );
+            if( label.Text != null && textWidth > 0 )
+              gr.DrawString( label.Text, f, brush,
+                new Rectangle( x, y +
+                  AlignOffset( contentSize.Height, (int)Math.Ceiling( size.Height ),
+                  label.VerticalAlign ), textWidth, (int)Math.Ceiling( size.Height ) ),
                 sf );
-            if( hl.Image != null && zone.Width > oz.Width )
-              gr.DrawImage( hl.Image, dh + tmp + 2,
-                dv + AlignOffset( bout.Height, oz.Height, hl.VerticalAlign ) );
+            if( label.Image != null && zone.Width > imageSize.Width )
+              gr.DrawImage( label.Image, x + textWidth + 2,
+                y + AlignOffset( contentSize.Height, imageSize.Height, label.VerticalAlign ) );
           }
           break;
         case ImagePosition.ImageBottom:
-          if( hl.Text != null )
-            gr.DrawString( hl.Text, f, foreb,
-                  new Rectangle ( dh + AlignOffset( bout.Width,
-                    (int)Math.Ceiling( size.Width ), hl.HorizontalAlign ), dv,
+          if( label.Text != null )
+            gr.DrawString( label.Text, f, brush,
+                  new Rectangle ( x + AlignOffset( contentSize.Width,
+                    (int)Math.Ceiling( size.Width ), label.HorizontalAlign ), y,
                     zone.Width, (int)Math.Ceiling( size.Height ) ),
                   sf );
-          dv = dv + (int)Math.Ceiling( size.Height ) + 2;
-          if( hl.Image != null && zone.Width > oz.Width )
-            gr.DrawImage( hl.Image, dh + AlignOffset( bout.Width, oz.Width, hl.HorizontalAlign ),
-              dv, oz.Width, oz.Height );
+          y = y + (int)Math.Ceiling( size.Height ) + 2;
+          if( label.Image != null && zone.Width > imageSize.Width )
+            gr.DrawImage( label.Image, x + AlignOffset( contentSize.Width, imageSize.Width, label.HorizontalAlign ),
+              y, imageSize.Width, imageSize.Height );
           break;
       }
     }
