@@ -115,41 +115,41 @@ public sealed class FoodListControl : ItemListControl, IActionSource
         ArrayList StringWords = new ArrayList();
         SplitWords(nextString, StringWords);
         
-        // unique matching
-        bool unique = true;
-        // minLen starts at 10 and keeps the lowest word position at which any pattern word
+        // every pattern word found
+        bool allFound = true;
+        // bestPosition starts at 10 and keeps the lowest word position at which any pattern word
         // matched, so a match on a food's first word gives 0.
-        int minLen = 10;
+        int bestPosition = 10;
         // Every pattern word must be the prefix of some word in the name; one miss rejects the
         // food.
-        foreach (string pat in PatternWords)
+        foreach (string word in PatternWords)
         {
-            bool gotOne = false;
-            int xx = 0;
-            foreach (string str in StringWords)
+            bool found = false;
+            int position = 0;
+            foreach (string nameWord in StringWords)
             {
-                if (str.StartsWith(pat))
+                if (nameWord.StartsWith(word))
                 {
-                    minLen = Math.Min(minLen, xx);
-                    gotOne = true;
+                    bestPosition = Math.Min(bestPosition, position);
+                    found = true;
                     break;
                 }
-                xx++;
+                position++;
             }
-            if (!gotOne) { unique = false; break; }
+            if (!found) { allFound = false; break; }
         }
         
-        if (unique)
+        if (allFound)
         {
             // Usage is inverted so heavier use gives a smaller number; with a count of 3 this is
             // 9997.
-            int dataDump = 10000 - DiaryDocumentManager.GetActiveDocument().GetUsageCounter().GetCount(nextItem.GetId());
+            int rank = 10000 - DiaryDocumentManager.GetActiveDocument().GetUsageCounter().GetCount(nextItem.GetId());
             // The result is the sort key: usage, earliest matched word, word count, name length,
-            // then the name. With usage 3, minLen 0, two words and "brown rice" it reads "H
+            // then the name. With usage 3, bestPosition 0, two words and "brown rice" it reads "H
             // 0999702L10 brown rice". Usage is padded to five digits, so the textual order is its order.
-            string data = String.Format("H {0:D5}{1}{2}L{3} {4}",
-                dataDump, minLen, StringWords.Count, nextString.Length, nextString);
-            return data;
+            string key = String.Format("H {0:D5}{1}{2}L{3} {4}",
+                rank, bestPosition, StringWords.Count, nextString.Length, nextString);
+            return key;
         }
 
         // failed
