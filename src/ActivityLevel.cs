@@ -23,7 +23,7 @@ public sealed class ActivityLevel : NamedItem
     /// The factors multiply a base energy need, e.g. 1600 with ModeratelyActive gives 1600 * 1.55 =
     /// 2480.
     /// </summary>
-    public static ActivityLevel Sedentary = new ActivityLevel(Resources2.ResolveString(475933592), Resources2.ResolveString(475933568), 1.22f);
+    public static ActivityLevel Sedentary = new ActivityLevel(Resources2.ResolveString(475933592), Resources2.ResolveString(475933568), 1.2f);
     public static ActivityLevel LightlyActive = new ActivityLevel(Resources2.ResolveString(475927552), Resources2.ResolveString(475933616), 1.375f);
     public static ActivityLevel ModeratelyActive = new ActivityLevel(Resources2.ResolveString(475933611), Resources2.ResolveString(475933267), 1.55f);
     public static ActivityLevel VeryActive = new ActivityLevel(Resources2.ResolveString(475933259), Resources2.ResolveString(475933299), 1.725f);

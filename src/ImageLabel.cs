@@ -125,8 +125,8 @@ public class ImageLabel : BorderedControl
 		}
 		else
 		{
-			// The raised frame is drawn while hovered. It is also drawn when ShowBorder is false.
-			if (hovered || !showBorder)
+			// The raised frame is drawn while hovered, and never when ShowBorder is false.
+			if (hovered && showBorder)
 			{
 				DrawingHelper.DrawEdgeWithColor(g, bounds, true, BackColor);
 			}

@@ -436,7 +436,7 @@ public partial class ItemListControl : BorderedControl
 	/// </summary>
 	private void ScrollTimer_Tick(object sender, EventArgs e)
 	{
-		if(currentItem != null && CanChangeSelection())
+		if(currentItem != null && anchorItem != null && CanChangeSelection())
 		{
 			Point pos = this.PointToClient(Control.MousePosition);
 			int cursor = currentItem.GetIndex();

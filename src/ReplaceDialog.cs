@@ -966,11 +966,13 @@ public sealed class ReplaceDialog : Form
         {
             DiaryDocumentManager.GetMainFrame().DoReplaceText(findAccount, day, findIndex, findTextCtrl.Text.Length, replaceTextCtrl.Text);
             totalReplaced++;
-            // After a text replacement the cursor moves to the last character of the inserted
-            // text, so the next NextItem step resumes just past it and never matches inside the
-            // new text. Example: replacing at index 10 with "abc" leaves findIndex at 12, and the
-            // next search starts at 13.
-            findIndex += replaceTextCtrl.Text.Length - 1;
+            // After a text replacement going forward the cursor moves to the last character of the
+            // inserted text, so the next NextItem step resumes just past it and never matches inside
+            // the new text. Example: replacing at index 10 with "abc" leaves findIndex at 12, and the
+            // next search starts at 13. Going back it stays at the start, and the next step lands
+            // before the new text.
+            if (!backRadio.Checked)
+                findIndex += replaceTextCtrl.Text.Length - 1;
         }
     }
 
@@ -989,6 +991,7 @@ public sealed class ReplaceDialog : Form
         // Starting over makes the first Replace call find a match before replacing anything,
         // because findAccount is cleared before the search.
         startOver = true;
+        findAccount = null;
         totalReplaced = 0;
 
         // Each pass replaces the current match if it still matches and then finds the next; the

@@ -28,6 +28,8 @@ using System.Collections;
         {
           components.Dispose();
         }
+        DiaryDocumentManager.RemoveEntryRemovedHandler(new EntryRemovedHandler(OnEntryRemoved));
+        DiaryDocumentManager.RemoveRefreshedHandler(new ActionHandler(OnDocumentRefreshed));
       }
 
       base.Dispose(disposing);
@@ -50,7 +52,7 @@ using System.Collections;
       teSearchText.KeyDown += new KeyEventHandler(OnSearchKeyDown);
       teSearchText.TextChanged += new EventHandler(OnSearchTextChanged);
       buAddButton.Enabled = false;
-      // These handlers are registered with a static manager and are never removed in Dispose.
+      // These handlers are registered with a static manager, and Dispose removes them.
       DiaryDocumentManager.AddEntryRemovedHandler(new EntryRemovedHandler(OnEntryRemoved));
       DiaryDocumentManager.AddRefreshedHandler(new ActionHandler(OnDocumentRefreshed));
     }

@@ -31,6 +31,8 @@ public sealed class SearchPanel : UserControl, IActionHandler, IActionSource
         {
             if( components != null )
                 components.Dispose();
+            DiaryDocumentManager.RemovePageRemovedHandler(new NodeChangedHandler(OnPageRemoved));
+            DiaryDocumentManager.RemoveRefreshedHandler(new ActionHandler(ResetFilter));
         }
         base.Dispose( disposing );
     }

@@ -203,6 +203,9 @@ public sealed class Utils
         {
             //- دوره برنامه‌ریزی
 
+            if (DiaryDocumentManager.GetActiveDocument() == null)
+                return;
+
             Account iPlan = DiaryDocumentManager.GetActiveDocument().GetCurrentAccount();
 
             // The entries appear to be date-ordered. The first and last give the span, and the end

@@ -325,7 +325,7 @@ public sealed class ComboBoxEditor : DropDownHost, IKeyInvoker, IActionSource {
 		foreach( ItemListControl.ListItem tempItem in listControl.GetItemAccessor() ) {
 			aItem = tempItem;
 			anObject = (ComboItem)aItem.GetData();
-			if( (string)value == (string)anObject.GetValue() ) {
+			if( Equals( value, anObject.GetValue() ) ) {
 				listControl.SetCurrentItem( aItem, true );
 				break;
 			}
@@ -733,6 +733,9 @@ public sealed class DateRangePicker : UserControl {
 			if(components != null) {
 				components.Dispose();
 			}
+			DiaryDocumentManager.RemoveClosingHandler(new ActionHandler(this.OnDocumentEvent));
+			DiaryDocumentManager.RemoveOpenedHandler(new ActionHandler(this.OnDocumentEvent));
+			DiaryDocumentManager.RemoveRefreshedHandler(new ActionHandler(this.OnDocumentEvent));
 		}
 		base.Dispose( disposing );
 	}

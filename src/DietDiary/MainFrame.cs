@@ -1037,8 +1037,8 @@ namespace DietDiary
 				saveDlg.FileName = GetBackupPath();
 				if (saveDlg.ShowDialog() == DialogResult.OK)
 				{
-					Backup(saveDlg.FileName);
-					MessageBox.Show(this, "The database has been backed up to: " + saveDlg.FileName, "Diet Organizer", MessageBoxButtons.OK, MessageBoxIcon.Information);
+					if (Backup(saveDlg.FileName))
+						MessageBox.Show(this, "The database has been backed up to: " + saveDlg.FileName, "Diet Organizer", MessageBoxButtons.OK, MessageBoxIcon.Information);
 				}
 			}
 			catch (Exception ex)
@@ -1047,18 +1047,25 @@ namespace DietDiary
 			}
 		}
 
-		public void Backup (string backupFilePath)
+		public bool Backup (string backupFilePath)
 		{	
 			// The document is saved without the flag SaveToPath uses elsewhere, then the file is
-			// closed before copying so the copy is complete, and then reopened. If the save fails,
-			// no backup is written and no exception is raised.
+			// closed before copying so the copy is complete, and then reopened, also when the copy
+			// fails. If the save fails, no backup is written and false is returned.
 			bool isSaved = DiaryDocumentManager.SaveToPath(DiaryDocumentManager.GetActiveDocument().GetFilePath(), false);
 			if (isSaved)
 			{
 				DiaryDocumentManager.CloseFile();
-			    File.Copy(DiaryDocumentManager.GetActiveDocument().GetFilePath(), backupFilePath, true);
-				DiaryDocumentManager.OpenFile(DiaryDocumentManager.GetActiveDocument().GetFilePath());	
+				try
+				{
+					File.Copy(DiaryDocumentManager.GetActiveDocument().GetFilePath(), backupFilePath, true);
+				}
+				finally
+				{
+					DiaryDocumentManager.OpenFile(DiaryDocumentManager.GetActiveDocument().GetFilePath());	
+				}
 			}
+			return isSaved;
 		}
 
 		public string GetBackupPath()
@@ -1093,7 +1100,7 @@ namespace DietDiary
 					// The chosen file is read before the current database is backed up, as the
 					// backup may be that very file (made today under the default name).
 					byte[] imported = File.ReadAllBytes(open.FileName);
-					Backup(GetBackupPath());
+					if (!Backup(GetBackupPath())) return;
 
 					DiaryDocumentManager.CloseFile();
 					// The chosen .bak file overwrites the active document's file in place. The

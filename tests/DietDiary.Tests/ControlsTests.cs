@@ -31,6 +31,13 @@ public class ControlsTests
         box.ItemList().HandleNavigationKey(Keys.Up, false, false);
         Assert.Equal("Avocado", box.SelectedText());
         Assert.Equal(1, box.ItemList().CountSelected());
+
+        // A press below the items, then a drag out of the list, moves nothing.
+        ItemListControl list = box.ItemList();
+        list.SetMultiSelect(true);
+        Call(list, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 5, 1000, 0));
+        typeof(ItemListControl).GetMethod("ScrollTimer_Tick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(list, new object[] { null, EventArgs.Empty });
+        Assert.Equal("Avocado", box.SelectedText());
     }
 
     class EditGrid : TimelineGrid

@@ -114,7 +114,7 @@ public class MeasureViewTests
         ButtonAt(panel, 1).PerformClick();
         form.Dispose();
 
-        Assert.Equal(Math.Round((655 + 9.6 * 60 + 1.8 * 165 - 4.7 * 30) * 1.22), day.GetBalances().GetAllocation(Definition.Preset02).GetValue());
+        Assert.Equal(Math.Round((655 + 9.6 * 60 + 1.8 * 165 - 4.7 * 30) * 1.2), day.GetBalances().GetAllocation(Definition.Preset02).GetValue());
         double pounds = 60000 / 453.59237, inches = 80 / 2.54;
         Assert.Equal(Math.Round((-76.76 + 4.15 * inches - 0.082 * pounds) * 100 / pounds), day.GetBalances().GetAllocation(Definition.Preset15).GetValue());
         Assert.Equal(Amount.Percent.GetDisplayName(), day.GetBalances().GetAllocation(Definition.Preset15).GetUnitName());
@@ -231,6 +231,14 @@ public class MeasureViewTests
         Assert.Equal(Day1.AddDays(3), DiaryDocumentManager.GetActiveDocument().GetCurrentDate());
         DiaryDocumentManager.GetReminders().DoAction(this, ActionId.Undo, null);
         Assert.Equal("a walk", ann.Entries().Find(Day1.AddDays(1)).GetNote());
+
+        // Replace All going back steps over the text that it put in.
+        ((RadioButton)dialog.Controls.Find("backRadio", true)[0]).Checked = true;
+        dialog.SetReplaceText("walkway");
+        StartTests.WhenShown(delegate(Form f) { return f.GetType().Name == "MessageBoxForm"; }, delegate(Form f) { StartTests.Press(f, "OK"); });
+        ((Button)dialog.Controls.Find("replaceAllBtn", true)[0]).PerformClick();
+        Assert.Equal("a walkway", ann.Entries().Find(Day1.AddDays(1)).GetNote());
+        Assert.Equal("long walkway", ann.Entries().Find(Day1.AddDays(3)).GetNote());
         dialog.Dispose();
     }
 

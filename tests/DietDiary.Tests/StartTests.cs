@@ -172,6 +172,15 @@ public class StartTests
         frame.Backup(backup);
         Assert.Equal(File.ReadAllText(path), File.ReadAllText(backup));
         Assert.Contains("Bob", File.ReadAllText(backup));
+
+        // A copy that fails leaves the diary's file held open again; a save that fails makes none.
+        Assert.ThrowsAny<Exception>(delegate { frame.Backup(Path.GetTempPath()); });
+        Assert.NotNull(typeof(DiaryDocumentManager).GetField("logFile", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null));
+        File.Delete(backup);
+        DiaryDocumentManager.GetActiveDocument().SetFilePath(Path.Combine(path + ".gone", "diary.dbx"));
+        WhenShown(delegate(Form f) { return f.GetType().Name == "MessageBoxForm"; }, delegate(Form f) { Press(f, "OK"); });
+        Assert.False(frame.Backup(backup));
+        Assert.False(File.Exists(backup));
     }
 
     [Fact]
